@@ -1,0 +1,92 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Training Room Info.
+/// </summary>
+public class TrainingRoomInfo : BaseRoom {
+	public TrainingRoomInfo(Hashtable loadData) : base(loadData)
+	{
+		if(loadData["ObjectUnlockingParamas"]!=null)
+		{
+			this.objectUnlockingPattern  =  new ObjectUnlockingPattern((Hashtable)loadData["ObjectUnlockingParamas"]);
+		}
+		else
+		{
+			this.objectUnlockingPattern	 =  null;
+		}
+		this.roomXp					 =  loadData["RoomXP"].ToString();
+		this.categoryCode            =   loadData["categoryCode"].ToString();
+		this.code                    =   loadData["code"].ToString();
+		this.isExpansionBasedLimit	 =   loadData["isExpansionBasedLimit"]!=null  && 
+			                                        loadData["isExpansionBasedLimit"].ToString().Length > 0 && int.Parse(loadData["isExpansionBasedLimit"].ToString()) ==1
+											? true:false;
+		this.roomcost				 =   new List<RoomCost>();
+		this.unlocklevel             =	 int.Parse(loadData["unlockLevel"].ToString());
+		foreach(Hashtable itemcost in ((Hashtable)loadData["cost"]).Values)
+		{
+			this.roomcost.Add(new RoomCost(itemcost));
+		}
+		this.description             =	 loadData["description"].ToString();
+		this.hotspots				 =	 new List<HotSpots>();
+		string[] hotspotIDs          =	 loadData["hotspots"].ToString().Split(new char[]{','});
+		foreach(string Hotspotcode in hotspotIDs)
+		{
+			if(Hotspotcode.Length > 0)
+			{
+				Hashtable itemHash = HashTableRetrieval.GetHashTableFromStringCode(Hotspotcode);
+				this.hotspots.Add(new HotSpots(itemHash));
+			}
+		}
+		this.imagelinkedid			 =	loadData["imagelinkid"].ToString();
+		this.images					 =	(ArrayList)loadData["images"];
+		if(loadData["ispremium"]!=null)
+		{
+			this.ispremium				 =	loadData["ispremium"].ToString();
+			this.ischallengePlayroom     =  loadData["ischallengeplayroom"].ToString();
+		}else
+		{
+			this.ispremium 			     = null;
+			this.ischallengePlayroom     = null;
+		}
+		this.populationadded		 =	loadData["populationAdded"].ToString();
+		this.roominfodetails		 =	loadData["roominfodetails"].ToString();
+		this.specialability			 =  loadData["specialAbility"].ToString();
+		currentUnlocklevel			 = 0;
+		nextUnlocklevel              =  0;
+
+	}
+	
+	public void WriteToLog()
+	{
+		Debug.Log("Code " + this.code);
+		Debug.Log("Cost");
+		Debug.Log("Hotspot" + hotspots[0].label);
+	}
+	
+	/// Current unlock level
+	public int 		currentUnlocklevel;
+	/// Room Xp
+	public string      roomXp;
+	/// Category Code.
+	public string 		categoryCode;
+	/// Code of Object.
+	public string 		code;
+	/// Hotspot for the objects
+	public List<HotSpots>  	hotspots;
+	/// Image link.
+	public string		imagelinkedid;
+	/// Images list
+	public ArrayList	images;
+	/// Next Unlock level
+	public int nextUnlocklevel;
+	/// Population to be added on addition
+	public string			populationadded;
+	/// Special Ability
+	public string		specialability;
+	/// Premium 
+	public string			ispremium;
+	/// IsChallenge Play room
+	public string			ischallengePlayroom;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScreenResolution : MonoBehaviour
+{
+	public static bool	g_bIsiPadResolution = false;
+}

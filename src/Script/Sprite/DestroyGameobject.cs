@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyGameobject : MonoBehaviour {
+
+	public void DestroyObject(){
+		Destroy (gameObject);
+	}
+
+}

@@ -1,0 +1,10 @@
+using Kingdoms;
+using UnityEngine;
+using SimpleJSON;
+
+public enum AIDifficultly
+{
+    Easy,
+    Medium,
+    Hard
+}
