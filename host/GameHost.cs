@@ -1,0 +1,142 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+/// <summary>Does Unity's part for the game: loads the first scene, runs frames and passes the player's
+/// typed commands (tap, drag, wait, show, quit) to the game.</summary>
+public class GameHost
+{
+    readonly TextWriter m_output;
+
+    public GameHost(TextWriter output)
+    {
+        m_output = output;
+        Debug.Output = (type, text) => m_output.WriteLine(type == LogType.Log ? text : type + ": " + text);
+    }
+
+    /// <summary>Starts the game afresh in this process, on the first scene, and runs its first frame.</summary>
+    public void Start()
+    {
+        Assembly.Load("Game");
+        EngineLoop.Reset();
+        EngineLoop.SceneNames = Scenes.BuildOrder;
+        EngineLoop.SceneLoader = Scenes.Load;
+        EngineLoop.LoadScene(Scenes.First);
+        EngineLoop.Tick();
+    }
+
+    /// <summary>Reads commands, one a line, until quit or the end of the input.</summary>
+    public void Run(TextReader input)
+    {
+        string line;
+        while (!EngineLoop.QuitRequested && (line = input.ReadLine()) != null)
+            if (!Execute(line)) break;
+        Stop();
+    }
+
+    /// <summary>Ends the game as Unity does on quit: the player's state is saved.</summary>
+    public void Stop()
+    {
+        foreach (GameObject root in EngineLoop.Roots())
+            root.BroadcastMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>Carries out one command; false once the game is to end.</summary>
+    public bool Execute(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        string rest = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                break;
+            case "show":
+                m_output.Write(Show(rest));
+                break;
+            case "tap":
+                Touch(rest, Vector2.zero);
+                break;
+            case "drag":
+                string[] parts = rest.Split(' ');
+                float dx = float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture);
+                float dy = float.Parse(parts[parts.Length - 1], CultureInfo.InvariantCulture);
+                Touch(string.Join(" ", parts.Take(parts.Length - 2)), new Vector2(dx, dy));
+                break;
+            default:
+                m_output.WriteLine("Unknown command: " + words[0] + " (tap, drag, wait, show, quit)");
+                break;
+        }
+        return !EngineLoop.QuitRequested;
+    }
+
+    /// <summary>The active object at a path of names from a root, without making any.</summary>
+    public static GameObject FindActive(string path)
+    {
+        string[] names = path.Trim('/').Split('/');
+        GameObject current = EngineLoop.Roots().FirstOrDefault(r => r.name == names[0] && r.activeInHierarchy);
+        foreach (string name in names.Skip(1))
+        {
+            if (current == null) return null;
+            current = current.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        return current;
+    }
+
+    // A touch on the object, as UICamera passes it on: OnPress, OnDrag while it moves, OnPress(false) and OnClick.
+    void Touch(string path, Vector2 delta)
+    {
+        GameObject target = FindActive(path);
+        if (target == null) { m_output.WriteLine("No active object at " + path); return; }
+        target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        EngineLoop.Tick();
+        if (delta != Vector2.zero && target)
+        {
+            target.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+            EngineLoop.Tick();
+        }
+        if (!target) return;
+        target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        if (delta == Vector2.zero && target) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        EngineLoop.Tick();
+    }
+
+    /// <summary>The screen as text: the active objects below the path (or the whole scene), one a line,
+    /// with the text and the sprite that their components show.</summary>
+    public static string Show(string path)
+    {
+        var text = new StringBuilder();
+        if (string.IsNullOrEmpty(path))
+            foreach (GameObject root in EngineLoop.Roots().Where(r => r.activeInHierarchy)) Show(root, 0, text);
+        else if (FindActive(path) is GameObject go) Show(go, 0, text);
+        else text.AppendLine("No active object at " + path);
+        return text.ToString();
+    }
+
+    static void Show(GameObject go, int depth, StringBuilder text)
+    {
+        text.Append(new string(' ', depth * 2)).Append(go.name);
+        foreach (Component c in go.GetComponents<Component>())
+            foreach (string member in new[] { "text", "spriteName" })
+                if (Shown(c, member) is string value && value.Length > 0) text.Append(" [").Append(member).Append(": ").Append(value.Replace("\n", "\\n")).Append(']');
+        text.AppendLine();
+        foreach (Transform child in go.transform)
+            if (child.gameObject.activeSelf) Show(child.gameObject, depth + 1, text);
+    }
+
+    static object Shown(Component c, string member)
+    {
+        PropertyInfo p = c.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
+        if (p != null && p.PropertyType == typeof(string)) return p.GetValue(c);
+        FieldInfo f = c.GetType().GetField(member, BindingFlags.Public | BindingFlags.Instance);
+        return f != null && f.FieldType == typeof(string) ? f.GetValue(c) : null;
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>The scenes the game loads by name, as the root objects that the game finds in them and the
+/// components that it gets from them; the rest of a scene's content is blank (see the engine stand-in).</summary>
+public static class Scenes
+{
+    class Root
+    {
+        public string name;
+        public string[] components;
+        public string[] children = new string[0];
+    }
+
+    public static readonly string[] BuildOrder = { "Splash", "Loader" };
+    public const string First = "Splash";
+
+    static readonly Dictionary<string, Root[]> s_scenes = new Dictionary<string, Root[]>
+    {
+        ["Splash"] = new[] { new Root { name = "PermissionGranter", components = new[] { "PermissionController", "PermissionGranter" }, children = new[] { "splashScreen" } } },
+        ["Loader"] = new[] { new Root { name = "MainDriver", components = new[] { "MainDriver", "BundleDownloader", "AsynchrounousLoader", "MediaPlayerCtrl" } } },
+    };
+
+    /// <summary>Builds a scene's root objects. Components whose class the build does not hold yet are left out.</summary>
+    public static void Load(string scene)
+    {
+        if (!s_scenes.TryGetValue(scene, out Root[] roots)) { Debug.LogError("No scene named " + scene); return; }
+        foreach (Root root in roots)
+        {
+            GameObject go = EngineLoop.CreateBlank(root.name);
+            foreach (string child in root.children) go.transform.Find(child);
+            foreach (string component in root.components)
+            {
+                Type type = EngineLoop.FindType(component);
+                if (type != null) go.AddComponent(type);
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The game's state is static, as in Unity: tests that start it run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game through the host, as Program does, in a fresh save folder, and drives it
+/// by the host's commands.</summary>
+public sealed class GameSession : IDisposable
+{
+    readonly StringWriter m_output = new StringWriter();
+    public readonly GameHost Host;
+    public readonly string SaveDir;
+
+    public GameSession(string saveDir = null)
+    {
+        SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
+        Host = new GameHost(m_output);
+        Host.Start();
+    }
+
+    public string Output { get { return m_output.ToString(); } }
+
+    /// <summary>Runs commands, one a line, and answers what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        int from = m_output.GetStringBuilder().Length;
+        foreach (string command in commands) Host.Execute(command);
+        return m_output.ToString().Substring(from);
+    }
+
+    public void Dispose()
+    {
+        Host.Stop();
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", null);
+    }
+}
