@@ -2,6 +2,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static RewardManager;
 
 public class AdQueueController : IEventListener
 {

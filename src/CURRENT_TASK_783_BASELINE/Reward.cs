@@ -51,7 +51,7 @@ public class Reward : MonoBehaviour, IEventListener
 													SoundManager.ALLSOUNDS.ID_Asteroid_Sequence_Tractor_Beam_3,  
 													1.0f, 
 													true,
-													(int)SoundManager.SOUND_PLAY_LOCATION_TYPE.SOUND_PLAY_LOCATION_2D,
+													1,
 													-1);
 			}
 		}
@@ -139,7 +139,7 @@ public class Reward : MonoBehaviour, IEventListener
 			if(IsTouched == true && gameObject == (GameObject)data)
 			{
 				int score = m_iScore;
-				ERewardType rewardType = (ERewardType)m_eRewardType;
+				RewardManager.ERewardType rewardType = (RewardManager.ERewardType)m_eRewardType;
 				Hashtable scoreData = new Hashtable();
 				scoreData.Add("Score",score);
 				scoreData.Add("RewardType",rewardType);

@@ -1,4 +1,3 @@
-using P31;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -18,6 +18,7 @@ namespace UnityEngine
     {
         public virtual int width { get; set; } = 2;
         public virtual int height { get; set; } = 2;
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, PVRTC_RGB4 = 32, ETC_RGB4 = 34 }
@@ -47,6 +48,17 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
+        /// <summary>The sprite's extent in world units around its pivot (the pivot given as a fraction of the rect).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                float ppu = pixelsPerUnit != 0f ? pixelsPerUnit : 100f;
+                Vector3 size = new Vector3(rect.width / ppu, rect.height / ppu, 0.2f);
+                Vector3 center = new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0f);
+                return new Bounds(center, size);
+            }
+        }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -77,6 +89,8 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; }
         public Color GetColor(string propertyName) { return color; }
         public void SetTexture(string propertyName, Texture t) { if (propertyName == "_MainTex") mainTexture = t; }
+        readonly System.Collections.Generic.Dictionary<string, float> m_floats = new System.Collections.Generic.Dictionary<string, float>();
+        public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
     }
 
     public class Renderer : Component
@@ -87,6 +101,7 @@ namespace UnityEngine
         public Material sharedMaterial { get; set; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer

@@ -14,6 +14,15 @@ namespace UnityEngine
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public bool CompareTag(string t) { return m_gameObject.tag == t; }
 
+        // Unity 4's shortcuts to the owner's components.
+        public Animation animation { get { return m_gameObject.animation; } }
+        public Collider collider { get { return m_gameObject.collider; } }
+        public Renderer renderer { get { return m_gameObject.renderer; } }
+        public Camera camera { get { return m_gameObject.camera; } }
+        public AudioSource audio { get { return m_gameObject.audio; } }
+        public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
+        public NetworkView networkView { get { return m_gameObject.networkView; } }
+
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }

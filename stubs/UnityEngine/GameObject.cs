@@ -71,10 +71,20 @@ namespace UnityEngine
 
         public bool CompareTag(string t) { return tag == t; }
 
+        // Unity 4's shortcuts to the object's components.
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+        public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) InitSerializedFields(c, 0);
             c.Attach(this);
             m_components.Add(c);
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
@@ -89,6 +99,8 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (Component c in m_components) if (type.IsInstanceOfType(c) && IsAlive(c)) return c;
+            // Unwritten content's collider is a box collider, as the game's colliders are.
+            if (m_blank && type == typeof(Collider)) return AddComponent(typeof(BoxCollider));
             if (m_blank && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component)) return AddComponent(type);
             return null;
         }
@@ -199,10 +211,12 @@ namespace UnityEngine
         internal override void OnDestroyObject()
         {
             foreach (Transform child in m_transform.m_children.ToList()) EngineLoop.DestroyNow(child.gameObject);
-            foreach (Component c in m_components.ToList()) EngineLoop.DestroyNow(c);
+            // The transform goes with the object itself: destroying it on its own would destroy the object again.
+            foreach (Component c in m_components.ToList()) if (!(c is Transform)) EngineLoop.DestroyNow(c);
             m_transform.DetachFromParent();
             EngineLoop.UnregisterRoot(this);
             base.OnDestroyObject();
+            m_transform.OnDestroyObject();
         }
     }
 

@@ -43,6 +43,8 @@ namespace UnityEngine
         {
             if (IsAlive(obj)) EngineLoop.DestroyNow(obj);
         }
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -79,18 +81,72 @@ namespace UnityEngine
         }
 
         // Copies the fields that Unity would serialize, pointing references inside the copied hierarchy at the copies.
+        // The engine's own components and assets (Camera, BoxCollider, AudioSource, Material ...) keep all their
+        // settings in private fields, and all of those are serialized.
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
+                bool engineType = t.Namespace == "UnityEngine" && t != typeof(Behaviour) && !typeof(MonoBehaviour).IsAssignableFrom(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }
+        }
+
+        // Unity's serializer never leaves a serialized field of a new component null: a string is empty,
+        // an array or List<T> empty, an instance of a [Serializable] class of the game's is made (to 7 levels).
+        internal static void InitSerializedFields(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    object value = DefaultSerialized(f.FieldType, depth);
+                    if (value != null) f.SetValue(target, value);
+                }
+            }
+        }
+
+        static object DefaultSerialized(Type type, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray && type.GetArrayRank() == 1 && IsSerializable(type.GetElementType())) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(type.GetGenericArguments()[0]))
+                return Activator.CreateInstance(type);
+            if (!IsSerializableClass(type)) return null;
+            try
+            {
+                object instance = Activator.CreateInstance(type, true);
+                InitSerializedFields(instance, depth + 1);
+                return instance;
+            }
+            catch (Exception) { return null; }
+        }
+
+        static bool IsSerializable(Type type)
+        {
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+                || (type.IsValueType && type.Namespace == "UnityEngine") || IsSerializableClass(type) || (type.IsValueType && Marked(type) && !(type.Namespace ?? "").StartsWith("System"));
+        }
+
+        static bool Marked(Type type) { return type.IsDefined(typeof(SerializableAttribute), false); }
+
+        // A class of the game's (or Unity's own, such as AnimationCurve) marked [Serializable].
+        static bool IsSerializableClass(Type type)
+        {
+            if (!type.IsClass || type.IsAbstract || type.IsGenericType || !Marked(type)) return false;
+            if (typeof(Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type)) return false;
+            string ns = type.Namespace ?? "";
+            if (ns == "System" || ns.StartsWith("System.") || ns.StartsWith("Microsoft.")) return false;
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
         }
 
         static object Remap(object value, Dictionary<Object, Object> map)

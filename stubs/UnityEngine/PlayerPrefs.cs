@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public static class PlayerPrefs
+    public sealed class PlayerPrefs
     {
         static Dictionary<string, JsonElement> s_values;
         static bool s_dirty;

@@ -124,6 +124,10 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get { return Matrix4x4.Affine(InverseTransformPoint(Vector3.zero), InverseTransformPoint(Vector3.right), InverseTransformPoint(Vector3.up), InverseTransformPoint(Vector3.forward)); }
+        }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 

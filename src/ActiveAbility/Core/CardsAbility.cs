@@ -167,7 +167,7 @@ namespace Cards_Ability
             if (!PvPBattle.GetSharedInstance().m_pszPlayerShipsInfo.Contains(info))
             {
                 int turns = info.CardAssignedIncombat.secondaryAbilitynoOfTurns;
-                RepeatableCallsbacks call = new RepeatableCallsbacks(DiscardCard, turns, false, info.CardAssignedIncombat.code, info.code);
+                RepeatableCallsbacks call = new RepeatableCallsbacks(()=>DiscardCard(info), turns, false, info.CardAssignedIncombat.code, info.code);
 
                 for (int i = 0; i < Repeatable_callbacks.Count; i++)
                 {

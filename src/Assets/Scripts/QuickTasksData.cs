@@ -14,7 +14,7 @@ public class QuickTasksInfo
 	/// Cost of quicktask Info.
 	public	Cost cost;
 	/// Cheat code
-	public Cost cheat = null;
+	public Cost cheat;
 	//collections code objects
 	public Cost collections;
 	/// Reward for the Task.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using com.GalleLix.IStar.Share;
 public class RoomCostHelper {
 		private RoomCost roomCost;
 		private RoomExpansion requiredExpansion;

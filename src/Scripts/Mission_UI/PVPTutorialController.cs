@@ -13,7 +13,7 @@ public class PVPTutorialController : IEventListener
 	public int tutorialStepCount = -1;
 	public GameObject g_ptrTutorialArrow;
 	public GameObject g_ptrTutorialPopup;
-	public PVPTutorialStepsInfo m_PVPTutorialInfo = null;
+	public PVPTutorialStepsInfo m_PVPTutorialInfo;
 	
 	public PVPTutorialController()
 	{
@@ -325,7 +325,7 @@ public class PVPTutorialController : IEventListener
 	
 	public void GetBattleCard(CardsInfo.CardType cardType)
 	{		
-		if (cardType == CardsInfo.CardType.Defensive)
+		if (cardType == CardsInfo.CardType.Defense)
 		{
 			if (PVPTutorialController.GetSharedInstance().GetTutorialCurrentStep() == 17 || PVPTutorialController.GetSharedInstance().GetTutorialCurrentStep() == 19 ||
 				PVPTutorialController.GetSharedInstance().GetTutorialCurrentStep() == 21)

@@ -1,4 +1,3 @@
-using Kingdoms;
 using UnityEngine;
 using SimpleJSON;
 

@@ -302,7 +302,7 @@ public partial class PvPBattle : IEventListener
 		{
 			Checkforgameover();
             if (MyTurn)
-                PVP_MainDriver.GetSharedInstance().StartExternalCoroutine(ShuffleCards(notify:true));
+                PVP_MainDriver.GetSharedInstance().StartExternalCoroutine(ShuffleCards(true));
 		}
 	}
 	
@@ -315,7 +315,7 @@ public partial class PvPBattle : IEventListener
 			if(shuffle == true)
 			{
 				yield return new WaitForSeconds(0.1f);
-                PVP_MainDriver.GetSharedInstance().StartExternalCoroutine(ShuffleCards(notify:true));
+                PVP_MainDriver.GetSharedInstance().StartExternalCoroutine(ShuffleCards(true));
 			}
 		}
 	}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 
-using DALTETEC.Game.Multiplayer;
 
 public class OfficerAbilites
 {
@@ -231,7 +230,7 @@ public class OfficerAbilites
 										int r=UnityEngine.Random.Range(0,1);
 
 									
-											AISelectMenuAction.GetSharedInstance().ShuffleAICards(cards,Officer,3);
+											AISelectMenuAction.GetSharedInstance().ShuffleAICards(cards,Officer,3,0);
 									  
 
 										foreach(CardsInfo c in cards)

@@ -293,7 +293,7 @@ public class TranspoterRoomManager : IEventListener
 								{
 										if(false == selectedAvatar.GetIsVIPStoryRunning())
 					   					{
-												    OfficerStoryControl.SharedInstance().StartOfficerStory(selectedAvatar.GetOfficerInfo().introductoryChallenge);	
+												    OfficerStoryControl.SharedInstance().StartOfficerStory(selectedAvatar.GetOfficerInfo().introductoryChallenge, null, null);	
 											   		selectedAvatar.SetIsVIPStoryRunning(true);
 											   		DestroyVIPofficersItems();
 										}//if isstortyrun
@@ -309,7 +309,7 @@ public class TranspoterRoomManager : IEventListener
 
 												if(false == selectedAvatar.GetIsVIPStoryRunning())
 					   							{
-												    		OfficerStoryControl.SharedInstance().StartOfficerStory(selectedAvatar.GetOfficerInfo().introductoryChallenge);	
+												    		OfficerStoryControl.SharedInstance().StartOfficerStory(selectedAvatar.GetOfficerInfo().introductoryChallenge, null, null);	
 											   				selectedAvatar.SetIsVIPStoryRunning(true);
 											   				DestroyVIPofficersItems();
 

@@ -191,7 +191,7 @@ public partial class PopUp : IEventListener
 	/*
 	 * Create native default popup with single delegates
 	 */
-	public void okNativePopup(string title, string message, string positiveAction, string negativeAction)
+	public void okNativePopup(string title, string message, string positiveAction, string negativeAction = "")
 	{
 		g_PopupExists = true;
 		

@@ -25,7 +25,7 @@ public class RewardManager : IEventListener {
 		FleetBadge_Small,
 		FleetBadge_Medium,
 		FleetBadge_Large,
-		Count
+		Count, Xp
 	};
 	
 	GameObject							m_ptrRewards;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Legion_Anima;
 
 public partial class PvPBattle : IEventListener
 {
@@ -163,7 +162,7 @@ public partial class PvPBattle : IEventListener
 			
 			
 			// Health Targetted Card
-			if(attacker.CardAssignedIncombat.targetAttribute  == CardsInfo.TargetAttribute.Health)
+			if(attacker.CardAssignedIncombat.targetAttribute  == CardsInfo.TargetAttribute.HitPoints)
 			{
 				if(defender.hitPoints > 0 && defender.DodgeAllDamage <= 0)
 				{

@@ -27,7 +27,7 @@ public partial class PvPBattle : IEventListener
             
         }
         
-        if (card.cardAttacktype == CardsInfo.CardType.Normal)
+        if (card.cardAttacktype == CardsInfo.CardType.Attack)
         {
 
             Hashtable BattleLogData = null;

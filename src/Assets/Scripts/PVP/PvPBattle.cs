@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using P31RestKit;
 using System.Linq;
 using System;
 
@@ -546,7 +545,7 @@ public partial class PvPBattle : IEventListener
             CheckSecoundaryAbilityAndApply(_ship);
         }
         //skip card secondary effect if its an atack type card and ship has reflect dmg card 
-        if (_ship.CardAssignedIncombat.cardAttacktype == CardsInfo.CardType.Damage)
+        if (_ship.CardAssignedIncombat.cardAttacktype == CardsInfo.CardType.Attack)
         {
             Hashtable hashtable = null;
             int OurInfoIndex = m_pszEnemyShipsInfo.IndexOf(_ship);

@@ -47,7 +47,7 @@ public class ResourceRoom : Room, IEventListener
 	public void Init(string id)
 	{
 
-		if(m_ptrITile.GetRoomType() == Room.ROOMTYPE.RESOURCE)
+		if(m_ptrITile.GetRoomType() == Tile.ERoomType.ResourceRoom)
 		{
 			m_ptrIResourceRoomInfo = UIController.GetSharedInstance().GetBaseRoom(id) as ResourceRoomInfo;
 			base.Init(m_ptrIResourceRoomInfo);
@@ -177,7 +177,7 @@ public class ResourceRoom : Room, IEventListener
 	//************************************************************************************
 	public void ResourceRoomReassignment()
 	{
-		Destroy (m_ptrTimerBar);
+		Object.Destroy (m_ptrTimerBar);
 		m_tileTimer.SetRemainingTimetoCurrent(m_ptrITile);
 		m_tileTimer = null;
 		m_AssignedAvatar = null;
@@ -549,20 +549,20 @@ public class ResourceRoom : Room, IEventListener
         {
             m_ptrITile.setTileState(Tile.ETileState.Occupied);
             m_bRoomAssigned = false;
-            Destroy(m_ptrTimerBar);
+            Object.Destroy(m_ptrTimerBar);
             m_ptrTimerBar = null;
 
             m_ptrITile.setAssignedCrew(null);
         }
-        Destroy(m_ptrIcon);
+        Object.Destroy(m_ptrIcon);
 		m_ptrIcon = null;
-		Destroy (m_ptrXpTextImage);
+		Object.Destroy (m_ptrXpTextImage);
 		m_ptrXpTextImage = null;
 	}
 	private void DestroyCollectResourcesfortutorial()
 	{
 		m_bRoomAssigned = false;
-		Destroy(m_ptrTimerBar);
+		Object.Destroy(m_ptrTimerBar);
 		m_tileTimer = null;
 		m_ptrITile.setTileState(Tile.ETileState.Occupied);
 		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_CREW_UNASSIGNED, m_AssignedAvatar);
@@ -626,7 +626,7 @@ public class ResourceRoom : Room, IEventListener
 			{
 				if (m_bDestroyTimerBarAutomatically)
 				{
-					Destroy(m_ptrTimerBar);
+					Object.Destroy(m_ptrTimerBar);
 					m_tileTimer = null;
 				}
 				else
@@ -656,13 +656,13 @@ public class ResourceRoom : Room, IEventListener
 					if (m_bisearnedextra)
 					{
 					if (roomChild != null && roomChild.FindChild("ExtraEarned") != null)
-						Destroy(roomChild.FindChild("ExtraEarned").gameObject);
+						Object.Destroy(roomChild.FindChild("ExtraEarned").gameObject);
 						m_bisearnedextra = false;
 					}
 				if(partialTile != null)
-					Destroy(partialTile);
+					Object.Destroy(partialTile);
 				if(XPText != null)
-					Destroy (XPText);
+					Object.Destroy (XPText);
 				timerDestroy = null;
 			}
 			break;
@@ -687,9 +687,9 @@ public class ResourceRoom : Room, IEventListener
 			Tile tilePtr = dataparameter["tile"] as Tile;
 			if ((m_ptrITile == tilePtr) && (tilePtr.m_ptrICurrentRoom.GetTileTimer() != null))
 			{
-				Destroy(tilePtr.m_ptrICurrentRoom.GetTimerBarObject());
-				Destroy((tilePtr.m_ptrICurrentRoom as ResourceRoom).m_ptrIcon);
-				Destroy((tilePtr.m_ptrICurrentRoom as ResourceRoom).m_ptrXpTextImage);
+				Object.Destroy(tilePtr.m_ptrICurrentRoom.GetTimerBarObject());
+				Object.Destroy((tilePtr.m_ptrICurrentRoom as ResourceRoom).m_ptrIcon);
+				Object.Destroy((tilePtr.m_ptrICurrentRoom as ResourceRoom).m_ptrXpTextImage);
 				m_bRoomAssigned = false;
 			}
 			break;
@@ -712,9 +712,9 @@ public class ResourceRoom : Room, IEventListener
 				
 				m_ptrXpTextImage.GetComponent<OTAnimatingSprite>().depth = (int)(m_ptrITile.getTileGameObject().transform.position.z - 2f);
 				
-			Destroy(m_ptrIcon);
+			Object.Destroy(m_ptrIcon);
 			m_ptrIcon = null;
-			Destroy (m_ptrXpTextImage);
+			Object.Destroy (m_ptrXpTextImage);
 			m_ptrXpTextImage = null;
 				m_bRoomAssigned = false;
 				m_ptrITile.setTileState(Tile.ETileState.Normal);

@@ -13,7 +13,7 @@ public class STChallenge : IEventListener
     private StoryData                           m_ChallengeSuccessBehaviourStory = null;
     private StoryData                           m_ChallengeFailureBehaviourStory = null;
     private StoryData                           m_CurrentStory                   = null;
-    private StoryScene                          m_CurrentScene                   = null;
+    private StoryScene                          m_CurrentScene                   = default;
     private List<Avatar>                        m_pszChallengeCharacters         = null;
     private List<string>                        m_pszChallengeCharactersCode     = null;
     private List<int>                           m_pszOfficerHealth               = null;

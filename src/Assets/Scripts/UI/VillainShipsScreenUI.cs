@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Multiplayer;
 using UnityEngine;
 
 public class ScrollItem

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Analysis;
 
 public class ShipSelectionManager : IEventListener
 {

@@ -564,7 +564,7 @@ public sealed class SoundManager {
         BundleDownloader.GetSharedInstance().loadBundle(bundleID, null);
     }
 
-    public void loadSounds(BundleDownloader.BUNDLEID bundleID, int challengeType)
+    public void loadSounds(BundleDownloader.BUNDLEID bundleID, int challengeType = -1)
     {
         if (((int)bundleID >= (int)BundleDownloader.BUNDLEID.SOUND_CHALLENGE_CHARACTERCOMBACT && (int)bundleID <= (int)BundleDownloader.BUNDLEID.SOUND_CHALLENGE_SPACECOMBACT) && (!isMusicEnable))
         { return;}
@@ -977,7 +977,7 @@ public sealed class SoundManager {
         }
     }
 
-		public void stopSound(ALLSOUNDS soundID, bool isLoop,bool isPause=false)
+		public void stopSound(ALLSOUNDS soundID, bool isLoop = false,bool isPause=false)
 		{
 			try
 			{

@@ -67,7 +67,7 @@ public class PopUpAction : MonoBehaviour
 		Cost expansionCost = MapExpansions.GetSharedInstance().GetCurrentCost ();
 		HUDdisplay.ChangeCostValues(false,expansionCost.command,expansionCost.research,expansionCost.power,expansionCost.badges,0,0);
 		EventHandler.SharedInstance ().TriggerEvent (EventId.EVENT_INITIATE_MAPEXPANSION,paramTable);
-		AchievementManager.GetSharedInstance().CheckAchievements(Achievements.ACHIEVEMENT_TYPE.EXPAND);
+		AchievementManager.GetSharedInstance().CheckAchievements(Achievements.ACHIEVEMENT_TYPE.EXPAND, Achievements.ACHIEVEMENT_SUB_TYPE.UNKNOWN, Achievements.ACHIEVEMENT_CURRENCY_TYPE.UNKNOWN);
 		Hashtable tableAnalytics = new Hashtable();
 		tableAnalytics.Add("Current_level", HUDdisplay.GetCurrentLevel());
 		tableAnalytics.Add("Expansion_level",MapExpansions.GetSharedInstance().Expansionlevel);

@@ -776,19 +776,19 @@ public class Mission : IEventListener
 		string text3 = text2;
 		if (text3 == "o882")
 		{
-			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == Race.Gender.Male) ? "officer" : "femaleofficer", (avatar.gender == Race.Gender.Male) ? "officer_body" : "femaleofficer_body", true, false);
+			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == 0) ? "officer" : "femaleofficer", (avatar.gender == 0) ? "officer_body" : "femaleofficer_body", true, false);
 		}
 		else if (text3 == "o932")
 		{
-			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == Race.Gender.Male) ? "TNG_male" : "TNG_female", (avatar.gender == Race.Gender.Male) ? "TNG_Male" : "TNG_Female", false, false);
+			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == 0) ? "TNG_male" : "TNG_female", (avatar.gender == 0) ? "TNG_Male" : "TNG_Female", false, false);
 		}
 		else if (text3 == "o1826")
 		{
-			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == Race.Gender.Male) ? "WOK_male" : "WOK_female", (avatar.gender == Race.Gender.Male) ? "WOK_Male" : "WOK_Female", false, false);
+			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == 0) ? "WOK_male" : "WOK_female", (avatar.gender == 0) ? "WOK_Male" : "WOK_Female", false, false);
 		}
 		else if (text3 == "o3187" || text3 == "o3925")
 		{
-			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == Race.Gender.Male) ? "VOY_male" : "VOY_female", (avatar.gender == Race.Gender.Male) ? "VOY_Male" : "VOY_Female", false, true);
+			OfficerPanelInfo.SetUniformColour(gen, gameObject, avatar, (avatar.gender == 0) ? "VOY_male" : "VOY_female", (avatar.gender == 0) ? "VOY_Male" : "VOY_Female", false, true);
 		}
 	}
 

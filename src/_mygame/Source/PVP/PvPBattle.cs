@@ -1,13 +1,8 @@
 using System;
-using Boomlagoon.JSON;
 using Cards_Ability;
-using Holoville.HOTween;
-using P31RestKit;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleFirebaseUnity.MiniJSON;
-using ExtensionMethods;
 
 public partial class PvPBattle : IEventListener
 {

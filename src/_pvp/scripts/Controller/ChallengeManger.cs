@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using SimpleJSON;
-using EventDefs;
-using Engine.Events;
 public class ChallengeManger :IEventListener {
 	public 	static ChallengeManger m_Instance;
 	public  int ServerTimerStamp;

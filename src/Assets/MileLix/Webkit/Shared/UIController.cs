@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Kongregate;
 using TouchScreenKeyboard_Properties = UnityEngine.TouchScreenKeyboard;
+using ShipCostHolder = PVPStoreAction.ShipCostHolder;
 
 public partial class UIController : IEventListener
 {

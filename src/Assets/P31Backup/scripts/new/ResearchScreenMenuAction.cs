@@ -105,10 +105,10 @@ public class ResearchScreenMenuAction : MonoBehaviour
 		if(bonusPercentage > 0)
 		{
 			Vector3 offerTagOffsetPosition = new Vector3(-165,-53,0);
-			m_ptrButton1000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage);
-			m_ptrButton2000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage);
-			m_ptrButton5000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage);
-			m_ptrButton10000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage);
+			m_ptrButton1000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage, Vector3.one);
+			m_ptrButton2000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage, Vector3.one);
+			m_ptrButton5000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage, Vector3.one);
+			m_ptrButton10000Research.GetComponent<AddInGameOffer>().CreateOfferTag(true, false, offerTagOffsetPosition,bonusPercentage, Vector3.one);
 		}
 	}
 	

@@ -136,7 +136,7 @@ public class RoomScreenInfoMenuAction : MonoBehaviour
 
 				if(Map.GetSharedInstance().CanUpgradetoNextlevel(roomCodeId,roomTile))
 				{
-					HUDdisplay.ChangeCostValues (false, Upgradecost.command, Upgradecost.research, Upgradecost.power);
+					HUDdisplay.ChangeCostValues (false, Upgradecost.command, Upgradecost.research, Upgradecost.power, 0);
 					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_INITATE_ROOMUPGRADE,param);
 
 					Hashtable param1=new Hashtable();

@@ -280,7 +280,7 @@ public class FleetBadgesMenuAction : MonoBehaviour {
 	{
 		for (int MissionIndex = 0; MissionIndex < MissionControl.SharedInstance().m_pszMissionList.Count; ++MissionIndex)
 		{
-			if(MissionControl.SharedInstance().m_pszMissionList[MissionIndex].GetPopUpType() == Mission.MissionPopUp.MISSION_POPUP)
+			if(MissionControl.SharedInstance().m_pszMissionList[MissionIndex].GetPopUpType() == Mission.PopUpType.Mission_CharacterSelect)
 			{
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MISSION_SELECT_BACK);
 				return;

@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using Net.RichardLord.Ash.Core;
-using Net.RichardLord.Ash.Tick;
-using Net.RichardLord.Ash.Command;
-using Net.RichardLord.Ash.Fsm;
 
 public partial class UIController : IEventListener {
 	

@@ -151,7 +151,7 @@ public partial class UIController : IEventListener {
             m_ptrMiniGamePlaybtn.GetComponent<UIButton>().SetState(UIButtonColor.State.Normal, true);
             m_ptrvideoAd.GetComponent<UIButton>().SetState(UIButtonColor.State.Normal, true);
             if(MainMenuAction.isVideoAdsButtonActivated()) {
-                UIController.SetPanel(m_ptrvideoAd, false);
+                SetPanel(m_ptrvideoAd, false);
                 m_ptrvideoAd.GetComponent<UIButton>().enabled = false;
                 m_ptrvideoAd.transform.FindChild("Vid Symbol").gameObject.SetActive(false);
                 m_ptrvideoAd.transform.FindChild("Bg").gameObject.SetActive(false);
@@ -189,7 +189,7 @@ public partial class UIController : IEventListener {
             camera_main.cullingMask = 1;
             m_ptrScreenShotCam.transform.parent.gameObject.GetComponent<UIButton>().enabled = false;
             if(MainMenuAction.isVideoAdsButtonActivated())
-                UIController.SetPanel(m_ptrvideoAd, false);
+                SetPanel(m_ptrvideoAd, false);
             break;
 
         case EUIState.MiniGameMenu:
@@ -224,7 +224,7 @@ public partial class UIController : IEventListener {
             m_ptrAwayMissionCharacterSelectionPanel.transform.FindChild("Room").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Exploration/Images/TransporterRoomBG");
 
             if(MainMenuAction.isVideoAdsButtonActivated())
-                UIController.SetPanel(m_ptrvideoAd, false);
+                SetPanel(m_ptrvideoAd, false);
             UpdatePanels(AwayMissionCharacterSelectionShow_ObjList.ToArray(), null, true);
             AwayMissionCharacterSelectionShow_ObjList.Clear();
             AwayMissionCharacterSelectionShow_ObjList = null;
@@ -293,9 +293,9 @@ public partial class UIController : IEventListener {
         case EUIState.MissionInfoScreen:
             UpdatePanels(new GameObject[] { m_ptrMainMenu, m_ptrMainMenuBottomRightPanel, m_ptrExplorationbtn, m_ptrProbesbtn }, null, true);
             GameObject panelMissionInfo = m_ptrGameObject.transform.FindChild("Camera/Anchor/MissionInfo").gameObject;
-            MissionInfo missionInfo = null;
+            Mission missionInfo = null;
             for(int iMissionIndex = 0; iMissionIndex < MissionControl.SharedInstance().m_pszMissionList.Count; iMissionIndex++) {
-                if(MissionControl.SharedInstance().m_pszMissionList[iMissionIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
+                if((EPOPUPTYPE)MissionControl.SharedInstance().m_pszMissionList[iMissionIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
                     missionInfo = MissionControl.SharedInstance().m_pszMissionList[iMissionIndex];
                     break;
                 }
@@ -355,7 +355,7 @@ public partial class UIController : IEventListener {
                     if(purchasedOfficersCodes.Keys.Count > 0) {
                         foreach(string key in purchasedOfficersCodes.Keys) {
                             OfficerInfo info = new OfficerInfo(purchasedOfficersCodes[key] as Hashtable);
-                            if(info.currentProcessType == EPROCESSTYPE.kStarFleetAcademy)
+                            if(info.currentProcessType == (int)EPROCESSTYPE.kStarFleetAcademy)
                                 listOfficersInTraining.Add(info);
                         }
                     }
@@ -550,7 +550,7 @@ public partial class UIController : IEventListener {
             camera_main.cullingMask = 1;
             UpdatePanels(new GameObject[] { m_ptrFederationRoom }, null, true);
             if(MainMenuAction.isVideoAdsButtonActivated())
-                UIController.SetPanel(m_ptrvideoAd, false);
+                SetPanel(m_ptrvideoAd, false);
             SetMainMenuColliders(false);
             UpdateHudButtonsColors(false);
             m_ptrScreenShotCam.transform.parent.gameObject.GetComponent<UIButton>().enabled = false;
@@ -573,7 +573,7 @@ public partial class UIController : IEventListener {
             }
             UpdatePanels(new GameObject[] { m_ptrTrexilianCantina }, null, true);
             if(MainMenuAction.isVideoAdsButtonActivated())
-                UIController.SetPanel(m_ptrvideoAd, false);
+                SetPanel(m_ptrvideoAd, false);
             SetMainMenuColliders(false);
             m_ptrScreenShotCam.transform.parent.gameObject.GetComponent<UIButton>().enabled = false;
             break;
@@ -582,7 +582,7 @@ public partial class UIController : IEventListener {
             UpdatePanels(new GameObject[] { m_ptrStarBase }, null, true);
             camera_main.cullingMask = 1;
             if(MainMenuAction.isVideoAdsButtonActivated())
-                UIController.SetPanel(m_ptrvideoAd, false);
+                SetPanel(m_ptrvideoAd, false);
             SetMainMenuColliders(false);
             m_ptrStarBase.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Exploration/Images/STARBASE_BG");
             m_ptrScreenShotCam.transform.parent.gameObject.GetComponent<UIButton>().enabled = false;
@@ -809,7 +809,7 @@ public partial class UIController : IEventListener {
                 OfficersMenuAction.RestoreAllAvatars();
             }
             for(int MisIndex = 0; MisIndex < MissionControl.SharedInstance().m_pszMissionList.Count; MisIndex++) {
-                if(MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
+                if((EPOPUPTYPE)MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
                     MissionControl.SharedInstance().m_pszMissionList[MisIndex].m_MissionInfoPopUp.SetActive(false);
                     break;
                 }
@@ -841,7 +841,7 @@ public partial class UIController : IEventListener {
                 OfficersMenuAction.RestoreAllAvatars();
             }
             for(int MisIndex = 0; MisIndex < MissionControl.SharedInstance().m_pszMissionList.Count; MisIndex++) {
-                if(MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
+                if((EPOPUPTYPE)MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
                     MissionControl.SharedInstance().m_pszMissionList[MisIndex].m_MissionInfoPopUp.SetActive(false);
 
                     break;
@@ -873,7 +873,7 @@ public partial class UIController : IEventListener {
                 OfficersMenuAction.RestoreAllAvatars();
             }
             for(int MisIndex = 0; MisIndex < MissionControl.SharedInstance().m_pszMissionList.Count; MisIndex++) {
-                if(MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
+                if((EPOPUPTYPE)MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
                     MissionControl.SharedInstance().m_pszMissionList[MisIndex].m_MissionInfoPopUp.SetActive(false);
                     break;
                 }
@@ -904,7 +904,7 @@ public partial class UIController : IEventListener {
                 OfficersMenuAction.RestoreAllAvatars();
             }
             for(int MisIndex = 0; MisIndex < MissionControl.SharedInstance().m_pszMissionList.Count; MisIndex++) {
-                if(MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
+                if((EPOPUPTYPE)MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
                     MissionControl.SharedInstance().m_pszMissionList[MisIndex].m_MissionInfoPopUp.SetActive(false);
                     break;
                 }
@@ -923,7 +923,7 @@ public partial class UIController : IEventListener {
                 OfficersMenuAction.RestoreAllAvatars();
             }
             for(int MisIndex = 0; MisIndex < MissionControl.SharedInstance().m_pszMissionList.Count; MisIndex++) {
-                if(MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
+                if((EPOPUPTYPE)MissionControl.SharedInstance().m_pszMissionList[MisIndex].GetPopUpType() == EPOPUPTYPE.kTypeMission) {
                     MissionControl.SharedInstance().m_pszMissionList[MisIndex].m_MissionInfoPopUp.SetActive(false);
                     break;
                 }
@@ -1265,16 +1265,16 @@ public partial class UIController : IEventListener {
             if(ScreenResolution.g_bIsiPadResolution) {
                 m_ptrOfficerTrainingPanel.transform.FindChild("CenterAnchor/Officer1/CharacterBG_Grid").transform.localScale = new Vector3(1.48f, 1, 1);
             }
-            UIController.OfficerScrollMenuAction.OfficerId = m_pszActiveNReserverOfficers[0];
-            if(UIController.OfficerScrollMenuAction.OfficerId != null || UIController.OfficerScrollMenuAction.OfficerId != null) {
+            OfficerScrollMenuAction.OfficerId = m_pszActiveNReserverOfficers[0];
+            if(OfficerScrollMenuAction.OfficerId != null || OfficerScrollMenuAction.OfficerId != null) {
                 Hashtable OfficerReassign = new Hashtable();
-                OfficerReassign.Add("OfficerId", UIController.OfficerScrollMenuAction.OfficerId);
+                OfficerReassign.Add("OfficerId", OfficerScrollMenuAction.OfficerId);
                 EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_DISPLAYOFFICER_DETAILS, OfficerReassign);
             }
             else {
                 GameObject OId = m_ptrOfficerTrainingPanel.transform.FindChild("CenterAnchor/ScrollPanel/ScrollViewForOfficers").GetChild(0).gameObject;
-                UIController.OfficerScrollMenuAction.ResetColor(OId.transform.parent.gameObject);
-                UIController.OfficerScrollMenuAction.OfficerId = OId.transform.FindChild("code").GetComponent<UILabel>().text;
+                OfficerScrollMenuAction.ResetColor(OId.transform.parent.gameObject);
+                OfficerScrollMenuAction.OfficerId = OId.transform.FindChild("code").GetComponent<UILabel>().text;
                 OId.transform.FindChild("disable").GetComponent<UISprite>().color = new Color32(55, 115, 167, 255);
                 Hashtable OfficerReassign = new Hashtable();
                 OfficerReassign.Add("OfficerId", CharacterControl.SharedInstance().m_pszOfficerAvatarList[0].GetOfficerInfo().code);

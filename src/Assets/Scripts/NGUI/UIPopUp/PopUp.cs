@@ -4,7 +4,7 @@ using System;
 
 public partial class PopUp : IEventListener
 {
-	public void CreateOKpopups(int id, int level)
+	public void CreateOKpopups(int id, int level = 0)
 	{
 		g_PopupExists =  true;
 		SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_HUD_Button_Prompt, 1f, false, 1, -1);

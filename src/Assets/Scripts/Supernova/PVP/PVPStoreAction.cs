@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
 /// <summary>
 /// 
 /// Class: PVPStoreAction
@@ -1063,7 +1062,7 @@ public class PVPStoreAction : MonoBehaviour, IEventListener
         }
         return _cardsList;
     }
-    private struct ShipCostHolder
+    internal struct ShipCostHolder
     {
         public Hashtable data;
         public Cost cost;

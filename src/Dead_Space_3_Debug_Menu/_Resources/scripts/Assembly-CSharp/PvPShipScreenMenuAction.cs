@@ -182,7 +182,7 @@ public class PvPShipScreenMenuAction :  MonoBehaviour, IEventListener
 			//	should come soon popup
 			EnableAllButtons (true);
 			UIController.GetSharedInstance().m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>().EnableAllButtons(true);
-			UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup("ITEM LOCKED", "Coming Soon.", "OK");
+			UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup("ITEM LOCKED", "Coming Soon.", "OK","");
 			SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_HUD_Button_Warning, 1);
 			return;
 		}
@@ -194,7 +194,7 @@ public class PvPShipScreenMenuAction :  MonoBehaviour, IEventListener
 		{
 			EnableAllButtons (true);
 			UIController.GetSharedInstance().m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>().EnableAllButtons(true);
-			UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup("ITEM LOCKED", "You must reach battle group " + (reqGuildIndex + 1) + " to unlock this item." , "OK");
+			UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup("ITEM LOCKED", "You must reach battle group " + (reqGuildIndex + 1) + " to unlock this item." , "OK","");
 			SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_HUD_Button_Warning, 1);
 			return;
 		}
@@ -448,7 +448,7 @@ public class PvPShipScreenMenuAction :  MonoBehaviour, IEventListener
 	{
 		UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject  = UIController.GetSharedInstance().ptrUIGameObject ;
 		UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-		UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup(title , description, "OK");
+		UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup(title , description, "OK","");
 		SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_HUD_Button_Warning, 1);
 		EnableAllButtons (true);
 		UIController.GetSharedInstance().m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>().EnableAllButtons(true);

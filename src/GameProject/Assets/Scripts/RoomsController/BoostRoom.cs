@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameDataEditor;
 
 public class BoostRoom : Room, IEventListener
 {

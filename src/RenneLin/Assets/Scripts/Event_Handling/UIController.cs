@@ -1,7 +1,4 @@
 using System;
-using Facebook.MiniJSON;
-using PlayerIOClient;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 
 public partial class UIController : IEventListener

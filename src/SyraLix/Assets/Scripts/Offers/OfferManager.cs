@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using com.ootii.Messages;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -333,7 +333,7 @@ public partial class PvPBattle : IEventListener
 							
 							if(m_pszPlayerShipsInfo[ShipIndex].hitPoints<=0)
 								break;
-							if(m_Cards[m_CurrentSelectedCard].targetAttribute == CardsInfo.TargetAttribute.Hitpoints)
+							if(m_Cards[m_CurrentSelectedCard].targetAttribute == CardsInfo.TargetAttribute.HitPoints)
 							{
 								m_pszPlayerShipsInfo[ShipIndex].CardAssignedIncombat = m_Cards[m_CurrentSelectedCard];
 								CheckSecoundaryAbilityAndApply(m_pszPlayerShipsInfo[ShipIndex]);
@@ -581,7 +581,7 @@ public partial class PvPBattle : IEventListener
 				return;
 			m_Instance.m_pszEnemyShipsInfo[ShipIndex].CardAssignedIncombat = CardToChangeShip;
 		
-			if(CardToChangeShip.targetAttribute == CardsInfo.TargetAttribute.Hitpoints)
+			if(CardToChangeShip.targetAttribute == CardsInfo.TargetAttribute.HitPoints)
 			{
 				m_Instance.RestoreHitPoints(m_Instance.m_pszEnemyShipsInfo[ShipIndex]);
 			}

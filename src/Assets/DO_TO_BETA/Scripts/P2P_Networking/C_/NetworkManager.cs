@@ -446,7 +446,7 @@ public class NetworkManager : MonoBehaviour
     [RPC]
     public void CreateGhostship(string ship, string card, string oppnentship)
     {
-        OfficerAbilites.GetSharedInstance().CreateGhostShip(ship,card,oppnentship);
+        OfficerAbilites.GetSharedInstance().CreateGhostShip(ship,card,oppnentship,false);
     }
 
     [RPC]
@@ -653,7 +653,7 @@ public class NetworkManager : MonoBehaviour
         {
             _player = PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo[Index];
 
-            if (_info.cardAttacktype == CardsInfo.Cardattacktype.ALL)
+            if (_info.cardAttacktype == CardsInfo.CardType.All)
             {
             }
             else
@@ -665,7 +665,7 @@ public class NetworkManager : MonoBehaviour
         {
             _player = PvPBattle.GetSharedInstance().m_pszPlayerShipsInfo[Index];
 
-            if (_info.cardAttacktype == CardsInfo.Cardattacktype.ALL)
+            if (_info.cardAttacktype == CardsInfo.CardType.All)
             {
             }
             else

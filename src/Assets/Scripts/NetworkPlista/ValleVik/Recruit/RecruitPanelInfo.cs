@@ -604,15 +604,15 @@ public class RecruitPanelInfo : IEventListener
 		switch(strCode)
 		{
 			case "o882":
-				OfficerPanelInfo.SetUniformColour(_generation,avatarStand,officerInfo,(officerInfo.gender == 0 ? "officer": "femaleofficer"),(officerInfo.gender == 0 ? "officer_body": "femaleofficer_body"),true);
+				OfficerPanelInfo.SetUniformColour(_generation,avatarStand,officerInfo,(officerInfo.gender == 0 ? "officer": "femaleofficer"),(officerInfo.gender == 0 ? "officer_body": "femaleofficer_body"),true,false);
 				break;
 				
 			case "o932":
-				OfficerPanelInfo.SetUniformColour(_generation,avatarStand,officerInfo,(officerInfo.gender == 0 ? "TNG_male": "TNG_female"),(officerInfo.gender == 0 ? "TNG_Male": "TNG_Female"));	
+				OfficerPanelInfo.SetUniformColour(_generation,avatarStand,officerInfo,(officerInfo.gender == 0 ? "TNG_male": "TNG_female"),(officerInfo.gender == 0 ? "TNG_Male": "TNG_Female"),false,false);	
 				break;
 			
 			case "o1826":
-				OfficerPanelInfo.SetUniformColour(_generation,avatarStand,officerInfo,(officerInfo.gender == 0 ? "WOK_male": "WOK_female"),(officerInfo.gender == 0 ? "WOK_Male": "WOK_Female"));
+				OfficerPanelInfo.SetUniformColour(_generation,avatarStand,officerInfo,(officerInfo.gender == 0 ? "WOK_male": "WOK_female"),(officerInfo.gender == 0 ? "WOK_Male": "WOK_Female"),false,false);
 				break;
 			
 			case "o3187":

@@ -3,9 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FacebookInterfaces;
 using UnityEngine;
-using P31RestKit;
 
 public partial class Avatar : IEventListener {
 
@@ -111,10 +109,10 @@ public partial class Avatar : IEventListener {
     public Avatar( string hashTableCode, Tile startTile = null, bool addToList = true ) :
         this(
             startTile         : startTile,
-            eAvatarRole       : hashTableCode.Split('-')[0].Trim() == "oc110" ? EAvatarRole.AVATAR_OFFICER_MALE :
+            avatarRole       : hashTableCode.Split('-')[0].Trim() == "oc110" ? EAvatarRole.AVATAR_OFFICER_MALE :
             hashTableCode.Split('-')[0].Trim() == "oc24" ? EAvatarRole.AVATAR_OFFICER_24 :
             hashTableCode.Split('-')[0].Trim()== "oc100" ? EAvatarRole.AVATAR_OFFICE_ALIEN : EAvatarRole.AVATAR_OFFICER_FEMALE,
-            hashTableCode     : hashTableCode.Split('-')[1].Trim(),
+            entityCode     : hashTableCode.Split('-')[1].Trim(),
             addToList         : addToList
         ){}
 }

@@ -307,7 +307,7 @@ public class PowerPurchaseMenuAction : MonoBehaviour
         //Up the current missions are being looked at, if any of them are world, then go up one window
         for (int i = 0; i < MissionControl.SharedInstance().m_pszMissionList.Count; i++)
         {
-            if (MissionControl.SharedInstance().m_pszMissionList[i].GetPopUpType() == MissionInfo.MISSION_POPUP_TYPE.MISSION_POPUP_WORLD )
+            if (MissionControl.SharedInstance().m_pszMissionList[i].GetPopUpType() == Mission.PopUpType.Mission_CharacterSelect )
             {
                 EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MISSION_SELECT_BACK);
                 return;

@@ -531,7 +531,7 @@ public class AISelectMenuAction  {
 						continue;
 					}
 					
-					if(currentcardsForAI[i].targetAttribute == CardsInfo.TargetAttribute.Hitpoint)
+					if(currentcardsForAI[i].targetAttribute == CardsInfo.TargetAttribute.HitPoints)
 					{
 						currentEnemyship  = PvPBattle.GetSharedInstance().GetShipwithlowHitpoints(PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo);
 					}

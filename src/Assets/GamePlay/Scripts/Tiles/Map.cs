@@ -1,0 +1,618 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+// The ship grid: the Tiles made from the grid data, the rooms placed on them and the answers about both.
+public class Map
+{
+	public enum MMState
+	{
+		NONE = 0,
+		MAP_NORMAL,
+		MAP_ZOOMOUT,
+	}
+
+	public static int                   ROOM_IDENTIFIER        = 0;
+	public static Dictionary<int, int>  m_tileIndexDictionary  = new Dictionary<int, int>();
+	public static List<Tile>            m_pszTileArray         = new List<Tile>();
+	public static Hashtable             m_pszRoomcount         = new Hashtable();   // room code -> count of that room on the ship
+	public static GameObject            g_sMapRootObject       = null;
+	public static bool                  g_benableRoomMove      = false;
+
+	// The room code that the next generated room is built from, the tiles the player picked.
+	private static string               s_szRoomId             = string.Empty;
+	private static Tile                 s_ptrClickedTile       = null;
+	private static Tile                 s_ptrTileforRoomPlace  = null;
+	private static Tile                 s_ptrTiletoMove        = null;
+
+	private static Map                  s_sharedInstance       = null;
+
+	public MMState                      m_state                = MMState.NONE;
+	public List<ShipCapabilities>       m_pszCurrentShipCapabilities = new List<ShipCapabilities>();
+
+	private bool                        m_bIsLoading           = false;
+	private int                         m_iNextUpgradeLevel    = 0;
+	private bool                        m_bMovingTileClicked   = false;
+	private Dictionary<string, Hashtable> m_hashAvatarTrainingInfo = new Dictionary<string, Hashtable>();
+
+	public const int ROW_OF_LIFT_LOBBY = 31;
+
+	public static Map GetSharedInstance()
+	{
+		if (s_sharedInstance == null)
+		{
+			s_sharedInstance = new Map();
+		}
+		return s_sharedInstance;
+	}
+
+	#region Life
+	// Makes the ship's grid from the grid cells the game data holds ("grid R,C" in MainDriver's g_hashGridInfo)
+	// under the scene's MapRootObject, then tells the game the map is made and ready.
+	public void Init()
+	{
+		if (m_pszTileArray.Count > 0)
+		{
+			return;
+		}
+		GameObject root = g_sMapRootObject != null ? g_sMapRootObject : GameObject.Find("MapRootObject");
+		if (root == null)
+		{
+			root = new GameObject("MapRootObject");
+		}
+		List<GridInfo> cells = new List<GridInfo>();
+		foreach (object cell in MainDriver.GetSharedInstance().g_hashGridInfo.Values)
+		{
+			if (cell is Hashtable)
+			{
+				cells.Add(new GridInfo((Hashtable)cell));
+			}
+		}
+		cells.Sort((a, b) => a.row != b.row ? a.row.CompareTo(b.row) : a.col.CompareTo(b.col));
+		CreateMap(cells, root);
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MAP_CREATED);
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MAP_READY);
+	}
+
+	// Each frame every tile updates its room (timers bars, collections), and the room counts follow the placed rooms.
+	public void Update()
+	{
+		for (int i = 0; i < m_pszTileArray.Count; i++)
+		{
+			if (m_pszTileArray[i] != null)
+			{
+				m_pszTileArray[i].Update();
+			}
+		}
+		RecountRooms();
+	}
+
+	// m_pszRoomcount: how many rooms of each code the ship has placed.
+	public void RecountRooms()
+	{
+		m_pszRoomcount.Clear();
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile != null && tile.GetRoomType() != Tile.ERoomType.None && tile.m_RoomData != null && !string.IsNullOrEmpty(tile.m_RoomData.roomCode))
+			{
+				AddRoomCount(tile.m_RoomData.roomCode, 1);
+			}
+		}
+	}
+
+	public void Destroy()
+	{
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile != null)
+			{
+				tile.Destroy();
+			}
+		}
+		m_pszTileArray.Clear();
+		m_tileIndexDictionary.Clear();
+		m_pszRoomcount.Clear();
+		m_hashAvatarTrainingInfo.Clear();
+		s_ptrClickedTile = null;
+		s_ptrTileforRoomPlace = null;
+		s_ptrTiletoMove = null;
+		m_state = MMState.NONE;
+	}
+	#endregion
+
+	#region Grid
+	// The key of a tile in m_tileIndexDictionary: the row and the column written with two digits each.
+	public static int GetTileKey(int row, int col)
+	{
+		return int.Parse(row.ToString("00") + col.ToString("00"));
+	}
+
+	public static int getIndexfromRowandColumn(int row, int col)
+	{
+		int key = GetTileKey(row, col);
+		if (m_tileIndexDictionary.ContainsKey(key))
+		{
+			return m_tileIndexDictionary[key];
+		}
+		return -1;
+	}
+
+	// Makes the tiles of the grid (one GridInfo per cell) under the map root, and links the walkable ones for the path finder.
+	public void CreateMap(List<GridInfo> gridData, GameObject mapRoot)
+	{
+		m_bIsLoading = true;
+		g_sMapRootObject = mapRoot;
+		Transform tilesRoot = mapRoot.transform.FindChild("Tiles");
+		GameObject tilesRootObject = tilesRoot != null ? tilesRoot.gameObject : mapRoot;
+
+		if (Tile.g_fTileWidth <= 0)
+		{
+			Tile.g_fTileWidth = 125f;
+		}
+		if (Tile.g_fTileHeight <= 0)
+		{
+			Tile.g_fTileHeight = 110f;
+		}
+
+		foreach (GridInfo cell in gridData)
+		{
+			Vector3 pos = new Vector3(cell.col * Tile.g_fTileWidth, -cell.row * Tile.g_fTileHeight, 0f);
+			AddTile(new Tile(cell.row, cell.col, cell.TypeofRoom, tilesRootObject, pos), cell.TypeofRoom);
+		}
+		LinkPathNodes();
+		m_bIsLoading = false;
+	}
+
+	public void AddTile(Tile tile, int tileType)
+	{
+		int key = GetTileKey(tile.getRow(), tile.getCol());
+		tile.setTileType((Tile.ETileType)tileType);
+		tile.setIndex(m_pszTileArray.Count);
+		m_tileIndexDictionary[key] = m_pszTileArray.Count;
+		m_pszTileArray.Add(tile);
+	}
+
+	// Each tile with an object gets a PathNode; neighbours are the tiles beside it in its row,
+	// and the lifts above and below a lift.
+	public void LinkPathNodes()
+	{
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile == null || tile.getTileGameObject() == null)
+			{
+				continue;
+			}
+			PathNode node = tile.getPathNode();
+			if (node == null)
+			{
+				node = tile.getTileGameObject().GetComponent<PathNode>();
+				if (node == null)
+				{
+					node = tile.getTileGameObject().AddComponent<PathNode>();
+				}
+				node.tile = tile;
+				tile.setPathNode(node);
+			}
+			node.neighbours.Clear();
+		}
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile == null || tile.getPathNode() == null)
+			{
+				continue;
+			}
+			Link(tile, tile.getRow(), tile.getCol() - 1, false);
+			Link(tile, tile.getRow(), tile.getCol() + 1, false);
+			Link(tile, tile.getRow() - 1, tile.getCol(), true);
+			Link(tile, tile.getRow() + 1, tile.getCol(), true);
+		}
+	}
+
+	private void Link(Tile tile, int row, int col, bool vertical)
+	{
+		int index = getIndexfromRowandColumn(row, col);
+		if (index < 0)
+		{
+			return;
+		}
+		Tile other = m_pszTileArray[index];
+		if (other == null || other.getPathNode() == null)
+		{
+			return;
+		}
+		if (vertical && (tile.getTileType() != Tile.ETileType.Lift || other.getTileType() != Tile.ETileType.Lift))
+		{
+			return;
+		}
+		tile.getPathNode().neighbours.Add(other.getPathNode());
+	}
+
+	public bool GetLoading()
+	{
+		return m_bIsLoading;
+	}
+
+	public void SetLoading(bool isLoading)
+	{
+		m_bIsLoading = isLoading;
+	}
+	#endregion
+
+	#region Picked tiles
+	public static string GetRoomId()
+	{
+		return s_szRoomId;
+	}
+
+	public static void SetRoomId(string roomCode)
+	{
+		s_szRoomId = roomCode;
+	}
+
+	public static Tile GetClickedTile()
+	{
+		return s_ptrClickedTile;
+	}
+
+	public static void SetClickedTile(Tile tile)
+	{
+		s_ptrClickedTile = tile;
+	}
+
+	public static Tile GetTileforRoomPlace()
+	{
+		return s_ptrTileforRoomPlace;
+	}
+
+	public static void SetTileforRoomPlace(Tile tile)
+	{
+		s_ptrTileforRoomPlace = tile;
+	}
+
+	public static Tile GetTiletoMove()
+	{
+		return s_ptrTiletoMove;
+	}
+
+	public static void SetTiletoMove(Tile tile)
+	{
+		s_ptrTiletoMove = tile;
+	}
+
+	// The tile under a screen point: the one whose object the ray from the main camera hits.
+	public static Tile GetTilePtrForTouch(Vector3 screenPos)
+	{
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile != null && tile.getTileGameObject() != null && tile.IsTouched((Vector2)screenPos))
+			{
+				s_ptrClickedTile = tile;
+				return tile;
+			}
+		}
+		return null;
+	}
+
+	// The moving tile was tapped: the next tap places it, and room moves stop until then.
+	public void SetMovingTileClick()
+	{
+		m_bMovingTileClicked = !m_bMovingTileClicked;
+		if (s_ptrTiletoMove != null && s_ptrTiletoMove.getTileState() == Tile.ETileState.Moving)
+		{
+			g_benableRoomMove = m_bMovingTileClicked;
+		}
+		else
+		{
+			g_benableRoomMove = false;
+			m_bMovingTileClicked = false;
+		}
+	}
+
+	// The room code of a tile: its room's code, else the name of the frame its room sprite shows ("o1922" or "o1922_...").
+	public static string GetRoomCodefromOTFrameName(Tile tile)
+	{
+		if (tile == null)
+		{
+			return string.Empty;
+		}
+		if (tile.m_RoomData != null && !string.IsNullOrEmpty(tile.m_RoomData.roomCode))
+		{
+			return tile.m_RoomData.roomCode;
+		}
+		GameObject room = tile.GetRoomGameObject();
+		if (room != null && room.GetComponent<OTSprite>() != null)
+		{
+			string frameName = room.GetComponent<OTSprite>().frameName;
+			if (!string.IsNullOrEmpty(frameName))
+			{
+				int cut = frameName.IndexOfAny(new char[] { '_', '.', ' ' });
+				return cut > 0 ? frameName.Substring(0, cut) : frameName;
+			}
+		}
+		return string.Empty;
+	}
+	#endregion
+
+	#region Rooms
+	public void AddRoomCount(string roomCode, int delta)
+	{
+		int count = m_pszRoomcount.ContainsKey(roomCode) ? (int)m_pszRoomcount[roomCode] : 0;
+		count += delta;
+		if (count > 0)
+		{
+			m_pszRoomcount[roomCode] = count;
+		}
+		else
+		{
+			m_pszRoomcount.Remove(roomCode);
+		}
+	}
+
+	public List<Tile> GetTilesWithRoom()
+	{
+		return m_pszTileArray.FindAll(t => t != null && t.m_RoomData != null);
+	}
+
+	// The door strip of a tile follows the tile: in front of the rooms while it moves, back with them when placed.
+	public void ChangeDoorStripCode(Transform door, Tile tile, bool isPlaced)
+	{
+		if (door == null)
+		{
+			return;
+		}
+		door.gameObject.SetActive(isPlaced || tile.getTileState() == Tile.ETileState.Moving);
+		Vector3 local = door.localPosition;
+		local.z = isPlaced ? 0f : -0.2f;
+		door.localPosition = local;
+	}
+
+	// The door patches of the tile's room are drawn above the room (a room being built or moved) or with it.
+	public void SetDoorPatchSortingLayer(bool isBehind, Tile tile)
+	{
+		if (tile == null || tile.getTileGameObject() == null)
+		{
+			return;
+		}
+		GameObject door = tile.GetDoor();
+		if (door != null && door.GetComponent<Renderer>() != null)
+		{
+			door.GetComponent<Renderer>().sortingOrder = isBehind ? -1 : 1;
+		}
+	}
+
+	// While a room moves, every room is drawn in the moving layer order so the moving one shows above them.
+	public void SetSortingLayer(bool isMoving)
+	{
+		foreach (Tile tile in GetTilesWithRoom())
+		{
+			GameObject room = tile.GetRoomGameObject();
+			if (room != null && room.GetComponent<Renderer>() != null)
+			{
+				room.GetComponent<Renderer>().sortingOrder = (isMoving && tile.getTileState() == Tile.ETileState.Moving) ? 10 : 0;
+			}
+		}
+	}
+
+	private static readonly string[] BOOST_ROOMS = { "o1916", "o1917", "o1918", "o1919", "o1920", "o1881" };
+
+	public static bool IsBoostRoomCode(string roomCode)
+	{
+		return System.Array.IndexOf(BOOST_ROOMS, roomCode) >= 0;
+	}
+
+	// The finished boost rooms beside the tile (left and right in its row).
+	public List<Tile> GetBoostAroundTiles(Tile tile)
+	{
+		List<Tile> result = new List<Tile>();
+		if (tile == null)
+		{
+			return result;
+		}
+		int[] cols = { tile.getCol() - 1, tile.getCol() + 1 };
+		foreach (int col in cols)
+		{
+			int index = getIndexfromRowandColumn(tile.getRow(), col);
+			if (index < 0)
+			{
+				continue;
+			}
+			Tile other = m_pszTileArray[index];
+			if (other != null && other.GetRoomType() == Tile.ERoomType.BoostRoom && other.getTileState() != Tile.ETileState.Constructing
+			    && other.getTileState() != Tile.ETileState.Damaged)
+			{
+				result.Add(other);
+			}
+		}
+		return result;
+	}
+
+	// Whether a boost room beside the tile boosts the resource that the tile's room makes.
+	public bool isBesideBoostRoom(Tile tile)
+	{
+		if (!(tile.m_ptrICurrentRoom is ResourceRoom))
+		{
+			return GetBoostAroundTiles(tile).Count > 0;
+		}
+		RESOURCETYPE resource = ((ResourceRoom)tile.m_ptrICurrentRoom).getResourcetype();
+		foreach (Tile boostTile in GetBoostAroundTiles(tile))
+		{
+			BoostRoom boost = boostTile.m_ptrICurrentRoom as BoostRoom;
+			if (boost == null)
+			{
+				continue;
+			}
+			switch (boost.GetBoostType())
+			{
+			case BOOSTTYPE.COMMAND:
+				if (resource == RESOURCETYPE.COMMAND) return true;
+				break;
+			case BOOSTTYPE.RESEARCH:
+				if (resource == RESOURCETYPE.RESEARCH) return true;
+				break;
+			case BOOSTTYPE.POWER:
+				if (resource == RESOURCETYPE.POWER) return true;
+				break;
+			case BOOSTTYPE.RESEARCHANDPOWER:
+				if (resource == RESOURCETYPE.RESEARCH || resource == RESOURCETYPE.POWER) return true;
+				break;
+			case BOOSTTYPE.COMMANDANDPOWER:
+				if (resource == RESOURCETYPE.COMMAND || resource == RESOURCETYPE.POWER) return true;
+				break;
+			case BOOSTTYPE.COMMANDANDRESEARCH:
+				if (resource == RESOURCETYPE.COMMAND || resource == RESOURCETYPE.RESEARCH) return true;
+				break;
+			}
+		}
+		return false;
+	}
+
+	// A room can go up one level when the player's level reaches the level that the room's next upgrade needs;
+	// that level is kept for GetnextUpgradeLevel.
+	public bool CanUpgradetoNextlevel(string roomCode, Tile tile)
+	{
+		BaseRoom room = (tile != null && tile.m_ptrICurrentRoom != null) ? tile.m_ptrICurrentRoom.m_ptrIRoomInfo : null;
+		if (room == null)
+		{
+			room = UIController.GetSharedInstance().GetBaseRoom(roomCode);
+		}
+		if (room == null || room.upgradeUnlocklevel == null || tile == null)
+		{
+			m_iNextUpgradeLevel = 0;
+			return false;
+		}
+		int index = tile.getUpgradeLevel() - 1;
+		if (index < 0 || index >= room.upgradeUnlocklevel.Count)
+		{
+			m_iNextUpgradeLevel = 0;
+			return false;
+		}
+		m_iNextUpgradeLevel = room.upgradeUnlocklevel[index];
+		return HUDdisplay.GetCurrentLevel() >= m_iNextUpgradeLevel;
+	}
+
+	public int GetnextUpgradeLevel()
+	{
+		return m_iNextUpgradeLevel;
+	}
+
+	// Whether an officer's story or an avatar's quick task is using the tile's room now.
+	public bool CheckWhetherOfficerStoryorQuicktaskRunning(Tile tile)
+	{
+		foreach (Avatar avatar in CharacterControl.SharedInstance().m_pszAvatarList)
+		{
+			if (avatar == null)
+			{
+				continue;
+			}
+			if (avatar.GetQuickTaskTile() == tile && avatar.GetQuickTaskTimer() != null)
+			{
+				return true;
+			}
+			if (avatar.GetIsVIPStoryRunning() && (avatar.GetTargetTile() == tile || avatar.GetCurrentOccupiedTile() == tile))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// Whether a finished quick task in the tile's room still waits for its rewards to be collected.
+	public bool CheckQuicktaskRewards(Tile tile)
+	{
+		foreach (Avatar avatar in CharacterControl.SharedInstance().m_pszAvatarList)
+		{
+			if (avatar != null && avatar.GetQuickTaskTile() == tile && avatar.GetRewards() != null)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// Training: the training room tile and timer of the officer with that code.
+	public void AddAvatarTrainingInfo(string officerCode, Tile tile)
+	{
+		Hashtable info = new Hashtable();
+		info.Add("tile", tile);
+		info.Add("OfficerId", officerCode);
+		info.Add("timer", tile.timeTotrain);
+		m_hashAvatarTrainingInfo[officerCode] = info;
+	}
+
+	public Hashtable GetAvatarTrainingInfo(string officerCode)
+	{
+		if (!m_hashAvatarTrainingInfo.ContainsKey(officerCode))
+		{
+			foreach (Tile tile in m_pszTileArray)
+			{
+				if (tile != null && tile.getAssignedAvatar() != null && tile.getAssignedAvatar().GetOfficerInfo() != null
+				    && tile.getAssignedAvatar().GetOfficerInfo().code == officerCode
+				    && (tile.getTileState() == Tile.ETileState.UnderTraining || tile.getTileState() == Tile.ETileState.TrainingCompleted))
+				{
+					AddAvatarTrainingInfo(officerCode, tile);
+					break;
+				}
+			}
+		}
+		return m_hashAvatarTrainingInfo.ContainsKey(officerCode) ? m_hashAvatarTrainingInfo[officerCode] : new Hashtable();
+	}
+
+	public void RemoveAvatrTrainingInfo(string officerCode)
+	{
+		m_hashAvatarTrainingInfo.Remove(officerCode);
+	}
+
+	public bool IsOfficerUnderTraining(Avatar officer)
+	{
+		if (officer == null || officer.GetOfficerInfo() == null)
+		{
+			return false;
+		}
+		Hashtable info = GetAvatarTrainingInfo(officer.GetOfficerInfo().code);
+		Tile tile = info["tile"] as Tile;
+		return tile != null && tile.getTileState() == Tile.ETileState.UnderTraining;
+	}
+
+	// "TRAIN" when the ship has a finished Starfleet Academy (o1921 or o1875) with no officer in it, else why not.
+	public string SearchforStarfleetAcademy()
+	{
+		bool found = false;
+		foreach (Tile tile in m_pszTileArray)
+		{
+			string code = GetRoomCodefromOTFrameName(tile);
+			if (code != "o1921" && code != "o1875")
+			{
+				continue;
+			}
+			found = true;
+			if (tile.getTileState() != Tile.ETileState.Constructing && tile.getTileState() != Tile.ETileState.Damaged
+			    && tile.getTileState() != Tile.ETileState.Repairing && tile.getTileState() != Tile.ETileState.UnderTraining
+			    && tile.getTileState() != Tile.ETileState.TrainingCompleted && tile.getTileState() != Tile.ETileState.Upgrading)
+			{
+				return "TRAIN";
+			}
+		}
+		return found ? "STARFLEET ACADEMY BUSY" : "NO STARFLEET ACADEMY";
+	}
+
+	// A red alert damages rooms: up to hp finished rooms become damaged; the answer is how many were.
+	public int getAvailabelDamageRoomsCount(int hp)
+	{
+		int damaged = 0;
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (damaged >= hp)
+			{
+				break;
+			}
+			if (tile != null && tile.m_RoomData != null && tile.GetRoomType() == Tile.ERoomType.ResourceRoom
+			    && (tile.getTileState() == Tile.ETileState.Normal || tile.getTileState() == Tile.ETileState.Occupied))
+			{
+				tile.setTileState(Tile.ETileState.Damaged);
+				damaged++;
+			}
+		}
+		return damaged;
+	}
+	#endregion
+}

@@ -1,0 +1,8 @@
+public enum ECongratulationType
+{
+	UnCategorized,
+	LevelUp,
+	VIP_Unlocked,
+	AssignmentCompleted,
+	MissionCompleted
+}

@@ -1,0 +1,13 @@
+public enum ETextAnimType
+{
+	ProbeLaunched,
+	RoomsDamaged,
+	TrainingSuccess,
+	SystemComplete,
+	StoryCompleted,
+	NewMission,
+	NewEpisode,
+	MissionCompleted,
+	ExplorationCompleted,
+	EnemyShipDestroyed
+}

@@ -1,0 +1,7 @@
+public enum EPOPUPTYPE
+{
+	kTypeNone = -1,
+	kTypeCharacterSelect,
+	kTypeMission,
+	kTypeFail
+}

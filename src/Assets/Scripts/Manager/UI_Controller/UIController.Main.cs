@@ -1,0 +1,733 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/*
+ * The main part of the UI state machine: the shared instance, the panels it finds under "GameUI",
+ * the events it answers (each leading to SetState or to the screen it names), the Android back
+ * button's stack of handlers, and the small helpers the other parts call.
+ */
+public partial class UIController : IEventListener
+{
+	private List<EventDelegate> m_pszBackButtonDelegates = new List<EventDelegate>();
+	private bool m_bPanelsFound = false;
+	private GameObject m_ptrCurrentRoomScroll;
+
+	public static UIController GetSharedInstance()
+	{
+		if (m_ptrIUIcontroller == null)
+		{
+			m_ptrIUIcontroller = new UIController();
+			m_ptrIUIcontroller.FindPanels();
+			m_ptrIUIcontroller.RegisterEvents();
+		}
+		return m_ptrIUIcontroller;
+	}
+
+	public static void DestroySharedInstance()
+	{
+		if (m_ptrIUIcontroller != null)
+			m_ptrIUIcontroller.UnRegisterEvents();
+		m_ptrIUIcontroller = null;
+	}
+
+	// The parts call these unqualified, as a MonoBehaviour would.
+	static Object Instantiate(Object original)
+	{
+		return Object.Instantiate(original);
+	}
+
+	static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+	{
+		return Object.Instantiate(original, position, rotation);
+	}
+
+	static void Destroy(Object obj)
+	{
+		Object.Destroy(obj);
+	}
+
+	public GameObject ptrUIGameObject
+	{
+		get { return m_ptrGameObject; }
+	}
+
+	public PopUp GetPopupSharedInstance()
+	{
+		if (m_ptrIpopUp == null)
+		{
+			m_ptrIpopUp = new PopUp();
+			m_ptrIpopUp.m_ptrGameObject = m_ptrGameObject;
+			m_ptrIpopUp.Init();
+		}
+		return m_ptrIpopUp;
+	}
+
+	#region Panels
+
+	GameObject FindPanel(string path)
+	{
+		if (m_ptrGameObject == null)
+			return null;
+		Transform t = m_ptrGameObject.transform.FindChild(path);
+		return t != null ? t.gameObject : null;
+	}
+
+	// Finds the screens under GameUI's camera (the ones StateChange makes from prefabs are left to it).
+	public void FindPanels()
+	{
+		if (m_ptrGameObject == null)
+			m_ptrGameObject = GameObject.Find("GameUI");
+		if (m_ptrGameObject == null || m_bPanelsFound)
+			return;
+		m_bPanelsFound = true;
+
+		Transform cam = m_ptrGameObject.transform.FindChild("Camera");
+		camera_nui = cam != null ? cam.GetComponent<Camera>() : null;
+		camera_main = Camera.main;
+		if (camera_main != null)
+			m_iMainCameraCullingMask = camera_main.cullingMask;
+
+		const string A = "Camera/Anchor/";
+		m_ptrMainMenu = FindPanel(A + "MainMenu");
+		m_ptrMainMenuBottomPanel = FindPanel(A + "MainMenu/Anchor - Bottom");
+		m_ptrMainMenuBottomRightPanel = FindPanel(A + "MainMenu/Anchor - BottomRight");
+		m_ptrMainMenuBottomRightPanelBG = FindPanel(A + "MainMenu/Anchor - BottomRight/BG");
+		m_ptrMainMenuBottomRightPanelBG1 = FindPanel(A + "MainMenu/Anchor - BottomRight/BG1");
+		m_ptrMainMenuBottomRightBlackBg = FindPanel(A + "MainMenu/Anchor - BottomRight/BlackBG");
+		m_ptrHudBottomCurveBg = FindPanel(A + "MainMenu/Anchor - Bottom/CurveBG");
+		m_ptrStorePanel = FindPanel(A + "Store");
+		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMap");
+		m_ptrPanelProbing = FindPanel(A + "ExplorationMap/PanelProbing");
+		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMap/PanelUnexplored");
+		m_ptrChallengeMenu_1_4_0 = FindPanel(A + "ChallengeMenu_1_4_0");
+		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
+		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
+		m_ptrStarBase = FindPanel(A + "StarBase");
+		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
+		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
+		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
+		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
+		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationShipInfo");
+		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
+		m_ptrVIPofficersPanel = FindPanel(A + "VIPOfficers");
+		m_ptrEmptyRoomClickMenu = FindPanel(A + "EmptyRoomClickMenu");
+		m_ptrEmptyRoomClickMenu_PVP = FindPanel(A + "EmptyRoomClickMenu_PVP");
+		m_ptrPopupMenuPanel = FindPanel(A + "PopUpPanel");
+		m_ptrPopupMenu = FindPanel(A + "PopUpPanel/Anchor - Center");
+		m_ptrMoveMenu = FindPanel(A + "MoveMenu");
+		m_ptrStaticRoomsMenu = FindPanel(A + "StaticRoomsMenu");
+		m_ptrTrainRoomsMenu = FindPanel(A + "TrainRoomsMenu");
+		m_ptrUpgradeMenu = FindPanel(A + "UpgradeMenu");
+		m_ptrConstructRoomsMenu = FindPanel(A + "ConstructRoomsMenu");
+		m_ptrRoomScreenInfo = FindPanel(A + "RoomScreenInfo");
+		m_ptrSpecialRoomScreenInfo = FindPanel(A + "SpecialRoomScreenInfo");
+		m_ptrPvPStoreShipInfo = FindPanel(A + "PvPStoreShipInfo");
+		m_ptrPvPStoreShipsScreen = FindPanel(A + "PvPStoreShipsScreen");
+		m_ptrRoomDestructionPanel = FindPanel(A + "RoomDestruction");
+		m_ptrCharacterInfoBottom = FindPanel(A + "CharacterInfo/Bottom");
+		m_ptrCharacterInfoRecruit = FindPanel(A + "CharacterInfo/Recruit");
+		m_ptrCharacterInfoSick = FindPanel(A + "CharacterInfo/Sick");
+		m_ptrCharacterInfoVIPBottom = FindPanel(A + "CharacterInfo/VIPBottom");
+		m_ptrOfficersScreen = FindPanel(A + "OfficersScreen");
+		m_ptrOfficersBottomPanel = FindPanel(A + "OfficersScreen/BottomPanel");
+		m_ptrOfficersInfoPanel = FindPanel(A + "OfficersInfo");
+		m_ptrOfficerInfoCenterPanel = FindPanel(A + "OfficersInfo/CenterPanel");
+		m_ptrOfficerInfoLeftPanel = FindPanel(A + "OfficersInfo/LeftPanel");
+		m_ptrNoOfficersPanel = FindPanel(A + "NoOfficers");
+		m_ptrDilithiumPanel = FindPanel(A + "DilithiumPanel");
+		m_ptrAssignmentsPanel = FindPanel(A + "Assignments");
+		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficers");
+		m_ptrSickCrewPanel = FindPanel(A + "SickCrew");
+		g_ptrRateTheAppPanel = FindPanel(A + "RateTheApp");
+		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationScreen");
+		g_ptrProcessingBar = FindPanel(A + "ProcessingBar");
+		m_ptrUniformsPanel = FindPanel(A + "Uniforms");
+		m_ptrShipPanel = FindPanel(A + "Ships");
+		m_ptrAchievementPanel = FindPanel(A + "Achievements");
+		m_ptrShipseriesScreen = FindPanel(A + "ShipSeries");
+		m_ptrAwayMissionCharacterSelectionPanel = FindPanel(A + "AwayMissionCharacterSelection");
+		m_ptrOfficerStorySpeedupPanel = FindPanel(A + "OfficerStorySpeedup");
+		m_ptrMiniGamePanel = FindPanel(A + "MiniGamePanel");
+		m_ptrXpPanel = FindPanel(A + "MainMenu/Anchor - Top/XpPanel");
+		m_ptrCrewbtnPanel = FindPanel(A + "MainMenu/Anchor - Top/CrewPanel");
+
+		const string H = A + "MainMenu/Anchor - Bottom/";
+		m_ptrbtnInfo = FindPanel(H + "btn_Info");
+		m_ptrbtnUpgrade = FindPanel(H + "btn_Upgrade");
+		m_ptrMenuBtnOperations = FindPanel(A + "EmptyRoomClickMenu/Anchor - Bottom/Panel/btn_operations");
+		m_ptrMenuBtnPersonnel = FindPanel(A + "EmptyRoomClickMenu/Anchor - Bottom/Panel/btn_personnel");
+		m_ptrMenuBtnScience = FindPanel(A + "EmptyRoomClickMenu/Anchor - Bottom/Panel/btn_science");
+		m_ptrMenuBtnSecurity = FindPanel(A + "EmptyRoomClickMenu/Anchor - Bottom/Panel/btn_security");
+		m_ptrMenuBtnShips = FindPanel(A + "EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships");
+		m_ptrMenuBtnCards = FindPanel(A + "EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_cards");
+		m_ptrScrollviewforOperations = FindPanel(A + "EmptyRoomClickMenu/ScrollOperations");
+		m_ptrScrollviewforPersonnel = FindPanel(A + "EmptyRoomClickMenu/ScrollPersonnel");
+		m_ptrScrollviewforScience = FindPanel(A + "EmptyRoomClickMenu/ScrollScience");
+		m_ptrScrollviewforSecurity = FindPanel(A + "EmptyRoomClickMenu/ScrollSecurity");
+		m_ptrScrollviewforShips = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollShips");
+		m_ptrScrollviewforCards = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollCards");
+		m_ptrGridOperations = FindPanel(A + "EmptyRoomClickMenu/ScrollOperations/Grid");
+		m_ptrGridPersonnel = FindPanel(A + "EmptyRoomClickMenu/ScrollPersonnel/Grid");
+		m_ptrGridScience = FindPanel(A + "EmptyRoomClickMenu/ScrollScience/Grid");
+		m_ptrGridSecurity = FindPanel(A + "EmptyRoomClickMenu/ScrollSecurity/Grid");
+		m_ptrGridShips = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollShips/Grid");
+		m_ptrGridCards = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollCards/Grid");
+		m_ptrProbesbtn = FindPanel(H + "btn_Probes");
+		m_ptrShipviewbtn = FindPanel(H + "btn_ShipView");
+		m_ptrExplorationbtn = FindPanel(H + "btn_Exploration");
+		m_ptrMiniGamePlaybtn = FindPanel(H + "btn_MiniGamePlay");
+		m_ptrMiniGameExitbtn = FindPanel(H + "btn_MiniGameExit");
+		m_ptrLcarsdisablebtn = FindPanel(H + "btn_LcarsDisable");
+		m_ptrLcarsEnablebtn = FindPanel(H + "btn_LcarsEnable");
+		m_ptrMiniGamePlaybtndisable = FindPanel(H + "btn_MiniGamePlayDisable");
+		m_ptrFreeDilithiumBtn = FindPanel(H + "btn_FreeDilithium");
+		m_ptrvideoAd = FindPanel(H + "btn_VideoAd");
+		m_ptrOfficersbtn = FindPanel(H + "btn_Officers");
+		m_ptrActivecrewbtn = FindPanel(H + "btn_ActiveCrew");
+		m_ptrmenubtn = FindPanel(H + "btn_Menu");
+		m_ptrStorebtn = FindPanel(H + "btn_Store");
+		m_ptrBtnCamera = FindPanel(H + "btn_Camera");
+		m_ptrbtnAssignment = FindPanel(H + "btn_Assignment");
+		m_ptrassignmentCnt = FindPanel(H + "btn_Assignment/lbl_Count");
+		m_ptrArenaButton = FindPanel(H + "btn_Arena");
+		m_ptrChallengeButton = FindPanel(H + "btn_Challenge");
+		m_powerhourbutton = FindPanel(H + "btn_Powerhour");
+		const string T = A + "MainMenu/Anchor - Top/";
+		m_ptrcommandbtn = FindPanel(T + "btn_Command");
+		m_ptrresearchbtn = FindPanel(T + "btn_Research");
+		m_ptrpowerbtn = FindPanel(T + "btn_Power");
+		m_ptrdilithiumbtn = FindPanel(T + "btn_Dilithium");
+		m_ptrfleetbadgebtn = FindPanel(T + "btn_FleetBadge");
+		m_ptrBtnActiveCrew = FindPanel(T + "btn_ActiveCrew");
+		m_ptrBtnXpCount = FindPanel(T + "btn_XpCount");
+		m_ptrBtnXpCount1 = FindPanel(T + "btn_XpCount1");
+		m_ptrdeviceBackbutton = FindPanel(A + "DeviceBackButton");
+		PVPROOT = GameObject.Find("PVPROOT");
+	}
+
+	// Shows the given panels and hides the others of the listed ones; with hideOthers the HUD's
+	// screens not named are hidden too.
+	public void UpdatePanels(GameObject[] show, GameObject[] hide, bool hideOthers)
+	{
+		List<GameObject> shown = new List<GameObject>();
+		if (show != null)
+			foreach (GameObject go in show)
+				if (go != null)
+					shown.Add(go);
+		if (hideOthers)
+		{
+			foreach (GameObject go in AllScreens())
+				if (go != null && !shown.Contains(go))
+					go.SetActive(false);
+		}
+		if (hide != null)
+			foreach (GameObject go in hide)
+				if (go != null)
+					go.SetActive(false);
+		foreach (GameObject go in shown)
+			go.SetActive(true);
+		m_PreviousState = shown;
+	}
+
+	List<GameObject> AllScreens()
+	{
+		return new List<GameObject> {
+			m_ptrMainMenu, m_ptrStorePanel, m_ptrExplorationMapMenu, m_ptrPanelProbing, m_ptrPanelUnexplored,
+			m_ptrChallengeMenu_1_4_0, m_ptrChallengeMenu_1_5_0, m_ptrFederationRoom, m_ptrTrexilianCantina, m_ptrStarBase,
+			m_ptrMiniGameShip, m_ptrTeleportingGrid, m_ptrOfficerTrainingInfoPanel, m_ptrOfficerTrainingPanel,
+			m_ptrNextGenerationShipInfo, m_ptrHolodeckRoommenuPanel, m_ptrVIPofficersPanel, m_ptrEmptyRoomClickMenu,
+			m_ptrEmptyRoomClickMenu_PVP, m_ptrMoveMenu, m_ptrStaticRoomsMenu, m_ptrTrainRoomsMenu, m_ptrUpgradeMenu,
+			m_ptrConstructRoomsMenu, m_ptrRoomScreenInfo, m_ptrSpecialRoomScreenInfo, m_ptrPvPStoreShipInfo,
+			m_ptrPvPStoreShipsScreen, m_ptrRoomDestructionPanel, m_ptrOfficersScreen, m_ptrOfficersInfoPanel,
+			m_ptrNoOfficersPanel, m_ptrFleetPanel, m_ptrCommandPanel, m_ptrResearchPanel, m_ptrPowerPanel,
+			m_ptrFleetBadgePanel, m_ptrDilithiumPanel, m_ptrMenu, m_ptrMenuSettings, m_ptrMenuSocial,
+			m_ptrAssignmentsPanel, m_ptrCredits, m_ptrContactUs, m_ptrGallery, m_ptrSickOfficersPanel,
+			m_ptrSickCrewPanel, m_ptrSendMessagePanel, m_ptrNotificationsPanel, m_ptrNextGenerationScreen,
+			m_ptrUniformsPanel, m_ptrShipPanel, m_ptrAchievementPanel, m_ptrShipseriesScreen,
+			m_ptrAwayMissionCharacterSelectionPanel, m_ptrMiniGamePanel
+		};
+	}
+
+	public void SetPanel(GameObject panel, bool active)
+	{
+		if (panel != null)
+			panel.SetActive(active);
+	}
+
+	// Hides the Command, Dilithium, Research and Power panels.
+	public void DisableCDRP()
+	{
+		SetPanel(m_ptrCommandPanel, false);
+		SetPanel(m_ptrDilithiumPanel, false);
+		SetPanel(m_ptrResearchPanel, false);
+		SetPanel(m_ptrPowerPanel, false);
+		SetPanel(m_ptrFleetBadgePanel, false);
+	}
+
+	// Shows one category's scroll view of the empty-room menu.
+	void ShowRoomCategory(GameObject scrollView)
+	{
+		GameObject[] all = { m_ptrScrollviewforOperations, m_ptrScrollviewforPersonnel, m_ptrScrollviewforScience,
+			m_ptrScrollviewforSecurity, m_ptrScrollviewforShips, m_ptrScrollviewforCards };
+		foreach (GameObject go in all)
+			SetPanel(go, go == scrollView);
+		m_ptrCurrentRoomScroll = scrollView;
+	}
+
+	#endregion
+
+	#region Back button
+
+	public void AddDeviceBackbuttondelegate(EventDelegate del)
+	{
+		if (del == null)
+			return;
+		m_pszBackButtonDelegates.Remove(del);
+		m_pszBackButtonDelegates.Add(del);
+		m_pszEventdelegateSave[m_eState] = del;
+	}
+
+	public void ClearAlldelegates()
+	{
+		m_pszBackButtonDelegates.Clear();
+	}
+
+	public EventDelegate GetCurrentDelegateState(EUIState state)
+	{
+		EventDelegate del;
+		return m_pszEventdelegateSave.TryGetValue(state, out del) ? del : null;
+	}
+
+	// The Android back key (Escape) calls the newest handler.
+	public void PollDeviceBackButton()
+	{
+		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+		OnDeviceBackButton();
+	}
+
+	public void OnDeviceBackButton()
+	{
+		if (m_pszBackButtonDelegates.Count == 0)
+		{
+			GetPopupSharedInstance().quitGameNativePopup("Quit", "Do you want to quit " + Const.GAME_NAME + "?", "Yes", "No");
+			return;
+		}
+		EventDelegate del = m_pszBackButtonDelegates[m_pszBackButtonDelegates.Count - 1];
+		m_pszBackButtonDelegates.RemoveAt(m_pszBackButtonDelegates.Count - 1);
+		del.Execute();
+	}
+
+	#endregion
+
+	#region HUD helpers
+
+	static void SetButtonColor(GameObject button, Color color)
+	{
+		if (button == null)
+			return;
+		UIButton btn = button.GetComponent<UIButton>();
+		if (btn != null)
+			btn.defaultColor = color;
+		UISprite sprite = button.GetComponent<UISprite>();
+		if (sprite != null)
+			sprite.color = color;
+	}
+
+	public void ChangeCrewBtnColorToGreen(bool green, GameObject button)
+	{
+		SetButtonColor(button, green ? Color.green : Color.white);
+	}
+
+	public void ChangeOfficersColorToGreen(bool green, GameObject button)
+	{
+		SetButtonColor(button, green ? Color.green : Color.white);
+	}
+
+	public void UpdateHudButtonsColors(bool enable)
+	{
+		Color color = enable ? Color.white : Color.gray;
+		GameObject[] buttons = { m_ptrcommandbtn, m_ptrresearchbtn, m_ptrpowerbtn, m_ptrdilithiumbtn, m_ptrfleetbadgebtn,
+			m_ptrmenubtn, m_ptrStorebtn, m_ptrBtnCamera, m_ptrbtnAssignment };
+		foreach (GameObject button in buttons)
+			SetButtonColor(button, color);
+	}
+
+	static void SetCollider(GameObject go, bool enable)
+	{
+		if (go != null && go.collider != null)
+			go.collider.enabled = enable;
+	}
+
+	public void EnableExplorationFreeCrewAssignmentsButtons(bool enable)
+	{
+		SetCollider(m_ptrExplorationbtn, enable);
+		SetCollider(m_ptrFreeDilithiumBtn, enable);
+		SetCollider(m_ptrActivecrewbtn, enable);
+		SetCollider(m_ptrbtnAssignment, enable);
+	}
+
+	public void DisableCollidersforTiles(bool enable)
+	{
+		foreach (Tile tile in Map.m_pszTileArray)
+			if (tile.m_pGameObjectPtr != null && tile.m_pGameObjectPtr.collider != null)
+				tile.m_pGameObjectPtr.collider.enabled = enable;
+	}
+
+	public void SetAssignmentcount(int count)
+	{
+		if (m_ptrassignmentCnt == null)
+			return;
+		UILabel label = m_ptrassignmentCnt.GetComponent<UILabel>();
+		if (label != null)
+			label.text = count.ToString();
+		m_ptrassignmentCnt.SetActive(count > 0);
+	}
+
+	public void SetCharacterInfoPanelButtonsStatus(bool enable)
+	{
+		GameObject[] panels = { m_ptrCharacterInfoBottom, m_ptrCharacterInfoRecruit, m_ptrCharacterInfoSick, m_ptrCharacterInfoVIPBottom };
+		foreach (GameObject panel in panels)
+		{
+			if (panel == null)
+				continue;
+			foreach (Collider c in panel.GetComponentsInChildren<Collider>(true))
+				c.enabled = enable;
+		}
+	}
+
+	// The price label turns red when the player cannot pay it.
+	public void CheckCostValueForPvPStoreItemInfo(int available, UILabel costLabel)
+	{
+		if (costLabel == null)
+			return;
+		int cost;
+		if (!int.TryParse(costLabel.text.Replace(",", string.Empty), out cost))
+			return;
+		costLabel.color = cost > available ? Color.red : Color.white;
+	}
+
+	public void SetCameraPropertiesWhileGoingPvPFromOtherState()
+	{
+		MainDriver.GetSharedInstance().SetCameraToCurrentState();
+		if (camera_main != null)
+			camera_main.cullingMask = 0;
+		SetPanel(PVPROOT, true);
+	}
+
+	public void UpdateProbingCost()
+	{
+		if (m_ptrPanelUnexplored == null)
+			return;
+		Transform cost = m_ptrPanelUnexplored.transform.FindChild("BottomPannel_03/Text_Probes");
+		if (cost != null && cost.GetComponent<UILabel>() != null)
+			cost.GetComponent<UILabel>().text = ExplorationControl.SharedInstance().m_AvailableProbes.ToString();
+	}
+
+	public Dictionary<ScrollItem, BaseRoom> GetRoomScrollInfo()
+	{
+		return m_pszRoomsScroll;
+	}
+
+	#endregion
+
+	#region Speed-up prices
+
+	static string PriceFor(Timer timer, Const.k_Dilithium_Type type)
+	{
+		if (timer == null)
+			return "0";
+		return RoomCostHelper.GetSharedInstance().GetRequiredDilithium((int)timer.GetTimeRemaining(), type).ToString();
+	}
+
+	public string GetDilithiumCnt()
+	{
+		Tile tile = Map.GetClickedTile();
+		return PriceFor(tile != null ? tile.timeToconstruct : null, Const.k_Dilithium_Type.kBuild);
+	}
+
+	public string GetDilithiumCntforUpgrade()
+	{
+		Tile tile = Map.GetClickedTile();
+		return PriceFor(tile != null ? tile.timeToupgrade : null, Const.k_Dilithium_Type.kUpgrade);
+	}
+
+	public string GetDilithiumCntforRepair()
+	{
+		Tile tile = Map.GetClickedTile();
+		return PriceFor(tile != null ? tile.timeTorepair : null, Const.k_Dilithium_Type.kRepair);
+	}
+
+	public string GetDilithiumCntforTraining()
+	{
+		Tile tile = Map.GetClickedTile();
+		return PriceFor(tile != null ? tile.timeTotrain : null, Const.k_Dilithium_Type.kOfficerTraining);
+	}
+
+	public string GetDilithiumCntforExlplorationSpeedup()
+	{
+		ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
+		return PriceFor(planet != null ? planet.GetSystemTimer() : null, Const.k_Dilithium_Type.kExploration);
+	}
+
+	public string GetDilithiumCntforInstantHeal()
+	{
+		int total = 0;
+		foreach (Avatar avatar in Avatar.GetAllSickOfficers())
+			if (avatar.m_ptrOfficerHealtimer != null)
+				total += RoomCostHelper.GetSharedInstance().GetRequiredDilithium((int)avatar.m_ptrOfficerHealtimer.GetTimeRemaining(), Const.k_Dilithium_Type.kInjuredOfficer);
+		return total.ToString();
+	}
+
+	#endregion
+
+	#region Events
+
+	static readonly Dictionary<EventId, EUIState> s_eventStates = new Dictionary<EventId, EUIState>
+	{
+		{ EventId.EVENT_SHOW_MAINMENU, EUIState.MainMenu },
+		{ EventId.EVENT_SHOW_STORE, EUIState.Store },
+		{ EventId.EVENT_SHOW_EXPLORATIONMAPPANEL, EUIState.ExplorationMap },
+		{ EventId.EVENT_EXPLORATION_LANDAUMAPCLICK, EUIState.ExplorationProbe },
+		{ EventId.EVENT_TELEPORT_ENERGIZECLICK, EUIState.TeleportingGrid },
+		{ EventId.EVENT_MINIGAME_EXITCLICK, EUIState.MainMenu },
+		{ EventId.EVENT_MINIGAME_START, EUIState.MiniGameMenu },
+		{ EventId.EVENT_TELEPORT_EXITCLICK, EUIState.MainMenu },
+		{ EventId.EVENT_CHALLENGE_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_ENABLE_ROOMMOVE, EUIState.RoomMoveMenu },
+		{ EventId.EVENT_ROOMMOVE_START, EUIState.RoomMoveMenu },
+		{ EventId.EVENT_ROOMMOVE_CLOSE, EUIState.MainMenu },
+		{ EventId.EVENT_EMPTYROOMPANEL_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_EMPTYROOMCLICK, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_EMPTYROOMCLICK_PVP, EUIState.EmptyRoomClickMenu_PVP },
+		{ EventId.EVENT_POPUP_SHOW, EUIState.PopUpMenu },
+		{ EventId.EVENT_BRIGDEROOM_CLICK, EUIState.StarBase },
+		{ EventId.EVENT_CONFERENCEROOM_CLICK, EUIState.FederationRoom },
+		{ EventId.EVENT_STATICROOM_CLICK, EUIState.StaticRoomsMenu },
+		{ EventId.EVENT_STATICROOM_CLOSE, EUIState.MainMenu },
+		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, EUIState.MainMenu },
+		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKNO, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_CONSTRUCTIONPANEL_CLOSE, EUIState.MainMenu },
+		{ EventId.EVENT_OFFICERSCLICK, EUIState.OfficersScreen },
+		{ EventId.EVENT_OFFICERSINFO_REASSIGN, EUIState.OfficersScreen },
+		{ EventId.EVENT_OFFICERINFO_COLLECT_CLICK, EUIState.MainMenu },
+		{ EventId.EVENT_OFFICERSPANEL_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_OFFICERBUTTON_CLICK, EUIState.OfficerButtonClick },
+		{ EventId.EVENT_MISSION_ACCEPT_CLICK, EUIState.ExplorationMissionReady },
+		{ EventId.EVENT_OFFICERSINFO_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_OFFICERCATG_CLICK, EUIState.OfficersScreen },
+		{ EventId.EVENT_OFFICER_SET, EUIState.MainMenu },
+		{ EventId.EVENT_NOOFFICERS_PANEL, EUIState.NoOfficersScreen },
+		{ EventId.EVENT_NOOFFICERS_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_OFFICERSRESERVE_CLICK, EUIState.OfficersScreen },
+		{ EventId.EVENT_STORE_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_MENUCOMMAND_CLICK, EUIState.CommandMenu },
+		{ EventId.EVENT_MENURESEARCH_CLICK, EUIState.ResearchMenu },
+		{ EventId.EVENT_MENUPOWER_CLICK, EUIState.PowerMenu },
+		{ EventId.EVENT_MENUFLEETBADGE_CLICK, EUIState.FleetBadgeMenu },
+		{ EventId.EVENT_MENUDILITHIUM_CLICK, EUIState.DilithiumMenu },
+		{ EventId.EVENT_FREE_DILITHIUM_CLICK, EUIState.DilithiumMenu },
+		{ EventId.EVENT_MENU_CLICK, EUIState.Menu },
+		{ EventId.EVENT_MENUSOCIAL_CLICK, EUIState.MenuSocial },
+		{ EventId.EVENT_GALLERY_CLICK, EUIState.Gallery },
+		{ EventId.EVENT_GALLERY_FULL_IMAGE_SCREEN, EUIState.Gallery_ImageClick },
+		{ EventId.EVENT_SICKOFFICERS_CLICK, EUIState.SickOfficersScreen },
+		{ EventId.EVENT_SPECIAL_CLICK, EUIState.UniformsScreen },
+		{ EventId.EVENT_SHIP_CLICK, EUIState.ShipsScreen },
+		{ EventId.EVENT_ACHIEVEMENT_CLICK, EUIState.AchievementScreen },
+		{ EventId.EVENT_EXPLORATIONEXIT_CLICK, EUIState.MainMenu },
+		{ EventId.EVENT_SHOW_ROOMSCREENINFO, EUIState.RoomScreenInfo },
+		{ EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE, EUIState.RoomScreenInfo },
+		{ EventId.EVENT_ROOMSCREEN_INFO_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_SHOW_SPECIAL_ROOMSCREENINFO, EUIState.SpecialRoomScreenInfo },
+		{ EventId.EVENT_SHOW_SPECIAL_ROOMSCREENINFO_BACKCLICK, EUIState.StaticRoomsMenu },
+		{ EventId.EVENT_SHOW_PVP_STORE_INFO, EUIState.PVPStoreInfo },
+		{ EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO, EUIState.PVPStoreShipInfo },
+		{ EventId.EVENT_SHOW_PVP_STORE_SHIPS_SCREEN_DETAILS, EUIState.PVPStoreShipsScreen },
+		{ EventId.EVENT_SHOW_PVP_STORE_SHIPS_TICKET_INFO, EUIState.PVPStoreInfo },
+		{ EventId.EVENT_START_STORY, EUIState.Story },
+		{ EventId.EVENT_OFFICERTRAININGINFO_CLICK, EUIState.OfficerTrainScreenInfo },
+		{ EventId.EVENT_OFFICERTRAINING_CLICK, EUIState.OfficerTrainingScreen },
+		{ EventId.EVENT_OFFICERTRAINING_BACKCLICK, EUIState.OfficerTrainScreenInfo },
+		{ EventId.EVENT_TRAINOFFICER_CLICK, EUIState.MainMenu },
+		{ EventId.EVENT_TRAININGPANEL_CLOSE, EUIState.MainMenu },
+		{ EventId.EVENT_HIDE_UI_AND_GAME, EUIState.Hide },
+		{ EventId.EVENT_INITIATE_MAPEXPANSION, EUIState.MainMenu },
+		{ EventId.EVENT_INITIATE_ROOMDESTRUCTION, EUIState.MainMenu },
+		{ EventId.EVENT_MISSION_INFO_UI, EUIState.MissionInfoScreen },
+		{ EventId.EVENT_DECONSTRUCTION_PANEL, EUIState.DeconstructionScreen },
+		{ EventId.EVENT_DECONSTRUCTIONFORCREW_PANEL, EUIState.DeconstructionScreenForCrew },
+		{ EventId.EVENT_DECONSTRUCTIONFORWORSKSCHEDULE_PANEL, EUIState.DeconstructionScreenForWorkSchedule },
+		{ EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, EUIState.PopUpMenu },
+		{ EventId.EVENT_ROOM_CONSTRUCTION_SPEEDUPPOPUP_CLICKNO, EUIState.MainMenu },
+		{ EventId.EVENT_ROOMCONSTRUCTION_SPEEDUP, EUIState.MainMenu },
+		{ EventId.EVENT_OFFICER_STORY_INFO_UI, EUIState.OfficerStoryInfoScreen },
+		{ EventId.EVENT_HOLODECK_ROOMCLICK, EUIState.HolodeckRoomMenu },
+		{ EventId.EVENT_SICKCREWPANEL_CLICKEXIT, EUIState.MainMenu },
+		{ EventId.EVENT_ENABLE_ROOMTRAINPANEL, EUIState.OfficerTrainingScreen },
+		{ EventId.EVENT_ROOMTRAINING_SPEEPUP, EUIState.MainMenu },
+		{ EventId.EVENT_SETTINGS_CLICK, EUIState.MenuSettingsScreen },
+		{ EventId.EVENT_ENABLE_AVATARTRAINCOMPLETED, EUIState.MainMenu },
+		{ EventId.EVENT_INITIATECHALLENGE_AFTERTRAINING, EUIState.Challenge },
+		{ EventId.EVENT_ADDSKILLS_AFTERTRAINING, EUIState.MainMenu },
+		{ EventId.EVENT_DESTROY_CAPTAINLOGS, EUIState.MainMenu },
+		{ EventId.EVENT_ENABLE_ROOMUPGRADEPANEL, EUIState.RoomScreenInfo },
+		{ EventId.EVENT_INITATE_ROOMUPGRADE, EUIState.MainMenu },
+		{ EventId.EVENT_UPGRADEPANEL_CLOSE, EUIState.MainMenu },
+		{ EventId.EVENT_ROOMUPGRADATION_SPEEDUP, EUIState.MainMenu },
+		{ EventId.EVENT_SERIESPACKSCREEN_ENABLE, EUIState.ShipSeriesScreen },
+		{ EventId.EVENT_NEXTGENERATIONPACK_ENABLE, EUIState.NextGenerationPackScreen },
+		{ EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE, EUIState.NextGenerationShipInfoScreen },
+		{ EventId.EVENT_RECRUITSCREEN_ENABLE, EUIState.RecruitScreen },
+		{ EventId.EVENT_SICKOFFICER_INFO_SCREEN, EUIState.SickOfficerInfoScreen },
+		{ EventId.EVENT_SHOW_ASSIGNMENTPANEL, EUIState.AssignmentsScreen },
+		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_ASSIGNMENTSPANEL_HIDE, EUIState.MainMenu },
+		{ EventId.EVENT_ASSIGNMENTSPANEL_PACK_EXIT, EUIState.AssignmentsScreen },
+		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT_EXPLORATION, EUIState.ExplorationMap },
+		{ EventId.EVENT_ASSIGNMENT_INITIATE_PANEL_ENABLE, EUIState.PopUpMenu },
+		{ EventId.EVENT_INITIATE_ASSIGNMENT_ACCEPTCLICK, EUIState.MainMenu },
+		{ EventId.EVENT_INITIATE_ASSIGNMENT_CHEATCLICK, EUIState.MainMenu },
+		{ EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_NO, EUIState.ExplorationStartexplored },
+		{ EventId.EVENT_ENABLE_ROOMDAMAGEDPANEL, EUIState.RoomScreenInfo },
+		{ EventId.EVENT_INITIATE_ROOMREPAIR, EUIState.MainMenu },
+		{ EventId.EVENT_ENABLE_ROOMREPAIRINGPANEL, EUIState.RoomScreenInfo },
+		{ EventId.EVENT_REPAIRINGPANEL_CLOSE, EUIState.MainMenu },
+		{ EventId.EVENT_ROOMREPAIRING_SPEEDUP, EUIState.MainMenu },
+		{ EventId.EVENT_SHOW_SENDMESSAGE_PANEL, EUIState.SendMessage },
+		{ EventId.EVENT_SHOW_NOTIFICATIONS, EUIState.Notifications },
+		{ EventId.EVENT_SHOW_CREDITS_PANEL, EUIState.Credits },
+		{ EventId.EVENT_SHOW_CONTACTUS_PANEL, EUIState.ContactUs },
+		{ EventId.EVENT_PURCHASEPOPUPS_ENABLE, EUIState.PopUpMenu },
+		{ EventId.EVENT_PACK_PURCHASE_POPUPS_ENABLE, EUIState.PopUpMenu },
+		{ EventId.EVENT_SHOW_OKPOPUPS, EUIState.PopUpMenu },
+		{ EventId.EVENT_SHOW_HOLODECKPOPUP, EUIState.PopUpMenu },
+		{ EventId.EVENT_LEVEL_NOTREACHED_POPUP, EUIState.PopUpMenu },
+		{ EventId.EVENT_ROOM_LOCKEDPOPUP, EUIState.PopUpMenu },
+		{ EventId.EVENT_COMINSOON_POPUP, EUIState.PopUpMenu },
+		{ EventId.EVENT_INITIATE_ROOMREPAIRCONFIRMATION, EUIState.PopUpMenu },
+		{ EventId.EVENT_VIPOFFICERSSCREEN_EXIT, EUIState.MainMenu },
+		{ EventId.EVENT_VIP_PURCHASED, EUIState.VIPPurchaseButtonClick },
+		{ EventId.EVENT_HOLODECK_SELECT_CHALLENGEPOPUP_OK, EUIState.Challenge },
+		{ EventId.EVENT_MY_FLEET_CLICK, EUIState.MyFleet },
+		{ EventId.EVENT_SEND_INVITES_CLICK, EUIState.MenuSocial },
+		{ EventId.EVENT_INVITE_FRIENDS_THROUGH_FACEBOOK, EUIState.MenuSocial },
+		{ EventId.EVENT_SOCIAL_INVITEFRIENDSFROMFB, EUIState.MenuSocial },
+		{ EventId.EVENT_ENTIRE_TUTORIAL_FINISHED, EUIState.MainMenu }
+	};
+
+	// Events that close a popup and go back to the screen under it.
+	static readonly HashSet<EventId> s_backToPreviousEvents = new HashSet<EventId>
+	{
+		EventId.EVENT_POPUPPANEL_CLICKOK, EventId.EVENT_OKPOPUP_CLICKOK, EventId.EVENT_PACK_PURCHASE_POPUPCLICKNO,
+		EventId.EVENT_PACK_PURCHASE_POPUPCLICKYES, EventId.EVENT_GALAXYSHIPHULLPURCHASE_POPUPCLICKYES,
+		EventId.EVENT_GALAXYSHIPHULLPURCHASE_POPUPCLICKNO, EventId.EVENT_PURCHASEOFFICER_SPEEDUPPOPUP_NO,
+		EventId.EVENT_INSTANTHEAL_CLICKYES, EventId.EVENT_INSTANTHEAL_OFFICERS_CLICKYES, EventId.EVENT_INSTANTHEAL_OFFICERS_CLICKNO,
+		EventId.EVENT_HEALCREWPOPUP_CLICKNO, EventId.EVENT_SICKCREWPANEL_CLICKINDIVIDUALSPEEDUP,
+		EventId.EVENT_INSUFFICIENT_DILITHIUM_OK, EventId.EVENT_REAL_PURCHASE_CONFORMATION, EventId.EVENT_DESTROY_POPUP,
+		EventId.EVENT_SCREENSHOT_DELETE_NO, EventId.EVENT_SCREENSHOT_SAVE_NO, EventId.EVENT_UNLOCK_SECTOR_NO,
+		EventId.EVENT_CONVERT_REWARD_NO, EventId.EVENT_FACEBOOK_POPUP_NO, EventId.EVENT_FACEBOOK_POPUP_YES,
+		EventId.EVENT_DEFAULT_POPUP_OK, EventId.EVENT_TWITTER_POP_NO, EventId.EVENT_TWITTER_POPUP_YES,
+		EventId.EVENT_NO_NETWORK, EventId.EVENT_QUIT_GAME_POPUP_NO, EventId.EVENT_HOLODECK_CHALLENGE_INSUFFICIENT_RESOURCEPOPUP_OK,
+		EventId.EVENT_CREATE_RESOURCE_CONVERSION_SUCCESS_POPUP, EventId.EVENT_HOLODECK_UNLOCK_WITHOUT_FB_LIKE,
+		EventId.EVENT_UNLOCKHOLODECK_WITHDILITHIUM, EventId.EVENT_UNLOCKHOLODECK_CLICKYES, EventId.EVENT_UNLOCKHOLODECK_AFTERCOSTCHECK,
+		EventId.EVENT_DILITHIUM_ROLL_BACK, EventId.EVENT_FB_LIKE
+	};
+
+	public void Event_Handler_Callback(EventId type, object data)
+	{
+		switch (type)
+		{
+			case EventId.EVENT_APPLICATION_START:
+				FindPanels();
+				SetState(EUIState.MainMenu);
+				return;
+
+			case EventId.EVENT_SET_UI_PREVIOUSSTATE:
+			{
+				Hashtable table = data as Hashtable;
+				if (table != null && table["state"] is EUIState)
+					SetState((EUIState)table["state"]);
+				else
+					SetState(GetPreviousState());
+				return;
+			}
+
+			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
+				ShowRoomCategory(m_ptrScrollviewforPersonnel);
+				return;
+			case EventId.EVENT_EMPTYROOMPANEL_OPERATIONS:
+				ShowRoomCategory(m_ptrScrollviewforOperations);
+				return;
+			case EventId.EVENT_EMPTYROOMPANEL_SECURITY:
+				ShowRoomCategory(m_ptrScrollviewforSecurity);
+				return;
+			case EventId.EVENT_EMPTYROOMPANEL_SCIENCE:
+				ShowRoomCategory(m_ptrScrollviewforScience);
+				return;
+			case EventId.EVENT_EMPTYROOMCLICK_PVP_SHIPS:
+				ShowRoomCategory(m_ptrScrollviewforShips);
+				return;
+			case EventId.EVENT_EMPTYROOMCLICK_PVP_CARDS:
+				ShowRoomCategory(m_ptrScrollviewforCards);
+				return;
+			case EventId.EVENT_PERSONNELROOMSCROLL_CLICK:
+				ShowRoomCategory(m_ptrScrollviewforPersonnel);
+				return;
+
+			case EventId.EVENT_ENABLE_CDRP_BUTTONS:
+				EnableExplorationFreeCrewAssignmentsButtons(true);
+				UpdateHudButtonsColors(true);
+				return;
+			case EventId.EVENT_DISABLE_MOVE_BUTTON:
+				SetPanel(m_ptrMoveMenu, false);
+				return;
+			case EventId.EVENT_CREW_REACHED_DESTINATION:
+				if (m_eState == EUIState.RoomMoveMenu)
+					SetState(EUIState.MainMenu);
+				return;
+			case EventId.EVENT_TOUCH_END:
+				if (m_eState == EUIState.RoomMoveMenu && m_ptrMoveMenu != null && !m_ptrMoveMenu.activeSelf)
+					SetPanel(m_ptrMoveMenu, true);
+				return;
+			case EventId.EVENT_TAKE_SCREENSHOT:
+				SetPanel(m_ptrScreenShotCam, true);
+				SocialConnect.m_bScreenshotTaken = true;
+				return;
+			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
+			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:
+				SetAssignmentcount(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(HUDdisplay.GetCurrentLevel()).Count);
+				return;
+			case EventId.EVENT_ENABLE_CHEATSCREEN:
+			case EventId.EVENT_FIRST:
+				return;
+
+			case EventId.EVENT_TIMER_DESTROYED:
+				if (data != null && data == m_popupTimer)
+				{
+					m_popupTimer = null;
+					SetState(GetPreviousState());
+				}
+				else if (data != null && data == quitPromptTimerDestroy)
+				{
+					quitPromptTimerDestroy = null;
+				}
+				return;
+		}
+
+		if (s_backToPreviousEvents.Contains(type))
+		{
+			if (m_eState == EUIState.PopUpMenu)
+				SetState(GetPreviousState());
+			return;
+		}
+
+		EUIState state;
+		if (s_eventStates.TryGetValue(type, out state))
+			SetState(state);
+	}
+
+	#endregion
+}

@@ -1,0 +1,10 @@
+public enum EOfficerClassification
+{
+	none,
+	basic,
+	medium,
+	rare,
+	NormalVIP,
+	PremiumVIP,
+	EliteVIP
+}

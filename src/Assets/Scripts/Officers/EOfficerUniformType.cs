@@ -1,0 +1,11 @@
+public enum EOfficerUniformType
+{
+	captain,
+	communication,
+	counselor,
+	engineering,
+	helmsman,
+	medical,
+	science,
+	security
+}

@@ -1,0 +1,5 @@
+public enum Texturetype
+{
+	card,
+	ship,
+}

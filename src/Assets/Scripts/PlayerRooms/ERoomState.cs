@@ -1,0 +1,9 @@
+public enum ERoomState
+{
+	NONE,
+	CONSTRUCTION,
+	IDLE,
+	UPGRADING,
+	DAMAGED,
+	REPAIRING
+}

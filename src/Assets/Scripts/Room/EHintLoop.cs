@@ -1,0 +1,7 @@
+public enum EHintLoop
+{
+    None,
+    Started,
+    Running,
+    Completed
+}

@@ -1,0 +1,7 @@
+public enum RESOURCETYPE
+{
+	COMMAND,
+	RESEARCH,
+	POWER,
+	FLEETBADGES
+}

@@ -1,0 +1,246 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.IO;
+using SimpleJSON;
+
+/*
+ * The game's link to the social services and to the SK backend's user records: the device id,
+ * the user's entry on the server, the tournaments, the screenshot gallery, and the posts that
+ * the share buttons ask for (EVENT_FB_POST_MESSAGE, EVENT_TWITTER_POST_MESSAGE, EVENT_SEND_EMAIL).
+ */
+public class SocialConnect : IEventListener
+{
+	private static SocialConnect m_Instance;
+
+	public string nativeUDID = string.Empty;
+	public bool isFromLevelUpShare = false;
+	public bool isMessageShare = false;
+	public bool isTournamentRunning = false;
+	public Hashtable tournamentHash;
+	public int m_iScreenShot_Id = 0;
+
+	public static int m_currentImageId = 0;
+	public static bool m_bScreenshotTaken = false;
+
+	private System.Collections.Generic.List<Texture2D> m_pszGalleryTextures = new System.Collections.Generic.List<Texture2D>();
+
+	public static SocialConnect SharedInstance()
+	{
+		if (m_Instance == null)
+		{
+			m_Instance = new SocialConnect();
+			m_Instance.m_iScreenShot_Id = PlayerPrefs.GetInt("ScreenShotId", 0);
+			m_Instance.RegisterEvents();
+		}
+		return m_Instance;
+	}
+
+	public void RegisterEvents()
+	{
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_FB_POST_MESSAGE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_TWITTER_POST_MESSAGE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SEND_EMAIL, this);
+	}
+
+	public void UnRegisterEvents()
+	{
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_FB_POST_MESSAGE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TWITTER_POST_MESSAGE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SEND_EMAIL, this);
+	}
+
+	#region Connections
+
+	public static bool IsFacebookConnected()
+	{
+		return SA_Singleton<SPFacebook>.instance.IsLoggedIn;
+	}
+
+	public static bool IsTwitterConnected()
+	{
+		return ST_Twitter.getInstance().IsLoggedIn();
+	}
+
+	// The device's id, made once and kept.
+	public void initUDIDPlugin()
+	{
+		nativeUDID = PlayerPrefs.GetString("NativeUDID", string.Empty);
+		if (string.IsNullOrEmpty(nativeUDID))
+		{
+			nativeUDID = Guid.NewGuid().ToString("N");
+			PlayerPrefs.SetString("NativeUDID", nativeUDID);
+			PlayerPrefs.Save();
+		}
+	}
+
+	public void setInAppLeveltoCurrentLevel(int level)
+	{
+		PlayerPrefs.SetInt("InAppLevel", level);
+		PlayerPrefs.Save();
+	}
+
+	#endregion
+
+	#region Server
+
+	static bool IsSuccess(JSONNode node)
+	{
+		return node != null && node["status"] != null && node["status"].Value == "success";
+	}
+
+	static void StartRoutine(IEnumerator routine)
+	{
+		MainDriver driver = MainDriver.GetSharedInstance();
+		if (driver != null)
+			driver.StartExternalCoroutine(routine);
+		else
+			Debug.Log("SocialConnect: no MainDriver to run the request");
+	}
+
+	// Adds (or links) the user on the SK server: the device id and the Facebook id.
+	public void addUserToSocialKenesis(string userId, string fbId, EventDelegate.Callback callback)
+	{
+		StartRoutine(AddUser(userId, fbId, callback));
+	}
+
+	IEnumerator AddUser(string userId, string fbId, EventDelegate.Callback callback)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("username", userId ?? string.Empty);
+		form.AddField("fbid", fbId ?? string.Empty);
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/add.json", form);
+		yield return www;
+		if (www.error != null)
+			Debug.Log("addUserToSocialKenesis failed: " + www.error);
+		else if (IsSuccess(JSONResult.Parse(www.text)))
+			DownloadContentManager.getInstance().setSKUserID(userId);
+		if (callback != null)
+			callback();
+	}
+
+	public void checkIfUserExistsSK(string userId, ST_FB.CallBack callback)
+	{
+		StartRoutine(CheckUser(userId, callback));
+	}
+
+	IEnumerator CheckUser(string userId, ST_FB.CallBack callback)
+	{
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/exists.json?username=" + WWW.EscapeURL(userId ?? string.Empty));
+		yield return www;
+		bool exists = false;
+		if (www.error == null)
+		{
+			JSONNode node = JSONResult.Parse(www.text);
+			exists = IsSuccess(node) && node["exists"] != null && node["exists"].AsBool;
+		}
+		if (callback != null)
+			callback(exists);
+	}
+
+	// Reads the user's record from the server, then lets the caller go on (true when it was read).
+	public void StartreadUserInfoServerCoroutine(ST_FB.CallBack callback)
+	{
+		StartRoutine(ReadUserInfo(callback));
+	}
+
+	IEnumerator ReadUserInfo(ST_FB.CallBack callback)
+	{
+		if (string.IsNullOrEmpty(nativeUDID))
+			initUDIDPlugin();
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/get-info.json?username=" + WWW.EscapeURL(DownloadContentManager.getInstance().getSKUserID() ?? string.Empty));
+		yield return www;
+		bool read = www.error == null && IsSuccess(JSONResult.Parse(www.text));
+		if (read)
+			PlayerPrefs.SetString("UserInfo", www.text);
+		if (callback != null)
+			callback(read);
+	}
+
+	public void initTournaments()
+	{
+		StartRoutine(ReadTournaments());
+	}
+
+	IEnumerator ReadTournaments()
+	{
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/tournaments/list.json");
+		yield return www;
+		Hashtable table = new Hashtable();
+		if (www.error == null && PListManager.ParseJSONText(www.text, ref table))
+		{
+			tournamentHash = table;
+			isTournamentRunning = table["tournaments"] is ArrayList && ((ArrayList)table["tournaments"]).Count > 0;
+		}
+	}
+
+	#endregion
+
+	#region Gallery
+
+	// Loads the saved screenshots (ScreenShots/SavedScreenN.png) for the gallery screen.
+	public void InitializeGallery()
+	{
+		removeGalleryTextures();
+		string folder = Utility.getDataPath() + "/ScreenShots";
+		if (!Directory.Exists(folder))
+			return;
+		for (int id = 1; id <= m_iScreenShot_Id; id++)
+		{
+			Texture2D texture = Utility.LoadPNG(folder + "/SavedScreen" + id + ".png");
+			if (texture != null)
+			{
+				texture.name = "SavedScreen" + id;
+				m_pszGalleryTextures.Add(texture);
+			}
+		}
+		if (m_pszGalleryTextures.Count > 0 && m_currentImageId == 0)
+			m_currentImageId = 1;
+	}
+
+	public System.Collections.Generic.List<Texture2D> GetGalleryTextures()
+	{
+		return m_pszGalleryTextures;
+	}
+
+	public void removeGalleryTextures()
+	{
+		foreach (Texture2D texture in m_pszGalleryTextures)
+			UnityEngine.Object.Destroy(texture);
+		m_pszGalleryTextures.Clear();
+		PlayerPrefs.SetInt("ScreenShotId", m_iScreenShot_Id);
+	}
+
+	#endregion
+
+	#region Posts
+
+	public void Event_Handler_Callback(EventId type, object data)
+	{
+		Hashtable table = data as Hashtable;
+		string description = table != null && table["description"] != null ? table["description"].ToString() : string.Empty;
+		switch (type)
+		{
+			case EventId.EVENT_FB_POST_MESSAGE:
+			{
+				string postType = table != null && table["type"] != null ? table["type"].ToString() : string.Empty;
+				isFromLevelUpShare = postType == "levelup";
+				isMessageShare = postType == "sendmessage";
+				if (string.IsNullOrEmpty(description))
+					description = "I am playing " + Const.GAME_NAME + "! " + Const.PLAY_STORE_LINK;
+				ST_FB.getInstance().PostWithAuthCheck(ST_FB.STARTREK_FEED_LINK, ST_FB.STARTREK_FEED_LINK_NAME, ST_FB.STARTREK_FEED_LINK_CAPTION, description, ST_FB.STARTREK_FEED_PICTURE_LINK);
+				break;
+			}
+			case EventId.EVENT_TWITTER_POST_MESSAGE:
+				if (string.IsNullOrEmpty(description))
+					description = "I am playing " + Const.GAME_NAME + "! " + Const.PLAY_STORE_LINK;
+				ST_Twitter.getInstance().postMessage(description);
+				break;
+			case EventId.EVENT_SEND_EMAIL:
+				Application.OpenURL("mailto:?subject=" + WWW.EscapeURL(Const.GAME_NAME) + "&body=" + WWW.EscapeURL("Join me in " + Const.GAME_NAME + ": " + Const.PLAY_STORE_LINK));
+				break;
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,7 @@
+public enum PopupType
+{
+	NONE = -1,
+	MissionStart,
+	MissionSuccess,
+	MissionFailure
+}

@@ -1,0 +1,12 @@
+public enum EAwayMissionStates
+{
+	NONE,
+	CharacterSelect,
+	AwayMissionDescription,
+	StartStory,
+	PlanetaryBackground,
+	Mission,
+	PlanetaryDialogue,
+	PopUp,
+	AwayMissionComplete
+}

@@ -1,0 +1,8 @@
+public enum EAdType
+{
+	None,
+	AdColony,
+	NativeX,
+	UnityAds,
+	Vungle
+}

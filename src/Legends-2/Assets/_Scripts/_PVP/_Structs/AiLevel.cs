@@ -1,0 +1,6 @@
+public enum AiLevel
+{
+	Easy,
+	Medium,
+	Hard,
+}

@@ -1,0 +1,5 @@
+interface IBoard
+{
+    void SetText(string str);
+    string GetText();
+}

@@ -1,0 +1,6 @@
+public enum ENotificationType
+{
+	None,
+	SpeechBox,
+	ImageBox
+}

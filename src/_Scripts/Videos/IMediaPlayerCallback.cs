@@ -1,0 +1,5 @@
+public interface IMediaPlayerCallback
+{
+	void onVideoFinish(string mediaCallbackIndex);
+	void onVideoClose(string mediaCallbackIndex);
+}

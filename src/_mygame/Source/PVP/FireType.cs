@@ -1,0 +1,8 @@
+public enum FireType
+{
+	Phaser,
+	PhotonTorpedo,
+	RetaliationBlocker,
+	Disruptor,
+	Multiphaser,
+}

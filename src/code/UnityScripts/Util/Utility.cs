@@ -1,0 +1,227 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+
+public static partial class Utility
+{
+	public enum PERSISTENT_KEY
+	{
+		userFBPageLike,
+		fbuserIDString,
+		fbuserName,
+		IsfbSynced,
+		allDataCashed,
+		IDFA
+	}
+
+	// The local notifications the game has asked for: id -> (type, fire time, message). Recorded, not shown.
+	private static Dictionary<string, Hashtable> s_scheduledNotifications = new Dictionary<string, Hashtable>();
+
+	#region Assets
+
+	static UnityEngine.Object LoadAsset(BundleDownloader.BUNDLEID? bundleId, string path, Type type)
+	{
+		UnityEngine.Object asset = null;
+		if (bundleId.HasValue && bundleId.Value != BundleDownloader.BUNDLEID.NONE)
+		{
+			BundleDownloader downloader = BundleDownloader.GetSharedInstance();
+			AssetBundle bundle = downloader != null ? downloader.getBundle(bundleId.Value) : null;
+			if (bundle != null)
+				asset = bundle.Load(path, type);
+		}
+		if (asset == null)
+			asset = Resources.Load(path, type);
+		return asset;
+	}
+
+	public static GameObject instantiateGameObjectFormBundle(BundleDownloader.BUNDLEID? bundleId, string path)
+	{
+		GameObject prefab = LoadAsset(bundleId, path, typeof(GameObject)) as GameObject;
+		if (prefab == null)
+		{
+			Debug.LogError("Utility: no prefab " + path);
+			return null;
+		}
+		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		go.name = prefab.name;
+		return go;
+	}
+
+	public static UIAtlas instantiateAtlasFromBundle(BundleDownloader.BUNDLEID? bundleId, string path)
+	{
+		GameObject prefab = LoadAsset(bundleId, path, typeof(GameObject)) as GameObject;
+		if (prefab == null)
+		{
+			Debug.LogError("Utility: no atlas " + path);
+			return null;
+		}
+		return prefab.GetComponent<UIAtlas>();
+	}
+
+	public static Texture2D getTextureFromBundle(BundleDownloader.BUNDLEID? bundleId, string path)
+	{
+		return LoadAsset(bundleId, path, typeof(Texture2D)) as Texture2D;
+	}
+
+	public static Texture2D LoadPNG(string filePath)
+	{
+		if (!File.Exists(filePath))
+			return null;
+		Texture2D texture = new Texture2D(2, 2);
+		texture.LoadImage(File.ReadAllBytes(filePath));
+		return texture;
+	}
+
+	// Fits an object made for the default screen to the current one.
+	public static void AdjustSize(GameObject go)
+	{
+		if (go == null)
+			return;
+		float defaultAspect = Const.DEFAULT_SCREEN_WIDTH / Const.DEFAULT_SCREEN_HEIGHT;
+		float aspect = (float)Screen.width / (float)Screen.height;
+		float factor = Mathf.Min(1f, aspect / defaultAspect);
+		Vector3 scale = go.transform.localScale;
+		go.transform.localScale = new Vector3(scale.x * factor, scale.y * factor, scale.z);
+	}
+
+	#endregion
+
+	#region Text
+
+	public static string convertValueToMillionOrBillion(long value)
+	{
+		long abs = Math.Abs(value);
+		if (abs >= 1000000000L)
+			return Trim(value / 1000000000.0) + "B";
+		if (abs >= 1000000L)
+			return Trim(value / 1000000.0) + "M";
+		return value.ToString();
+	}
+
+	static string Trim(double value)
+	{
+		return (Math.Floor(value * 10.0) / 10.0).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	public static string ToRoman(int number)
+	{
+		if (number <= 0)
+			return number.ToString();
+		int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
+		string[] numerals = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
+		StringBuilder sb = new StringBuilder();
+		for (int i = 0; i < values.Length; i++)
+		{
+			while (number >= values[i])
+			{
+				number -= values[i];
+				sb.Append(numerals[i]);
+			}
+		}
+		return sb.ToString();
+	}
+
+	public static bool isValidEmail(string email)
+	{
+		if (string.IsNullOrEmpty(email))
+			return false;
+		return Regex.IsMatch(email.Trim(), @"^[A-Za-z0-9._%+\-]+@[A-Za-z0-9.\-]+\.[A-Za-z]{2,}$");
+	}
+
+	public static void Log(string message)
+	{
+		Debug.Log(message);
+	}
+
+	public static void showToast(string message, bool isLong = false)
+	{
+		Debug.Log("Toast" + (isLong ? " (long)" : "") + ": " + message);
+	}
+
+	#endregion
+
+	#region Device
+
+	public static bool isInternetAvailable(float timeoutMs = 3000f)
+	{
+		return Application.internetReachability != NetworkReachability.NotReachable;
+	}
+
+	public static string getDataPath()
+	{
+		return Application.persistentDataPath;
+	}
+
+	// Makes sure the folder exists; true when it was there already.
+	public static bool checkDirectory(string path)
+	{
+		if (Directory.Exists(path))
+			return true;
+		Directory.CreateDirectory(path);
+		return false;
+	}
+
+	public static void scheduleNotification(Const.NOTIFICATION_TYPE type, double seconds, string message, string id)
+	{
+		Hashtable notification = new Hashtable();
+		notification["type"] = type;
+		notification["fireTime"] = TimerController.SharedInstance().GetTimeStamp() + (int)seconds;
+		notification["message"] = message;
+		s_scheduledNotifications[id] = notification;
+		Debug.Log("Notification " + id + " (" + type + ") scheduled in " + (int)seconds + " s: " + message);
+	}
+
+	public static void cancleNotification(string id)
+	{
+		if (s_scheduledNotifications.Remove(id))
+			Debug.Log("Notification " + id + " cancelled");
+	}
+
+	public static void cancleAllNotification()
+	{
+		s_scheduledNotifications.Clear();
+		Debug.Log("All notifications cancelled");
+	}
+
+	public static Dictionary<string, Hashtable> GetScheduledNotifications()
+	{
+		return new Dictionary<string, Hashtable>(s_scheduledNotifications);
+	}
+
+	#endregion
+
+	#region Persistence
+
+	static string PrefKey(PERSISTENT_KEY key)
+	{
+		return "Persistent_" + key.ToString();
+	}
+
+	public static void savePersistentData(PERSISTENT_KEY key, int value)
+	{
+		PlayerPrefs.SetInt(PrefKey(key), value);
+		PlayerPrefs.Save();
+	}
+
+	public static void savePersistentData(PERSISTENT_KEY key, string value)
+	{
+		PlayerPrefs.SetString(PrefKey(key), value);
+		PlayerPrefs.Save();
+	}
+
+	public static int getPersistentIntData(PERSISTENT_KEY key)
+	{
+		return PlayerPrefs.GetInt(PrefKey(key), -1);
+	}
+
+	public static string getPersistentData(PERSISTENT_KEY key)
+	{
+		return PlayerPrefs.GetString(PrefKey(key), string.Empty);
+	}
+
+	#endregion
+}

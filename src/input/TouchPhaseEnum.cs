@@ -1,0 +1,8 @@
+public enum TouchPhaseEnum
+{
+	NONE = -1,
+	BEGAN,
+	STATIONARY,
+	MOVED,
+	ENDED
+}

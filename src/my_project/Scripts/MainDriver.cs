@@ -1,0 +1,284 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/*
+ * The game's start within the Loader scene, on the object "MainDriver" (which also holds
+ * BundleDownloader, AsynchrounousLoader and the video player). It loads the session, reads the
+ * GameInfo plist into the tables once BundleDownloader has the bundle, owns the scene controller,
+ * ticks the input manager and the UI state machine, and starts the ad SDKs and Facebook.
+ */
+public partial class MainDriver : MonoBehaviour
+{
+	private static MainDriver m_ptrMainDriver;
+
+	// Game data (the GameInfo plist)
+	public static Hashtable g_hashEntityGroups = new Hashtable();
+	public Hashtable g_hashMasterValue;
+	public Hashtable g_hashStories = new Hashtable();
+	public ArrayList g_pszLevelArray = new ArrayList();
+	public Hashtable g_hashGridInfo = new Hashtable();
+	public static ArrayList g_pszShipTutorialInfo = new ArrayList();
+	public static ArrayList g_pszChallengeTutorialInfo = new ArrayList();
+	public static ArrayList g_pszNewChallengeTutorialInfo = new ArrayList();
+	public List<DilithiumPurchaseInfo> g_dilithiumPurchaseInfo = new List<DilithiumPurchaseInfo>();
+	public List<ShipPackPurchasesStructsInfo> g_shipPackPurchaseInfo = new List<ShipPackPurchasesStructsInfo>();
+	public List<GenerationInfo> g_generationPurchaseInfo = new List<GenerationInfo>();
+	public List<Guilds> Guild = new List<Guilds>();
+	public List<Achievements> g_AllAchievements = new List<Achievements>();
+
+	// Purchases
+	public bool g_isIAPLoading = false;
+	public Hashtable g_hashCurrentIAPDetails = new Hashtable();
+	public List<GooglePurchase> g_FailedTransactionsList;
+	public bool m_isFromOffer = false;
+	public string m_OfferTitle = string.Empty;
+	public string m_OfferID = "-1";
+	public string m_OfferCode = string.Empty;
+
+	// Scene state
+	public GameObject m_ptrLoaderUiRoot;
+	public SceneController m_ptrISceneController;
+	public InputManager m_ptrIInputManager;
+	public bool _gameLoadedCompletely = false;
+	public bool m_bIsTrainingChallenge = false;
+	public bool m_bIsBattleRunning = false;
+	public UIAtlas roomAtlases;
+	public string PVPResourcePath = "PVP/";
+	public MediaPlayerBehavior m_mediaPlayerObj;
+	public string[] videosCutScene = new string[] { "intro.mp4", "episode1.mp4", "episode2.mp4", "outro.mp4" };
+
+	public static bool g_bIsShipTutorialRunning = false;
+	public static bool g_bHasAvatarLoadingStarted = false;
+	public static bool g_bIsIntroMissionFinished = false;
+	public static bool g_bIsIntroChallengeCaptainsLog = false;
+	public static bool g_bIsAnnouncementDownloaded = false;
+	public static bool g_bIsAnnouncementShown = false;
+	public static bool TutorialEpsiodeSuccess = false;
+	public static bool m_bisPVP = false;
+	public static bool m_bisShipView = false;
+	public static bool m_bisChallenge = false;
+	public static bool m_bisMiniGame = false;
+	public static bool m_bIsQuickTask = false;
+	public static int g_iDamagedRoomsCount = 0;
+	public static int loadGameInfoInitializingTime = 0;
+	public static int assetStartTime = 0;
+	public static UIAtlas packsAtlas;
+	public static string[] packageInfo = new string[] { Application.version, "1" };
+
+	private Camera m_ptrSavedCamera;
+	private Vector3 m_v3SavedCameraPosition;
+	private float m_fSavedOrthographicSize;
+	private bool m_bCameraSaved = false;
+
+	public static MainDriver GetSharedInstance()
+	{
+		if (m_ptrMainDriver == null)
+		{
+			GameObject go = GameObject.Find("MainDriver");
+			if (go != null)
+				m_ptrMainDriver = go.GetComponent<MainDriver>();
+		}
+		return m_ptrMainDriver;
+	}
+
+	void Awake()
+	{
+		m_ptrMainDriver = this;
+		DontDestroyOnLoad(gameObject);
+		m_ptrLoaderUiRoot = GameObject.Find("Root");
+		m_mediaPlayerObj = GetComponent<MediaPlayerBehavior>();
+	}
+
+	void Start()
+	{
+		SessionManager.SharedInstance();
+		m_ptrISceneController = new SceneController();
+		m_ptrIInputManager = new InputManager();
+		try
+		{
+			ST_FB.getInstance().init();
+		}
+		catch (Exception e)
+		{
+			Debug.Log("ST_FB init failed: " + e.Message);
+		}
+	}
+
+	void Update()
+	{
+		if (m_ptrIInputManager != null)
+			m_ptrIInputManager.Update();
+		if (_gameLoadedCompletely && UIController.GetSharedInstance() != null)
+			UIController.GetSharedInstance().PollDeviceBackButton();
+	}
+
+	void OnDestroy()
+	{
+		if (m_ptrMainDriver == this)
+			m_ptrMainDriver = null;
+	}
+
+	#region Game info
+
+	public void StartinitGameInfo()
+	{
+		loadGameInfoInitializingTime = (int)Time.time;
+		StartCoroutine(initGameInfo());
+	}
+
+	IEnumerator initGameInfo()
+	{
+		yield return null;
+		string text = null;
+		try
+		{
+			text = BundleDownloader.GetSharedInstance().getTextAssetString(BundleDownloader.BUNDLEID.GAME_INFO, "GameInfo");
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("GameInfo not readable: " + e.Message);
+		}
+		Hashtable gameInfo = new Hashtable();
+		bool parsed = text != null && PListManager.ParsePListText(text, ref gameInfo);
+		if (parsed)
+			LoadGameInfo(gameInfo);
+		BundleDownloader.GetSharedInstance().m_initializeGameInfoSuccessful = parsed;
+		Debug.Log("GameInfo " + (parsed ? "loaded: " + g_hashEntityGroups.Count + " entity groups" : "missing"));
+		if (!parsed)
+			yield break;
+
+		try
+		{
+			AdQueueController.SharedInstance().initializeDataForVideoAds();
+			AdQueueController.SharedInstance().initializeVideoAdSdks();
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("Video ads not started: " + e.Message);
+		}
+
+		while (!BundleDownloader.GetSharedInstance().bIsDownloadComplete)
+			yield return null;
+		if (Application.levelCount > (int)SceneID.SCENE_GAME)
+			m_ptrISceneController.SwitchScene(SceneID.SCENE_GAME);
+		else
+			Debug.Log("MainDriver: all bundles in; the game scene is not in the build");
+	}
+
+	// Reads the GameInfo plist's tables.
+	public void LoadGameInfo(Hashtable gameInfo)
+	{
+		g_hashEntityGroups = gameInfo["EntityGroups"] as Hashtable ?? new Hashtable();
+		foreach (DictionaryEntry entry in gameInfo)
+		{
+			string key = entry.Key.ToString();
+			if (key.StartsWith("oc") && entry.Value is Hashtable)
+				g_hashEntityGroups[key] = entry.Value;
+		}
+		g_hashMasterValue = gameInfo["MasterValues"] as Hashtable ?? new Hashtable();
+		g_pszLevelArray = gameInfo["Levels"] as ArrayList ?? new ArrayList();
+		g_hashStories = gameInfo["Stories"] as Hashtable ?? new Hashtable();
+		g_hashGridInfo = gameInfo["Grids"] as Hashtable ?? new Hashtable();
+		g_pszShipTutorialInfo = gameInfo["ShipTutorial"] as ArrayList ?? new ArrayList();
+		g_pszChallengeTutorialInfo = gameInfo["ChallengeTutorial"] as ArrayList ?? new ArrayList();
+		g_pszNewChallengeTutorialInfo = gameInfo["NewChallengeTutorial"] as ArrayList ?? new ArrayList();
+
+		g_dilithiumPurchaseInfo.Clear();
+		foreach (Hashtable entity in EntitiesOf(Const.DILITHIUM_PURCHASE_CATEGORY_CODE))
+			g_dilithiumPurchaseInfo.Add(new DilithiumPurchaseInfo(entity));
+		g_shipPackPurchaseInfo.Clear();
+		foreach (Hashtable entity in EntitiesOf(Const.SERIES_PACKS_CATEGORY_CODE))
+			g_shipPackPurchaseInfo.Add(new ShipPackPurchasesStructsInfo(entity));
+		g_generationPurchaseInfo.Clear();
+		foreach (Hashtable entity in EntitiesOf(Const.GENERATION_UNIFORM_PACKS_CATEGORY_CODE))
+			g_generationPurchaseInfo.Add(new GenerationInfo(entity));
+	}
+
+	// The entities of a group, in the order of their codes.
+	public static List<Hashtable> EntitiesOf(string groupCode)
+	{
+		List<Hashtable> result = new List<Hashtable>();
+		Hashtable group = g_hashEntityGroups[groupCode] as Hashtable;
+		Hashtable entities = group != null ? group["entities"] as Hashtable : null;
+		if (entities == null)
+			return result;
+		List<string> keys = new List<string>();
+		foreach (object key in entities.Keys)
+			keys.Add(key.ToString());
+		keys.Sort(StringComparer.Ordinal);
+		foreach (string key in keys)
+		{
+			Hashtable entity = entities[key] as Hashtable;
+			if (entity != null)
+				result.Add(entity);
+		}
+		return result;
+	}
+
+	#endregion
+
+	#region Helpers
+
+	public string GetAppCurrentVersion()
+	{
+		return Application.version;
+	}
+
+	public Coroutine StartExternalCoroutine(IEnumerator routine)
+	{
+		return StartCoroutine(routine);
+	}
+
+	// True once the player has passed the third level (the tutorial bundle is then not needed).
+	public bool isCrossedThirdLevel()
+	{
+		if (!SessionManager.SharedInstance().CheckSessionExists())
+			return false;
+		Hashtable hud = SessionManager.SharedInstance().RetrieveHUDDetailsValue();
+		return hud != null && hud.ContainsKey("LevelNumber") && Convert.ToInt32(hud["LevelNumber"]) > 3;
+	}
+
+	public void ChangeLayer(Transform root, int layer)
+	{
+		if (root == null)
+			return;
+		root.gameObject.layer = layer;
+		foreach (Transform child in root)
+			ChangeLayer(child, layer);
+	}
+
+	public void SetGameRatedStatus(bool rated)
+	{
+		PlayerPrefs.SetInt("GameRated", rated ? 1 : 0);
+		PlayerPrefs.Save();
+	}
+
+	public bool IsGameRatedAlredy()
+	{
+		return PlayerPrefs.GetInt("GameRated", 0) == 1;
+	}
+
+	public void SetCameraToCurrentState()
+	{
+		Camera cam = Camera.main;
+		if (cam == null)
+			return;
+		m_ptrSavedCamera = cam;
+		m_v3SavedCameraPosition = cam.transform.position;
+		m_fSavedOrthographicSize = cam.orthographicSize;
+		m_bCameraSaved = true;
+	}
+
+	public void ResetCameraToPreviousState()
+	{
+		if (!m_bCameraSaved || m_ptrSavedCamera == null)
+			return;
+		m_ptrSavedCamera.transform.position = m_v3SavedCameraPosition;
+		m_ptrSavedCamera.orthographicSize = m_fSavedOrthographicSize;
+		m_bCameraSaved = false;
+	}
+
+	#endregion
+}

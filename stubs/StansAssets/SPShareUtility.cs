@@ -1,0 +1,10 @@
+// Stand-in for Stan's Assets' SPShareUtility, the native share sheet: what is shared is printed.
+using UnityEngine;
+
+public static class SPShareUtility
+{
+    public static void FacebookShare(string message)
+    {
+        Debug.Log("[Facebook share] " + message);
+    }
+}
