@@ -13,13 +13,25 @@ public static class Scenes
         public string[] children = new string[0];
     }
 
-    public static readonly string[] BuildOrder = { "Splash", "Loader" };
+    // In the order of the game's SceneID: SCENE_SPLASH, SCENE_LOADER, SCENE_GAME.
+    public static readonly string[] BuildOrder = { "Splash", "Loader", "UI" };
     public const string First = "Splash";
 
     static readonly Dictionary<string, Root[]> s_scenes = new Dictionary<string, Root[]>
     {
         ["Splash"] = new[] { new Root { name = "PermissionGranter", components = new[] { "PermissionController", "PermissionGranter" }, children = new[] { "splashScreen" } } },
-        ["Loader"] = new[] { new Root { name = "MainDriver", components = new[] { "MainDriver", "BundleDownloader", "AsynchrounousLoader", "MediaPlayerCtrl" } } },
+        ["Loader"] = new[]
+        {
+            new Root { name = "MainDriver", components = new[] { "MainDriver", "BundleDownloader", "AsynchrounousLoader", "MediaPlayerBehavior", "IAPEvents_Callbacks" } },
+            new Root { name = "Root", components = new string[0] },
+        },
+        ["UI"] = new[]
+        {
+            new Root { name = "Main Camera", components = new[] { "UnityEngine.Camera" } },
+            new Root { name = "OT", components = new[] { "OT" } },
+            new Root { name = "MapRootObject", components = new string[0] },
+            new Root { name = "GameUI", components = new string[0] },
+        },
     };
 
     /// <summary>Builds a scene's root objects. Components whose class the build does not hold yet are left out.</summary>

@@ -26,7 +26,7 @@ public class Laser
 				SoundManager.ALLSOUNDS.ID_TNGPhaserFire,
 				1.0f,
 				false,
-				(int)SoundManager.SOUND_PLAY_LOCATION_TYPE.SOUND_PLAY_LOCATION_2D,
+				1,
 				-1);
 		m_trAsteroid = asteroid;
 		originPos = new Vector2(startPos.x, startPos.y);

@@ -307,6 +307,42 @@ public partial class SessionManager
 
 	#endregion
 
+	#region officers
+
+	// The crew's officers that PvP may take: those bought whose code (or its blueprint part) the list names,
+	// each with its key in the session.
+	public Dictionary<OfficerInfo, string> GetAvailableOfficersList(List<string> unlockableCodes)
+	{
+		Dictionary<OfficerInfo, string> available = new Dictionary<OfficerInfo, string>();
+		Hashtable officers = GetOfficerDetailsSession();
+		Hashtable purchased = officers != null ? officers["PurchasedOfiicerCodes"] as Hashtable : null;
+		if (purchased == null)
+			return available;
+		HashSet<string> codes = new HashSet<string>();
+		foreach (string code in unlockableCodes)
+		{
+			string trimmed = code.Trim();
+			if (trimmed.Length == 0)
+				continue;
+			codes.Add(trimmed);
+			codes.Add(trimmed.Substring(trimmed.LastIndexOf('-') + 1));
+		}
+		foreach (DictionaryEntry entry in purchased)
+		{
+			Hashtable details = entry.Value as Hashtable;
+			if (details == null)
+				continue;
+			string key = entry.Key.ToString();
+			string blueprint = key.Substring(key.LastIndexOf('-') + 1);
+			if (!codes.Contains(key) && !codes.Contains(blueprint))
+				continue;
+			available.Add(new OfficerInfo(details), key);
+		}
+		return available;
+	}
+
+	#endregion
+
 	#region fleet and decks
 
 	public Hashtable GetShipInfoFromSession(string uniqueID)

@@ -114,6 +114,20 @@ public partial class MainDriver : MonoBehaviour
 			UIController.GetSharedInstance().PollDeviceBackButton();
 	}
 
+	// Once the game scene is in: the UI finds its screens and the game starts.
+	void OnLevelWasLoaded(int level)
+	{
+		if (level != (int)SceneID.SCENE_GAME)
+			return;
+		if (m_ptrISceneController != null)
+			m_ptrISceneController.OnLoadComplete(SceneID.SCENE_GAME);
+		UIController.GetSharedInstance().FindPanels();
+		if (m_ptrLoaderUiRoot != null)
+			m_ptrLoaderUiRoot.SetActive(false);
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_APPLICATION_START);
+		_gameLoadedCompletely = true;
+	}
+
 	void OnDestroy()
 	{
 		if (m_ptrMainDriver == this)
@@ -131,21 +145,12 @@ public partial class MainDriver : MonoBehaviour
 	IEnumerator initGameInfo()
 	{
 		yield return null;
-		string text = null;
-		try
-		{
-			text = BundleDownloader.GetSharedInstance().getTextAssetString(BundleDownloader.BUNDLEID.GAME_INFO, "GameInfo");
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("GameInfo not readable: " + e.Message);
-		}
-		Hashtable gameInfo = new Hashtable();
-		bool parsed = text != null && PListManager.ParsePListText(text, ref gameInfo);
+		Hashtable gameInfo = ReadGameInfoBundle();
+		bool parsed = gameInfo != null;
 		if (parsed)
 			LoadGameInfo(gameInfo);
 		BundleDownloader.GetSharedInstance().m_initializeGameInfoSuccessful = parsed;
-		Debug.Log("GameInfo " + (parsed ? "loaded: " + g_hashEntityGroups.Count + " entity groups" : "missing"));
+		Debug.Log("GameInfo " + (parsed ? "loaded: " + g_hashEntityGroups.Count + " entity groups, " + g_pszLevelArray.Count + " levels" : "missing"));
 		if (!parsed)
 			yield break;
 
@@ -165,6 +170,43 @@ public partial class MainDriver : MonoBehaviour
 			m_ptrISceneController.SwitchScene(SceneID.SCENE_GAME);
 		else
 			Debug.Log("MainDriver: all bundles in; the game scene is not in the build");
+	}
+
+	// The GameInfo bundle's plists: GameInfo.plist's keys, any other plist's keys merged in, and a
+	// plist named after an entity group (ocNNN) taken as that group. Null when none is readable.
+	Hashtable ReadGameInfoBundle()
+	{
+		AssetBundle bundle = BundleDownloader.GetSharedInstance().getBundle(BundleDownloader.BUNDLEID.GAME_INFO);
+		if (bundle == null)
+			return null;
+		Hashtable gameInfo = new Hashtable();
+		Hashtable groups = new Hashtable();
+		bool any = false;
+		foreach (UnityEngine.Object asset in bundle.LoadAll(typeof(TextAsset)))
+		{
+			TextAsset text = asset as TextAsset;
+			if (text == null)
+				continue;
+			Hashtable table = new Hashtable();
+			if (!PListManager.ParsePListText(text.text, ref table))
+				continue;
+			any = true;
+			string name = text.name.Substring(text.name.LastIndexOf('/') + 1);
+			if (name.StartsWith("oc") && table.ContainsKey("entities"))
+			{
+				groups[name] = table;
+				continue;
+			}
+			foreach (DictionaryEntry entry in table)
+				gameInfo[entry.Key] = entry.Value;
+		}
+		if (!any)
+			return null;
+		Hashtable entityGroups = gameInfo["EntityGroups"] as Hashtable ?? new Hashtable();
+		foreach (DictionaryEntry entry in groups)
+			entityGroups[entry.Key] = entry.Value;
+		gameInfo["EntityGroups"] = entityGroups;
+		return gameInfo;
 	}
 
 	// Reads the GameInfo plist's tables.
@@ -215,6 +257,52 @@ public partial class MainDriver : MonoBehaviour
 				result.Add(entity);
 		}
 		return result;
+	}
+
+	#endregion
+
+	#region Ship map, tutorial and PvP cards
+
+	// The ship's map, made once from the grid data: Map.Init makes the tiles and announces the map ready,
+	// which sets the officers loading. frameTime is the time of the frame that asked, for the log.
+	public void CreateMap(float frameTime)
+	{
+		if (g_bHasAvatarLoadingStarted || Map.GetSharedInstance().GetLoading())
+			return;
+		g_bHasAvatarLoadingStarted = true;
+		float started = Time.realtimeSinceStartup;
+		Map.GetSharedInstance().Init();
+		Debug.Log("Map created: " + Map.m_pszTileArray.Count + " tiles in " + (Time.realtimeSinceStartup - started).ToString("0.000") + "s (asked at a frame of " + frameTime.ToString("0.000") + "s)");
+	}
+
+	// "No" to the quit-game popup: the popup open, if any, closes and the game goes on where it was
+	// (the PvP tutorial's battle closes it when it starts and ends).
+	public void OnClickNo()
+	{
+		if (UIController.GetSharedInstance() != null)
+			UIController.GetSharedInstance().GetPopupSharedInstance().DestroyPopup();
+	}
+
+	// The PvP cards (entity group oc132) whose card level is one of the levels given, in the order of their codes.
+	public List<CardsInfo> GetCardsBasedOnCardsLevels(string[] levels)
+	{
+		List<CardsInfo> cards = new List<CardsInfo>();
+		if (levels == null)
+			return cards;
+		List<int> wanted = new List<int>();
+		foreach (string level in levels)
+		{
+			int value;
+			if (int.TryParse(level.Trim(), out value))
+				wanted.Add(PVP_MainDriver.ClampMinvalue(value, 1));
+		}
+		foreach (Hashtable entity in EntitiesOf("oc132"))
+		{
+			CardsInfo card = new CardsInfo(entity);
+			if (wanted.Contains(card.cardLevel))
+				cards.Add(card);
+		}
+		return cards;
 	}
 
 	#endregion

@@ -15,7 +15,18 @@ public class PVP_MainDriver : MonoBehaviour
 
 	public static bool ChallengeMode = false;
 	public static NetworkManager m_MultiplayerComponent;
-	public static Hashtable g_HashGameInfo = new Hashtable();
+	// the PvP game info (GameInfo.plist) that SkserverHandler reads
+	public static Hashtable g_HashGameInfo
+	{
+		get
+		{
+			if (SkserverHandler.g_HashGameInfo == null)
+			{
+				SkserverHandler.g_HashGameInfo = new Hashtable();
+			}
+			return SkserverHandler.g_HashGameInfo;
+		}
+	}
 	public static ArrayList g_pszTutorialInfo = new ArrayList();
 	public static bool isFromPvPVictory = false;
 	public static bool m_bLoading = false;
@@ -97,10 +108,10 @@ public class PVP_MainDriver : MonoBehaviour
 	{
 		m_Instance = this;
 		ResourcePath = MainDriver.GetSharedInstance().PVPResourcePath;
-		m_MultiplayerComponent = GetComponent<NetworkManager>();
-		Profile_Manger = GetComponent<ProfileManager>();
-		GetComponent<PVP_UIController>();
-		GetComponent<Lives>();
+		m_MultiplayerComponent = Ensure<NetworkManager>();
+		Profile_Manger = Ensure<ProfileManager>();
+		Ensure<PVP_UIController>();
+		Ensure<Lives>();
 		Hashtable master = MainDriver.GetSharedInstance().g_hashMasterValue;
 		if (master != null)
 		{
@@ -130,6 +141,17 @@ public class PVP_MainDriver : MonoBehaviour
 		}
 	}
 
+	// The PvP root's components: the prefab's own, else added.
+	T Ensure<T>() where T : Component
+	{
+		T component = GetComponent<T>();
+		if (component == null)
+		{
+			component = gameObject.AddComponent<T>();
+		}
+		return component;
+	}
+
 	static int MasterInt(Hashtable _master, string _key, int _fallback)
 	{
 		int value;
@@ -144,7 +166,12 @@ public class PVP_MainDriver : MonoBehaviour
 		m_OfficerSelection = new OfficerSelection();
 		m_cardSelection = new CardsSelection();
 		m_ShipSelection = ShipSelection.GetsharedInstance();
-		DeckCreationMenuAction.LoadFromSession();
+		if (!ChallengeMode)
+		{
+			// the arena deck as the session holds it (an event's deck loads when the event is chosen)
+			m_bLoading = true;
+			DeckCreationMenuAction.LoadFromSession();
+		}
 		if (ChallengeMode)
 		{
 			PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.ChallengeSelection);
@@ -257,6 +284,7 @@ public class PVP_MainDriver : MonoBehaviour
 			Destroy(Popup);
 		}
 		Popup = Utility.instantiateGameObjectFormBundle(null, "UI/Prefabs/PopUps/" + _type);
+		PVP_UIController.m_RaiseTouchEvents = false;
 		Popup.transform.parent = PVP_UIController.GetSharedInstance().m_ptrGameUI.transform;
 		Popup.transform.localScale = Vector3.one;
 		Popup.transform.localPosition = new Vector3(0, 0, -500);
@@ -285,8 +313,9 @@ public class PVP_MainDriver : MonoBehaviour
 		costIcon.gameObject.SetActive(!string.IsNullOrEmpty(cost));
 		costIcon.FindChild("lbl_cost").GetComponent<UILabel>().text = cost ?? string.Empty;
 
-		UIButton backButton = UIController.GetSharedInstance().m_ptrdeviceBackbutton.GetComponent<UIButton>();
-		if (Backevent == null && backButton.onClick.Count > 0)
+		GameObject deviceBack = UIController.GetSharedInstance().m_ptrdeviceBackbutton;
+		UIButton backButton = deviceBack != null ? deviceBack.GetComponent<UIButton>() : null;
+		if (Backevent == null && backButton != null && backButton.onClick.Count > 0)
 		{
 			Backevent = backButton.onClick[0];
 		}
@@ -300,6 +329,7 @@ public class PVP_MainDriver : MonoBehaviour
 			Destroy(Popup);
 			Popup = null;
 		}
+		PVP_UIController.m_RaiseTouchEvents = true;
 		PVP_UIController.GetSharedInstance().Resetbackevent();
 	}
 
@@ -507,7 +537,7 @@ public class PVP_MainDriver : MonoBehaviour
 			}
 			if (!battle.MyTurn && battle.BattleWithAi)
 			{
-				StartExternalCoroutine(AISelectMenuAction.GetSharedInstance().AssingRandomCardsToAiship());
+				StartExternalCoroutine(BotPlaysPausedTurn());
 			}
 			return;
 		}
@@ -517,6 +547,24 @@ public class PVP_MainDriver : MonoBehaviour
 			battle.TurnTimer.Destroy();
 		}
 		battle.ShiftTurn();
+	}
+
+	/// <summary>
+	/// The bot that takes over a paused turn plays its cards, then the turn's clock runs again.
+	/// </summary>
+	IEnumerator BotPlaysPausedTurn()
+	{
+		PvPBattle battle = PvPBattle.GetSharedInstance();
+		yield return StartExternalCoroutine(AISelectMenuAction.GetSharedInstance().AssingRandomCardsToAiship());
+		battle.m_bIsPaused = false;
+		if (battle.TurnTimer != null)
+		{
+			battle.TurnTimer.ResumeTimer();
+		}
+		if (battle.OpponentTimer != null)
+		{
+			battle.OpponentTimer.ResumeTimer();
+		}
 	}
 
 	/// <summary>

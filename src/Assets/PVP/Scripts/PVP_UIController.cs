@@ -105,7 +105,11 @@ public class PVP_UIController : MonoBehaviour
 			PVP_MainDriver driver = FindObjectOfType<PVP_MainDriver>();
 			if (driver != null)
 			{
-				m_Instance = driver.gameObject.GetComponent<PVP_UIController>();
+				m_Instance = driver.GetComponent<PVP_UIController>();
+				if (m_Instance == null)
+				{
+					m_Instance = driver.gameObject.AddComponent<PVP_UIController>();
+				}
 			}
 		}
 		return m_Instance;

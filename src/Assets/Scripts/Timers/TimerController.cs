@@ -47,7 +47,7 @@ public class TimerController : MonoBehaviour
 	{
 		Timer timer = new Timer(GetPreciseTimeStamp(), seconds, type, data);
 		m_lstTimers.Add(timer);
-		ScheduleNotification(type, seconds);
+		ScheduleNotification(timer, type, seconds);
 		return timer;
 	}
 
@@ -66,7 +66,8 @@ public class TimerController : MonoBehaviour
 
 	public void RemoveTimer(Timer timer)
 	{
-		m_lstTimers.Remove(timer);
+		if (m_lstTimers.Remove(timer) && timer.GetNotificationType() != Const.NOTIFICATION_TYPE.NONE)
+			Utility.cancleNotification(NotificationId(timer));
 	}
 
 	public void AddCountDownTimer(CountDownTimer timer)
@@ -80,11 +81,34 @@ public class TimerController : MonoBehaviour
 		m_lstCountDownTimers.Remove(timer);
 	}
 
-	private void ScheduleNotification(Const.NOTIFICATION_TYPE type, float seconds)
+	// A timer of a kind the player is told about (a room built, an officer healed...) schedules the
+	// device's local notification for its end; it is cancelled when the timer goes first.
+	private void ScheduleNotification(Timer timer, Const.NOTIFICATION_TYPE type, float seconds)
 	{
 		if (type == Const.NOTIFICATION_TYPE.NONE)
 			return;
-		Debug.Log("Timer notification " + type + " in " + seconds + " s");
+		Utility.scheduleNotification(type, seconds, NotificationText(type), NotificationId(timer));
+	}
+
+	private static string NotificationId(Timer timer)
+	{
+		return "timer" + timer.GetHashCode();
+	}
+
+	private static string NotificationText(Const.NOTIFICATION_TYPE type)
+	{
+		switch (type)
+		{
+			case Const.NOTIFICATION_TYPE.ROOM_CONSTRUCTION: return "A room has been built.";
+			case Const.NOTIFICATION_TYPE.ROOM_UPGRADE: return "A room upgrade is complete.";
+			case Const.NOTIFICATION_TYPE.ROOM_REPAIR: return "A room has been repaired.";
+			case Const.NOTIFICATION_TYPE.OFFICER_ASSIGN: return "Your crew has finished its work.";
+			case Const.NOTIFICATION_TYPE.OFFICER_HEALING: return "An officer has recovered.";
+			case Const.NOTIFICATION_TYPE.OFFICER_STORY: return "An officer story is ready.";
+			case Const.NOTIFICATION_TYPE.EXPLORATION_SECTOR: return "A sector has been explored.";
+			case Const.NOTIFICATION_TYPE.EXPLORATION_MISSION: return "A mission is complete.";
+			default: return Const.GAME_NAME;
+		}
 	}
 
 	void Update()

@@ -59,6 +59,13 @@ public class MissionControl : IEventListener
 			return;
 		}
 		m_pszMissionList.Remove(mission);
+		// A mission that ran is over: the session keeps its failures, no longer its run.
+		Hashtable status = SessionManager.SharedInstance().GetExplorationMissionStatus(mission.GetMissionInfo().code);
+		if (status != null && status.ContainsKey("ExplorationStartSeconds"))
+		{
+			QuadrantSystemInfo system = mission.GetExplorationMap() != null ? mission.GetExplorationMap().GetQuadrantSystemInfo() : null;
+			SessionManager.SharedInstance().SaveExplorationMissionStatus(mission.GetMissionInfo(), system, "Completed", null);
+		}
 		mission.Destroy();
 	}
 

@@ -169,11 +169,6 @@ public class Challenge
 		}
 	}
 
-	string AcceptedKey
-	{
-		get { return "DefaultChallengeAccepted_" + ID; }
-	}
-
 	/// <summary>
 	/// The status at the server time given: before the start, running, over; a default event runs Defaulttime hours from its acceptance.
 	/// </summary>
@@ -192,16 +187,13 @@ public class Challenge
 		}
 		if (defaultEvent)
 		{
-			int accepted = PlayerPrefs.GetInt(AcceptedKey, 0);
-			if (accepted == 0 && SessionManager.SharedInstance().IsReadchallengeStory(ID) == false)
-			{
-				Currentstatus = Challenstatus.Default;
-				return;
-			}
+			// a default event waits for the player to accept it (ChallengeManger stores when)
+			int accepted = SessionManager.SharedInstance().GetDefaultchallengetime(ID);
 			if (accepted == 0)
 			{
-				accepted = currentTimestamp;
-				PlayerPrefs.SetInt(AcceptedKey, accepted);
+				Currentstatus = Challenstatus.Default;
+				StopTimer();
+				return;
 			}
 			StartDate = accepted;
 			EndDate = accepted + Defaulttime * 3600;

@@ -46,9 +46,7 @@ public static partial class Utility
 			Debug.LogError("Utility: no prefab " + path);
 			return null;
 		}
-		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
-		go.name = prefab.name;
-		return go;
+		return UnityEngine.Object.Instantiate(prefab) as GameObject;
 	}
 
 	public static UIAtlas instantiateAtlasFromBundle(BundleDownloader.BUNDLEID? bundleId, string path)
@@ -65,6 +63,28 @@ public static partial class Utility
 	public static Texture2D getTextureFromBundle(BundleDownloader.BUNDLEID? bundleId, string path)
 	{
 		return LoadAsset(bundleId, path, typeof(Texture2D)) as Texture2D;
+	}
+
+	// A sprite made of the whole texture of that name; alignment as Unity's SpriteAlignment (0 the centre, 1-3 the top row, 4-5 the sides, 6-8 the bottom row).
+	public static Sprite instantiateGameObjectFormBundle(BundleDownloader.BUNDLEID? bundleId, string path, int alignment)
+	{
+		return instantiateGameObjectFormBundle(bundleId, path, alignment, 100f);
+	}
+
+	public static Sprite instantiateGameObjectFormBundle(BundleDownloader.BUNDLEID? bundleId, string path, int alignment, float pixelsPerUnit)
+	{
+		Texture2D texture = getTextureFromBundle(bundleId, path);
+		if (texture == null)
+		{
+			Debug.LogError("Utility: no texture " + path);
+			return null;
+		}
+		float[] pivotX = { 0.5f, 0f, 0.5f, 1f, 0f, 1f, 0f, 0.5f, 1f };
+		float[] pivotY = { 0.5f, 1f, 1f, 1f, 0.5f, 0.5f, 0f, 0f, 0f };
+		int index = (alignment >= 0 && alignment < pivotX.Length) ? alignment : 0;
+		Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(pivotX[index], pivotY[index]), pixelsPerUnit);
+		sprite.name = path;
+		return sprite;
 	}
 
 	public static Texture2D LoadPNG(string filePath)

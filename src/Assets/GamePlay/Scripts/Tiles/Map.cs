@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 // The ship grid: the Tiles made from the grid data, the rooms placed on them and the answers about both.
-public class Map
+public class Map : IEventListener
 {
 	public enum MMState
 	{
@@ -42,6 +42,7 @@ public class Map
 		if (s_sharedInstance == null)
 		{
 			s_sharedInstance = new Map();
+			s_sharedInstance.RegisterEvents();
 		}
 		return s_sharedInstance;
 	}
@@ -87,7 +88,7 @@ public class Map
 		RecountRooms();
 	}
 
-	// m_pszRoomcount: how many rooms of each code the ship has placed.
+	// m_pszRoomcount: how many rooms of each code the ship has placed; the ship's capabilities follow them.
 	public void RecountRooms()
 	{
 		m_pszRoomcount.Clear();
@@ -98,6 +99,56 @@ public class Map
 				AddRoomCount(tile.m_RoomData.roomCode, 1);
 			}
 		}
+		UpdateShipCapabilities();
+	}
+
+	// The ship's capabilities in effect: of the game's capabilities, those whose requirement is met — none named,
+	// the player's ship, or a room of that code on the ship at the required level.
+	public void UpdateShipCapabilities()
+	{
+		List<ShipCapabilities> all = UIController.GetSharedInstance().m_pszShipCapabilites;
+		List<ShipCapabilities> current = new List<ShipCapabilities>();
+		string shipCode = null;
+		Hashtable hud = SessionManager.SharedInstance().RetrieveHUDDetailsValue();
+		if (hud != null && hud["shipCode"] != null)
+		{
+			shipCode = hud["shipCode"].ToString();
+		}
+		foreach (ShipCapabilities capability in all)
+		{
+			string requirement = capability.requirement != null ? capability.requirement.Trim() : string.Empty;
+			if (requirement.Length == 0 || requirement == shipCode || RoomAtLevel(requirement, capability.roomLevelRequirement))
+			{
+				current.Add(capability);
+			}
+		}
+		bool changed = current.Count != m_pszCurrentShipCapabilities.Count;
+		for (int i = 0; !changed && i < current.Count; i++)
+		{
+			changed = current[i] != m_pszCurrentShipCapabilities[i];
+		}
+		if (changed)
+		{
+			m_pszCurrentShipCapabilities.Clear();
+			m_pszCurrentShipCapabilities.AddRange(current);
+		}
+	}
+
+	private bool RoomAtLevel(string roomCode, int level)
+	{
+		if (!m_pszRoomcount.ContainsKey(roomCode))
+		{
+			return false;
+		}
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile != null && tile.m_RoomData != null && tile.m_RoomData.roomCode == roomCode
+			    && tile.getTileState() != Tile.ETileState.Constructing && tile.getUpgradeLevel() >= level)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	public void Destroy()
@@ -117,6 +168,7 @@ public class Map
 		s_ptrTileforRoomPlace = null;
 		s_ptrTiletoMove = null;
 		m_state = MMState.NONE;
+		g_benableRoomMove = false;
 	}
 	#endregion
 
@@ -167,6 +219,10 @@ public class Map
 	{
 		int key = GetTileKey(tile.getRow(), tile.getCol());
 		tile.setTileType((Tile.ETileType)tileType);
+		if (tile.getTileGameObject() != null && tile.getTileState() == Tile.ETileState.Invalid)
+		{
+			tile.setTileStateafterMove(Tile.ETileState.Walkable);
+		}
 		tile.setIndex(m_pszTileArray.Count);
 		m_tileIndexDictionary[key] = m_pszTileArray.Count;
 		m_pszTileArray.Add(tile);
@@ -279,12 +335,22 @@ public class Map
 		s_ptrTiletoMove = tile;
 	}
 
-	// The tile under a screen point: the one whose object the ray from the main camera hits.
+	// The tile under a screen point: the one whose collider the ray from the main camera hits first on the tile layers.
 	public static Tile GetTilePtrForTouch(Vector3 screenPos)
 	{
+		if (Camera.main == null)
+		{
+			return null;
+		}
+		Ray ray = Camera.main.ScreenPointToRay(screenPos);
+		RaycastHit hit;
+		if (!Physics.Raycast(ray, out hit, Mathf.Infinity, Tile.TileLayerMask()) || hit.collider == null)
+		{
+			return null;
+		}
 		foreach (Tile tile in m_pszTileArray)
 		{
-			if (tile != null && tile.getTileGameObject() != null && tile.IsTouched((Vector2)screenPos))
+			if (tile != null && tile.getTileGameObject() != null && tile.IsTouched(hit.collider))
 			{
 				s_ptrClickedTile = tile;
 				return tile;
@@ -330,6 +396,219 @@ public class Map
 			}
 		}
 		return string.Empty;
+	}
+	#endregion
+
+	#region Placing and moving rooms
+	// The kind of room (the Room class Tile.GenerateRoom makes) that a room's data stands for.
+	public static Tile.ERoomType RoomTypeOf(BaseRoom info)
+	{
+		if (info is ResourceRoomInfo) return Tile.ERoomType.ResourceRoom;
+		if (info is CrewRoomInfo) return Tile.ERoomType.CrewRoom;
+		if (info is TrainingRoomInfo) return Tile.ERoomType.TrainingRoom;
+		if (info is TraitRoomInfo) return Tile.ERoomType.TraitRoom;
+		if (info is BoostRoomInfo) return Tile.ERoomType.BoostRoom;
+		if (info is MedicalRoomInfo) return Tile.ERoomType.MedicalRoom;
+		if (info is ExamsRoomInfo) return Tile.ERoomType.ExamRoom;
+		if (info is StarBaseRoomInfo) return Tile.ERoomType.StarBaseRoom;
+		if (info is VIPRoomInfo) return Tile.ERoomType.VIPRoom;
+		return Tile.ERoomType.None;
+	}
+
+	// The room's picture on the tile: a sprite named "Room" showing the room code's frame.
+	private static GameObject CreateRoomObject(Tile tile, string roomCode)
+	{
+		GameObject room = OT.CreateObject(OTObjectType.Sprite);
+		room.name = "Room";
+		OTSprite sprite = room.GetComponent<OTSprite>();
+		if (tile.getTileOTSprite() != null)
+		{
+			sprite.spriteContainer = tile.getTileOTSprite().spriteContainer;
+		}
+		sprite.frameName = roomCode;
+		room.layer = tile.getTileGameObject().layer;
+		tile.SetRoomGameObject(room);
+		room.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+		room.transform.localScale = Vector3.one;
+		return room;
+	}
+
+	// Places a room of that code on the tile and starts building it (or, restoring a saved room, puts it in the saved state).
+	public bool PlaceRoom(Tile tile, string roomCode, Tile.ETileState state = Tile.ETileState.Constructing)
+	{
+		BaseRoom info = UIController.GetSharedInstance().GetBaseRoom(roomCode);
+		if (tile == null || info == null || tile.getTileGameObject() == null)
+		{
+			return false;
+		}
+		Tile.ERoomType roomType = RoomTypeOf(info);
+		if (roomType == Tile.ERoomType.None)
+		{
+			return false;
+		}
+		SetRoomId(roomCode);
+		CreateRoomObject(tile, roomCode);
+		tile.SetRoomType(roomType);
+		tile.setTileType(Tile.ETileType.ResourceRoom);
+		tile.setTileState(state);
+		s_ptrClickedTile = tile;
+		RecountRooms();
+		return true;
+	}
+
+	// Moves the room of one tile onto an empty tile: its picture, data, room, timers, crew and state go over,
+	// and the tile it leaves is empty and walkable again.
+	public bool MoveRoom(Tile from, Tile to)
+	{
+		if (from == null || to == null || from == to || from.m_ptrICurrentRoom == null || to.getTileType() != Tile.ETileType.Empty)
+		{
+			return false;
+		}
+		Tile.ETileState state = from.getTileState() == Tile.ETileState.Moving ? m_eStateBeforeMove : from.getTileState();
+
+		GameObject room = from.GetRoomGameObject();
+		if (room != null)
+		{
+			to.SetRoomGameObject(room);
+			room.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+			from.m_ptrRoomPlaced = null;
+		}
+		to.m_RoomData = from.m_RoomData;
+		to.m_HotSpots = from.m_HotSpots;
+		to.m_ptrICurrentRoom = from.m_ptrICurrentRoom;
+		to.m_ptrICurrentRoom.m_ptrITile = to;
+		to.timeToconstruct = from.timeToconstruct;
+		to.timeToupgrade = from.timeToupgrade;
+		to.timeTorepair = from.timeTorepair;
+		to.timeTotrain = from.timeTotrain;
+		to.m_ptrboosttimer = from.m_ptrboosttimer;
+		to.setUpgradeLevel(from.getUpgradeLevel());
+		to.SetRoomType(from.GetRoomType());
+		to.setTileType(from.getTileType());
+		Avatar crew = from.getAssignedAvatar();
+		to.setAssignedCrew(crew);
+		to.setTileStateafterMove(state);
+
+		from.m_RoomData = null;
+		from.m_HotSpots = null;
+		from.m_ptrICurrentRoom = null;
+		from.timeToconstruct = null;
+		from.timeToupgrade = null;
+		from.timeTorepair = null;
+		from.timeTotrain = null;
+		from.m_ptrboosttimer = null;
+		from.setAssignedCrew(null);
+		from.SetRoomType(Tile.ERoomType.None);
+		from.setTileType(Tile.ETileType.Empty);
+		from.setTileStateafterMove(Tile.ETileState.Walkable);
+		from.m_bIsMovable = false;
+
+		s_ptrTiletoMove = to;
+		s_ptrClickedTile = to;
+		ChangeDoorStripCode(to.getTileGameObject().transform.FindChild("Door1(Clone)"), to, true);
+		SetSortingLayer(false);
+		SessionManager.SharedInstance().AddPlacedObject(from);
+		SessionManager.SharedInstance().AddPlacedObject(to);
+		RecountRooms();
+		return true;
+	}
+
+	private Tile.ETileState m_eStateBeforeMove = Tile.ETileState.Occupied;
+
+	public void RegisterEvents()
+	{
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_EMPTYROOMCLICK, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ENABLE_ROOMMOVE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMMOVE_START, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SWAPTILE_AFTER_EMPTYTILE_CLICK, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMMOVE_CLOSE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_COLLECT_RESOURCES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_OFFICERTRAINING_CLICK, this);
+	}
+
+	public void UnRegisterEvents()
+	{
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_EMPTYROOMCLICK, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ENABLE_ROOMMOVE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMMOVE_START, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SWAPTILE_AFTER_EMPTYTILE_CLICK, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMMOVE_CLOSE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_COLLECT_RESOURCES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_OFFICERTRAINING_CLICK, this);
+	}
+
+	public void Event_Handler_Callback(EventId type, object data)
+	{
+		switch (type)
+		{
+		case EventId.EVENT_EMPTYROOMCLICK:
+			// An empty tile was tapped: the room the player picks next goes there.
+			if (data is Tile)
+			{
+				s_ptrTileforRoomPlace = (Tile)data;
+				s_ptrClickedTile = (Tile)data;
+			}
+			break;
+		case EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES:
+		{
+			Hashtable values = data as Hashtable;
+			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
+			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
+			{
+				PlaceRoom(s_ptrTileforRoomPlace, values["roomId"].ToString());
+			}
+			break;
+		}
+		case EventId.EVENT_ENABLE_ROOMMOVE:
+		case EventId.EVENT_COLLECT_RESOURCES:
+			if (data is Tile)
+			{
+				s_ptrClickedTile = (Tile)data;
+				s_ptrTiletoMove = (Tile)data;
+				s_ptrTileforRoomPlace = (Tile)data;
+			}
+			break;
+		case EventId.EVENT_OFFICERTRAINING_CLICK:
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				s_ptrClickedTile = (Tile)((Hashtable)data)["tile"];
+				s_ptrTileforRoomPlace = s_ptrClickedTile;
+			}
+			break;
+		case EventId.EVENT_ROOMMOVE_START:
+			// The room lifts off its tile; the next empty tile tapped takes it.
+			if (data is Tile && ((Tile)data).getTileState() != Tile.ETileState.Moving)
+			{
+				s_ptrTiletoMove = (Tile)data;
+				m_eStateBeforeMove = s_ptrTiletoMove.getTileState();
+				s_ptrTiletoMove.setTileState(Tile.ETileState.Moving);
+				g_benableRoomMove = true;
+				m_bMovingTileClicked = true;
+			}
+			break;
+		case EventId.EVENT_SWAPTILE_AFTER_EMPTYTILE_CLICK:
+			if (g_benableRoomMove && data is Tile && MoveRoom(s_ptrTiletoMove, (Tile)data))
+			{
+				g_benableRoomMove = false;
+				m_bMovingTileClicked = false;
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOMMOVE_CLOSE);
+			}
+			break;
+		case EventId.EVENT_ROOMMOVE_CLOSE:
+			// Moving ends; a room still lifted goes back down where it was.
+			if (s_ptrTiletoMove != null && s_ptrTiletoMove.getTileState() == Tile.ETileState.Moving)
+			{
+				s_ptrTiletoMove.m_bIsMovable = false;
+				s_ptrTiletoMove.setTileStateafterMove(m_eStateBeforeMove);
+				ChangeDoorStripCode(s_ptrTiletoMove.getTileGameObject().transform.FindChild("Door1(Clone)"), s_ptrTiletoMove, true);
+				SetSortingLayer(false);
+			}
+			g_benableRoomMove = false;
+			m_bMovingTileClicked = false;
+			break;
+		}
 	}
 	#endregion
 

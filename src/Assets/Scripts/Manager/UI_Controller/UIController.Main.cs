@@ -85,6 +85,8 @@ public partial class UIController : IEventListener
 		Transform cam = m_ptrGameObject.transform.FindChild("Camera");
 		camera_nui = cam != null ? cam.GetComponent<Camera>() : null;
 		camera_main = Camera.main;
+		if (camera_main == null && GameObject.Find("Main Camera") != null)
+			camera_main = GameObject.Find("Main Camera").GetComponent<Camera>();
 		if (camera_main != null)
 			m_iMainCameraCullingMask = camera_main.cullingMask;
 
@@ -137,14 +139,14 @@ public partial class UIController : IEventListener
 		m_ptrNoOfficersPanel = FindPanel(A + "NoOfficers");
 		m_ptrDilithiumPanel = FindPanel(A + "DilithiumPanel");
 		m_ptrAssignmentsPanel = FindPanel(A + "Assignments");
-		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficers");
+		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficersScreen");
 		m_ptrSickCrewPanel = FindPanel(A + "SickCrew");
 		g_ptrRateTheAppPanel = FindPanel(A + "RateTheApp");
 		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationScreen");
 		g_ptrProcessingBar = FindPanel(A + "ProcessingBar");
 		m_ptrUniformsPanel = FindPanel(A + "Uniforms");
 		m_ptrShipPanel = FindPanel(A + "Ships");
-		m_ptrAchievementPanel = FindPanel(A + "Achievements");
+		m_ptrAchievementPanel = FindPanel(A + "AchievementPanel");
 		m_ptrShipseriesScreen = FindPanel(A + "ShipSeries");
 		m_ptrAwayMissionCharacterSelectionPanel = FindPanel(A + "AwayMissionCharacterSelection");
 		m_ptrOfficerStorySpeedupPanel = FindPanel(A + "OfficerStorySpeedup");
@@ -161,18 +163,22 @@ public partial class UIController : IEventListener
 		m_ptrMenuBtnSecurity = FindPanel(A + "EmptyRoomClickMenu/Anchor - Bottom/Panel/btn_security");
 		m_ptrMenuBtnShips = FindPanel(A + "EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships");
 		m_ptrMenuBtnCards = FindPanel(A + "EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_cards");
-		m_ptrScrollviewforOperations = FindPanel(A + "EmptyRoomClickMenu/ScrollOperations");
-		m_ptrScrollviewforPersonnel = FindPanel(A + "EmptyRoomClickMenu/ScrollPersonnel");
-		m_ptrScrollviewforScience = FindPanel(A + "EmptyRoomClickMenu/ScrollScience");
-		m_ptrScrollviewforSecurity = FindPanel(A + "EmptyRoomClickMenu/ScrollSecurity");
-		m_ptrScrollviewforShips = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollShips");
-		m_ptrScrollviewforCards = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollCards");
-		m_ptrGridOperations = FindPanel(A + "EmptyRoomClickMenu/ScrollOperations/Grid");
-		m_ptrGridPersonnel = FindPanel(A + "EmptyRoomClickMenu/ScrollPersonnel/Grid");
-		m_ptrGridScience = FindPanel(A + "EmptyRoomClickMenu/ScrollScience/Grid");
-		m_ptrGridSecurity = FindPanel(A + "EmptyRoomClickMenu/ScrollSecurity/Grid");
-		m_ptrGridShips = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollShips/Grid");
-		m_ptrGridCards = FindPanel(A + "EmptyRoomClickMenu_PVP/ScrollCards/Grid");
+		// The room store's scroll views: EmptyRoomClickMenu/Anchor - Bottom/ScrollPanel/ScrollViewForX/Grid
+		// (a scroll item finds the menu four levels above its grid).
+		const string R = A + "EmptyRoomClickMenu/Anchor - Bottom/ScrollPanel/";
+		const string RP = A + "EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/";
+		m_ptrScrollviewforOperations = FindPanel(R + "ScrollViewForOperations");
+		m_ptrScrollviewforPersonnel = FindPanel(R + "ScrollViewForPersonnel");
+		m_ptrScrollviewforScience = FindPanel(R + "ScrollViewForScience");
+		m_ptrScrollviewforSecurity = FindPanel(R + "ScrollViewForSecurity");
+		m_ptrScrollviewforShips = FindPanel(RP + "ScrollViewForShips");
+		m_ptrScrollviewforCards = FindPanel(RP + "ScrollViewForCards");
+		m_ptrGridOperations = FindPanel(R + "ScrollViewForOperations/Grid");
+		m_ptrGridPersonnel = FindPanel(R + "ScrollViewForPersonnel/Grid");
+		m_ptrGridScience = FindPanel(R + "ScrollViewForScience/Grid");
+		m_ptrGridSecurity = FindPanel(R + "ScrollViewForSecurity/Grid");
+		m_ptrGridShips = FindPanel(RP + "ScrollViewForShips/Grid");
+		m_ptrGridCards = FindPanel(RP + "ScrollViewForCards/Grid");
 		m_ptrProbesbtn = FindPanel(H + "btn_Probes");
 		m_ptrShipviewbtn = FindPanel(H + "btn_ShipView");
 		m_ptrExplorationbtn = FindPanel(H + "btn_Exploration");
@@ -202,6 +208,20 @@ public partial class UIController : IEventListener
 		m_ptrBtnActiveCrew = FindPanel(T + "btn_ActiveCrew");
 		m_ptrBtnXpCount = FindPanel(T + "btn_XpCount");
 		m_ptrBtnXpCount1 = FindPanel(T + "btn_XpCount1");
+		m_ptrScreenShotCam = FindPanel(T + "btn_ScreenShot/Camera");
+		m_ptrassign = FindPanel(A + "MoveMenu/btn_Assign");
+		m_ptrReassign = FindPanel(A + "MoveMenu/btn_Reassign");
+		m_ptrBoostbtn = FindPanel(A + "MoveMenu/btn_Boost");
+		m_ptrBoostcover = FindPanel(A + "MoveMenu/BoostCover");
+		m_ptrNonresource = FindPanel(A + "MoveMenu/NonResource");
+		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
+		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
+		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
+		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
+		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
+		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
+		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
+		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
 		m_ptrdeviceBackbutton = FindPanel(A + "DeviceBackButton");
 		PVPROOT = GameObject.Find("PVPROOT");
 	}
@@ -273,6 +293,106 @@ public partial class UIController : IEventListener
 		foreach (GameObject go in all)
 			SetPanel(go, go == scrollView);
 		m_ptrCurrentRoomScroll = scrollView;
+	}
+
+	#endregion
+
+	#region Game tables
+
+	private bool m_bTablesLoaded = false;
+
+	// The tables the UI holds, read from the game data's entity groups by what each entity is: room
+	// store categories (associatedRooms) and their rooms (with the store's scroll items), officer
+	// trainings, ship capabilities and assignments.
+	public void LoadGameTables()
+	{
+		if (m_bTablesLoaded || MainDriver.g_hashEntityGroups == null || MainDriver.g_hashEntityGroups.Count == 0)
+			return;
+		m_bTablesLoaded = true;
+		m_pszBaseRooms.Clear();
+		m_pszOfficerTrainingInfos.Clear();
+		m_pszShipCapabilites.Clear();
+		m_pszAssignmentsData.Clear();
+
+		List<string> groupCodes = new List<string>();
+		foreach (object key in MainDriver.g_hashEntityGroups.Keys)
+			groupCodes.Add(key.ToString());
+		groupCodes.Sort(System.StringComparer.Ordinal);
+		foreach (string groupCode in groupCodes)
+		{
+			foreach (Hashtable entity in MainDriver.EntitiesOf(groupCode))
+			{
+				try
+				{
+					AddGameTableEntity(entity);
+				}
+				catch (System.Exception e)
+				{
+					Debug.Log("UIController: entity " + groupCode + "-" + entity["code"] + " not read: " + e.Message);
+				}
+			}
+		}
+		BuildRoomScrollItems();
+	}
+
+	// One scroll item for each room of the four store categories, under its category's grid.
+	void BuildRoomScrollItems()
+	{
+		if (m_pszRoomsScroll.Count > 0)
+			return;
+		Object prefab = Resources.Load("UI/Prefabs/RoomScrollItem");
+		RoomStoreInfo[] stores = { m_RoomDataOperations, m_RoomDataPersonnel, m_RoomDataScience, m_RoomDataSecurity };
+		GameObject[] grids = { m_ptrGridOperations, m_ptrGridPersonnel, m_ptrGridScience, m_ptrGridSecurity };
+		for (int i = 0; i < stores.Length; i++)
+		{
+			if (stores[i] == null || grids[i] == null || prefab == null)
+				continue;
+			for (int j = 0; j < stores[i].associatedRooms.Count; j++)
+			{
+				BaseRoom room = stores[i].associatedRooms[j];
+				try
+				{
+					ScrollItem item = new ScrollItem(grids[i], new Vector3(j * 250f, 0f, 0f), room, prefab);
+					m_pszRoomsScroll[item] = room;
+				}
+				catch (System.Exception e)
+				{
+					Debug.Log("UIController: no scroll item for room " + room.roomCode + ": " + e.Message);
+				}
+			}
+		}
+	}
+
+	void AddGameTableEntity(Hashtable entity)
+	{
+		if (entity.ContainsKey("associatedRooms"))
+		{
+			RoomStoreInfo store = new RoomStoreInfo(entity);
+			foreach (BaseRoom room in store.associatedRooms)
+				if (GetBaseRoom(room.roomCode) == null)
+					m_pszBaseRooms.Add(room);
+			string label = store.label.ToLowerInvariant();
+			if (label.Contains("operation"))
+				m_RoomDataOperations = store;
+			else if (label.Contains("personnel"))
+				m_RoomDataPersonnel = store;
+			else if (label.Contains("science"))
+				m_RoomDataScience = store;
+			else if (label.Contains("security"))
+				m_RoomDataSecurity = store;
+		}
+		else if (entity.ContainsKey("trainingType") && entity.ContainsKey("alternativechallenge"))
+		{
+			m_pszOfficerTrainingInfos.Add(new OfficerTrainingInfo(entity));
+		}
+		else if (entity.ContainsKey("earningtype") && entity.ContainsKey("roomLevelRequirement"))
+		{
+			m_pszShipCapabilites.Add(new ShipCapabilities(entity));
+		}
+		else if (entity.ContainsKey("trigger") && entity.ContainsKey("tasktodo_cstm"))
+		{
+			m_pszAssignmentsData.Add(new AssignmentsStructData(entity));
+		}
 	}
 
 	#endregion
@@ -373,6 +493,57 @@ public partial class UIController : IEventListener
 		foreach (Tile tile in Map.m_pszTileArray)
 			if (tile.m_pGameObjectPtr != null && tile.m_pGameObjectPtr.collider != null)
 				tile.m_pGameObjectPtr.collider.enabled = enable;
+	}
+
+	// One tile's collider (the tutorial lets the player touch that tile only).
+	public void EnableColliderforTiles(int row, int col, bool enable)
+	{
+		Tile tile = Tile.getTilePtr(row, col);
+		if (tile != null && tile.m_pGameObjectPtr != null && tile.m_pGameObjectPtr.collider != null)
+			tile.m_pGameObjectPtr.collider.enabled = enable;
+	}
+
+	// The move menu's boost button: usable (its cover off) when enabled while the room still makes its
+	// resource (timeRemaining, milliseconds, above zero); otherwise covered.
+	public void setBoostRoomButtonEnable(bool enable, float timeRemaining)
+	{
+		bool usable = enable && timeRemaining > 0f;
+		if (m_ptrBoostbtn != null)
+		{
+			m_ptrBoostbtn.SetActive(usable);
+			SetCollider(m_ptrBoostbtn, usable);
+		}
+		if (m_ptrBoostcover != null)
+			m_ptrBoostcover.SetActive(!usable);
+	}
+
+	// The ship tutorial's step (of the tutorial data's ShipTutorial) lets the player touch only what it points
+	// at: the HUD's colliders go off and the step's trigger object, found by name under the UI, comes on.
+	public void SetMainCollidersforTutorial(int stepIndex, int stepCount)
+	{
+		if (stepCount < 0 || stepCount >= MainDriver.g_pszShipTutorialInfo.Count)
+			return;
+		Hashtable table = MainDriver.g_pszShipTutorialInfo[stepCount] as Hashtable;
+		ArrayList steps = table != null ? table["Steps"] as ArrayList : null;
+		if (steps == null || stepIndex < 0 || stepIndex >= steps.Count)
+			return;
+		TutorialStepInfo step = new TutorialStepInfo(table, stepIndex);
+		SetHudColliders(false);
+		if (m_ptrGameObject != null && !string.IsNullOrEmpty(step.triggerObjectName))
+			SetCollider(FindDescendant(m_ptrGameObject.transform, step.triggerObjectName), true);
+	}
+
+	static GameObject FindDescendant(Transform root, string name)
+	{
+		foreach (Transform child in root)
+		{
+			if (child.name == name)
+				return child.gameObject;
+			GameObject found = FindDescendant(child, name);
+			if (found != null)
+				return found;
+		}
+		return null;
 	}
 
 	public void SetAssignmentcount(int count)
@@ -484,6 +655,53 @@ public partial class UIController : IEventListener
 
 	#region Events
 
+	static bool FlagOf(Hashtable data, string key)
+	{
+		if (data == null || data[key] == null)
+			return false;
+		bool value;
+		return bool.TryParse(data[key].ToString(), out value) && value;
+	}
+
+	// The store entity an event names by categoryCode and code, with both keys in it.
+	static Hashtable EntityFor(Hashtable data)
+	{
+		if (data == null)
+			return null;
+		Hashtable entity = null;
+		if (data["categoryCode"] != null && data["code"] != null)
+			entity = HashTableRetrieval.GetHashTableFromStringCode(data["categoryCode"] + "-" + data["code"]);
+		Hashtable result = entity != null ? new Hashtable(entity) : new Hashtable();
+		foreach (DictionaryEntry entry in data)
+			if (!result.ContainsKey(entry.Key))
+				result[entry.Key] = entry.Value;
+		return result;
+	}
+
+	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile).
+	void ShowRoomScreenInfo(Hashtable data)
+	{
+		if (data == null || data["roomCode"] == null)
+			return;
+		string roomCode = data["roomCode"].ToString();
+		bool isBuild = FlagOf(data, "isbuild");
+		Tile tile = data["tile"] as Tile;
+		m_ptrItile = tile;
+		int upgradeLevel = tile != null ? tile.getUpgradeLevel() : 0;
+		_isRoomCanUpgrade = false;
+		if (!isBuild && tile != null && tile.m_ptrICurrentRoom != null)
+		{
+			m_ptrItimer = tile.timeToupgrade;
+			SetRoomInfoDisplayData(roomCode, tile, m_ptrRoomInfoupgradebtn);
+			upgradeLevel = tile.getUpgradeLevel();
+		}
+		RoomCost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel());
+		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, FlagOf(data, "itemenable"),
+			FlagOf(data, "requireenable"), FlagOf(data, "maxlimitenable"), upgradeLevel, _isRoomCanUpgrade, cost);
+		isRoomInfo = true;
+		SetState(EUIState.RoomScreenInfo);
+	}
+
 	static readonly Dictionary<EventId, EUIState> s_eventStates = new Dictionary<EventId, EUIState>
 	{
 		{ EventId.EVENT_SHOW_MAINMENU, EUIState.MainMenu },
@@ -538,14 +756,10 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_SHIP_CLICK, EUIState.ShipsScreen },
 		{ EventId.EVENT_ACHIEVEMENT_CLICK, EUIState.AchievementScreen },
 		{ EventId.EVENT_EXPLORATIONEXIT_CLICK, EUIState.MainMenu },
-		{ EventId.EVENT_SHOW_ROOMSCREENINFO, EUIState.RoomScreenInfo },
-		{ EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE, EUIState.RoomScreenInfo },
 		{ EventId.EVENT_ROOMSCREEN_INFO_EXIT, EUIState.MainMenu },
 		{ EventId.EVENT_SHOW_SPECIAL_ROOMSCREENINFO, EUIState.SpecialRoomScreenInfo },
 		{ EventId.EVENT_SHOW_SPECIAL_ROOMSCREENINFO_BACKCLICK, EUIState.StaticRoomsMenu },
 		{ EventId.EVENT_SHOW_PVP_STORE_INFO, EUIState.PVPStoreInfo },
-		{ EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO, EUIState.PVPStoreShipInfo },
-		{ EventId.EVENT_SHOW_PVP_STORE_SHIPS_SCREEN_DETAILS, EUIState.PVPStoreShipsScreen },
 		{ EventId.EVENT_SHOW_PVP_STORE_SHIPS_TICKET_INFO, EUIState.PVPStoreInfo },
 		{ EventId.EVENT_START_STORY, EUIState.Story },
 		{ EventId.EVENT_OFFICERTRAININGINFO_CLICK, EUIState.OfficerTrainScreenInfo },
@@ -569,7 +783,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_ENABLE_ROOMTRAINPANEL, EUIState.OfficerTrainingScreen },
 		{ EventId.EVENT_ROOMTRAINING_SPEEPUP, EUIState.MainMenu },
 		{ EventId.EVENT_SETTINGS_CLICK, EUIState.MenuSettingsScreen },
-		{ EventId.EVENT_ENABLE_AVATARTRAINCOMPLETED, EUIState.MainMenu },
 		{ EventId.EVENT_INITIATECHALLENGE_AFTERTRAINING, EUIState.Challenge },
 		{ EventId.EVENT_ADDSKILLS_AFTERTRAINING, EUIState.MainMenu },
 		{ EventId.EVENT_DESTROY_CAPTAINLOGS, EUIState.MainMenu },
@@ -580,7 +793,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_SERIESPACKSCREEN_ENABLE, EUIState.ShipSeriesScreen },
 		{ EventId.EVENT_NEXTGENERATIONPACK_ENABLE, EUIState.NextGenerationPackScreen },
 		{ EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE, EUIState.NextGenerationShipInfoScreen },
-		{ EventId.EVENT_RECRUITSCREEN_ENABLE, EUIState.RecruitScreen },
 		{ EventId.EVENT_SICKOFFICER_INFO_SCREEN, EUIState.SickOfficerInfoScreen },
 		{ EventId.EVENT_SHOW_ASSIGNMENTPANEL, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT, EUIState.MainMenu },
@@ -642,6 +854,12 @@ public partial class UIController : IEventListener
 		{
 			case EventId.EVENT_APPLICATION_START:
 				FindPanels();
+				LoadGameTables();
+				// The screens' own controllers, listening from the start.
+				if (m_ptrUnlockScrollItems == null)
+					m_ptrUnlockScrollItems = new UnlockingScrollItems();
+				if (m_ptrIVIProomManager == null && m_ptrVIPofficersPanel != null)
+					m_ptrIVIProomManager = new TranspoterRoomManager(m_ptrVIPofficersPanel);
 				SetState(EUIState.MainMenu);
 				return;
 
@@ -652,6 +870,42 @@ public partial class UIController : IEventListener
 					SetState((EUIState)table["state"]);
 				else
 					SetState(GetPreviousState());
+				return;
+			}
+
+			case EventId.EVENT_SHOW_ROOMSCREENINFO:
+			case EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE:
+				ShowRoomScreenInfo(data as Hashtable);
+				return;
+
+			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
+				m_ptrIPvPShipInfo = new PvPStoreShipInfo(m_ptrPvPStoreShipInfo, EntityFor(data as Hashtable));
+				SetState(EUIState.PVPStoreShipInfo);
+				return;
+
+			case EventId.EVENT_SHOW_PVP_STORE_SHIPS_SCREEN_DETAILS:
+				m_ptrIPvPShipsScreen = new PvPStoreShipsScreenDetails(m_ptrPvPStoreShipsScreen, EntityFor(data as Hashtable));
+				SetState(EUIState.PVPStoreShipsScreen);
+				return;
+
+			case EventId.EVENT_ENABLE_AVATARTRAINCOMPLETED:
+				if (data is Hashtable)
+				{
+					if (m_ptrIroomTrainComleted != null)
+						m_ptrIroomTrainComleted.UnRegisterEvents();
+					m_ptrIroomTrainComleted = new RoomTrainingCompleted((Hashtable)data);
+				}
+				return;
+
+			case EventId.EVENT_RECRUITSCREEN_ENABLE:
+			{
+				if (m_ptrIrecruitPanelInfo != null)
+					m_ptrIrecruitPanelInfo.UnRegisterEvents();
+				EUIState before = m_eState;
+				m_ptrIrecruitPanelInfo = new RecruitPanelInfo(m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, m_ptrCharacterInfoRecruit.transform);
+				// With no officer to recruit the panel has sent the player to the no-officers screen.
+				if (m_eState == before)
+					SetState(EUIState.RecruitScreen);
 				return;
 			}
 

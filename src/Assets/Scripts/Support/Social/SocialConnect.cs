@@ -107,8 +107,11 @@ public class SocialConnect : IEventListener
 	IEnumerator AddUser(string userId, string fbId, EventDelegate.Callback callback)
 	{
 		WWWForm form = new WWWForm();
+		if (string.IsNullOrEmpty(nativeUDID))
+			initUDIDPlugin();
 		form.AddField("username", userId ?? string.Empty);
-		form.AddField("fbid", fbId ?? string.Empty);
+		form.AddField("fbId", fbId ?? string.Empty);
+		form.AddField("udid", nativeUDID);
 		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/add.json", form);
 		yield return www;
 		if (www.error != null)
@@ -126,14 +129,11 @@ public class SocialConnect : IEventListener
 
 	IEnumerator CheckUser(string userId, ST_FB.CallBack callback)
 	{
-		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/exists.json?username=" + WWW.EscapeURL(userId ?? string.Empty));
+		// The id is a Facebook id or a device id: the server looks for it as either.
+		string id = WWW.EscapeURL(userId ?? string.Empty);
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/get.json?username=" + id + "&fbId=" + id + "&udid=" + id);
 		yield return www;
-		bool exists = false;
-		if (www.error == null)
-		{
-			JSONNode node = JSONResult.Parse(www.text);
-			exists = IsSuccess(node) && node["exists"] != null && node["exists"].AsBool;
-		}
+		bool exists = www.error == null && IsSuccess(JSONResult.Parse(www.text));
 		if (callback != null)
 			callback(exists);
 	}
@@ -144,17 +144,28 @@ public class SocialConnect : IEventListener
 		StartRoutine(ReadUserInfo(callback));
 	}
 
+	// The player's SK user id is kept in PlayerPrefs (the device id the first time); the user is
+	// added to the server when the server does not know it yet.
 	IEnumerator ReadUserInfo(ST_FB.CallBack callback)
 	{
 		if (string.IsNullOrEmpty(nativeUDID))
 			initUDIDPlugin();
-		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/get-info.json?username=" + WWW.EscapeURL(DownloadContentManager.getInstance().getSKUserID() ?? string.Empty));
+		string userId = PlayerPrefs.GetString("SKUserID", string.Empty);
+		if (string.IsNullOrEmpty(userId))
+			userId = DownloadContentManager.getInstance().getNativeUDID();
+		DownloadContentManager.getInstance().setSKUserID(userId);
+		userId = DownloadContentManager.getInstance().getSKUserID();
+		PlayerPrefs.SetString("SKUserID", userId);
+
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/get.json?username=" + WWW.EscapeURL(userId));
 		yield return www;
-		bool read = www.error == null && IsSuccess(JSONResult.Parse(www.text));
-		if (read)
+		bool reached = www.error == null;
+		if (reached && IsSuccess(JSONResult.Parse(www.text)))
 			PlayerPrefs.SetString("UserInfo", www.text);
+		else if (reached)
+			yield return MainDriver.GetSharedInstance().StartExternalCoroutine(AddUser(userId, DownloadContentManager.getInstance().getFBUserID(), null));
 		if (callback != null)
-			callback(read);
+			callback(reached);
 	}
 
 	public void initTournaments()
@@ -170,7 +181,9 @@ public class SocialConnect : IEventListener
 		if (www.error == null && PListManager.ParseJSONText(www.text, ref table))
 		{
 			tournamentHash = table;
-			isTournamentRunning = table["tournaments"] is ArrayList && ((ArrayList)table["tournaments"]).Count > 0;
+			Hashtable list = table["list"] as Hashtable;
+			ArrayList single = list != null ? list["single"] as ArrayList : null;
+			isTournamentRunning = single != null && single.Count > 0;
 		}
 	}
 

@@ -239,8 +239,18 @@ public class ShipsInfo {
 		{
 			return 0;
 		}
-		string number = guildCode.Substring(guildCode.LastIndexOf('-') + 1);
-		return ParseInt(number, 0);
+		// the battle group: the guild's place among MainDriver's guilds, counted from one
+		string code = guildCode.Substring(guildCode.LastIndexOf('-') + 1);
+		MainDriver driver = MainDriver.GetSharedInstance();
+		if (driver != null && driver.Guild != null)
+		{
+			int index = driver.Guild.FindIndex(x => x.code == code);
+			if (index >= 0)
+			{
+				return index + 1;
+			}
+		}
+		return ParseInt(code, 0);
 	}
 
 	/// <summary>
@@ -264,8 +274,8 @@ public class ShipsInfo {
 
 	#region deck
 	/// <summary>
-	/// Assigns a card to the ship, with the bonus of the ship's officers (the battle adds the ship's passive bonus itself);
-	/// when saved (deck building), the card keeps the level of its slot and the session stores it with the ship.
+	/// Assigns a card to the ship (the battle adds the ship's passive bonus itself); when saved (deck building), the card
+	/// takes the bonus of the ship's officers and the level of its slot, and the session stores it with the ship.
 	/// </summary>
 	public void AssignCard(CardsInfo _card, bool _save = false)
 	{
@@ -274,9 +284,9 @@ public class ShipsInfo {
 			return;
 		}
 		_card.currentship = this;
-		_card.OfficersBonus = OfficersBonus();
 		if (_save)
 		{
+			_card.OfficersBonus = OfficersBonus();
 			CardsSlots slot = Slots.Find(x => x.CardsInfo == _card);
 			if (slot == null)
 			{

@@ -88,6 +88,41 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		m_bIsStarBase = false;
 		m_pszRemainingTasks = system.tasks != null ? new List<BaseTasks>(system.tasks) : new List<BaseTasks>();
 		m_CurrentTask = null;
+		RestoreFromSession();
+	}
+
+	// A system saved in the session goes on where it was: probed until its saved end, or explored with the
+	// tasks done left out and a mission running there restored (its officers and times) by MissionControl.
+	private void RestoreFromSession()
+	{
+		Hashtable saved = SessionManager.SharedInstance().GetQuadrantSystemStatus(m_QuadrantSystemInfo.code);
+		if (saved == null || saved["Status"] == null)
+		{
+			return;
+		}
+		string status = saved["Status"].ToString();
+		if (status == "statusExploring" && saved.ContainsKey("ExplorationStartSeconds") && saved.ContainsKey("ExplorationEndSeconds"))
+		{
+			int start = (int)float.Parse(saved["ExplorationStartSeconds"].ToString());
+			int end = (int)float.Parse(saved["ExplorationEndSeconds"].ToString());
+			m_SystemTimer = TimerController.SharedInstance().StartTimerFromTimeStamp(start, end - start, Const.NOTIFICATION_TYPE.EXPLORATION_SECTOR, this);
+			m_eSystemStatus = ESystemStatus.PROBING_SYSTEM;
+			ExplorationControl.SharedInstance().SendProbe();
+		}
+		else if (status == "statusExplored")
+		{
+			ArrayList done = saved["systemCompletedTasksString"] as ArrayList;
+			if (done != null)
+			{
+				m_pszRemainingTasks.RemoveAll(task => done.Contains(task.categoryCode == null ? task.code : task.categoryCode + "-" + task.code));
+			}
+			m_eSystemStatus = m_pszRemainingTasks.Count > 0 ? ESystemStatus.MISSION_READY : ESystemStatus.COLLECT_REWARDS;
+			if (m_pszRemainingTasks.Count > 0 && m_pszRemainingTasks[0] is MissionInfo
+			    && MissionControl.SharedInstance().RestoreMission((MissionInfo)m_pszRemainingTasks[0], m_QuadrantSystemInfo, this) != null)
+			{
+				m_CurrentTask = m_pszRemainingTasks[0];
+			}
+		}
 	}
 
 	public void SetStarBase()
