@@ -91,22 +91,37 @@ public class GameHost
         return current;
     }
 
-    // A touch on the object, as UICamera passes it on: OnPress, OnDrag while it moves, OnPress(false) and OnClick.
+    // A touch on the object: NGUI's UICamera sends it OnPress first (so that a tapped button keeps the
+    // touch from the game's own input), then the touch goes down, moves by delta and lifts, aimed at the
+    // object for the game's raycasts; a touch that did not move is a click.
     void Touch(string path, Vector2 delta)
     {
         GameObject target = FindActive(path);
         if (target == null) { m_output.WriteLine("No active object at " + path); return; }
-        target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        Vector2 at = ScreenPoint(target);
+        Input.SetTouchTarget(target);
+        UICamera.Notify(target, "OnPress", true);
+        Input.SetTouch(at, TouchPhase.Began);
         EngineLoop.Tick();
-        if (delta != Vector2.zero && target)
+        if (delta != Vector2.zero)
         {
-            target.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+            Input.SetTouch(at + delta, TouchPhase.Moved);
+            UICamera.Notify(target, "OnDrag", delta);
             EngineLoop.Tick();
         }
-        if (!target) return;
-        target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        if (delta == Vector2.zero && target) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Input.SetTouch(at + delta, TouchPhase.Ended);
+        UICamera.Notify(target, "OnPress", false);
+        if (delta == Vector2.zero) UICamera.Notify(target, "OnClick", null);
         EngineLoop.Tick();
+        Input.SetTouches();
+        EngineLoop.Tick();
+        Input.SetTouchTarget(null);
+    }
+
+    static Vector2 ScreenPoint(GameObject target)
+    {
+        Camera camera = Camera.main;
+        return camera != null ? (Vector2)camera.WorldToScreenPoint(target.transform.position) : new Vector2(Screen.width / 2f, Screen.height / 2f);
     }
 
     /// <summary>The screen as text: the active objects below the path (or the whole scene), one a line,
