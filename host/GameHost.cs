@@ -102,6 +102,7 @@ public class GameHost
         Input.SetTouchTarget(target);
         UICamera.Notify(target, "OnPress", true);
         Input.SetTouch(at, TouchPhase.Began);
+        Input.SetMouseButton(0, true);
         EngineLoop.Tick();
         if (delta != Vector2.zero)
         {
@@ -110,6 +111,7 @@ public class GameHost
             EngineLoop.Tick();
         }
         Input.SetTouch(at + delta, TouchPhase.Ended);
+        Input.SetMouseButton(0, false);
         UICamera.Notify(target, "OnPress", false);
         if (delta == Vector2.zero) UICamera.Notify(target, "OnClick", null);
         EngineLoop.Tick();
