@@ -21,12 +21,33 @@ public class GameHost
     /// <summary>Starts the game afresh in this process, on the first scene, and runs its first frame.</summary>
     public void Start()
     {
-        Assembly.Load("Game");
+        ResetGameState(Assembly.Load("Game"));
         EngineLoop.Reset();
+        Placeholder.ViewReader = Views.Read;
         EngineLoop.SceneNames = Scenes.BuildOrder;
         EngineLoop.SceneLoader = Scenes.Load;
         EngineLoop.LoadScene(Scenes.First);
         EngineLoop.Tick();
+    }
+
+    static bool s_startedBefore;
+
+    // The game keeps its state in static fields (its singletons and tables), as a Unity player does for
+    // the life of the process: a later start in the same process gives every static field of the game's
+    // own classes its first value again (default, then the class's static initializer run anew).
+    static unsafe void ResetGameState(Assembly game)
+    {
+        if (!s_startedBefore) { s_startedBefore = true; return; }
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (Type type in game.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            FieldInfo[] fields = type.GetFields(statics).Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+            if (fields.Length == 0) continue;
+            foreach (FieldInfo field in fields)
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            if (type.TypeInitializer != null)
+                ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
+        }
     }
 
     /// <summary>Reads commands, one a line, until quit or the end of the input.</summary>

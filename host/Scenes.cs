@@ -11,6 +11,7 @@ public static class Scenes
         public string name;
         public string[] components;
         public string[] children = new string[0];
+        public string tag;
     }
 
     // In the order of the game's SceneID: SCENE_SPLASH, SCENE_LOADER, SCENE_GAME.
@@ -27,7 +28,7 @@ public static class Scenes
         },
         ["UI"] = new[]
         {
-            new Root { name = "Main Camera", components = new[] { "UnityEngine.Camera" } },
+            new Root { name = "Main Camera", components = new[] { "UnityEngine.Camera" }, tag = "MainCamera" },
             new Root { name = "OT", components = new[] { "OT" } },
             new Root { name = "MapRootObject", components = new string[0] },
             new Root { name = "GameUI", components = new string[0] },
@@ -41,6 +42,7 @@ public static class Scenes
         foreach (Root root in roots)
         {
             GameObject go = EngineLoop.CreateBlank(root.name);
+            if (root.tag != null) go.tag = root.tag;
             foreach (string child in root.children) go.transform.Find(child);
             foreach (string component in root.components)
             {

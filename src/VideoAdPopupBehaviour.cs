@@ -7,11 +7,6 @@ public class VideoAdPopupBehaviour : MonoBehaviour
 	Cost m_CurRewardData;
 	Cost m_NextRewardData;
 
-	public EVidStatus GetVidStatus()
-	{
-		return m_eVidStatus;
-	}
-
 	public void Initialize(EVidStatus vidStatus, Cost curReward, Cost nextReward)
 	{
 		m_eVidStatus = vidStatus;

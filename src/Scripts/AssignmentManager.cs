@@ -69,6 +69,7 @@ public class AssignmentManager : IEventListener
 		if (s_sharedInstance == null)
 		{
 			s_sharedInstance = new AssignmentManager();
+			s_sharedInstance.LoadFromSession();
 		}
 		return s_sharedInstance;
 	}
@@ -76,6 +77,24 @@ public class AssignmentManager : IEventListener
 	private AssignmentManager()
 	{
 		RegisterEvents();
+	}
+
+	// The saved game's completed and accepted (pending) assignments.
+	private void LoadFromSession()
+	{
+		foreach (object code in SessionManager.SharedInstance().GetCompletedAssignments().Keys)
+		{
+			m_pszCompletedAssignments.Add(code.ToString());
+		}
+		foreach (object pending in SessionManager.SharedInstance().GetPendingAssignments())
+		{
+			Hashtable entry = pending as Hashtable;
+			if (entry != null && entry["code"] != null && !m_pszAcceptedAssignments.Contains(entry["code"].ToString()))
+			{
+				m_pszAcceptedAssignments.Add(entry["code"].ToString());
+				AcceptAssignment(entry["code"].ToString());
+			}
+		}
 	}
 
 	#region Data
@@ -153,14 +172,26 @@ public class AssignmentManager : IEventListener
 		{
 			return;
 		}
+		AssignmentsStructData data = GetAssignmentData(code);
 		if (!m_pszAcceptedAssignments.Contains(code))
 		{
 			m_pszAcceptedAssignments.Add(code);
+			if (data != null)
+			{
+				SessionManager.SharedInstance().AddAssignmentToList(data);
+			}
 		}
-		AssignmentsStructData data = GetAssignmentData(code);
 		if (data != null && !m_pszRunningAssignments.ContainsKey(code))
 		{
-			m_pszRunningAssignments.Add(code, new Assignment(data));
+			// the progress saved with it; one already done waits to be shown again
+			Assignment assignment = new Assignment(data);
+			assignment.progress = SessionManager.SharedInstance().GetAssignmentProgress(code);
+			m_pszRunningAssignments.Add(code, assignment);
+			if (assignment.progress >= assignment.GetRequiredCount())
+			{
+				assignment.isCompleted = true;
+				m_pszAssignmentsToTrigger.Add(assignment);
+			}
 		}
 	}
 
@@ -226,6 +257,7 @@ public class AssignmentManager : IEventListener
 				continue;
 			}
 			assignment.progress++;
+			SessionManager.SharedInstance().SaveAssignmentProgress(code, assignment.progress);
 			if (assignment.progress >= assignment.GetRequiredCount())
 			{
 				assignment.isCompleted = true;

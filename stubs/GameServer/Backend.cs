@@ -39,14 +39,6 @@ namespace GameServer
             "st.backend.example", "alpha.backend.example", "analytics.backend.example", "st.gameserver.example", "sessions.example"
         };
 
-        static readonly List<ServerRequest> s_requests = new List<ServerRequest>();
-
-        /// <summary>The hosts of the game's own servers, which this stand-in answers.</summary>
-        public static IReadOnlyList<string> Hosts { get { return s_hosts; } }
-
-        /// <summary>Every request received since the start (or the last Reset), in order.</summary>
-        public static IReadOnlyList<ServerRequest> Requests { get { return s_requests; } }
-
         /// <summary>The server's folder for uploads, under the save folder.</summary>
         public static string DataFolder
         {
@@ -69,16 +61,13 @@ namespace GameServer
         /// <summary>Forgets everything kept in memory (the uploads in the save folder stay).</summary>
         public static void Reset()
         {
-            s_requests.Clear();
             Tournaments.Reset();
             Users.Reset();
-            Inbox.Reset();
         }
 
         public static ServerResponse Handle(string method, Uri uri, byte[] body, IDictionary<string, string> headers)
         {
             var request = new ServerRequest(method, uri, body, headers, EngineLoop.Now);
-            s_requests.Add(request);
             try
             {
                 return Route(request);

@@ -17,13 +17,6 @@ namespace GameServer
             return Path.Combine(Backend.DataFolder, "sessions", safe);
         }
 
-        /// <summary>The last session uploaded for that player, or null.</summary>
-        public static byte[] Latest(string username)
-        {
-            string file = Path.Combine(FolderOf(username), Current);
-            return File.Exists(file) ? File.ReadAllBytes(file) : null;
-        }
-
         internal static ServerResponse Upload(ServerRequest r)
         {
             string name = r["username"];

@@ -34,9 +34,6 @@ namespace GameServer
             s_waiting.Clear();
         }
 
-        /// <summary>Whether the server knows that player.</summary>
-        public static bool Exists(string username) { return username != null && s_users.ContainsKey(username); }
-
         internal static Dictionary<string, string> ScoresOf(string username)
         {
             return s_users.TryGetValue(username, out User u) ? u.scores : new Dictionary<string, string>();
@@ -121,9 +118,6 @@ namespace GameServer
         {
             s_waiting.Add(new Waiting { username = username, ipaddress = ipaddress, rankpoints = rankpoints });
         }
-
-        /// <summary>The players waiting for an online match.</summary>
-        public static IEnumerable<string> WaitingPlayers() { return s_waiting.Select(w => w.username).ToList(); }
 
         static JsonObject ToJson(User u)
         {

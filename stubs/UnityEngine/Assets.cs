@@ -1,6 +1,9 @@
 // Stand-in for Unity's assets: textures, sprites, audio clips, fonts, materials and shaders are blank
-// placeholders that keep their names and sizes; TextAsset holds a data file's text.
+// placeholders that keep their names and sizes; a Texture2D keeps its pixels and encodes and decodes them
+// as PNG; TextAsset holds a data file's text.
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Text;
 
 namespace UnityEngine
@@ -37,9 +40,199 @@ namespace UnityEngine
         int Index(int x, int y) { return Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        // No image is decoded: a loaded image keeps the texture blank.
-        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public byte[] EncodeToPNG() { return new byte[0]; }
+
+        static readonly byte[] s_pngSignature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+        static uint[] s_crcTable;
+
+        /// <summary>A PNG of the pixels: 8-bit RGBA, rows from the top (Unity's y counts from the bottom).</summary>
+        public byte[] EncodeToPNG()
+        {
+            byte[] raw = new byte[height * (1 + width * 4)];
+            int i = 0;
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw[i++] = 0;
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = m_pixels[y * width + x];
+                    raw[i++] = ToByte(c.r);
+                    raw[i++] = ToByte(c.g);
+                    raw[i++] = ToByte(c.b);
+                    raw[i++] = ToByte(c.a);
+                }
+            }
+            MemoryStream idat = new MemoryStream();
+            using (ZLibStream zlib = new ZLibStream(idat, CompressionLevel.Optimal, true))
+            {
+                zlib.Write(raw, 0, raw.Length);
+            }
+            byte[] header = new byte[13];
+            WriteInt(header, 0, width);
+            WriteInt(header, 4, height);
+            header[8] = 8;
+            header[9] = 6;
+            MemoryStream png = new MemoryStream();
+            png.Write(s_pngSignature, 0, s_pngSignature.Length);
+            WriteChunk(png, "IHDR", header);
+            WriteChunk(png, "IDAT", idat.ToArray());
+            WriteChunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        /// <summary>
+        /// Takes a PNG's size, and its pixels when it is 8-bit RGB or RGBA and not interlaced (as EncodeToPNG
+        /// writes); data that is no PNG leaves the texture as it was and answers false.
+        /// </summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 8 || !data.AsSpan(0, 8).SequenceEqual(s_pngSignature))
+            {
+                return false;
+            }
+            int w = 0, h = 0, depth = 0, colorType = 0, interlace = 0;
+            MemoryStream idat = new MemoryStream();
+            for (int pos = 8; pos + 12 <= data.Length;)
+            {
+                int length = ReadInt(data, pos);
+                string kind = Encoding.ASCII.GetString(data, pos + 4, 4);
+                int body = pos + 8;
+                if (length < 0 || body + length + 4 > data.Length || kind == "IEND")
+                {
+                    break;
+                }
+                if (kind == "IHDR" && length >= 13)
+                {
+                    w = ReadInt(data, body);
+                    h = ReadInt(data, body + 4);
+                    depth = data[body + 8];
+                    colorType = data[body + 9];
+                    interlace = data[body + 12];
+                }
+                else if (kind == "IDAT")
+                {
+                    idat.Write(data, body, length);
+                }
+                pos = body + length + 4;
+            }
+            if (w <= 0 || h <= 0)
+            {
+                return false;
+            }
+            Resize(w, h);
+            int channels = colorType == 6 ? 4 : colorType == 2 ? 3 : 0;
+            if (depth != 8 || channels == 0 || interlace != 0)
+            {
+                return true;
+            }
+            int stride = w * channels;
+            byte[] raw = Inflate(idat.ToArray());
+            byte[] previous = new byte[stride];
+            byte[] row = new byte[stride];
+            for (int r = 0; r < h && (r + 1) * (stride + 1) <= raw.Length; r++)
+            {
+                int start = r * (stride + 1);
+                for (int i = 0; i < stride; i++)
+                {
+                    int left = i >= channels ? row[i - channels] : 0;
+                    int up = previous[i];
+                    int upLeft = i >= channels ? previous[i - channels] : 0;
+                    int value = raw[start + 1 + i];
+                    switch (raw[start])
+                    {
+                        case 1: value += left; break;
+                        case 2: value += up; break;
+                        case 3: value += (left + up) / 2; break;
+                        case 4: value += Paeth(left, up, upLeft); break;
+                    }
+                    row[i] = (byte)value;
+                }
+                for (int x = 0; x < w; x++)
+                {
+                    int p = x * channels;
+                    m_pixels[(h - 1 - r) * w + x] = new Color(row[p] / 255f, row[p + 1] / 255f, row[p + 2] / 255f, channels == 4 ? row[p + 3] / 255f : 1f);
+                }
+                byte[] swap = previous;
+                previous = row;
+                row = swap;
+            }
+            return true;
+        }
+
+        static byte ToByte(float value)
+        {
+            return (byte)Math.Round(Math.Clamp(value, 0f, 1f) * 255f);
+        }
+
+        static int Paeth(int left, int up, int upLeft)
+        {
+            int p = left + up - upLeft;
+            int pa = Math.Abs(p - left), pb = Math.Abs(p - up), pc = Math.Abs(p - upLeft);
+            return pa <= pb && pa <= pc ? left : pb <= pc ? up : upLeft;
+        }
+
+        static byte[] Inflate(byte[] compressed)
+        {
+            try
+            {
+                using (ZLibStream zlib = new ZLibStream(new MemoryStream(compressed), CompressionMode.Decompress))
+                {
+                    MemoryStream result = new MemoryStream();
+                    zlib.CopyTo(result);
+                    return result.ToArray();
+                }
+            }
+            catch (InvalidDataException)
+            {
+                return new byte[0];
+            }
+        }
+
+        static void WriteChunk(Stream png, string kind, byte[] body)
+        {
+            byte[] chunk = new byte[12 + body.Length];
+            WriteInt(chunk, 0, body.Length);
+            Encoding.ASCII.GetBytes(kind, 0, 4, chunk, 4);
+            Array.Copy(body, 0, chunk, 8, body.Length);
+            WriteInt(chunk, 8 + body.Length, (int)Crc32(chunk, 4, 4 + body.Length));
+            png.Write(chunk, 0, chunk.Length);
+        }
+
+        static uint Crc32(byte[] bytes, int start, int count)
+        {
+            if (s_crcTable == null)
+            {
+                uint[] table = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++)
+                    {
+                        c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                    }
+                    table[n] = c;
+                }
+                s_crcTable = table;
+            }
+            uint crc = 0xFFFFFFFFu;
+            for (int i = start; i < start + count; i++)
+            {
+                crc = s_crcTable[(crc ^ bytes[i]) & 0xFF] ^ (crc >> 8);
+            }
+            return crc ^ 0xFFFFFFFFu;
+        }
+
+        static void WriteInt(byte[] bytes, int at, int value)
+        {
+            bytes[at] = (byte)(value >> 24);
+            bytes[at + 1] = (byte)(value >> 16);
+            bytes[at + 2] = (byte)(value >> 8);
+            bytes[at + 3] = (byte)value;
+        }
+
+        static int ReadInt(byte[] bytes, int at)
+        {
+            return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
+        }
     }
 
     public class Sprite : Object

@@ -1,13 +1,14 @@
 using UnityEngine;
 using System.Collections;
 
-// The holodeck menu: the label ("HOLODECK:<planet>") of the quadrant a holodeck replay runs in, read by the red alert popup.
+// The holodeck menu: the label of the quadrant system a holodeck replay runs in (as the replayed challenge's quadrantLabel
+// holds it), which the red alert popup cuts at its ':' to show the planet.
 public class HolodeckMenuAction : MonoBehaviour
 {
 	public static string quadrantLabel = string.Empty;
 
 	public static void SetQuadrant(QuadrantSystemInfo system)
 	{
-		quadrantLabel = system != null ? "HOLODECK:" + system.label : string.Empty;
+		quadrantLabel = system != null ? system.label : string.Empty;
 	}
 }

@@ -130,9 +130,6 @@ public partial class SessionManager
 		m_hashPowerhour = SubTable(m_hashSessionDetails, "Powerhour");
 		if (m_hashHUDDetails.Count == 0)
 			FillDefaultHUDDetails();
-		// The officers' tables that the game reads from GetOfficerDetailsSession.
-		foreach (string key in new string[] { "PurchasedOfiicerCodes", "ReserveOfficers", "ActiveOfficers", "SickOfficers", "OwnedVIPCodes", "UnlockedVIPsOfficers" })
-			SubTable(m_hashOfficerDetailsKey, key);
 		EnsureOfficerTables();
 	}
 
@@ -259,17 +256,41 @@ public partial class SessionManager
 		SaveSettings();
 	}
 
+	// PvP assignments are completed with the others (SaveCompletedAssignment's record).
 	public void MarkPvPAssignmentAsComplete(string code)
 	{
-		Hashtable completed = SubTable(m_hashSessionDetails, "CompletedPvPAssignments");
-		completed[code] = TimerController.SharedInstance().GetTimeStamp();
-		SaveAchievementDetailsDic();
+		AssignmentsStructData data = AssignmentManager.GetSharedInstance().GetAssignmentData(code);
+		if (data != null && !IsPvPAssignmentComplete(code))
+			SaveCompletedAssignment(data);
 	}
 
 	public bool IsPvPAssignmentComplete(string code)
 	{
-		Hashtable completed = m_hashSessionDetails["CompletedPvPAssignments"] as Hashtable;
-		return completed != null && completed.ContainsKey(code);
+		return GetCompletedAssignments().ContainsKey(code);
+	}
+
+	// An accepted assignment's progress, kept in its entry of the pending list.
+	public int GetAssignmentProgress(string code)
+	{
+		Hashtable entry = PendingAssignment(code);
+		return entry != null && entry["progress"] != null ? Convert.ToInt32(entry["progress"]) : 0;
+	}
+
+	public void SaveAssignmentProgress(string code, int progress)
+	{
+		Hashtable entry = PendingAssignment(code);
+		if (entry == null)
+			return;
+		entry["progress"] = progress;
+		PlayerPrefs.SetString("AssignmentAddedToList", PListManager.SaveHashToString(m_hashAssignmentAddedToList));
+	}
+
+	Hashtable PendingAssignment(string code)
+	{
+		foreach (object entry in GetPendingAssignments())
+			if (entry is Hashtable && code == Convert.ToString(((Hashtable)entry)["code"]))
+				return (Hashtable)entry;
+		return null;
 	}
 
 	#endregion
@@ -329,17 +350,16 @@ public partial class SessionManager
 		SaveAchievementDetailsDic();
 	}
 
-	// The PvP fleet's ships that have been sent to repair.
+	// The PvP ships repaired so far, counted in PVP_SessionManager's user data as each repair ends.
 	public int GetShipsRepaired()
 	{
-		int count = 0;
-		foreach (DictionaryEntry entry in GetAllShips())
-		{
-			Hashtable ship = entry.Value as Hashtable;
-			if (ship != null && ship["inRepair"] != null && ship["inRepair"].ToString().ToLower() == "true")
-				count++;
-		}
-		return count;
+		return Utility.IntOf(GetPvPUserData()["ShipsRepaired"]);
+	}
+
+	public void ShipRepaired()
+	{
+		GetPvPUserData()["ShipsRepaired"] = (GetShipsRepaired() + 1).ToString();
+		PVP_SessionManager.instance.Save();
 	}
 
 	// The offers' record ("offersUsed": the ids of the offers taken); null before the first.
@@ -782,6 +802,12 @@ public partial class SessionManager
 
 	#region Placed rooms
 
+	// The rooms placed on the ship, by their tile's "row,col" (the records AddPlacedObject writes).
+	public Hashtable GetPlacedObjects()
+	{
+		return SubTable(m_hashSessionDetails, "PlacedObjects");
+	}
+
 	// The room on the tile as PlacedObjectsInfo reads it back, under its tile's "row,col"; a tile left with
 	// no room (moved away, destroyed) loses its record.
 	public void AddPlacedObject(Tile tile)
@@ -986,16 +1012,13 @@ public partial class SessionManager
 		SharedInstance();
 	}
 
-	// Back to the default settings (sound, notifications, dilithium usage), keeping the progress.
+	// Back to the default settings (sounds, notifications, dilithium usage: the keys the settings screens write), keeping the progress.
 	public void ResetAllSettings()
 	{
-		m_hashSettings.Remove("Sound");
-		m_hashSettings.Remove("Music");
-		m_hashSettings.Remove("Notifications");
-		m_hashSettings.Remove("DilithiumUsage");
-		PlayerPrefs.DeleteKey("SoundStatus");
-		PlayerPrefs.DeleteKey("MusicStatus");
-		PlayerPrefs.DeleteKey("NotificationStatus");
+		foreach (string key in new string[] { "soundEffects", "music", "doorSound", "allNotification", "tasksNotifications", "explorationNotifications", "dilithiumUsage" })
+			PlayerPrefs.DeleteKey(key);
+		PlayerPrefs.Save();
+		SoundManager.SharedInstance.isSFXEnable = SoundManager.SharedInstance.isMusicEnable = SoundManager.SharedInstance.isDoorSFXEnable = true;
 		if (UIController.GetSharedInstance() != null)
 		{
 			UIController.GetSharedInstance().isDilithiumUsageOn = true;
@@ -1003,7 +1026,6 @@ public partial class SessionManager
 			UIController.GetSharedInstance().g_bIsTasksNotificationTypeStatus = true;
 			UIController.GetSharedInstance().g_bIsExplorationNotificationTypeStatus = true;
 		}
-		SaveSettings();
 	}
 
 	// Zips the session folder and uploads it to the game's server.

@@ -6,9 +6,10 @@ using UnityEngine;
 /*
  * The PvP part of the save game that PVP_SessionManager does not hold: the events (their systems' battles and
  * times, stories read, completion and upload), the events' decks and lives, the arena deck's slots, the ships'
- * favourites, the store's purchase counters, the guilds reached, the bots played, the player's profile and the
- * power hour's statistics. It lives in the "PvP" table of the session file (SessionDetails.plist); the fleet's
- * own tables (ships, arena, cards) stay in PVP_SessionManager's Session.plist and are saved through it.
+ * favourites, the store's purchase counters, the guilds reached, the bots played and the power hour's
+ * statistics. It lives in the "PvP" table of the session file (SessionDetails.plist); the fleet's own tables
+ * (ships, arena, cards) and the player's data (profile, ships repaired) stay in PVP_SessionManager's
+ * Session.plist and are saved through it.
  */
 public partial class SessionManager
 {
@@ -17,32 +18,6 @@ public partial class SessionManager
 	Hashtable PvPTable(string key)
 	{
 		return SubTable(SubTable(m_hashSessionDetails, "PvP"), key);
-	}
-
-	static int IntOf(object value)
-	{
-		if (value == null)
-			return 0;
-		int result;
-		if (value is int)
-			return (int)value;
-		if (int.TryParse(value.ToString(), out result))
-			return result;
-		float number;
-		return float.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number) ? (int)number : 0;
-	}
-
-	static float FloatOf(object value)
-	{
-		if (value == null)
-			return 0f;
-		float result;
-		return float.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : 0f;
-	}
-
-	static bool BoolOf(object value)
-	{
-		return value != null && (value.ToString() == "True" || value.ToString() == "true" || value.ToString() == "1");
 	}
 
 	static string InvariantText(float value)
@@ -58,10 +33,7 @@ public partial class SessionManager
 
 	void SavePvPFleet()
 	{
-		// a ship that the session does not hold: only the file is written
-		ShipsInfo none = new ShipsInfo(null, true);
-		none.uniqueID = string.Empty;
-		PVP_SessionManager.instance.SaveShipInformation(none);
+		PVP_SessionManager.instance.Save();
 	}
 
 	#endregion
@@ -106,51 +78,51 @@ public partial class SessionManager
 	// The tasks (decks beaten) done in a system of an event.
 	public int Getcompletedtasklist(string id, string systemCode)
 	{
-		return IntOf(ChallengeSystemTable(id, systemCode)["Completed"]);
+		return Utility.IntOf(ChallengeSystemTable(id, systemCode)["Completed"]);
 	}
 
 	public void Setchallengetaskcompleted(string id, string systemCode)
 	{
 		Hashtable system = ChallengeSystemTable(id, systemCode);
-		system["Completed"] = IntOf(system["Completed"]) + 1;
+		system["Completed"] = Utility.IntOf(system["Completed"]) + 1;
 		SaveAchievementDetailsDic();
 	}
 
 	public void Addbattlecountforsystem(string id, string systemCode)
 	{
 		Hashtable system = ChallengeSystemTable(id, systemCode);
-		system["Battles"] = IntOf(system["Battles"]) + 1;
+		system["Battles"] = Utility.IntOf(system["Battles"]) + 1;
 		SaveAchievementDetailsDic();
 	}
 
 	public int GettotalbattleinPlanets(string id, string systemCode)
 	{
-		return IntOf(ChallengeSystemTable(id, systemCode)["Battles"]);
+		return Utility.IntOf(ChallengeSystemTable(id, systemCode)["Battles"]);
 	}
 
 	public void AddPlanettime(string id, string systemCode, float seconds)
 	{
 		Hashtable system = ChallengeSystemTable(id, systemCode);
-		system["Time"] = InvariantText(FloatOf(system["Time"]) + seconds);
+		system["Time"] = InvariantText(Utility.FloatOf(system["Time"]) + seconds);
 		SaveAchievementDetailsDic();
 	}
 
 	public float GetPlanetDuration(string id, string systemCode)
 	{
-		return FloatOf(ChallengeSystemTable(id, systemCode)["Time"]);
+		return Utility.FloatOf(ChallengeSystemTable(id, systemCode)["Time"]);
 	}
 
 	// The seconds of battle spent in an event.
 	public void Addchallengetimestamp(string id, float seconds)
 	{
 		Hashtable challenge = ChallengeTable(id);
-		challenge["Time"] = InvariantText(FloatOf(challenge["Time"]) + seconds);
+		challenge["Time"] = InvariantText(Utility.FloatOf(challenge["Time"]) + seconds);
 		SaveAchievementDetailsDic();
 	}
 
 	public float Getchallengetimestamp(string id)
 	{
-		return FloatOf(ChallengeTable(id)["Time"]);
+		return Utility.FloatOf(ChallengeTable(id)["Time"]);
 	}
 
 	public void ReadchallengeStory(string id)
@@ -161,7 +133,7 @@ public partial class SessionManager
 
 	public bool IsReadchallengeStory(string id)
 	{
-		return BoolOf(ChallengeTable(id)["StoryRead"]);
+		return Utility.BoolOf(ChallengeTable(id)["StoryRead"]);
 	}
 
 	public void ChallengeCompleted(string id)
@@ -172,7 +144,7 @@ public partial class SessionManager
 
 	public bool ISchallengecomplted(string id)
 	{
-		return BoolOf(ChallengeTable(id)["Completed"]);
+		return Utility.BoolOf(ChallengeTable(id)["Completed"]);
 	}
 
 	// When the player accepted a default event (server time, seconds).
@@ -184,7 +156,7 @@ public partial class SessionManager
 
 	public int GetDefaultchallengetime(string id)
 	{
-		return IntOf(ChallengeTable(id)["DefaultStart"]);
+		return Utility.IntOf(ChallengeTable(id)["DefaultStart"]);
 	}
 
 	// Whether the event's result reached the server (true) or must be sent again (false).
@@ -196,7 +168,7 @@ public partial class SessionManager
 
 	public bool GetuserchallengeDatastatus(string id)
 	{
-		return BoolOf(ChallengeTable(id)["Uploaded"]);
+		return Utility.BoolOf(ChallengeTable(id)["Uploaded"]);
 	}
 
 	// The event's deck: its ships by unique id, each with its slot.
@@ -235,22 +207,22 @@ public partial class SessionManager
 
 	public int GetchallengeLifes()
 	{
-		return IntOf(PvPTable("ChallengeLives")["Lives"]);
+		return Utility.IntOf(PvPTable("ChallengeLives")["Lives"]);
 	}
 
 	public int GetchallengetimestampLifes()
 	{
-		return IntOf(PvPTable("ChallengeLives")["Time"]);
+		return Utility.IntOf(PvPTable("ChallengeLives")["Time"]);
 	}
 
 	#endregion
 
 	#region player
 
-	// The PvP player's data: "playerDetails" once the profile is made.
+	// The PvP player's data (PVP_SessionManager's): "playerDetails" once the profile is made.
 	public Hashtable GetPvPUserData()
 	{
-		return PvPTable("UserData");
+		return PVP_SessionManager.instance.GetUserData();
 	}
 
 	public Hashtable GetPlayerDetails()
@@ -266,7 +238,7 @@ public partial class SessionManager
 		details["dpName"] = string.IsNullOrEmpty(dpName) ? "0" : dpName;
 		details["isNameModified"] = isNameModified;
 		GetPvPUserData()["playerDetails"] = details;
-		SaveAchievementDetailsDic();
+		SavePvPFleet();
 	}
 
 	public string GetPlayerName()
@@ -296,7 +268,7 @@ public partial class SessionManager
 	// The bot deck of a guild that the player fought last (the next battle takes the next one).
 	public int GetGuildBotPlayedIndex(string guildCode)
 	{
-		return IntOf(PvPTable("GuildBotPlayed")[guildCode]);
+		return Utility.IntOf(PvPTable("GuildBotPlayed")[guildCode]);
 	}
 
 	public void SetGuildBotPlayedIndex(string guildCode, int index)
@@ -424,13 +396,13 @@ public partial class SessionManager
 		if (!GetAllShips().ContainsKey(ship.uniqueID))
 			AddSelectedship(ship);
 		Hashtable purchased = PvPTable("ShipsPurchased");
-		purchased[ship.code] = IntOf(purchased[ship.code]) + 1;
+		purchased[ship.code] = Utility.IntOf(purchased[ship.code]) + 1;
 		SaveAchievementDetailsDic();
 	}
 
 	public bool CheckIsShipPurchasedBasedShipCode(string shipCode)
 	{
-		if (IntOf(PvPTable("ShipsPurchased")[shipCode]) > 0)
+		if (Utility.IntOf(PvPTable("ShipsPurchased")[shipCode]) > 0)
 			return true;
 		foreach (DictionaryEntry entry in GetAllShips())
 		{
@@ -470,7 +442,7 @@ public partial class SessionManager
 	}
 
 	// A ship pack (ticket) bought: how many times, and the normal and rare ships it has given.
-	public void AddShipsPack(string packCode, int timesPurchased, int normalShipsGiven, int rareShipsGiven, int unused)
+	public void AddShipsPack(string packCode, int timesPurchased, int normalShipsGiven, int rareShipsGiven)
 	{
 		Hashtable pack = ShipsPackTable(packCode);
 		pack["Times"] = timesPurchased;
@@ -481,13 +453,13 @@ public partial class SessionManager
 
 	public int GetNumberOfTimesPurchasedSameShipPack(string packCode)
 	{
-		return IntOf(ShipsPackTable(packCode)["Times"]);
+		return Utility.IntOf(ShipsPackTable(packCode)["Times"]);
 	}
 
 	public int GetAllNormalShipsPurchasedCount(string code)
 	{
 		Hashtable normal = PvPTable("NormalShipsPurchased");
-		return normal.ContainsKey(code) ? IntOf(normal[code]) : IntOf(ShipsPackTable(code)["Normal"]);
+		return normal.ContainsKey(code) ? Utility.IntOf(normal[code]) : Utility.IntOf(ShipsPackTable(code)["Normal"]);
 	}
 
 	public void SaveNormalShipsPurchased(string code, int count)
@@ -498,12 +470,12 @@ public partial class SessionManager
 
 	public int GetAllRareShipsPurchasedCount(string packCode)
 	{
-		return IntOf(ShipsPackTable(packCode)["Rare"]);
+		return Utility.IntOf(ShipsPackTable(packCode)["Rare"]);
 	}
 
 	int GetStoreCounter(string key)
 	{
-		return IntOf(PvPTable("StoreCounters")[key]);
+		return Utility.IntOf(PvPTable("StoreCounters")[key]);
 	}
 
 	void SetStoreCounter(string key, int value)
@@ -532,12 +504,12 @@ public partial class SessionManager
 
 	public int GetNumberOfTimesPurchasedSameCardsPack(string packCode)
 	{
-		return IntOf(SubTable(PvPTable("CardsPacks"), packCode)["Times"]);
+		return Utility.IntOf(SubTable(PvPTable("CardsPacks"), packCode)["Times"]);
 	}
 
 	public int GetSameCardsPackPurchasedCount(string packCode)
 	{
-		return IntOf(SubTable(PvPTable("CardsPacks"), packCode)["Count"]);
+		return Utility.IntOf(SubTable(PvPTable("CardsPacks"), packCode)["Count"]);
 	}
 
 	#endregion
@@ -564,17 +536,17 @@ public partial class SessionManager
 
 	public int GettotalbattlesForpowerhour()
 	{
-		return IntOf(m_hashPowerhour["Battles"]);
+		return Utility.IntOf(m_hashPowerhour["Battles"]);
 	}
 
 	public int GettotalBattlewinForpowerhour()
 	{
-		return IntOf(m_hashPowerhour["Wins"]);
+		return Utility.IntOf(m_hashPowerhour["Wins"]);
 	}
 
 	public float GettotalDuratiomForpowerhour()
 	{
-		return FloatOf(m_hashPowerhour["Duration"]);
+		return Utility.FloatOf(m_hashPowerhour["Duration"]);
 	}
 
 	// A power hour over: its statistics start again.

@@ -8,24 +8,12 @@ public class MediaPlayerBehavior : MonoBehaviour
 {
 	private IMediaPlayerCallback m_callback;
 	private string m_strIndex;
-	private string m_strPath;
 	private bool m_bShowSkip;
 	private bool m_bPlaying;
-
-	public bool IsPlaying()
-	{
-		return m_bPlaying;
-	}
-
-	public string GetPath()
-	{
-		return m_strPath;
-	}
 
 	public void Init(string videoIndex, string path, bool showSkip)
 	{
 		m_strIndex = videoIndex;
-		m_strPath = path;
 		m_bShowSkip = showSkip;
 		m_bPlaying = true;
 		Debug.Log("MediaPlayer: playing " + Path.GetFileName(path) + (File.Exists(path) ? "" : " (no file)") + (showSkip ? ", skippable" : ""));

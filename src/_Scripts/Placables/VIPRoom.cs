@@ -27,6 +27,16 @@ public class VIPRoom : Room, IEventListener
         }
     }
 
+    // The rooms built as a VIP room is, from their own info (StarBaseRoom, TrainingRoom, TraitRoom)
+    protected void Init (BaseRoom info, System.Collections.Generic.List<HotSpots> hotspots, string id)
+    {
+        Init(info);
+        m_ptrITile.m_RoomData = info;
+        m_ptrITile.m_HotSpots = hotspots;
+        RoomCost room_cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(id,HUDdisplay.g_icurrentLevel);
+        RoomConstruction(room_cost.cost.time);
+    }
+
     public override void Destroy ()
     {
         UnRegisterEvents();

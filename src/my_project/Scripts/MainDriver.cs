@@ -67,6 +67,7 @@ public partial class MainDriver : MonoBehaviour
 	public static UIAtlas packsAtlas;
 	public static string[] packageInfo = new string[] { Application.version, "1" };
 
+	private ShipViewStarsController m_ptrShipViewStars;
 	private Camera m_ptrSavedCamera;
 	private Vector3 m_v3SavedCameraPosition;
 	private float m_fSavedOrthographicSize;
@@ -110,22 +111,86 @@ public partial class MainDriver : MonoBehaviour
 	{
 		if (m_ptrIInputManager != null)
 			m_ptrIInputManager.Update();
-		if (_gameLoadedCompletely && UIController.GetSharedInstance() != null)
+		if (!_gameLoadedCompletely)
+			return;
+		UpdateGame();
+		if (UIController.GetSharedInstance() != null)
 			UIController.GetSharedInstance().PollDeviceBackButton();
 	}
 
-	// Once the game scene is in: the UI finds its screens and the game starts.
+	// The game's parts that are plain classes: the driver ticks them once a frame (the MonoBehaviours,
+	// TimerController and the rest, run themselves; ChallengeControl is ticked by the episode, away
+	// mission or red alert that runs it, and a running episode ticks its own away mission).
+	void UpdateGame()
+	{
+		Map.GetSharedInstance().Update();
+		CharacterControl.SharedInstance().Update();
+		OfficerStoryControl.SharedInstance().Update();
+		LevelManager.SharedInstance().Update();
+		TutorialController.getSharedInstance().Update();
+		ExplorationControl.SharedInstance().Update();
+		if (EpisodeControl.SharedInstance().GetCurrentEpisode() == null)
+			AwayMissionControl.SharedInstance().Update();
+		EpisodeControl.SharedInstance().Update();
+		RedAlertControl.SharedInstance().Update();
+		DailyBonusManager.GetSharedInstance().Update();
+		HintLoopManager.GetSharedInstance().Update();
+		if (HUDdisplay.GetSharedInstance() != null)
+			HUDdisplay.GetSharedInstance().Update();
+		if (m_ptrShipViewStars != null)
+			m_ptrShipViewStars.Update();
+	}
+
+	// Once the game scene is in: the UI finds its screens, the HUD takes the player's resources
+	// (the first level's income for a new player, the saved ones otherwise), the UI goes to its main
+	// state, and the ship tutorial makes the map and the crew (a new player is at its first step).
 	void OnLevelWasLoaded(int level)
 	{
 		if (level != (int)SceneID.SCENE_GAME)
 			return;
 		if (m_ptrISceneController != null)
 			m_ptrISceneController.OnLoadComplete(SceneID.SCENE_GAME);
-		UIController.GetSharedInstance().FindPanels();
+		StartGame();
+	}
+
+	void StartGame()
+	{
+		UIController ui = UIController.GetSharedInstance();
+		ui.FindPanels();
+		SetDefaultDressCode();
+		HUDdisplay.SetSharedInstance(ui.m_ptrMainMenu, new LevelArrayStructs(HashTableRetrieval.GetHashTableFromStringCode("level0")));
+		HUDdisplay.GetSharedInstance().IncreaseLevel();
+		// The room store's items show each room's cost at the player's level.
+		ui.LoadGameTables();
+		m_ptrShipViewStars = new ShipViewStarsController();
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_APPLICATION_START);
+		ExplorationControl.SharedInstance().Init();
+		m_bisShipView = true;
+		TutorialController.getSharedInstance().startShipTutorial();
+		RestorePlacedRooms();
+		DailyBonusManager.GetSharedInstance().CheckDailyBonus();
 		if (m_ptrLoaderUiRoot != null)
 			m_ptrLoaderUiRoot.SetActive(false);
-		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_APPLICATION_START);
 		_gameLoadedCompletely = true;
+		Debug.Log("Game started: level " + HUDdisplay.g_icurrentLevel + ", " + Map.m_pszTileArray.Count + " tiles, tutorial step " + SessionManager.SharedInstance().getCurrentTutorialStatus());
+	}
+
+	// The player's resources and level are saved when the game goes to the background or quits.
+	void OnApplicationPause(bool paused)
+	{
+		if (paused)
+			SaveGame();
+	}
+
+	void OnApplicationQuit()
+	{
+		SaveGame();
+	}
+
+	void SaveGame()
+	{
+		if (_gameLoadedCompletely && HUDdisplay.GetSharedInstance() != null)
+			SessionManager.SharedInstance().UpdateHUDDetailsKey();
 	}
 
 	void OnDestroy()
@@ -257,6 +322,52 @@ public partial class MainDriver : MonoBehaviour
 				result.Add(entity);
 		}
 		return result;
+	}
+
+	// The rooms the player placed go back on their tiles from the session (PlacedObjects); a room whose
+	// building had ended by now is built at once, one still being built starts its building again.
+	void RestorePlacedRooms()
+	{
+		Hashtable placed = SessionManager.SharedInstance().GetPlacedObjects();
+		List<string> keys = new List<string>();
+		foreach (object key in placed.Keys)
+			keys.Add(key.ToString());
+		keys.Sort(StringComparer.Ordinal);
+		int now = TimerController.SharedInstance().GetTimeStamp();
+		foreach (string key in keys)
+		{
+			PlacedObjectsInfo info = new PlacedObjectsInfo((Hashtable)placed[key]);
+			string[] point = info.LowestPoint.Split(',');
+			Tile tile = Tile.getTilePtr(int.Parse(point[0]), int.Parse(point[1]));
+			if (tile == null || tile.m_ptrICurrentRoom != null || !Map.GetSharedInstance().PlaceRoom(tile, info.code, Tile.ETileState.Constructing))
+			{
+				Debug.Log("MainDriver: saved room " + info.code + " at " + info.LowestPoint + " not restored");
+				continue;
+			}
+			tile.setUpgradeLevel(info.level_id);
+			bool built = info.WorkSchedule != Tile.ETileState.Constructing.ToString() || now - info.timeStamp >= info.TotalTimeDuration;
+			if (built && tile.timeToconstruct != null)
+				tile.timeToconstruct.SetRemainingTimetoCurrent(null);
+		}
+		if (keys.Count > 0)
+			Debug.Log("MainDriver: " + keys.Count + " placed rooms restored");
+	}
+
+	// A new player's officers and crew wear the first uniform generation (oc89, by its order).
+	void SetDefaultDressCode()
+	{
+		Hashtable hud = SessionManager.SharedInstance().RetrieveHUDDetailsValue();
+		if (hud["officersDressCode"] != null && hud["officersDressCode"].ToString().Length > 0)
+			return;
+		Generation first = null;
+		foreach (Hashtable entity in EntitiesOf("oc89"))
+		{
+			Generation generation = new Generation(entity);
+			if (first == null || generation.order < first.order)
+				first = generation;
+		}
+		if (first != null)
+			hud["officersDressCode"] = first.code;
 	}
 
 	#endregion

@@ -77,14 +77,9 @@ public class PVP_MainDriver : MonoBehaviour
 	public static void SetLayer(Transform _root, string _layerName)
 	{
 		int layer = LayerMask.NameToLayer(_layerName);
-		if (layer < 0)
+		if (layer >= 0)
 		{
-			return;
-		}
-		_root.gameObject.layer = layer;
-		foreach (Transform child in _root)
-		{
-			SetLayer(child, _layerName);
+			MainDriver.GetSharedInstance().ChangeLayer(_root, layer);
 		}
 	}
 
@@ -115,8 +110,8 @@ public class PVP_MainDriver : MonoBehaviour
 		Hashtable master = MainDriver.GetSharedInstance().g_hashMasterValue;
 		if (master != null)
 		{
-			Repairtime = MasterInt(master, "PVPRepairTime", Repairtime);
-			Repairvalue = Mathf.Max(1, MasterInt(master, "PVPRepairValue", Repairvalue));
+			Repairtime = Utility.GetInt(master, "PVPRepairTime", Repairtime);
+			Repairvalue = Mathf.Max(1, Utility.GetInt(master, "PVPRepairValue", Repairvalue));
 		}
 		LoadPvPAssignments();
 	}
@@ -150,12 +145,6 @@ public class PVP_MainDriver : MonoBehaviour
 			component = gameObject.AddComponent<T>();
 		}
 		return component;
-	}
-
-	static int MasterInt(Hashtable _master, string _key, int _fallback)
-	{
-		int value;
-		return (_master.ContainsKey(_key) && int.TryParse(_master[_key].ToString(), out value)) ? value : _fallback;
 	}
 
 	void Start()
@@ -722,7 +711,7 @@ public class PVP_MainDriver : MonoBehaviour
 		ArrayList steps = null;
 		if (g_HashGameInfo != null)
 		{
-			steps = (g_HashGameInfo["PVPTutorial"] ?? g_HashGameInfo["PvPTutorial"]) as ArrayList;
+			steps = g_HashGameInfo["PVPTutorial"] as ArrayList;
 		}
 		if (steps == null)
 		{

@@ -27,15 +27,16 @@ public class PVP_UIController : MonoBehaviour
 		ChallengeTaskSelection,
 	}
 
+	// numbered as ShipSelection and CardsSelection store them in "shipsSortType" and "cardsSortType"
 	public enum SortType
 	{
-		All,
-		Favourites,
-		DamagedShips,
-		BattleGroups,
-		Class,
-		CardsCategories,
-		CardLevels,
+		Favourites = 1,
+		BattleGroups = 2,
+		Class = 3,
+		All = 4,
+		DamagedShips = 5,
+		CardsCategories = 6,
+		CardLevels = 7,
 	}
 
 	public enum SubSortType
@@ -438,7 +439,7 @@ public class PVP_UIController : MonoBehaviour
 	/// </summary>
 	public void SetSortButtonText(bool _ships)
 	{
-		SortType sortType = (SortType)PlayerPrefs.GetInt(_ships ? "shipsSortType" : "cardsSortType", 0);
+		SortType sortType = (SortType)PlayerPrefs.GetInt(_ships ? "shipsSortType" : "cardsSortType", (int)SortType.All);
 		SubSortType subSortType = (SubSortType)PlayerPrefs.GetInt(_ships ? "shipsSubSortType" : "cardsSubSortType", 0);
 		int level = PlayerPrefs.GetInt(_ships ? "battlegroupLevel" : "cardsLevelNumber", 0);
 		Transform label = m_SortButton != null ? m_SortButton.transform.FindChild("Label") : null;

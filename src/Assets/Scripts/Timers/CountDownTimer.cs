@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class CountDownTimer
 {
-	private static readonly DateTime s_Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
 	// Seconds the game spent in the background, added by callers to their saved clocks.
 	public static float timespendbackground = 0f;
 
@@ -72,11 +70,11 @@ public class CountDownTimer
 
 	public static DateTime UnixTimeStampToDateTime(double unixTimeStamp)
 	{
-		return s_Epoch.AddSeconds(unixTimeStamp).ToLocalTime();
+		return TimerController.s_Epoch.AddSeconds(unixTimeStamp).ToLocalTime();
 	}
 
 	public static double ConvertToTimestamp(DateTime value)
 	{
-		return (value.ToUniversalTime() - s_Epoch).TotalSeconds;
+		return (value.ToUniversalTime() - TimerController.s_Epoch).TotalSeconds;
 	}
 }

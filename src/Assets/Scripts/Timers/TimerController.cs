@@ -5,7 +5,7 @@ using UnityEngine;
 public class TimerController : MonoBehaviour
 {
 	private static TimerController m_Instance;
-	private static readonly DateTime s_Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+	internal static readonly DateTime s_Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 	private List<Timer> m_lstTimers = new List<Timer>();
 	private List<CountDownTimer> m_lstCountDownTimers = new List<CountDownTimer>();
@@ -82,12 +82,26 @@ public class TimerController : MonoBehaviour
 	}
 
 	// A timer of a kind the player is told about (a room built, an officer healed...) schedules the
-	// device's local notification for its end; it is cancelled when the timer goes first.
+	// device's local notification for its end, if the player's switch for that kind is on; it is
+	// cancelled when the timer goes first.
 	private void ScheduleNotification(Timer timer, Const.NOTIFICATION_TYPE type, float seconds)
 	{
-		if (type == Const.NOTIFICATION_TYPE.NONE)
+		if (type == Const.NOTIFICATION_TYPE.NONE || !NotificationSwitchOn(type))
 			return;
 		Utility.scheduleNotification(type, seconds, NotificationText(type), NotificationId(timer));
+	}
+
+	// The settings' switches: officers healed (the "allNotification" switch), exploration, and tasks for the rest.
+	private static bool NotificationSwitchOn(Const.NOTIFICATION_TYPE type)
+	{
+		UIController ui = UIController.GetSharedInstance();
+		switch (type)
+		{
+			case Const.NOTIFICATION_TYPE.OFFICER_HEALING: return ui.g_bIsAllNotificationTypeStatus;
+			case Const.NOTIFICATION_TYPE.EXPLORATION_SECTOR:
+			case Const.NOTIFICATION_TYPE.EXPLORATION_MISSION: return ui.g_bIsExplorationNotificationTypeStatus;
+			default: return ui.g_bIsTasksNotificationTypeStatus;
+		}
 	}
 
 	private static string NotificationId(Timer timer)

@@ -36,21 +36,21 @@ public class Challenge
 
 	public Challenge(Hashtable details)
 	{
-		ID = Get(details, "tid");
-		code = Get(details, "code");
-		label = Get(details, "tournamentName");
-		eventType = ParseInt(Get(details, "eventType"), 1);
+		ID = Utility.GetString(details, "tid");
+		code = Utility.GetString(details, "code");
+		label = Utility.GetString(details, "tournamentName");
+		eventType = Utility.GetInt(details, "eventType", 1);
 		defaultEvent = eventType == 3;
-		StartDate = ParseTime(Get(details, "startDate"));
-		EndDate = ParseTime(Get(details, "endDate"));
-		eventDuration = ParseInt(Get(details, "eventDuration"), 0);
+		StartDate = ParseTime(Utility.GetString(details, "startDate"));
+		EndDate = ParseTime(Utility.GetString(details, "endDate"));
+		eventDuration = Utility.GetInt(details, "eventDuration", 0);
 		Defaulttime = eventDuration;
 		if (details.ContainsKey("images") && details["images"] is ArrayList)
 		{
 			images = (ArrayList)details["images"];
 		}
-		Customcode = Get(details, "associatedChallenge");
-		LoadRewards(Get(details, "rewards"));
+		Customcode = Utility.GetString(details, "associatedChallenge");
+		LoadRewards(Utility.GetString(details, "rewards"));
 
 		Hashtable associated = HashTableRetrieval.GetHashTableFromStringCode(Customcode);
 		Isavailable = associated != null;
@@ -58,27 +58,27 @@ public class Challenge
 		{
 			if (label.Length == 0)
 			{
-				label = Get(associated, "label");
+				label = Utility.GetString(associated, "label");
 			}
-			Story = Get(associated, "story");
+			Story = Utility.GetString(associated, "story");
 			if (Story.Length == 0)
 			{
-				Story = Get(associated, "description");
+				Story = Utility.GetString(associated, "description");
 			}
-			RecommendedBattlegroup = ParseInt(Get(associated, "recommendedBattleGroup"), ParseInt(Get(associated, "battleGroup"), 0));
+			RecommendedBattlegroup = Utility.GetInt(associated, "recommendedBattleGroup", Utility.GetInt(associated, "battleGroup", 0));
 			if (Defaulttime == 0)
 			{
-				Defaulttime = ParseInt(Get(associated, "defaultTime"), 0);
+				Defaulttime = Utility.GetInt(associated, "defaultTime", 0);
 			}
-			AddCodes(shipsReward, Get(associated, "shipsReward"));
-			AddCodes(officersReward, Get(associated, "officersReward"));
-			AddCodes(vipReward, Get(associated, "vipReward"));
+			AddCodes(shipsReward, Utility.GetString(associated, "shipsReward"));
+			AddCodes(officersReward, Utility.GetString(associated, "officersReward"));
+			AddCodes(vipReward, Utility.GetString(associated, "vipReward"));
 			if (associated.ContainsKey("reward") && associated["reward"] is Hashtable)
 			{
 				_costRewards = new Cost((Hashtable)associated["reward"]);
 			}
 			List<string> systemCodes = new List<string>();
-			AddCodes(systemCodes, Get(associated, "systems"));
+			AddCodes(systemCodes, Utility.GetString(associated, "systems"));
 			for (int i = 0; i < systemCodes.Count; i++)
 			{
 				Hashtable system = HashTableRetrieval.GetHashTableFromStringCode(systemCodes[i]);
@@ -91,20 +91,9 @@ public class Challenge
 		int now = ChallengeManger.GetSharedInstance().ServerTimerStamp;
 		if (now <= 0)
 		{
-			now = (int)CountDownTimer.ConvertToTimestamp(DateTime.UtcNow);
+			now = TimerController.SharedInstance().GetTimeStamp();
 		}
 		Updatestate(now);
-	}
-
-	static string Get(Hashtable data, string key)
-	{
-		return (data != null && data.ContainsKey(key) && data[key] != null) ? data[key].ToString().Trim() : string.Empty;
-	}
-
-	static int ParseInt(string value, int fallback)
-	{
-		int result;
-		return int.TryParse(value, out result) ? result : fallback;
 	}
 
 	/// <summary>
@@ -157,7 +146,7 @@ public class Challenge
 			{
 				continue;
 			}
-			int value = ParseInt(pair[1].Trim(), 0);
+			int value = Utility.IntOf(pair[1].Trim(), 0);
 			switch (pair[0].Trim().ToLower())
 			{
 			case "badges": _costRewards.badges = value; break;
@@ -221,7 +210,7 @@ public class Challenge
 		int now = manager.savedservertime + ((int)Time.time - manager.currenttime);
 		if (manager.savedservertime <= 0)
 		{
-			now = (int)CountDownTimer.ConvertToTimestamp(DateTime.UtcNow);
+			now = TimerController.SharedInstance().GetTimeStamp();
 		}
 		Settimer(targetTimestamp, now);
 	}

@@ -207,9 +207,47 @@ public static partial class Utility
 		Debug.Log("All notifications cancelled");
 	}
 
-	public static Dictionary<string, Hashtable> GetScheduledNotifications()
+	#endregion
+
+	#region Table values
+
+	// The values of the game's tables (plists, JSON, the session): numbers and flags are often text.
+
+	// An int, or a whole or decimal number's text (rounded); the fallback otherwise.
+	public static int IntOf(object value, int fallback = 0)
 	{
-		return new Dictionary<string, Hashtable>(s_scheduledNotifications);
+		if (value is int)
+			return (int)value;
+		string text = value != null ? value.ToString().Trim() : string.Empty;
+		int result;
+		if (int.TryParse(text, out result))
+			return result;
+		double number;
+		return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number) ? (int)Math.Round(number) : fallback;
+	}
+
+	public static float FloatOf(object value, float fallback = 0f)
+	{
+		float result;
+		return value != null && float.TryParse(value.ToString().Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : fallback;
+	}
+
+	// "true" (in any case) or "1".
+	public static bool BoolOf(object value)
+	{
+		string text = value != null ? value.ToString().Trim() : string.Empty;
+		return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase);
+	}
+
+	// The table's value under that key as trimmed text; the fallback when the table or the value is missing.
+	public static string GetString(Hashtable data, string key, string fallback = "")
+	{
+		return data != null && data[key] != null ? data[key].ToString().Trim() : fallback;
+	}
+
+	public static int GetInt(Hashtable data, string key, int fallback)
+	{
+		return IntOf(data != null ? data[key] : null, fallback);
 	}
 
 	#endregion

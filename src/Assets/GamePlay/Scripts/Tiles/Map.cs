@@ -173,10 +173,11 @@ public class Map : IEventListener
 	#endregion
 
 	#region Grid
-	// The key of a tile in m_tileIndexDictionary: the row and the column written with two digits each.
+	// The key of a tile in m_tileIndexDictionary: the row and the column written with two digits each
+	// (a neighbour's column or row of -1 gives a key no tile has).
 	public static int GetTileKey(int row, int col)
 	{
-		return int.Parse(row.ToString("00") + col.ToString("00"));
+		return row * 100 + col;
 	}
 
 	public static int getIndexfromRowandColumn(int row, int col)

@@ -14,11 +14,6 @@ public class UserSessionLog
 		Debug.Log(line);
 	}
 
-	public string GetText()
-	{
-		return m_log.ToString();
-	}
-
 	public void writeFile(string path)
 	{
 		string directory = Path.GetDirectoryName(path);

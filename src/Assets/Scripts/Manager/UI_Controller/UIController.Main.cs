@@ -24,13 +24,6 @@ public partial class UIController : IEventListener
 		return m_ptrIUIcontroller;
 	}
 
-	public static void DestroySharedInstance()
-	{
-		if (m_ptrIUIcontroller != null)
-			m_ptrIUIcontroller.UnRegisterEvents();
-		m_ptrIUIcontroller = null;
-	}
-
 	// The parts call these unqualified, as a MonoBehaviour would.
 	static Object Instantiate(Object original)
 	{
@@ -462,7 +455,7 @@ public partial class UIController : IEventListener
 
 	public void ChangeOfficersColorToGreen(bool green, GameObject button)
 	{
-		SetButtonColor(button, green ? Color.green : Color.white);
+		ChangeCrewBtnColorToGreen(green, button);
 	}
 
 	public void UpdateHudButtonsColors(bool enable)
@@ -655,14 +648,6 @@ public partial class UIController : IEventListener
 
 	#region Events
 
-	static bool FlagOf(Hashtable data, string key)
-	{
-		if (data == null || data[key] == null)
-			return false;
-		bool value;
-		return bool.TryParse(data[key].ToString(), out value) && value;
-	}
-
 	// The store entity an event names by categoryCode and code, with both keys in it.
 	static Hashtable EntityFor(Hashtable data)
 	{
@@ -684,7 +669,7 @@ public partial class UIController : IEventListener
 		if (data == null || data["roomCode"] == null)
 			return;
 		string roomCode = data["roomCode"].ToString();
-		bool isBuild = FlagOf(data, "isbuild");
+		bool isBuild = Utility.BoolOf(data["isbuild"]);
 		Tile tile = data["tile"] as Tile;
 		m_ptrItile = tile;
 		int upgradeLevel = tile != null ? tile.getUpgradeLevel() : 0;
@@ -696,8 +681,8 @@ public partial class UIController : IEventListener
 			upgradeLevel = tile.getUpgradeLevel();
 		}
 		RoomCost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel());
-		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, FlagOf(data, "itemenable"),
-			FlagOf(data, "requireenable"), FlagOf(data, "maxlimitenable"), upgradeLevel, _isRoomCanUpgrade, cost);
+		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, Utility.BoolOf(data["itemenable"]),
+			Utility.BoolOf(data["requireenable"]), Utility.BoolOf(data["maxlimitenable"]), upgradeLevel, _isRoomCanUpgrade, cost);
 		isRoomInfo = true;
 		SetState(EUIState.RoomScreenInfo);
 	}
@@ -855,6 +840,12 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_APPLICATION_START:
 				FindPanels();
 				LoadGameTables();
+				// The saved settings: the holodeck unlocked, the notification switches, the dilithium usage.
+				isHolodeckUnlock = SessionManager.SharedInstance().GetHolodeckunlockStatus();
+				g_bIsAllNotificationTypeStatus = PlayerPrefs.GetInt("allNotification", 1) == 1;
+				g_bIsTasksNotificationTypeStatus = PlayerPrefs.GetInt("tasksNotifications", 1) == 1;
+				g_bIsExplorationNotificationTypeStatus = PlayerPrefs.GetInt("explorationNotifications", 1) == 1;
+				isDilithiumUsageOn = PlayerPrefs.GetInt("dilithiumUsage", 1) == 1;
 				// The screens' own controllers, listening from the start.
 				if (m_ptrUnlockScrollItems == null)
 					m_ptrUnlockScrollItems = new UnlockingScrollItems();

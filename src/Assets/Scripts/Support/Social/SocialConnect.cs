@@ -211,11 +211,6 @@ public class SocialConnect : IEventListener
 			m_currentImageId = 1;
 	}
 
-	public System.Collections.Generic.List<Texture2D> GetGalleryTextures()
-	{
-		return m_pszGalleryTextures;
-	}
-
 	public void removeGalleryTextures()
 	{
 		foreach (Texture2D texture in m_pszGalleryTextures)

@@ -316,7 +316,7 @@ public class PvPShipScreenMenuAction :  MonoBehaviour, IEventListener
 
 			noOfTimesPurchased = SessionManager.SharedInstance().GetNumberOfTimesPurchasedSameShipPack(shipInfo.code);
 			noOfTimesPurchased++;
-			SessionManager.SharedInstance().AddShipsPack(shipInfo.code, noOfTimesPurchased,purchasedCountForeEveryShipInGuild,purchasedCountForeEveryRareShipInGuild,0);
+			SessionManager.SharedInstance().AddShipsPack(shipInfo.code, noOfTimesPurchased,purchasedCountForeEveryShipInGuild,purchasedCountForeEveryRareShipInGuild);
 						
             if (shipInfo.chanceOfGettingRareShips > 0)
             {
@@ -339,7 +339,7 @@ public class PvPShipScreenMenuAction :  MonoBehaviour, IEventListener
 
                         rareGuildShipsToGive = GetRareShipsBasedOnGuildAfterPurchasedAll(shipInfo.linkedToGuild, 1);
                     }
-                    SessionManager.SharedInstance().AddShipsPack(shipInfo.code, 0, purchasedCountForeEveryShipInGuild, purchasedCountForeEveryRareShipInGuild,0);
+                    SessionManager.SharedInstance().AddShipsPack(shipInfo.code, 0, purchasedCountForeEveryShipInGuild, purchasedCountForeEveryRareShipInGuild);
 
                     int randomIndex = UnityEngine.Random.Range(0, rareGuildShipsToGive.Count);
                     if (rareGuildShipsToGive.Count > 0)

@@ -18,34 +18,13 @@ public struct Offer
 	// Fills the offer from one entry of the server's "offers" list.
 	public void updateOfferDetailsWithInfo(Hashtable offerInfo)
 	{
-		m_offerId = ReadString(offerInfo, "offerId", "id");
-		m_offerSubType = ReadInt(offerInfo, "offerSubType", "subType", 0);
-		m_alertType = ReadInt(offerInfo, "alertType", "type", 0);
-		m_offerTitle = ReadString(offerInfo, "title", "offerTitle");
-		m_offerDescription = ReadString(offerInfo, "description", "offerDescription");
-		m_ipadImageURL = ReadString(offerInfo, "ipadImageURL", "imageURL");
-		string free = ReadString(offerInfo, "isFreeReward", "freeReward");
-		m_isFreeReward = free == "1" || free.Equals("true", StringComparison.OrdinalIgnoreCase);
-		m_incomeDetail = offerInfo["income"] as Hashtable;
-		if (m_incomeDetail == null)
-		{
-			m_incomeDetail = offerInfo["incomeDetail"] as Hashtable;
-		}
-		if (m_incomeDetail == null)
-		{
-			m_incomeDetail = new Hashtable();
-		}
-	}
-
-	private static string ReadString(Hashtable info, string key, string otherKey)
-	{
-		object value = info.ContainsKey(key) ? info[key] : info[otherKey];
-		return value == null ? string.Empty : value.ToString();
-	}
-
-	private static int ReadInt(Hashtable info, string key, string otherKey, int missing)
-	{
-		int value;
-		return int.TryParse(ReadString(info, key, otherKey), out value) ? value : missing;
+		m_offerId = Utility.GetString(offerInfo, "offerId");
+		m_offerSubType = Utility.GetInt(offerInfo, "offerSubType", 0);
+		m_alertType = Utility.GetInt(offerInfo, "alertType", 0);
+		m_offerTitle = Utility.GetString(offerInfo, "title");
+		m_offerDescription = Utility.GetString(offerInfo, "description");
+		m_ipadImageURL = Utility.GetString(offerInfo, "ipadImageURL");
+		m_isFreeReward = Utility.BoolOf(offerInfo["isFreeReward"]);
+		m_incomeDetail = offerInfo["income"] as Hashtable ?? new Hashtable();
 	}
 }

@@ -115,49 +115,45 @@ public class ShipsInfo {
 			isAlive = false;
 			return;
 		}
-		code = GetString(loadData, "code");
-		label = GetString(loadData, "label");
-		categoryCode = GetString(loadData, "categoryCode");
+		code = Utility.GetString(loadData, "code");
+		label = Utility.GetString(loadData, "label");
+		categoryCode = Utility.GetString(loadData, "categoryCode");
 		if (categoryCode.Length == 0)
 		{
 			categoryCode = "oc130";
 		}
-		classification = GetString(loadData, "classification");
-		imageLinkCode = GetString(loadData, "imageLink");
-		if (imageLinkCode.Length == 0)
-		{
-			imageLinkCode = GetString(loadData, "imageLinkCode");
-		}
+		classification = Utility.GetString(loadData, "classification");
+		imageLinkCode = Utility.GetString(loadData, "imageLink");
 		string[] imageLink = imageLinkCode.Split('-');
 		if (imageLink.Length > 1)
 		{
 			imageLinkCode = imageLink[1];
 		}
-		belongsToGuild = GetString(loadData, "belongsToGuild");
-		GuildNumber = GetInt(loadData, "battleGroup", GuildNumberFromCode(belongsToGuild));
-		isRare = GetString(loadData, "israre") == "1";
-		isReward = GetString(loadData, "isreward") == "1" || GetString(loadData, "isReward") == "1";
+		belongsToGuild = Utility.GetString(loadData, "belongsToGuild");
+		GuildNumber = Utility.GetInt(loadData, "battleGroup", GuildNumberFromCode(belongsToGuild));
+		isRare = Utility.GetString(loadData, "israre") == "1";
+		isReward = Utility.GetString(loadData, "isreward") == "1";
 
-		maxHitPoints = GetInt(loadData, "hitPoints", 0);
+		maxHitPoints = Utility.GetInt(loadData, "hitPoints", 0);
 		hitPoints = maxHitPoints;
-		maxShieldValue = GetInt(loadData, "shieldValue", 0);
+		maxShieldValue = Utility.GetInt(loadData, "shieldValue", 0);
 		shieldValue = maxShieldValue;
-		PassiveAttack = GetInt(loadData, "passiveAttack", 0);
-		PassiveHealth = GetInt(loadData, "passiveHealth", 0);
+		PassiveAttack = Utility.GetInt(loadData, "passiveAttack", 0);
+		PassiveHealth = Utility.GetInt(loadData, "passiveHealth", 0);
 		temp_PassiveAttack = PassiveAttack;
 		temp_PassiveHealth = PassiveHealth;
-		RepairCost = GetInt(loadData, "repairCost", 0);
+		RepairCost = Utility.GetInt(loadData, "repairCost", 0);
 
-		string[] slots = GetString(loadData, "maxCardSlots").Split(',');
-		CardsSlotSize = slots.Length > 0 ? ParseInt(slots[0], 0) : 0;
-		MaxOfficersSlotSize = slots.Length > 1 ? ParseInt(slots[1], 0) : 0;
-		weaponslots = GetInt(loadData, "weaponSlots", Mathf.CeilToInt(CardsSlotSize / 2f));
+		string[] slots = Utility.GetString(loadData, "maxCardSlots").Split(',');
+		CardsSlotSize = slots.Length > 0 ? Utility.IntOf(slots[0], 0) : 0;
+		MaxOfficersSlotSize = slots.Length > 1 ? Utility.IntOf(slots[1], 0) : 0;
+		weaponslots = Utility.GetInt(loadData, "weaponSlots", Mathf.CeilToInt(CardsSlotSize / 2f));
 		weaponslots = Mathf.Min(weaponslots, CardsSlotSize);
 
-		string[] levels = GetString(loadData, "cardLevels").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] levels = Utility.GetString(loadData, "cardLevels").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < CardsSlotSize; i++)
 		{
-			int level = i < levels.Length ? ParseInt(levels[i], 1) : 1;
+			int level = i < levels.Length ? Utility.IntOf(levels[i], 1) : 1;
 			CardLevels.Add(PVP_MainDriver.ClampMinvalue(level, 1));
 		}
 		ResetSlots();
@@ -211,28 +207,6 @@ public class ShipsInfo {
 		isAlive = !_struct.isEmptyShip && _struct.hitPoints > 0;
 	}
 
-	static string GetString(Hashtable data, string key)
-	{
-		return (data.ContainsKey(key) && data[key] != null) ? data[key].ToString().Trim() : string.Empty;
-	}
-
-	static int ParseInt(string value, int fallback)
-	{
-		int result;
-		return int.TryParse(value.Trim(), out result) ? result : fallback;
-	}
-
-	static int GetInt(Hashtable data, string key, int fallback)
-	{
-		string value = GetString(data, key);
-		if (value.Length == 0)
-		{
-			return fallback;
-		}
-		float result;
-		return float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? Mathf.RoundToInt(result) : fallback;
-	}
-
 	static int GuildNumberFromCode(string guildCode)
 	{
 		if (string.IsNullOrEmpty(guildCode))
@@ -250,7 +224,7 @@ public class ShipsInfo {
 				return index + 1;
 			}
 		}
-		return ParseInt(code, 0);
+		return Utility.IntOf(code, 0);
 	}
 
 	/// <summary>
@@ -413,12 +387,10 @@ public class ShipsInfo {
 	#endregion
 
 	#region repair
-	static readonly long s_startSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-
-	// the game's clock: the real time at start plus the game time since
+	// the game's clock
 	static int Now()
 	{
-		return (int)(s_startSeconds + (long)Time.time);
+		return TimerController.SharedInstance().GetTimeStamp();
 	}
 
 	/// <summary>
@@ -504,6 +476,10 @@ public class ShipsInfo {
 			repairtimeText.text = string.Empty;
 		}
 		SessionManager.SharedInstance().SaveShipInformation(this);
+		if (wasInRepair)
+		{
+			SessionManager.SharedInstance().ShipRepaired();
+		}
 		if (ShipRepair.ShipRepairInstance != null)
 		{
 			ShipRepair.ShipRepairInstance.ShipsUnderRepair.Remove(this);

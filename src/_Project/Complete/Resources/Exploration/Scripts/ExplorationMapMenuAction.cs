@@ -8,7 +8,6 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 {
 	public static ExplorationMapMenuAction g_ptrClickedPlanet = null;
 
-	private ExplorationInfo m_ExplorationInfo = null;
 	private QuadrantSystemInfo m_QuadrantSystemInfo = null;
 	private bool m_bIsStarBase = false;
 	private ESystemStatus m_eSystemStatus = ESystemStatus.NONE;
@@ -16,7 +15,6 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 	private BaseTasks m_CurrentTask = null;
 	private Timer m_SystemTimer = null;
 	private Timer m_StoryTimer = null;
-	private int m_iIdleTimeMilliseconds = 0;
 
 	void Awake()
 	{
@@ -83,7 +81,6 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 
 	public void SetQuadrantSystem(ExplorationInfo exploration, QuadrantSystemInfo system)
 	{
-		m_ExplorationInfo = exploration;
 		m_QuadrantSystemInfo = system;
 		m_bIsStarBase = false;
 		m_pszRemainingTasks = system.tasks != null ? new List<BaseTasks>(system.tasks) : new List<BaseTasks>();
@@ -141,11 +138,6 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 	public QuadrantSystemInfo GetQuadrantSystemInfo()
 	{
 		return m_QuadrantSystemInfo;
-	}
-
-	public ExplorationInfo GetExplorationInfo()
-	{
-		return m_ExplorationInfo;
 	}
 
 	public void SetSystemStatus(ESystemStatus status)
@@ -215,13 +207,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 	// The system waits (no timer yet) for a task of that length in milliseconds.
 	public void SetIdleTimer(int milliseconds)
 	{
-		m_iIdleTimeMilliseconds = milliseconds;
 		SetTimerLabel(new Time_HHMMSS(milliseconds).formattedTime);
-	}
-
-	public int GetIdleTime()
-	{
-		return m_iIdleTimeMilliseconds;
 	}
 
 	void Update()

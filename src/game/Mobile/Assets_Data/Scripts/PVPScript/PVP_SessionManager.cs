@@ -390,4 +390,14 @@ public class PVP_SessionManager
 		}
 		return badge;
 	}
+	
+	public Hashtable GetUserData()
+	{
+		return (Hashtable)m_hashSession["UserData"];
+	}
+	
+	public void Save()
+	{
+		PListManager.SavePlistToFile(Application.persistentDataPath + "/Session/Session.plist",m_hashSession);
+	}
 }

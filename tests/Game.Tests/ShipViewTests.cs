@@ -1,0 +1,53 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ShipViewTests
+{
+    const string Hud = "GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel";
+
+    [Fact]
+    public void ANewPlayerReachesTheShipViewWithTheStartingResourcesAndIsRestoredOnTheNextRun()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            game.Do("wait 5");
+            Assert.Equal("UI", EngineLoop.LoadedScene);
+            Assert.Contains("Game started: level 1, 26 tiles, tutorial step 0", game.Output);
+            string hud = game.Do("show " + Hud);
+            // level0's income in the data: 500 command, 300 research, 200 power, 25 dilithium.
+            Assert.Contains("Text_CommandNo [text: 500]", hud);
+            Assert.Contains("Text_ResearchNo [text: 300]", hud);
+            Assert.Contains("Text_PowerNo [text: 200]", hud);
+            Assert.Contains("Text_DilithiumNo [text: 25]", hud);
+            Assert.Contains("Text_LevelNo [text: 1]", hud);
+            Assert.Contains("TileR28C3", game.Do("show MapRootObject"));
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            // The ship tutorial's first step, from the data.
+            Assert.Contains("Welcome aboard, Admiral.", game.Do("show GameUI"));
+            // The player starts building a Command Center and spends 120 command and 5 dilithium.
+            Assert.True(Map.GetSharedInstance().PlaceRoom(Tile.getTilePtr(28, 3), "o1601"));
+            HUDdisplay.ChangeCostValues(false, 120, 0, 0, 5);
+            game.Do("wait 5");
+            // ... and finishes the ship tutorial.
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Contains("1 placed rooms restored", game.Output);
+            Assert.Contains("Game started: level 1, 26 tiles, tutorial step -1", game.Output);
+            // Past the tutorial, the default captain takes the bridge.
+            Assert.Contains("Captain Tarik", game.Do("show MapRootObject/Avatars"));
+            string hud = game.Do("show " + Hud);
+            Assert.Contains("Text_CommandNo [text: 380]", hud);
+            Assert.Contains("Text_DilithiumNo [text: 20]", hud);
+            Assert.Contains("Text_LevelNo [text: 1]", hud);
+            Assert.Equal("o1601", Tile.getTilePtr(28, 3).m_RoomData.roomCode);
+            Assert.Equal(Tile.ETileState.Constructing, Tile.getTilePtr(28, 3).getTileState());
+        }
+        Directory.Delete(saveDir, true);
+    }
+}
