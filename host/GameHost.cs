@@ -23,7 +23,6 @@ public class GameHost
     {
         ResetGameState(Assembly.Load("Game"));
         EngineLoop.Reset();
-        Placeholder.ViewReader = Views.Read;
         EngineLoop.SceneNames = Scenes.BuildOrder;
         EngineLoop.SceneLoader = Scenes.Load;
         EngineLoop.LoadScene(Scenes.First);

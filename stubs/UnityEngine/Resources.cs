@@ -43,7 +43,7 @@ namespace UnityEngine
     {
         static readonly string[] s_textExtensions = { ".txt", ".plist", ".xml", ".json", ".bytes", ".csv" };
         /// <summary>Builds a prefab from a view file; set by whatever reads views.</summary>
-        public static Func<string, GameObject> ViewReader;
+        public static Func<string, GameObject> ViewReader = Views.Read;
 
         public static Object Make(string folder, string path, Type type)
         {

@@ -285,6 +285,7 @@ public partial class MainDriver : MonoBehaviour
 				g_hashEntityGroups[key] = entry.Value;
 		}
 		g_hashMasterValue = gameInfo["MasterValues"] as Hashtable ?? new Hashtable();
+		RoomBoostValues.LoadFromMasterValues(g_hashMasterValue);
 		g_pszLevelArray = gameInfo["Levels"] as ArrayList ?? new ArrayList();
 		g_hashStories = gameInfo["Stories"] as Hashtable ?? new Hashtable();
 		g_hashGridInfo = gameInfo["Grids"] as Hashtable ?? new Hashtable();

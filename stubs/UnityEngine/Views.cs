@@ -1,14 +1,16 @@
+// Stand-in for the content of Unity prefabs: a prefab's view file, read by Resources.Load and AssetBundle.Load.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json.Nodes;
-using UnityEngine;
 
+namespace UnityEngine
+{
 /// <summary>Reads a prefab's view file (a .view file under the data folder, JSON) into the prefab: an
 /// object whose named children hold the components the game gets from them. The rest of the prefab
 /// is blank, as an unwritten prefab is. View file: {"components": ["Class", ...],
 /// "children": {"Name": { ...the same form... }, ...}}.</summary>
-public static class Views
+internal static class Views
 {
     static GameObject s_prefabs;
 
@@ -41,4 +43,5 @@ public static class Views
             foreach (KeyValuePair<string, JsonNode> child in children)
                 Fill(go.transform.Find(child.Key).gameObject, child.Value as JsonObject);
     }
+}
 }
