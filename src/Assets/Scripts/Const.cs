@@ -93,11 +93,11 @@ public class Const
 	public const int SANDBOX = 0;
 
 	// Store category codes
-	public const string DILITHIUM_PURCHASE_CATEGORY_CODE = "oc24";
+	public const string DILITHIUM_PURCHASE_CATEGORY_CODE = "oc20";
 	public const string SERIES_PACKS_CATEGORY_CODE = "oc100";
 	public const string GENERATION_UNIFORM_PACKS_CATEGORY_CODE = "oc101";
-	public const string PVP_SHIPS_CATEGORY_CODE = "oc102";
-	public const string PVP_CARDSPACK_CATEGORY_CODE = "oc103";
+	public const string PVP_SHIPS_CATEGORY_CODE = "oc130";
+	public const string PVP_CARDSPACK_CATEGORY_CODE = "oc133";
 	public const string PVP_SHIP_TICKET_CATEGORY_CODE = "oc104";
 	public const string UNIFORM_IAP_IDENTIFIER = "uniform_pack";
 	public const string UNIFORM_IAP_IDENTIFIER_NEW = "uniform_pack_new";

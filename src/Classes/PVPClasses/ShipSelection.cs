@@ -1148,7 +1148,7 @@ public class ShipSelection : IEventListener
 	{
 		switch (type)
 		{
-		case EventId.EVENT_TOUCH_START:
+		case EventId.EVENT_FIRST:
 			if (PVP_MainDriver.GetSharedInstance().Popup != null)
 			{
 				break;

@@ -72,6 +72,7 @@ public partial class MainDriver : MonoBehaviour
 	private Vector3 m_v3SavedCameraPosition;
 	private float m_fSavedOrthographicSize;
 	private bool m_bCameraSaved = false;
+	private bool m_bVideoAdsStarted = false;
 
 	public static MainDriver GetSharedInstance()
 	{
@@ -97,6 +98,8 @@ public partial class MainDriver : MonoBehaviour
 		SessionManager.SharedInstance();
 		m_ptrISceneController = new SceneController();
 		m_ptrIInputManager = new InputManager();
+		// Billing starts with the game (IAPEvents_Callbacks, on this object, takes its answers).
+		ST_GPIAP.getInstance();
 		try
 		{
 			ST_FB.getInstance().init();
@@ -163,8 +166,11 @@ public partial class MainDriver : MonoBehaviour
 		// The room store's items show each room's cost at the player's level.
 		ui.LoadGameTables();
 		m_ptrShipViewStars = new ShipViewStarsController();
-		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_APPLICATION_START);
 		ExplorationControl.SharedInstance().Init();
+		// The exploration map is built while loading, before the UI hides it: systems saved as probed
+		// or on a mission go on.
+		ExplorationControl.SharedInstance().ShowExplorationPanel();
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_APPLICATION_START);
 		m_bisShipView = true;
 		TutorialController.getSharedInstance().startShipTutorial();
 		RestorePlacedRooms();
@@ -185,6 +191,9 @@ public partial class MainDriver : MonoBehaviour
 	void OnApplicationQuit()
 	{
 		SaveGame();
+		// The ad SDKs' listeners go with the game.
+		if (m_bVideoAdsStarted)
+			AdQueueController.SharedInstance().Destroy();
 	}
 
 	void SaveGame()
@@ -223,6 +232,7 @@ public partial class MainDriver : MonoBehaviour
 		{
 			AdQueueController.SharedInstance().initializeDataForVideoAds();
 			AdQueueController.SharedInstance().initializeVideoAdSdks();
+			m_bVideoAdsStarted = true;
 		}
 		catch (Exception e)
 		{
@@ -302,6 +312,14 @@ public partial class MainDriver : MonoBehaviour
 		g_generationPurchaseInfo.Clear();
 		foreach (Hashtable entity in EntitiesOf(Const.GENERATION_UNIFORM_PACKS_CATEGORY_CODE))
 			g_generationPurchaseInfo.Add(new GenerationInfo(entity));
+		// The achievements (entity group oc17): each joins its type's list in AchievementManager, with the saved progress.
+		g_AllAchievements.Clear();
+		foreach (Hashtable entity in EntitiesOf("oc17"))
+			g_AllAchievements.Add(new Achievements(entity));
+		// The PvP battle groups (oc134), the first one first.
+		Guild.Clear();
+		foreach (Hashtable entity in EntitiesOf("oc134"))
+			Guild.Add(new Guilds(entity));
 	}
 
 	// The entities of a group, in the order of their codes.

@@ -107,6 +107,12 @@ public class PVP_MainDriver : MonoBehaviour
 		Profile_Manger = Ensure<ProfileManager>();
 		Ensure<PVP_UIController>();
 		Ensure<Lives>();
+		// the fleet's repairs run on the root; the prefab serializes its ship as an empty one until a ship is set
+		ShipRepair repair = Ensure<ShipRepair>();
+		if (repair._Ship == null)
+		{
+			repair.SetShip(new ShipsInfo(null, true));
+		}
 		Hashtable master = MainDriver.GetSharedInstance().g_hashMasterValue;
 		if (master != null)
 		{

@@ -233,6 +233,11 @@ public class PVP_UIController : MonoBehaviour
 			}
 		}
 		m_RaiseTouchEvents = _state != EUIState.Hide && _state != EUIState.BattleScreen;
+		// the radar's screen is the search for an opponent (a player, else the bot once the wait is over)
+		if (_state == EUIState.BackGroundAnimations && PreviousState != EUIState.BackGroundAnimations && PVP_MainDriver.m_MultiplayerComponent != null)
+		{
+			PVP_MainDriver.m_MultiplayerComponent.StarSearching();
+		}
 	}
 
 	List<GameObject> PanelsOf(EUIState _state)

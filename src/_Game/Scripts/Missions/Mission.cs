@@ -242,8 +242,8 @@ public class Mission : IEventListener
 		m_isStarted = true;
 		RegisterEvents();
 		m_PopUpType = PopUpType.NONE;
-		int num = (int)float.Parse(data["ExplorationEndSeconds"].ToString()) - (int)float.Parse(data["ExplorationStartSeconds"].ToString());
-		Timer timer = TimerController.SharedInstance().StartTimerFromTimeStamp((int)float.Parse(data["ExplorationStartSeconds"].ToString()), num);
+		int num = (int)double.Parse(data["ExplorationEndSeconds"].ToString()) - (int)double.Parse(data["ExplorationStartSeconds"].ToString());
+		Timer timer = TimerController.SharedInstance().StartTimerFromTimeStamp((int)double.Parse(data["ExplorationStartSeconds"].ToString()), num);
 		m_ExplorationMap.SetMissionActiveTimer(timer);
 	}
 

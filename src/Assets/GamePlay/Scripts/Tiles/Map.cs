@@ -516,6 +516,124 @@ public class Map : IEventListener
 
 	private Tile.ETileState m_eStateBeforeMove = Tile.ETileState.Occupied;
 
+	// The room place popup: the room's name and what building it costs, with YES (EVENT_ROOMPLACEPOPUPPANEL_CLICKYES) and NO.
+	private void AskToPlaceRoom(string roomCode)
+	{
+		BaseRoom info = UIController.GetSharedInstance().GetBaseRoom(roomCode);
+		if (info == null)
+		{
+			return;
+		}
+		Cost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel()).cost;
+		string price = string.Empty;
+		if (cost.command > 0) price += cost.command + " command ";
+		if (cost.research > 0) price += cost.research + " research ";
+		if (cost.power > 0) price += cost.power + " power ";
+		if (cost.badges > 0) price += cost.badges + " dilithium ";
+		UIController.GetSharedInstance().GetPopupSharedInstance().CreateRoomPlacePopup("Build " + info.roomLabel + " here?", price.Trim(), info.roomLabel, roomCode);
+	}
+
+	// A room's speed-up button (id 0: its construction, 2: its upgrade): the popup asks whether to finish it now for the dilithium
+	// its remaining time costs; YES calls the speed-up answer of that id.
+	private void AskToSpeedUpRoom(Hashtable values)
+	{
+		int id = int.Parse(values["id"].ToString());
+		if (id != 0 && id != 2)
+		{
+			return;
+		}
+		string roomCode = values["roomId"] != null ? values["roomId"].ToString() : GetRoomCodefromOTFrameName((Tile)values["tile"]);
+		BaseRoom info = UIController.GetSharedInstance().GetBaseRoom(roomCode);
+		string roomName = info != null ? info.roomLabel : roomCode;
+		string what = id == 0 ? "building" : "upgrading";
+		UIController.GetSharedInstance().GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish " + what + " " + roomName + " now?", values["dil"] + " dilithium", roomName, roomCode, id);
+	}
+
+	// The player said yes: the room's cost is paid, the room goes on the tile under construction, and the free crew
+	// member nearest to it walks there to build it (crew quarters build themselves).
+	public bool BuildRoom(Tile tile, string roomCode)
+	{
+		Cost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel()).cost;
+		if (!PlaceRoom(tile, roomCode))
+		{
+			return false;
+		}
+		HUDdisplay.ChangeCostValues(false, cost.command, cost.research, cost.power, cost.badges, 0, cost.fleetBadges);
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_SCORE_UPDATE, tile);
+		if (roomCode != "o1922")
+		{
+			Avatar builder = CharacterControl.SharedInstance().SetClosestFreeCrewMemberOnPath(tile);
+			if (builder != null)
+			{
+				tile.setAssignedCrew(builder);
+			}
+		}
+		SessionManager.SharedInstance().AddPlacedObject(tile);
+		return true;
+	}
+
+	// A room's construction timer ended with its builder there: the room is ready, its builder goes home,
+	// and crew quarters bring the crew they house aboard.
+	private void RoomBuilt(Tile tile)
+	{
+		RemoveRoomBit(tile, "Construct");
+		tile.setTileState(Tile.ETileState.Occupied);
+		Avatar builder = tile.getAssignedAvatar();
+		if (builder != null && CharacterControl.SharedInstance().CheckisCrewbusy(builder))
+		{
+			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_CREW_UNASSIGNED, builder);
+		}
+		CrewRoomInfo quarters = tile.m_RoomData as CrewRoomInfo;
+		if (quarters != null)
+		{
+			for (int i = 0; i < quarters.populationadded; i++)
+			{
+				CharacterControl.SharedInstance().InitAvatar(tile, EAvatarRole.CREW, "default");
+			}
+		}
+		RecountRooms();
+	}
+
+	// The upgrade button was paid: the room's upgrade timer of its next level starts and a free crew member walks there.
+	private void StartRoomUpgrade(Tile tile)
+	{
+		if (tile.m_ptrICurrentRoom == null)
+		{
+			return;
+		}
+		Cost next = RoomCostHelper.GetSharedInstance().GetCurrentUpgradeCost(GetRoomCodefromOTFrameName(tile), tile.getUpgradeLevel());
+		tile.m_ptrICurrentRoom.RoomUpgrading(next.time);
+		tile.setTileState(Tile.ETileState.Upgrading);
+		Avatar worker = CharacterControl.SharedInstance().SetClosestFreeCrewMemberOnPath(tile);
+		if (worker != null)
+		{
+			tile.setAssignedCrew(worker);
+		}
+	}
+
+	// The upgrade timer ended: the room is one level up and its worker goes home.
+	private void RoomUpgraded(Tile tile)
+	{
+		RemoveRoomBit(tile, "Upgrade");
+		tile.setUpgradeLevel(tile.getUpgradeLevel() + 1);
+		tile.setTileState(Tile.ETileState.Occupied);
+		Avatar worker = tile.getAssignedAvatar();
+		if (worker != null && CharacterControl.SharedInstance().CheckisCrewbusy(worker))
+		{
+			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_CREW_UNASSIGNED, worker);
+		}
+	}
+
+	private static void RemoveRoomBit(Tile tile, string bitName)
+	{
+		Transform room = tile.getTileGameObject().transform.FindChild("Room");
+		Transform bit = room != null ? room.FindChild(bitName) : null;
+		if (bit != null)
+		{
+			Object.Destroy(bit.gameObject);
+		}
+	}
+
 	public void RegisterEvents()
 	{
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_EMPTYROOMCLICK, this);
@@ -526,6 +644,12 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMMOVE_CLOSE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_COLLECT_RESOURCES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_OFFICERTRAINING_CLICK, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_PERSONNELROOMSCROLL_CLICK, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_COMPLETE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_INITATE_ROOMUPGRADE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 	}
 
 	public void UnRegisterEvents()
@@ -538,6 +662,12 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMMOVE_CLOSE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_COLLECT_RESOURCES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_OFFICERTRAINING_CLICK, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_PERSONNELROOMSCROLL_CLICK, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_COMPLETE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_INITATE_ROOMUPGRADE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -552,16 +682,58 @@ public class Map : IEventListener
 				s_ptrClickedTile = (Tile)data;
 			}
 			break;
+		case EventId.EVENT_PERSONNELROOMSCROLL_CLICK:
+		{
+			// A room picked in the room store: the player is asked to build it on the empty tile tapped before.
+			Hashtable values = data as Hashtable;
+			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
+			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
+			{
+				AskToPlaceRoom(values["roomId"].ToString());
+			}
+			break;
+		}
 		case EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES:
 		{
 			Hashtable values = data as Hashtable;
 			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
 			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
 			{
-				PlaceRoom(s_ptrTileforRoomPlace, values["roomId"].ToString());
+				BuildRoom(s_ptrTileforRoomPlace, values["roomId"].ToString());
 			}
 			break;
 		}
+		case EventId.EVENT_ROOMCONSTRUCTION_COMPLETE:
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				RoomBuilt((Tile)((Hashtable)data)["tile"]);
+			}
+			break;
+		case EventId.EVENT_INITATE_ROOMUPGRADE:
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				StartRoomUpgrade((Tile)((Hashtable)data)["tile"]);
+			}
+			break;
+		case EventId.EVENT_ROOMUPGRADATION_COMPLETE:
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				RoomUpgraded((Tile)((Hashtable)data)["tile"]);
+			}
+			break;
+		case EventId.EVENT_ROOM_ASSIGN_YES:
+			// The HUD's assign button: the clicked resource room gets a crew member to work it.
+			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom)
+			{
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ASSIGN_ROOM, s_ptrClickedTile);
+			}
+			break;
+		case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				AskToSpeedUpRoom((Hashtable)data);
+			}
+			break;
 		case EventId.EVENT_ENABLE_ROOMMOVE:
 		case EventId.EVENT_COLLECT_RESOURCES:
 			if (data is Tile)

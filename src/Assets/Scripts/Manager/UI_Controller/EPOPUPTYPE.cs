@@ -1,7 +1,7 @@
 public enum EPOPUPTYPE
 {
 	kTypeNone = -1,
-	kTypeCharacterSelect,
 	kTypeMission,
+	kTypeCharacterSelect,
 	kTypeFail
 }

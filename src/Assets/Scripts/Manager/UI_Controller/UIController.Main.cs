@@ -92,9 +92,9 @@ public partial class UIController : IEventListener
 		m_ptrMainMenuBottomRightBlackBg = FindPanel(A + "MainMenu/Anchor - BottomRight/BlackBG");
 		m_ptrHudBottomCurveBg = FindPanel(A + "MainMenu/Anchor - Bottom/CurveBG");
 		m_ptrStorePanel = FindPanel(A + "Store");
-		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMap");
-		m_ptrPanelProbing = FindPanel(A + "ExplorationMap/PanelProbing");
-		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMap/PanelUnexplored");
+		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
+		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
+		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
 		m_ptrChallengeMenu_1_4_0 = FindPanel(A + "ChallengeMenu_1_4_0");
 		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
@@ -217,6 +217,29 @@ public partial class UIController : IEventListener
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
 		m_ptrdeviceBackbutton = FindPanel(A + "DeviceBackButton");
 		PVPROOT = GameObject.Find("PVPROOT");
+		// The scene's device back button holds the DeviceBackbutton that the popups name.
+		if (m_ptrdeviceBackbutton.GetComponent<DeviceBackbutton>() == null)
+			m_ptrdeviceBackbutton.AddComponent<DeviceBackbutton>();
+		WireHudButtons();
+	}
+
+	// The scene wires the HUD's buttons to MainMenuAction on the MainMenu: the exploration map's and the
+	// ship view's (the back button that leaves the map); on a system's panels, engage (send a probe),
+	// speed up the probe, and the exit back to the map.
+	void WireHudButtons()
+	{
+		WireMainMenuAction(m_ptrExplorationbtn, a => a.OnClickExplorationMap());
+		WireMainMenuAction(m_ptrShipviewbtn, a => a.OnClickExplorationExit());
+		WireMainMenuAction(m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").gameObject, a => a.OnClickExplorationEngage());
+		WireMainMenuAction(m_ptrPanelUnexplored.transform.FindChild("BottomPannel_05").gameObject, a => a.OnClickSystemExit());
+		WireMainMenuAction(m_ptrPanelProbing.transform.FindChild("BottomPannel_04").gameObject, a => a.OnClickProbingSpeedUp());
+		WireMainMenuAction(m_ptrPanelProbing.transform.FindChild("BottomPannel_05").gameObject, a => a.OnClickSystemExit());
+	}
+
+	// A tap on the button calls that method of the MainMenu's MainMenuAction.
+	void WireMainMenuAction(GameObject button, System.Action<MainMenuAction> call)
+	{
+		button.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => call(m_ptrMainMenu.GetComponent<MainMenuAction>())));
 	}
 
 	// Shows the given panels and hides the others of the listed ones; with hideOthers the HUD's
@@ -326,6 +349,7 @@ public partial class UIController : IEventListener
 			}
 		}
 		BuildRoomScrollItems();
+		BuildPvPStoreItems();
 	}
 
 	// One scroll item for each room of the four store categories, under its category's grid.
@@ -598,11 +622,20 @@ public partial class UIController : IEventListener
 
 	#region Speed-up prices
 
+	// The last price quoted and the timer it was quoted for: a speed-up ends its timer at once, and the price
+	// asked for again right after (to pay it) is the one quoted, not that of the time now left (none).
+	static Timer s_quotedTimer;
+	static string s_quotedPrice;
+
 	static string PriceFor(Timer timer, Const.k_Dilithium_Type type)
 	{
 		if (timer == null)
 			return "0";
-		return RoomCostHelper.GetSharedInstance().GetRequiredDilithium((int)timer.GetTimeRemaining(), type).ToString();
+		if (timer == s_quotedTimer && timer.GetTimeRemaining() <= 0f)
+			return s_quotedPrice;
+		s_quotedTimer = timer;
+		s_quotedPrice = RoomCostHelper.GetSharedInstance().GetRequiredDilithium((int)timer.GetTimeRemaining(), type).ToString();
+		return s_quotedPrice;
 	}
 
 	public string GetDilithiumCnt()
@@ -879,6 +912,18 @@ public partial class UIController : IEventListener
 				SetState(EUIState.PVPStoreShipsScreen);
 				return;
 
+			case EventId.EVENT_ASSIGNMENT_INITIATE_PANEL_ENABLE:
+			{
+				// The assignment's initiate popup: to accept it, or, completed, to take its rewards.
+				Hashtable table = data as Hashtable;
+				AssignmentsStructData assignment = table != null && table["code"] != null ? AssignmentManager.GetSharedInstance().GetAssignmentData(table["code"].ToString()) : null;
+				if (assignment != null)
+					GetPopupSharedInstance().CreateAssignmentInitatePopup(assignment.objective, assignment.description, assignment.tasktodo_cstm,
+						table["isCompleted"] is bool && (bool)table["isCompleted"], assignment.assignmentCost.income, assignment.code);
+				SetState(EUIState.PopUpMenu);
+				return;
+			}
+
 			case EventId.EVENT_ENABLE_AVATARTRAINCOMPLETED:
 				if (data is Hashtable)
 				{
@@ -887,6 +932,20 @@ public partial class UIController : IEventListener
 					m_ptrIroomTrainComleted = new RoomTrainingCompleted((Hashtable)data);
 				}
 				return;
+
+			case EventId.EVENT_OFFICERCATG_CLICK:
+			{
+				// An officer category picked on the officers menu (or the rank of an officer just recruited): the
+				// officers screen shows that rank's reserve officers, with their assign and train buttons.
+				Hashtable catg = data as Hashtable;
+				if (catg == null || catg["officerCatg"] == null)
+					return;
+				if (m_ptrIOfficerpanelInfo != null)
+					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				SetState(EUIState.OfficersScreen);
+				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(null, catg["officerCatg"].ToString(), m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
+				return;
+			}
 
 			case EventId.EVENT_RECRUITSCREEN_ENABLE:
 			{

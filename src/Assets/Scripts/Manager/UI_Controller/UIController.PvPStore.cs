@@ -10,6 +10,31 @@ public partial class UIController
 		return m_pszStoreItemsDict;
 	}
 
+	// The PvP store's items: one for each ship (under the ships' grid) and each cards pack (under the cards' grid)
+	// that the data sells (that has a cost), in the order of their codes.
+	void BuildPvPStoreItems()
+	{
+		if (m_pszStoreItemsDict.Count > 0)
+			return;
+		Object prefab = Resources.Load("UI/Prefabs/PVPStoreItem");
+		string[] categories = { Const.PVP_SHIPS_CATEGORY_CODE, Const.PVP_CARDSPACK_CATEGORY_CODE };
+		GameObject[] grids = { m_ptrGridShips, m_ptrGridCards };
+		for (int i = 0; i < categories.Length; i++)
+		{
+			if (grids[i] == null || prefab == null)
+				continue;
+			int index = 0;
+			foreach (Hashtable entity in MainDriver.EntitiesOf(categories[i]))
+			{
+				if (!entity.ContainsKey("cost"))
+					continue;
+				PVPStoreItem item = new PVPStoreItem(grids[i], new Vector3(index * 250f, 0f, 0f), entity, prefab);
+				m_pszStoreItemsDict[item] = new PVPStoreItemData(entity);
+				index++;
+			}
+		}
+	}
+
 	// The item's info screen (RoomScreenInfo) shows it owned, or its cost again.
 	public void SetPvPStoreInfoDataAfterPurchased(Hashtable data, GameObject purchaseButton, Cost itemCost)
 	{

@@ -88,6 +88,8 @@ public class ST_GPIAP
 	public void purchase(string sku, string payload)
 	{
 		StartBilling();
+		// The pack bought ("categoryCode-code"), which IAPEvents_Callbacks credits once the purchase succeeds.
+		MainDriver.GetSharedInstance().g_hashCurrentIAPDetails[sku] = payload;
 		if (IAPEvents_Callbacks.isQueryInventoryFailed && IAPEvents_Callbacks.purchaseAttemptSKU == string.Empty)
 		{
 			IAPEvents_Callbacks.purchaseAttemptSKU = sku;

@@ -86,7 +86,8 @@ public class ShipsInfo {
 	public int ExtraDamage;
 	public int DodgeAllDamage;
 	public Turn_Structure ReflectDamage;
-	public Turn_Structure ExtraDamageforcards;
+	// no extra damage until a card gives some (the battle reads its amount each attack)
+	public Turn_Structure ExtraDamageforcards = new Turn_Structure(0, string.Empty, 0);
 	public List<Turn_Structure> ExtraAttackDamage = new List<Turn_Structure>();
 	public List<Turn_Structure> HpDamagePerTurn = new List<Turn_Structure>();
 	public List<Turn_Structure> ShieldDamagePerTurn = new List<Turn_Structure>();
@@ -728,9 +729,9 @@ public class ShipsInfo {
 		{
 			DodgeAllDamage--;
 		}
-		if (ExtraDamageforcards != null && --ExtraDamageforcards.numberofturns <= 0)
+		if (ExtraDamageforcards.damageAmount != 0 && --ExtraDamageforcards.numberofturns <= 0)
 		{
-			ExtraDamageforcards = null;
+			ExtraDamageforcards = new Turn_Structure(0, string.Empty, 0);
 		}
 		if (m_DecreaseDamageTurns_health != int.MaxValue && m_DecreaseDamageTurns_health > 0 && --m_DecreaseDamageTurns_health == 0)
 		{

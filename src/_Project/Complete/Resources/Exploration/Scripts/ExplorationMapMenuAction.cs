@@ -100,8 +100,8 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		string status = saved["Status"].ToString();
 		if (status == "statusExploring" && saved.ContainsKey("ExplorationStartSeconds") && saved.ContainsKey("ExplorationEndSeconds"))
 		{
-			int start = (int)float.Parse(saved["ExplorationStartSeconds"].ToString());
-			int end = (int)float.Parse(saved["ExplorationEndSeconds"].ToString());
+			int start = (int)double.Parse(saved["ExplorationStartSeconds"].ToString());
+			int end = (int)double.Parse(saved["ExplorationEndSeconds"].ToString());
 			m_SystemTimer = TimerController.SharedInstance().StartTimerFromTimeStamp(start, end - start, Const.NOTIFICATION_TYPE.EXPLORATION_SECTOR, this);
 			m_eSystemStatus = ESystemStatus.PROBING_SYSTEM;
 			ExplorationControl.SharedInstance().SendProbe();

@@ -1,0 +1,235 @@
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ExplorationAndMissionsTests
+{
+    const string Sector1 = "GameUI/Camera/Anchor/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001";
+    const string Unexplored = "GameUI/Camera/Anchor/ExplorationMapPanel/PanelUnexplored";
+    const string Popups = "GameUI/Camera/Anchor";
+    const string Hud = "GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel";
+
+    static void PastTheTutorial(GameSession game)
+    {
+        game.Do("wait 5");
+        TutorialController.getSharedInstance().shipTutorialCompleted();
+    }
+
+    [Fact]
+    public void TheExplorationMapOpensAndAProbedSystemReportsWhenItsTimerEnds()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorial(game);
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 2");
+            Assert.Equal(UIController.EUIState.ExplorationMap, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("Trexel Prime [spriteName: o1552_1]", game.Do("show " + Sector1));
+            game.Do("tap " + Sector1 + "/Trexel Prime");
+            ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
+            Assert.Equal("o1552", planet.GetQuadrantSystemInfo().code);
+            Assert.Equal(UIController.EUIState.ExplorationProbe, UIController.GetSharedInstance().GetCurrentUIState());
+            // Engage: the only probe leaves for the system's exploration time (60 seconds in the data).
+            game.Do("tap " + Unexplored + "/BottomPannel_04");
+            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
+            Assert.Equal(0, ExplorationControl.SharedInstance().m_AvailableProbes);
+            Assert.Equal("statusExploring", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1552")["Status"]);
+            game.Do("wait 30");
+            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
+            game.Do("wait 35");
+            Assert.Equal(ESystemStatus.REPORT_READY, planet.GetSystemStatus());
+            Assert.Equal(1, ExplorationControl.SharedInstance().m_AvailableProbes);
+            // The report is accepted: the system is explored.
+            planet.OnClickAccept();
+            Assert.Equal("statusExplored", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1552")["Status"]);
+            Assert.Equal(ESystemStatus.MISSION_READY, planet.GetSystemStatus());
+        }
+    }
+
+    [Fact]
+    public void AProbeSentBeforeTheGameClosedIsStillOutOnTheNextRunAndReportsWhenItsTimeIsUp()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            PastTheTutorial(game);
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Trexel Prime");
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 20");
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            // The map is built while loading: the system goes on probing, the probe still out.
+            ExplorationMapMenuAction planet = GameObject.Find("GameUI").transform.FindChild(Sector1.Substring(7) + "/Trexel Prime").GetComponent<ExplorationMapMenuAction>();
+            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
+            Assert.Equal(0, ExplorationControl.SharedInstance().m_AvailableProbes);
+            Assert.Equal(60000f, planet.GetSystemTimer().GetDuration());
+            // (The engine's clock starts again from the real time: the saved end is a minute or so ahead.)
+            game.Do("wait 75");
+            Assert.Equal(ESystemStatus.REPORT_READY, planet.GetSystemStatus());
+            Assert.Equal(1, ExplorationControl.SharedInstance().m_AvailableProbes);
+        }
+        Directory.Delete(saveDir, true);
+    }
+
+    // Opens the map, probes the system and accepts its report: the system's first task is ready.
+    static ExplorationMapMenuAction ExploreSystem(GameSession game, string system)
+    {
+        game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/" + system);
+        ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
+        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
+        planet.OnClickAccept();
+        Assert.Equal(ESystemStatus.MISSION_READY, planet.GetSystemStatus());
+        return planet;
+    }
+
+    // Taps the system (its mission popup opens), accepts, assigns Captain Tarik and engages.
+    static void EngageWithTheCaptain(GameSession game, string system)
+    {
+        game.Do("tap " + Sector1 + "/" + system, "wait 1", "tap " + Popups + "/StartMission/Anchor - Right/btn_Accept", "wait 1");
+        Assert.Contains("Text-SelectedOfficers [text: SELECTED OFFICERS: 0/1]", game.Do("show " + Popups + "/MissionInfo"));
+        game.Do("tap " + Popups + "/MissionInfo/OfficersGrid/o1001", "wait 1");
+        Assert.Contains("Text_Engage [text: ENGAGE (1/1)]", game.Do("show " + Popups + "/MissionInfo"));
+        game.Do("tap " + Popups + "/MissionInfo/BottomAnchor/Menu/Engage", "wait 1");
+    }
+
+    [Fact]
+    public void AMissionWithAnOfficerSucceedsOnItsTimerAndRewardsTheOfficer()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorial(game);
+            ExplorationMapMenuAction kelvar = ExploreSystem(game, "Kelvar");
+            int science = OfficerScience("o1001");
+            EngageWithTheCaptain(game, "Kelvar");
+            // The mission costs 20 command and runs 120 seconds (its data).
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, kelvar.GetSystemStatus());
+            Assert.Contains("Text_CommandNo [text: 480]", game.Do("show " + Hud));
+            game.Do("wait 100");
+            Assert.DoesNotContain("MissionSuccess", game.Do("show " + Popups));
+            game.Do("wait 25");
+            string popup = game.Do("show " + Popups + "/MissionSuccess");
+            Assert.Contains("Text_Title [text: Gas Giant Survey]", popup);
+            Assert.Contains("The survey charted the storms of Kelvar.\\n5 Science skill points awarded to officers.", popup);
+            game.Do("tap " + Popups + "/MissionSuccess/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Empty(kelvar.GetRemainingTasks());
+            Assert.Equal(science + 5, OfficerScience("o1001"));
+        }
+    }
+
+    [Fact]
+    public void AMissionRunningWhenTheGameClosedGoesOnInTheNextRunAndEndsWithItsPopup()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            PastTheTutorial(game);
+            ExploreSystem(game, "Kelvar");
+            EngageWithTheCaptain(game, "Kelvar");
+            game.Do("wait 20");
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            ExplorationMapMenuAction kelvar = GameObject.Find("GameUI").transform.FindChild(Sector1.Substring(7) + "/Kelvar").GetComponent<ExplorationMapMenuAction>();
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, kelvar.GetSystemStatus());
+            Assert.Single(MissionControl.SharedInstance().m_pszMissionList);
+            // It runs its 120 seconds from the saved start.
+            Assert.Equal(120000f, kelvar.GetSystemTimer().GetDuration());
+            // (The engine's clock starts again from the real time: the saved end is a few minutes ahead.)
+            game.Do("wait 300");
+            Assert.Contains("Text_Title [text: Gas Giant Survey]", game.Do("show " + Popups + "/MissionSuccess"));
+        }
+        Directory.Delete(saveDir, true);
+    }
+
+    [Fact]
+    public void AMissionBeyondItsOfficersFailsOnItsTimerAndTheOfficerComesBackSick()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorial(game);
+            // The distress call asks for combat skill beyond any officer's: its chance of success is nil.
+            ExplorationMapMenuAction trexel = ExploreSystem(game, "Trexel Prime");
+            EngageWithTheCaptain(game, "Trexel Prime");
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, trexel.GetSystemStatus());
+            game.Do("wait 125");
+            Assert.DoesNotContain("MissionSuccess", game.Do("show " + Popups));
+            string popup = game.Do("show " + Popups + "/MissionFailure");
+            Assert.Contains("Text_EpisodeDescription [text: The storm drove the away team back; an officer was hurt.]", popup);
+            game.Do("tap " + Popups + "/MissionFailure/Anchor - Right/btn_Accept", "wait 1");
+            // The mission is still to do; the officer it injured heals in the sick bay.
+            Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
+            Assert.Equal(ESystemStatus.MISSION_READY, trexel.GetSystemStatus());
+            Assert.Single(trexel.GetRemainingTasks());
+            Assert.Contains(Avatar.GetAvatarByOfficerCode("o1001"), Avatar.GetAllSickOfficers());
+        }
+    }
+
+    [Fact]
+    public void AnAcceptedAssignmentIsCompletedByProbingItsSystemAndPaysItsReward()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorial(game);
+            const string Initiate = Popups + "/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
+            // The assignments panel's item opens the assignment's popup; its accept button takes it on.
+            Assignments.OnClickAssignment("o3001");
+            game.Do("wait 1");
+            Assert.Contains("Text_Title [text: EXPLORE KELVAR]", game.Do("show " + Initiate));
+            game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 1");
+            Assert.Contains("o3001", AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
+            // Probing Kelvar does what it asks: the completed assignment shows its popup.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Kelvar");
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
+            string popup = game.Do("show " + Initiate);
+            Assert.Contains("Text_Title [text: ASSIGNMENT COMPLETE]", popup);
+            Assert.Contains("Text_Enagage [text: REWARDS]", popup);
+            game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
+            Assert.Contains("o3001", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
+            Assert.Empty(AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
+            // The rewards' congratulation has paid the 150 command of the data.
+            Assert.Equal(650, HUDdisplay.g_iCommand);
+        }
+    }
+
+    [Fact]
+    public void TheShipTutorialAdvancesStepByStepAndANewRunGoesOnFromTheSavedStep()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            game.Do("wait 5");
+            Assert.Contains("Welcome aboard, Admiral.", game.Do("show GameUI"));
+            // The player's action on a step moves the tutorial on: the data's second group, step by step.
+            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TUTORIAL_NEXT_STEP);
+            game.Do("wait 1");
+            string screen = game.Do("show GameUI");
+            Assert.Contains("Construction has begun.", screen);
+            Assert.DoesNotContain("Welcome aboard, Admiral.", screen);
+            Assert.Equal(1, SessionManager.SharedInstance().getCurrentTutorialStatus());
+            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TUTORIAL_NEXT_STEP);
+            game.Do("wait 1");
+            screen = game.Do("show GameUI");
+            Assert.Contains("Tap the finished room to put your crew to work.", screen);
+            Assert.DoesNotContain("Construction has begun.", screen);
+            Assert.Equal(1, TutorialController.getSharedInstance().getCurrentTutorialStepIndex());
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Contains("tutorial step 1", game.Output);
+            Assert.Contains("Construction has begun.", game.Do("show GameUI"));
+        }
+        Directory.Delete(saveDir, true);
+    }
+
+    static int OfficerScience(string code)
+    {
+        Hashtable purchased = SessionManager.SharedInstance().GetOfficerDetailsSession()["PurchasedOfiicerCodes"] as Hashtable;
+        return new OfficerInfo(purchased[code] as Hashtable).Science;
+    }
+}

@@ -1,0 +1,203 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PvPTests
+{
+    const string PvPUI = "GameUI/Camera/Root/GameUI";
+
+    // The player past the ship tutorial presses the HUD's Arena button.
+    static void EnterArena(GameSession game)
+    {
+        UIController.GetSharedInstance().m_ptrMainMenu.GetComponent<MainMenuAction>().OnClickArena();
+        game.Do("wait 2");
+    }
+
+    static void PastTheShipTutorial(GameSession game)
+    {
+        game.Do("wait 5");
+        TutorialController.getSharedInstance().shipTutorialCompleted();
+        game.Do("wait 1");
+    }
+
+    [Fact]
+    public void TheArenaButtonOpensThePvPPartOnTheDeckScreenWithThePlayersResources()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheShipTutorial(game);
+            EnterArena(game);
+            Assert.True(MainDriver.m_bisPVP);
+            Assert.Equal(UIController.EUIState.PVPBattle, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            string menu = game.Do("show " + PvPUI + "/MainMenuPanel");
+            Assert.Contains("Text_DilithiumNo [text: 25]", menu);
+            Assert.DoesNotContain("No active object", game.Do("show " + PvPUI + "/DeckCreationScreen"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void ADamagedShipIsRepairedOnItsTimerForFleetBadges()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheShipTutorial(game);
+            // A ship of the fleet came back from a battle with 60 hit points lost (its 40 of shield gone first).
+            ShipsInfo damaged = new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001"));
+            damaged.TakeDamage(100);
+            SessionManager.SharedInstance().AddSelectedship(damaged);
+            EnterArena(game);
+            int badges = HUDdisplay.g_iFleetBadges;
+            ShipsInfo ship = ShipSelection.m_AllShips.Single(x => x.uniqueID == damaged.uniqueID);
+            Assert.Equal(40, ship.hitPoints);
+            // Tapped in the fleet's list, a damaged ship asks for its repair.
+            TapShipInTheFleetList(game, ship);
+            // The confirmation asks 6 badges: 60% of the ship's repair cost of 10.
+            Assert.Contains("lbl_cost [text: 6]", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
+            game.Do("tap " + PvPUI + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok");
+            Assert.Equal(badges - 6, HUDdisplay.g_iFleetBadges);
+            Assert.True(ship.inRepair);
+            // 60 hit points at 10 a minute: six minutes.
+            game.Do("wait 300");
+            Assert.True(ship.inRepair);
+            game.Do("wait 65");
+            Assert.False(ship.inRepair);
+            Assert.Equal(100, ship.hitPoints);
+            Hashtable saved = SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID);
+            Assert.Equal("100", saved["hitPoints"].ToString());
+            Assert.Equal("False", saved["inRepair"].ToString());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    const string StoreShips = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForShips/Grid/";
+    const string PopUp = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)";
+
+    // From the PvP part, the store's PvP tab, then its ships: the player taps a ship's info and buys it there.
+    static string BuyShipInTheStore(GameSession game, string ship)
+    {
+        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
+        PVPStoreAction store = UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>();
+        store.OnClickShips();
+        game.Do("wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
+        store.OnClickPurchase(ship);
+        game.Do("wait 1");
+        return game.Do("show " + PopUp);
+    }
+
+    [Fact]
+    public void AShipIsBoughtInThePvPStoreWithFleetBadgesAndJoinsTheFleet()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheShipTutorial(game);
+            EnterArena(game);
+            int badges = HUDdisplay.g_iFleetBadges;
+            Assert.Contains("purchase USS Reliant for 200 badges?", BuyShipInTheStore(game, "USS Reliant"));
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Contains("USS Reliant has been added to your fleet.", game.Do("show " + PopUp));
+            Assert.Equal(badges - 200, HUDdisplay.g_iFleetBadges);
+            Assert.True(SessionManager.SharedInstance().CheckIsShipPurchasedBasedShipCode("o3001"));
+            Assert.Contains(ShipSelection.m_AllShips, x => x.code == "o3001" && x.hitPoints == 100);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void AShipOwnedAlreadyIsNotSoldTwice()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheShipTutorial(game);
+            EnterArena(game);
+            BuyShipInTheStore(game, "USS Reliant");
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+            int badges = HUDdisplay.g_iFleetBadges;
+            Assert.Contains("You have purchased already.", BuyShipInTheStore(game, "USS Reliant"));
+            Assert.Equal(badges, HUDdisplay.g_iFleetBadges);
+            Assert.Single(ShipSelection.m_AllShips, x => x.code == "o3001");
+        }
+    }
+
+    // The player taps the deck's first slot, then the ship in the fleet's list.
+    static string TapShipInTheFleetList(GameSession game, ShipsInfo ship)
+    {
+        DeckCreationMenuAction.ShipsSlots[0].OnClickShip();
+        game.Do("wait 1");
+        Assert.Equal(PVP_UIController.EUIState.ShipSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+        return game.Do("tap " + PvPUI + "/ShipSelectionScreen/UIGrid/" + ship.GuildNumber, "wait 1");
+    }
+
+    [Fact]
+    public void AShipChosenForTheDeckStaysInTheArenaDeckAndTheDeckAsksForCardsBeforeAMatch()
+    {
+        string saveDir;
+        ShipsInfo ship = null;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            PastTheShipTutorial(game);
+            ship = new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001"));
+            SessionManager.SharedInstance().AddSelectedship(ship);
+            EnterArena(game);
+            TapShipInTheFleetList(game, ship);
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("lable [text: 0/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot1"));
+            Assert.True(SessionManager.SharedInstance().GetAllShipsInArena().ContainsKey(ship.uniqueID));
+            // A ship with no cards cannot fight: the match is not searched.
+            PVP_MainDriver.m_MultiplayerComponent.FindMatch();
+            Assert.Contains("Assign cards to your ships before a battle.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            EnterArena(game);
+            Assert.Equal(ship.uniqueID, Assert.Single(DeckCreationMenuAction.m_ShipsList).uniqueID);
+        }
+        System.IO.Directory.Delete(saveDir, true);
+    }
+
+    [Fact]
+    public void ABattleAgainstTheBotIsPlayedToItsEndAndCountedInTheSession()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheShipTutorial(game);
+            // The player's PvP profile (the profile screen's OK), a ship and two cards bought.
+            SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+            SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
+            SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
+            EnterArena(game);
+            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+            TapShipInTheFleetList(game, ship);
+            CardsSelection cards = PVP_MainDriver.GetSharedInstance().m_cardSelection;
+            foreach (CardsInfo card in cards.PurchasedCards.ToArray())
+                Assert.True(cards.AddCardtoship(card, ship));
+            int rank = SessionManager.SharedInstance().GetRank();
+            PVP_MainDriver.m_MultiplayerComponent.FindMatch();
+            Assert.Equal(PVP_UIController.EUIState.BackGroundAnimations, PVP_UIController.GetSharedInstance().GetState());
+            game.Do("wait 31");
+            // No other player: once the wait is over the bot takes the match (what NetworkManager.WaitForBot does; the
+            // engine stand-in's blank PvP root holds a "BattleRoot" before any battle, which keeps WaitForBot from it).
+            AISelectMenuAction.GetSharedInstance().StartCombat();
+            Assert.True(MainDriver.GetSharedInstance().m_bIsBattleRunning);
+            Assert.Equal(PVP_UIController.EUIState.BattleScreen, PVP_UIController.GetSharedInstance().GetState());
+            // The player plays no card: each turn runs out, the bot fires until the player's fleet is lost.
+            game.Do("wait 60");
+            Assert.True(PvPBattle.GetSharedInstance().m_gameover);
+            Assert.False(MainDriver.GetSharedInstance().m_bIsBattleRunning);
+            Assert.Contains("Result [text: DEFEAT!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            Assert.Equal(1, SessionManager.SharedInstance().GetTotalBattle());
+            Assert.Equal(1, SessionManager.SharedInstance().GetBattleLostCount());
+            Assert.Equal(0, SessionManager.SharedInstance().GetBattleWinCount());
+            Assert.True(SessionManager.SharedInstance().GetRank() < rank);
+            Assert.Equal("0", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["hitPoints"].ToString());
+        }
+    }
+}
