@@ -28,7 +28,7 @@ public static class Scenes
         },
         ["UI"] = new[]
         {
-            new Root { name = "Main Camera", components = new[] { "UnityEngine.Camera" }, tag = "MainCamera" },
+            new Root { name = "Main Camera", components = new[] { "UnityEngine.Camera", "ViewDrag" }, tag = "MainCamera" },
             new Root { name = "OT", components = new[] { "OT" } },
             new Root { name = "MapRootObject", components = new string[0] },
             new Root { name = "GameUI", components = new string[0] },

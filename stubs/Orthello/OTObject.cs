@@ -1,4 +1,4 @@
-// Stand-in for Orthello's OTObject: an object's position, size, depth and rotation, kept on its transform.
+// Stand-in for Orthello's OTObject: an object's position, size, depth and rotation, kept on its transform, and its collider.
 using UnityEngine;
 
 public class OTObject : MonoBehaviour
@@ -10,7 +10,7 @@ public class OTObject : MonoBehaviour
     }
 
     public Vector2 _size = Vector2.one;
-    public bool collidable;
+    [SerializeField] bool m_collidable;
     public Physics physics = Physics.None;
     public bool draggable;
     public float collisionDepth;
@@ -19,6 +19,20 @@ public class OTObject : MonoBehaviour
     [SerializeField] bool m_depthSet;
     [SerializeField] bool m_passive;
     Vector2 m_appliedSize;
+
+    /// <summary>Whether touches and raycasts hit the object: a collidable object has a box collider
+    /// (over its size), enabled while it is collidable.</summary>
+    public bool collidable
+    {
+        get { return m_collidable; }
+        set
+        {
+            m_collidable = value;
+            Collider c = GetComponent<BoxCollider>();
+            if (c == null && value) c = gameObject.AddComponent<BoxCollider>();
+            if (c != null) c.enabled = value;
+        }
+    }
 
     /// <summary>The position in its parent's space (the transform's local x and y).</summary>
     public Vector2 position
