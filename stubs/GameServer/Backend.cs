@@ -24,6 +24,7 @@
 //   /support/send.json                        username, email, description, ...
 //   /iap/androidAdd.json                      the purchase to check (username, receipt, objectCode, categoryCode, ...)
 //   /bulk/add.json (analytics host)           analytics events, any fields
+//   /announcements/list.json                  {"status","announcements":[{"offers":[announcement...]}]}
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +64,7 @@ namespace GameServer
         {
             Tournaments.Reset();
             Users.Reset();
+            Announcements.Reset();
         }
 
         public static ServerResponse Handle(string method, Uri uri, byte[] body, IDictionary<string, string> headers)
@@ -104,6 +106,7 @@ namespace GameServer
                 case "/support/send.json": return Inbox.Support(r);
                 case "/iap/androidadd.json": return Inbox.Purchase(r);
                 case "/bulk/add.json": return Inbox.Analytics(r);
+                case "/announcements/list.json": return Announcements.List();
             }
             return ServerResponse.NotFound("No such path: " + r.Path);
         }

@@ -18,6 +18,8 @@ public class PvPTests
     {
         game.Do("wait 5");
         TutorialController.getSharedInstance().shipTutorialCompleted();
+        // ... and past the PvP tutorial, as its last step leaves it (-1: completed).
+        PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
         game.Do("wait 1");
     }
 

@@ -244,10 +244,10 @@ public partial class SessionManager
 		SaveSettings();
 	}
 
-	// -1 until the PvP tutorial has started.
+	// The PvP tutorial's step: a new player is at its first step (0); -1 once it is completed.
 	public int GetCurrentPVPTutorialStatus()
 	{
-		return m_hashSettings.ContainsKey("PVPTutorialStatus") ? Convert.ToInt32(m_hashSettings["PVPTutorialStatus"]) : -1;
+		return m_hashSettings.ContainsKey("PVPTutorialStatus") ? Convert.ToInt32(m_hashSettings["PVPTutorialStatus"]) : 0;
 	}
 
 	public void UpdatePVPTutorialStatus(int step)

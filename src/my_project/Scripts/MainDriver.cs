@@ -137,6 +137,13 @@ public partial class MainDriver : MonoBehaviour
 		EpisodeControl.SharedInstance().Update();
 		RedAlertControl.SharedInstance().Update();
 		DailyBonusManager.GetSharedInstance().Update();
+		// A downloaded announcement is shown once, when the ship view is free for it: isTextAnnouncemnt picks
+		// the offer to show, ShowAnnouncement shows it.
+		if (g_bIsAnnouncementDownloaded && !g_bIsAnnouncementShown && OfferManager.GetSharedInstance().PickRandomOfferToShowOnLaunch().m_alertType != -1)
+		{
+			OfferManager.GetSharedInstance().isTextAnnouncemnt();
+			OfferManager.GetSharedInstance().ShowAnnouncement();
+		}
 		HintLoopManager.GetSharedInstance().Update();
 		if (HUDdisplay.GetSharedInstance() != null)
 			HUDdisplay.GetSharedInstance().Update();
@@ -175,6 +182,10 @@ public partial class MainDriver : MonoBehaviour
 		TutorialController.getSharedInstance().startShipTutorial();
 		RestorePlacedRooms();
 		DailyBonusManager.GetSharedInstance().CheckDailyBonus();
+		// The launch announcements: asked of the server now, shown once in (see UpdateGame).
+		OfferManager.GetSharedInstance().Initialize();
+		AnnouncementDownloader.SharedInstance();
+		OfferManager.GetSharedInstance().GetOfferListFromServer();
 		if (m_ptrLoaderUiRoot != null)
 			m_ptrLoaderUiRoot.SetActive(false);
 		_gameLoadedCompletely = true;

@@ -95,7 +95,6 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrChallengeMenu_1_4_0 = FindPanel(A + "ChallengeMenu_1_4_0");
 		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
 		m_ptrStarBase = FindPanel(A + "StarBase");
@@ -234,6 +233,14 @@ public partial class UIController : IEventListener
 		WireMainMenuAction(m_ptrPanelUnexplored.transform.FindChild("BottomPannel_05").gameObject, a => a.OnClickSystemExit());
 		WireMainMenuAction(m_ptrPanelProbing.transform.FindChild("BottomPannel_04").gameObject, a => a.OnClickProbingSpeedUp());
 		WireMainMenuAction(m_ptrPanelProbing.transform.FindChild("BottomPannel_05").gameObject, a => a.OnClickSystemExit());
+		// The assignments panel's exits (from the ship view, from the exploration map) call its AssignmentsMenuAction.
+		AssignmentsMenuAction assignments = m_ptrAssignmentsPanel.GetComponent<AssignmentsMenuAction>();
+		UIButton exit = m_ptrAssignmentsPanel.transform.FindChild("Center Anchor/ExitBG").GetComponent<UIButton>();
+		UIButton exitExploration = m_ptrAssignmentsPanel.transform.FindChild("Center Anchor/ExitBGExploration").GetComponent<UIButton>();
+		if (exit.onClick.Count == 0)
+			exit.onClick.Add(new EventDelegate(assignments.OnClickExit));
+		if (exitExploration.onClick.Count == 0)
+			exitExploration.onClick.Add(new EventDelegate(assignments.OnClickExitExploration));
 	}
 
 	// A tap on the button calls that method of the MainMenu's MainMenuAction.

@@ -1,0 +1,166 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class BonusAndOffersTests
+{
+    [Fact]
+    public void ANewPlayerEnteringTheArenaGetsThePvPIntroAndStartsItsTutorial()
+    {
+        using (var game = new GameSession())
+        {
+            game.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            game.Do("wait 1");
+            Assert.False(PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted());
+            // A ship of the fleet, so that the arena lets the player in.
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+            UIController.GetSharedInstance().m_ptrMainMenu.GetComponent<MainMenuAction>().OnClickArena();
+            game.Do("wait 4");
+            Assert.Equal(UIController.EUIState.PVPBattle, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.True(SessionManager.SharedInstance().IsUserEnteredIntoArena());
+            Assert.Contains("MESSAGE FROM STARFLEET", game.Do("show PvPIntroPopUp"));
+            // Two taps on the intro (each once its text has stood three seconds) start the tutorial's first step.
+            game.Do("tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1");
+            Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
+            Assert.Equal(0, PVPTutorialController.GetSharedInstance().GetTutorialCurrentStep());
+            Assert.Equal(0, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void ANewPlayerWithNoShipIsNotLetIntoTheArena()
+    {
+        using (var game = new GameSession())
+        {
+            game.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            game.Do("wait 1");
+            UIController.GetSharedInstance().m_ptrMainMenu.GetComponent<MainMenuAction>().OnClickArena();
+            Assert.Contains("You have to own atleast one ship to enter into Arena.", game.Do("wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.False(SessionManager.SharedInstance().IsUserEnteredIntoArena());
+            Assert.False(MainDriver.m_bisPVP);
+        }
+    }
+
+    const string Hud = "GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel";
+    const string DailyBonus = "GameUI/Camera/Anchor/DailyBonus";
+
+    [Fact]
+    public void TheNextDaysRunShowsTheDailyBonusAndCreditsItsReward()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            game.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            game.Do("wait 1");
+            // The first run starts the count: day 0 from now.
+            Hashtable bonus = SessionManager.SharedInstance().GetDailyBonusDetail();
+            Assert.Equal("0", bonus["BONUS_DAY"]);
+            Assert.Equal(0, DailyBonusManager.GetSharedInstance().day);
+            // That run was a day ago.
+            int dayAgo = int.Parse(bonus["BONUS_REF_TIME"].ToString()) - 86400 - 60;
+            SessionManager.SharedInstance().AddDailyBonusDetails(new Hashtable { ["BONUS_DAY"] = "0", ["BONUS_REF_TIME"] = dayAgo.ToString() });
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Equal(1, DailyBonusManager.GetSharedInstance().day);
+            string panel = game.Do("show " + DailyBonus);
+            Assert.Contains("[text: DAY 1]", panel);
+            // oc125's first day: 100 command.
+            Assert.Contains("CommandText [text: 100]", panel);
+            Assert.DoesNotContain("ResearchText", panel);
+            // The panel's continue button credits it.
+            GameObject.Find("GameUI").transform.FindChild("Camera/Anchor/DailyBonus").GetComponent<DailyBonusAction>().ContinueClick();
+            game.Do("wait 1");
+            Assert.Contains("Text_CommandNo [text: 600]", game.Do("show " + Hud));
+            Assert.Contains("No active object", game.Do("show " + DailyBonus));
+            Assert.Equal("1", SessionManager.SharedInstance().GetDailyBonusDetail()["BONUS_DAY"]);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+        Directory.Delete(saveDir, true);
+    }
+
+    [Fact]
+    public void AfterTwoDaysAwayTheDailyBonusStartsOverWithNoReward()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            game.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            game.Do("wait 1");
+            // The player was at day 3 two days ago.
+            int twoDaysAgo = int.Parse(SessionManager.SharedInstance().GetDailyBonusDetail()["BONUS_REF_TIME"].ToString()) - 2 * 86400 - 60;
+            SessionManager.SharedInstance().AddDailyBonusDetails(new Hashtable { ["BONUS_DAY"] = "3", ["BONUS_REF_TIME"] = twoDaysAgo.ToString() });
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Equal(0, DailyBonusManager.GetSharedInstance().day);
+            Assert.Empty(DailyBonusManager.m_bonusInfoList);
+            Assert.Contains("No active object", game.Do("show " + DailyBonus));
+            Assert.Equal("0", SessionManager.SharedInstance().GetDailyBonusDetail()["BONUS_DAY"]);
+            Assert.Contains("Text_CommandNo [text: 500]", game.Do("show " + Hud));
+        }
+        Directory.Delete(saveDir, true);
+    }
+
+    const string Announcement = "GameUI/Camera/Anchor/Announcement";
+
+    // The server's text announcement of today, with 10 dilithium.
+    static void ServerAnnounces()
+    {
+        GameServer.Announcements.Add(new Dictionary<string, string>
+        {
+            ["offerId"] = "a1", ["offerSubType"] = "2", ["alertType"] = "0", ["title"] = "Welcome Back",
+            ["description"] = "Starfleet sends 10 dilithium, Admiral.", ["ipadImageURL"] = "", ["isFreeReward"] = "true",
+            ["fromDate"] = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), ["toDate"] = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd")
+        }, new Dictionary<string, string> { ["badges"] = "10" });
+    }
+
+    [Fact]
+    public void AServerAnnouncementIsShownAtLaunchItsDilithiumCreditedOnContinueAndNotShownAgain()
+    {
+        string saveDir;
+        using (var game = new GameSession())
+        {
+            saveDir = game.SaveDir;
+            ServerAnnounces();
+            game.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            string shown = game.Do("wait 1", "show " + Announcement);
+            Assert.Contains("Title [text: Welcome Back]", shown);
+            Assert.Contains("Description [text: Starfleet sends 10 dilithium, Admiral.]", shown);
+            Assert.Contains("Dilithium [text: 10]", shown);
+            Assert.Equal(UIController.EUIState.AnnouncementShow, UIController.GetSharedInstance().GetCurrentUIState());
+            // Its continue button (the device's back button calls the same).
+            DeviceBackbutton.Instance.OnClickContinueOnAnnouncement();
+            game.Do("wait 1");
+            Assert.Equal(35, HUDdisplay.g_iDilithium);
+            Assert.Contains("No active object", game.Do("show " + Announcement));
+            Assert.True(OfferManager.GetSharedInstance().IsOfferUsed("a1"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            // The server still lists it: used, it is not shown again.
+            ServerAnnounces();
+            game.Do("wait 6");
+            Assert.True(MainDriver.g_bIsAnnouncementDownloaded);
+            Assert.DoesNotContain("Welcome Back", game.Do("show " + Announcement));
+            Assert.NotEqual(UIController.EUIState.AnnouncementShow, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Equal(35, HUDdisplay.g_iDilithium);
+        }
+        Directory.Delete(saveDir, true);
+    }
+}

@@ -1,0 +1,137 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ChallengesTests
+{
+    const string Sector1 = "GameUI/Camera/Anchor/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001";
+    const string Unexplored = "GameUI/Camera/Anchor/ExplorationMapPanel/PanelUnexplored";
+    const string Popups = "GameUI/Camera/Anchor";
+    const string Initiate = Popups + "/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
+    const string Challenge = Popups + "/Challenge_1_4_1_Panel(Clone)";
+
+    static void PastTheTutorialWithAssignment(GameSession game, string assignment)
+    {
+        game.Do("wait 5");
+        TutorialController.getSharedInstance().shipTutorialCompleted();
+        Assignments.OnClickAssignment(assignment);
+        game.Do("wait 1", "tap " + Initiate + "/Right/btn_Accept", "wait 1");
+    }
+
+    // The system is probed and its report accepted; tapping it again starts its task.
+    static void ExploreAndTap(GameSession game, string system)
+    {
+        game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/" + system);
+        ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
+        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
+        planet.OnClickAccept();
+        game.Do("tap " + Sector1 + "/" + system, "wait 1");
+    }
+
+    // The crew challenge (oc10-o1201, scenario oc111-o1832): its start story plays, its start overlay waits
+    // for the player, who starts it.
+    static void StartTheChallenge(GameSession game)
+    {
+        game.Do("wait 10");
+        Assert.Equal(EChallengeState.PAUSED, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+        Assert.Contains("Label [text: ENGINEER SOLUTION!]", game.Do("show " + Challenge));
+        game.Do("tap " + Challenge + "/Anchor - Center/Panel/btn_Accept", "wait 1");
+        Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+    }
+
+    // The energy cubes come over the challenge's time; six collected pay for two attacks of 3 cubes and 50%
+    // progress each: the bar is full, the success story plays and the challenge reports back.
+    static void WinTheChallenge(GameSession game)
+    {
+        game.Do("wait 30");
+        for (int i = 0; i < 6; i++) game.Do("tap ChallengeRoot/CubeRoot/NeutralCubes/YellowCubes", "wait 0.1");
+        Assert.Equal(6, ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager().GetNeutralCubesCount());
+        game.Do("tap " + Challenge + "/Anchor - Bottom/Panel/Button1", "wait 0.5");
+        Assert.Equal(3, ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager().GetNeutralCubesCount());
+        game.Do("tap " + Challenge + "/Anchor - Bottom/Panel/Button1", "wait 10");
+        Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+    }
+
+    [Fact]
+    public void ARedAlertsChallengeWonWithItsEnergyCubesCompletesTheAcceptedAssignmentAndPaysItsReward()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorialWithAssignment(game, "o3002");
+            ExploreAndTap(game, "Vorn");
+            Assert.Contains("Text_Title [text: RED ALERT: RAIDERS]", game.Do("show " + Popups + "/RedAlert"));
+            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
+            StartTheChallenge(game);
+            WinTheChallenge(game);
+            string popup = game.Do("show " + Popups + "/RedAlertSuccess");
+            Assert.Contains("Text_SuccessDescription [text: The raiders are driven off; the colony is safe.]", popup);
+            Assert.Contains("Text_PlanetName [text: VORN]", popup);
+            int command = HUDdisplay.g_iCommand;
+            game.Do("tap " + Popups + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
+            // Winning the red alert was what the assignment asked: its rewards pay the data's 200 command.
+            Assert.Contains("Text_Title [text: ASSIGNMENT COMPLETE]", game.Do("show " + Initiate));
+            game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
+            Assert.Contains("o3002", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
+            Assert.Equal(command + 200, HUDdisplay.g_iCommand);
+        }
+    }
+
+    [Fact]
+    public void ARedAlertsChallengeLostWhenItsTimeRunsOutEndsWithTheFailurePopupAndLeavesTheAssignmentOpen()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorialWithAssignment(game, "o3002");
+            ExploreAndTap(game, "Vorn");
+            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
+            StartTheChallenge(game);
+            // No cube is spent: the challenge's 60 seconds run out and its failure story plays.
+            game.Do("wait 55");
+            Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+            game.Do("wait 15");
+            Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+            string popup = game.Do("show " + Popups + "/RedAlertFailure");
+            Assert.Contains("Text_Description [text: The raiders broke through and struck the ship.]", popup);
+            game.Do("tap " + Popups + "/RedAlertFailure/RightPanel/btn_Exit", "wait 1");
+            Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
+            Assert.Equal(UIController.EUIState.ExplorationMap, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("o3002", AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
+            Assert.DoesNotContain("o3002", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
+        }
+    }
+
+    [Fact]
+    public void AnEpisodesChallengeWonThroughItsCaptainsLogEndsTheEpisodeWithItsSuccessPopup()
+    {
+        string saveDir;
+        using (var first = new GameSession())
+        {
+            saveDir = first.SaveDir;
+            first.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+        }
+        // On the next run the captain is on the bridge: the episode's log is his.
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            ExploreAndTap(game, "Dorra");
+            Assert.Contains("Text_EpisodeDescription [text: The relay station at Dorra has gone dark. Find out why.]", game.Do("show " + Popups + "/StartEpisode"));
+            // Engage: the episode's cutscene plays, then the captain's log opens.
+            game.Do("tap " + Popups + "/StartEpisode/Anchor - Right/btn_Accept", "wait 6");
+            string log = game.Do("show " + Popups + "/CaptainsLog");
+            Assert.Contains("Text_Captain [text: CAPTAIN]", log);
+            Assert.Contains("Text_Log [text: Captain's log: we approach the silent relay at Dorra.]", log);
+            Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+            game.Do("tap " + Popups + "/CaptainsLog/Anchor - Right/btn_Accept");
+            StartTheChallenge(game);
+            WinTheChallenge(game);
+            // The episode's only behaviour is done: its success popup, then the map again.
+            Assert.Contains("Text_EpisodeDescription [text: The relay is back on line; Dorra can call for help again.]", game.Do("show " + Popups + "/EpisodeSuccess"));
+            game.Do("tap " + Popups + "/EpisodeSuccess/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Null(EpisodeControl.SharedInstance().GetCurrentEpisode());
+            Assert.Equal(UIController.EUIState.ExplorationMap, UIController.GetSharedInstance().GetCurrentUIState());
+        }
+        Directory.Delete(saveDir, true);
+    }
+}
