@@ -15,6 +15,8 @@ namespace UnityEngine
         internal bool m_keepOnLoad;
         // A blank object stands for content that no view file describes: Find and GetComponent fill it in.
         internal bool m_blank;
+        // Names that a blank object's unwritten content does not hold (a view file's "absent"): Find does not make them.
+        internal HashSet<string> m_absent;
         Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -189,7 +191,7 @@ namespace UnityEngine
         {
             var copy = new GameObject(name, true);
             copy.m_isAsset = false;
-            copy.tag = tag; copy.layer = layer; copy.m_activeSelf = m_activeSelf; copy.m_blank = m_blank;
+            copy.tag = tag; copy.layer = layer; copy.m_activeSelf = m_activeSelf; copy.m_blank = m_blank; copy.m_absent = m_absent;
             map[this] = copy;
             map[m_transform] = copy.m_transform;
             copy.m_transform.CopyLocal(m_transform);

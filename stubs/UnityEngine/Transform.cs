@@ -77,7 +77,7 @@ namespace UnityEngine
         }
 
         // A path of child names separated by '/'. On a blank object a missing child is made, as the
-        // unwritten scene or prefab would have held it.
+        // unwritten scene or prefab would have held it, unless its view file names it absent.
         public Transform Find(string name)
         {
             Transform t = this;
@@ -87,7 +87,7 @@ namespace UnityEngine
                 Transform next = t.m_children.FirstOrDefault(c => c.gameObject.name == part && IsAlive(c));
                 if (next == null)
                 {
-                    if (!t.gameObject.m_blank) return null;
+                    if (!t.gameObject.m_blank || (t.gameObject.m_absent != null && t.gameObject.m_absent.Contains(part))) return null;
                     GameObject child = new GameObject(part, true) { m_blank = true };
                     child.transform.AttachTo(t);
                     next = child.transform;

@@ -9,7 +9,10 @@ namespace UnityEngine
 /// <summary>Reads a prefab's view file (a .view file under the data folder, JSON) into the prefab: an
 /// object whose named children hold the components the game gets from them. The rest of the prefab
 /// is blank, as an unwritten prefab is. View file: {"components": ["Class", ...],
-/// "children": {"Name": { ...the same form... }, ...}}.</summary>
+/// "children": {"Name": { ...the same form... }, ...}, "absent": ["Name", ...]}. "absent" names the
+/// children that the prefab does not hold, such as those the game's own code creates there later
+/// (PvPBattle's "BattleRoot" under the PvP root's GameUI): Find and FindChild on that blank object
+/// give null for them until the game makes them, as in Unity.</summary>
 internal static class Views
 {
     static GameObject s_prefabs;
@@ -39,6 +42,11 @@ internal static class Views
                 if (type == null) { Debug.LogError("View: no component class " + component); continue; }
                 if (go.GetComponents(type).Length == 0) go.AddComponent(type);
             }
+        if (view["absent"] is JsonArray absent)
+        {
+            go.m_absent = new HashSet<string>();
+            foreach (JsonNode name in absent) go.m_absent.Add((string)name);
+        }
         if (view["children"] is JsonObject children)
             foreach (KeyValuePair<string, JsonNode> child in children)
                 Fill(go.transform.Find(child.Key).gameObject, child.Value as JsonObject);

@@ -73,6 +73,8 @@ public class BonusAndOffersTests
         {
             game.Do("wait 5");
             Assert.Equal(1, DailyBonusManager.GetSharedInstance().day);
+            // The bonus shows once the player is on the exploration map.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 2");
             string panel = game.Do("show " + DailyBonus);
             Assert.Contains("[text: DAY 1]", panel);
             // oc125's first day: 100 command.

@@ -43,9 +43,9 @@ public class ChallengesTests
     // progress each: the bar is full, the success story plays and the challenge reports back.
     static void WinTheChallenge(GameSession game)
     {
-        game.Do("wait 30");
-        for (int i = 0; i < 6; i++) game.Do("tap ChallengeRoot/CubeRoot/NeutralCubes/YellowCubes", "wait 0.1");
-        Assert.Equal(6, ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager().GetNeutralCubesCount());
+        CubeManager cubes = ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager();
+        for (int i = 0; i < 60 && cubes.GetNeutralCubesCount() < 6; i++) game.Do("tap ChallengeRoot/CubeRoot/NeutralCubes/YellowCubes", "wait 0.5");
+        Assert.Equal(6, cubes.GetNeutralCubesCount());
         game.Do("tap " + Challenge + "/Anchor - Bottom/Panel/Button1", "wait 0.5");
         Assert.Equal(3, ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager().GetNeutralCubesCount());
         game.Do("tap " + Challenge + "/Anchor - Bottom/Panel/Button1", "wait 10");

@@ -184,10 +184,8 @@ public class PvPTests
             int rank = SessionManager.SharedInstance().GetRank();
             PVP_MainDriver.m_MultiplayerComponent.FindMatch();
             Assert.Equal(PVP_UIController.EUIState.BackGroundAnimations, PVP_UIController.GetSharedInstance().GetState());
+            // No other player: once the wait is over the bot takes the match.
             game.Do("wait 31");
-            // No other player: once the wait is over the bot takes the match (what NetworkManager.WaitForBot does; the
-            // engine stand-in's blank PvP root holds a "BattleRoot" before any battle, which keeps WaitForBot from it).
-            AISelectMenuAction.GetSharedInstance().StartCombat();
             Assert.True(MainDriver.GetSharedInstance().m_bIsBattleRunning);
             Assert.Equal(PVP_UIController.EUIState.BattleScreen, PVP_UIController.GetSharedInstance().GetState());
             // The player plays no card: each turn runs out, the bot fires until the player's fleet is lost.

@@ -167,6 +167,7 @@ public partial class MainDriver : MonoBehaviour
 	{
 		UIController ui = UIController.GetSharedInstance();
 		ui.FindPanels();
+		ui.InitMaprootObject();
 		SetDefaultDressCode();
 		HUDdisplay.SetSharedInstance(ui.m_ptrMainMenu, new LevelArrayStructs(HashTableRetrieval.GetHashTableFromStringCode("level0")));
 		HUDdisplay.GetSharedInstance().IncreaseLevel();
@@ -377,7 +378,12 @@ public partial class MainDriver : MonoBehaviour
 			tile.setUpgradeLevel(info.level_id);
 			bool built = info.WorkSchedule != Tile.ETileState.Constructing.ToString() || now - info.timeStamp >= info.TotalTimeDuration;
 			if (built && tile.timeToconstruct != null)
+			{
 				tile.timeToconstruct.SetRemainingTimetoCurrent(null);
+				// Only crew quarters finish on their timer with no builder: another built room is finished here.
+				if (info.code != "o1922")
+					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOMCONSTRUCTION_COMPLETE, new Hashtable { { "tile", tile } });
+			}
 		}
 		if (keys.Count > 0)
 			Debug.Log("MainDriver: " + keys.Count + " placed rooms restored");

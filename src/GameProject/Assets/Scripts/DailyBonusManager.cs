@@ -203,7 +203,7 @@ public class DailyBonusManager : IEventListener
 		if (MainDriver.g_bIsShipTutorialRunning) {
 			return;
 		}
-		if (UIController.GetSharedInstance ().GetCurrentUIState () == UIController.EUIState.MainMenu || UIController.GetSharedInstance ().GetCurrentUIState () == UIController.EUIState.ExplorationMap) {
+		if (UIController.GetSharedInstance ().GetCurrentUIState () == UIController.EUIState.None || UIController.GetSharedInstance ().GetCurrentUIState () == UIController.EUIState.ExplorationMap) {
 			if (m_bonusInfoList.Count > 0) {
 				Hashtable bonusInfo = m_bonusInfoList [0] as Hashtable;
 				int comm = 0, rese = 0, power = 0, dill = 0;

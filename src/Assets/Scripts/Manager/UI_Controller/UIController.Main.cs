@@ -219,6 +219,11 @@ public partial class UIController : IEventListener
 		// The scene's device back button holds the DeviceBackbutton that the popups name.
 		if (m_ptrdeviceBackbutton.GetComponent<DeviceBackbutton>() == null)
 			m_ptrdeviceBackbutton.AddComponent<DeviceBackbutton>();
+		// The away mission's crew selection screen, hidden in the scene, holds its AwayMissionCharacterSelect
+		// (started when first shown) and its engage button's label, its first child.
+		m_ptrAwayMissionCharacterSelectionPanel.SetActive(false);
+		m_ptrAwayMissionCharacterSelectionPanel.AddComponent<AwayMissionCharacterSelect>();
+		m_ptrAwayMissionCharacterSelectionPanel.transform.FindChild("BottomAnchor/btn_Accept/Text_Energize").GetComponent<UILabel>();
 		WireHudButtons();
 	}
 
@@ -937,8 +942,25 @@ public partial class UIController : IEventListener
 					if (m_ptrIroomTrainComleted != null)
 						m_ptrIroomTrainComleted.UnRegisterEvents();
 					m_ptrIroomTrainComleted = new RoomTrainingCompleted((Hashtable)data);
+					m_ptrIroomTrainComleted.EnablePanel();
 				}
 				return;
+
+			// The training's holographic test is over: the officer's skills rise and the training rewards show.
+			case EventId.EVENT_ADDSKILLS_AFTERTRAINING:
+				if (m_ptrIroomTrainComleted != null && data is Hashtable)
+				{
+					m_ptrIroomTrainComleted.SetAvatarTrainingInfo((Hashtable)data);
+					m_ptrIroomTrainComleted.EnableSkills();
+				}
+				break;
+			case EventId.EVENT_DESTROY_CAPTAINLOGS:
+				if (m_ptrIroomTrainComleted != null)
+				{
+					m_ptrIroomTrainComleted.Destroy();
+					m_ptrIroomTrainComleted = null;
+				}
+				break;
 
 			case EventId.EVENT_OFFICERCATG_CLICK:
 			{

@@ -307,7 +307,7 @@ public class IAPEvents_Callbacks : MonoBehaviour
 			
 			SessionManager.SharedInstance().SetIsUserMadeIAP(true);
 			AdQueueController.SharedInstance().setUserAsPremiumUserOnInappSuccess();
-			pushIAPAnalytics((transaction != null ? transaction.productId.Trim() : iapIdentifier) , packCode , packName , categoryCode , packAmount);	
+			pushIAPAnalytics((transaction != null ? transaction.productId.Trim() : iapIdentifier) , packCode , packTypeString , categoryCode , spendTypeString);	
 		}
 	}
 

@@ -3,7 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 // Answers OfferManager's EVENT_DOWNLOAD_ANNOUNCEMENT_DATA: asks the game's server for the announcements
-// and hands OfferManager their packs (each with its "offers"), which it keeps those of today.
+// and hands OfferManager their packs (each with its "offers"), which it keeps those of today. The game's
+// code names no address for them: /announcements/list.json is this build's choice.
 public class AnnouncementDownloader : IEventListener
 {
 	private static AnnouncementDownloader m_Instance;

@@ -21,6 +21,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ONCLICKENGAGE_EXPLORATION, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_YES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TIMER_DESTROYED, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_AWAY_MISSION_COMPLETED, this);
 	}
 
 	void OnDestroy()
@@ -28,6 +29,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ONCLICKENGAGE_EXPLORATION, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_YES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TIMER_DESTROYED, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_AWAY_MISSION_COMPLETED, this);
 		if (g_ptrClickedPlanet == this)
 		{
 			g_ptrClickedPlanet = null;
@@ -63,6 +65,32 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 				m_SystemTimer = null;
 				m_eSystemStatus = ESystemStatus.REPORT_READY;
 				ExplorationControl.SharedInstance().ReturnProbe();
+			}
+			break;
+		case EventId.EVENT_AWAY_MISSION_COMPLETED:
+			// The away mission started here is won: the task is done, its officers learn from it and its
+			// reward (with what its planet map's nodes added) is paid.
+			Hashtable result = data as Hashtable;
+			if (result != null && m_CurrentTask != null && result["AwayMission"] == m_CurrentTask && (bool)result["Success"])
+			{
+				AwayMissionInfo info = (AwayMissionInfo)m_CurrentTask;
+				m_pszRemainingTasks.Remove(m_CurrentTask);
+				SetSystemStatus(m_pszRemainingTasks.Count > 0 ? ESystemStatus.MISSION_READY : ESystemStatus.COLLECT_REWARDS);
+				SessionManager.SharedInstance().SaveQuadrantSystemStatus(this, "statusExplored");
+				List<Avatar> officers = result["Officers"] as List<Avatar>;
+				if (officers != null)
+				{
+					foreach (Avatar officer in officers)
+					{
+						OfficerInfo officerInfo = officer.GetOfficerInfo();
+						officerInfo.Combat = Mathf.Clamp(officerInfo.Combat + info.combatSkillReward, 0, 300);
+						officerInfo.Diplomacy = Mathf.Clamp(officerInfo.Diplomacy + info.diplomacySkillReward, 0, 300);
+						officerInfo.Engineering = Mathf.Clamp(officerInfo.Engineering + info.engineeringSkillReward, 0, 300);
+						officerInfo.Science = Mathf.Clamp(officerInfo.Science + info.scienceSkillReward, 0, 300);
+						SessionManager.SharedInstance().SaveOfficerDetails(officerInfo);
+					}
+				}
+				LevelManager.SharedInstance().PlayCongratulations(info.income, result["Reward"] as Avatar);
 			}
 			break;
 		}

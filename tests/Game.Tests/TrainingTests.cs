@@ -1,0 +1,194 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+public class TrainingTests
+{
+    const string Hud = "GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel";
+    const string Store = "GameUI/Camera/Anchor/EmptyRoomClickMenu/Anchor - Bottom";
+    const string Popup = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center";
+
+    // Taps the empty tile, the store's personnel category and the room's scroll item, and says yes to the place popup.
+    static void BuildFromStore(GameSession game, Tile tile, string roomName)
+    {
+        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
+        game.Do("wait 1", "tap " + Store + "/Panel/btn_personnel");
+        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu.GetComponent<EmptyRoomClickAction>().OnClickPersonnel();
+        game.Do("wait 1", "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/" + roomName, "wait 1", "tap " + Popup + "/Btn_Ok", "wait 2");
+    }
+
+    // A player past the ship tutorial builds crew quarters and a Starfleet Academy that their crew builds; the game goes
+    // on in the next run (the tutorial's run leaves the tiles and some HUD buttons untouchable).
+    static GameSession StartWithAcademy(out Tile academy)
+    {
+        string saveDir;
+        using (var first = new GameSession())
+        {
+            saveDir = first.SaveDir;
+            first.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            first.Do("wait 1");
+            BuildFromStore(first, Tile.getTilePtr(28, 3), "Crew Quarters");
+            BuildFromStore(first, Tile.getTilePtr(28, 5), "Starfleet Academy");
+            first.Do("wait 30");
+            Assert.Equal(Tile.ETileState.Occupied, Tile.getTilePtr(28, 5).getTileState());
+        }
+        var game = new GameSession(saveDir);
+        game.Do("wait 5");
+        academy = Tile.getTilePtr(28, 5);
+        Assert.Equal(Tile.ETileState.Occupied, academy.getTileState());
+        Assert.Equal("TRAIN", Map.GetSharedInstance().SearchforStarfleetAcademy());
+        return game;
+    }
+
+    // The confirmation popup's YES, as OfficerTrainingMenuAction sends it: the officer, the training and the room.
+    static void Train(string officer, string training, Tile room)
+    {
+        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TRAINOFFICER_CLICK, new Hashtable
+        {
+            ["TrainingId"] = training, ["OfficerId"] = officer, ["tile"] = room, ["isLoading"] = false,
+            ["TrainingStartTime"] = TimerController.SharedInstance().GetTimeStamp().ToString()
+        });
+    }
+
+    static Hashtable Record(string officer)
+    {
+        return (Hashtable)((Hashtable)SessionManager.SharedInstance().GetOfficerDetailsSession()["PurchasedOfiicerCodes"])[officer];
+    }
+
+    [Fact]
+    public void AnOfficerTrainedInTheStarfleetAcademyIsPaidForBusyUntilItsTimerEndsAndThenReportsBack()
+    {
+        Tile academy;
+        using (var game = StartWithAcademy(out academy))
+        {
+            int command = HUDdisplay.g_iCommand;
+            // oc117's engineering course: 150 command and two minutes.
+            Train("o1001", "o803", academy);
+            game.Do("wait 1");
+            Assert.Equal(command - 150, HUDdisplay.g_iCommand);
+            Assert.Equal(Tile.ETileState.UnderTraining, academy.getTileState());
+            Avatar officer = Avatar.GetAvatarByOfficerCode("o1001");
+            Assert.True(Map.GetSharedInstance().IsOfficerUnderTraining(officer));
+            Assert.Equal("STARFLEET ACADEMY BUSY", Map.GetSharedInstance().SearchforStarfleetAcademy());
+            Assert.Equal("1", Record("o1001")["OfficerCurrentProcessType"].ToString());
+            Assert.Equal("o803", Record("o1001")["trainingCode"]);
+            game.Do("wait 110");
+            Assert.Equal(Tile.ETileState.UnderTraining, academy.getTileState());
+            game.Do("wait 15");
+            Assert.Equal(Tile.ETileState.TrainingCompleted, academy.getTileState());
+            // A tap on the room: the captain's log reports the training and asks for its holographic test.
+            game.Do("tap MapRootObject/Tiles/TileR28C5", "wait 1");
+            string log = game.Do("show GameUI/Camera/Anchor/PopUpPanel");
+            Assert.Contains("Training Success", log);
+            // (The next run's load throws in AwayMissionCharacterSelect.OnDisable, outside training: only what follows counts.)
+            Assert.DoesNotContain("Exception", game.Output.Substring(game.Output.IndexOf("Game started")));
+        }
+    }
+
+    [Fact]
+    public void ATrainingUnderWayWhenTheGameClosedGoesOnInTheNextRunAndEndsOnItsTimer()
+    {
+        Tile academy;
+        string saveDir;
+        int command;
+        using (var game = StartWithAcademy(out academy))
+        {
+            saveDir = game.SaveDir;
+            Train("o1001", "o803", academy);
+            game.Do("wait 20");
+            command = HUDdisplay.g_iCommand;
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            academy = Tile.getTilePtr(28, 5);
+            Assert.Equal(Tile.ETileState.UnderTraining, academy.getTileState());
+            Assert.True(Map.GetSharedInstance().IsOfficerUnderTraining(Avatar.GetAvatarByOfficerCode("o1001")));
+            // Restored, it is not paid again; it runs its two minutes from the saved start
+            // (the engine's clock starts again from the real time: the saved end is a minute or so ahead).
+            Assert.Equal(command, HUDdisplay.g_iCommand);
+            game.Do("wait 200");
+            Assert.Equal(Tile.ETileState.TrainingCompleted, academy.getTileState());
+        }
+        System.IO.Directory.Delete(saveDir, true);
+    }
+
+    const string Sector1 = "GameUI/Camera/Anchor/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001";
+
+    [Fact]
+    public void AnOfficerStoryOfAnExploredSystemIsPaidSendsItsOfficerToTheRoomAndIsReadyForItsRewardWhenItsTimeIsUp()
+    {
+        Tile academy;
+        using (var game = StartWithAcademy(out academy))
+        {
+            // Varda is probed and its report accepted; tapped again, its task (the story s901) opens its popup.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Varda");
+            ExplorationMapMenuAction varda = ExplorationMapMenuAction.g_ptrClickedPlanet;
+            game.Do("tap GameUI/Camera/Anchor/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 125");
+            varda.OnClickAccept();
+            game.Do("tap " + Sector1 + "/Varda", "wait 1");
+            string popup = game.Do("show GameUI/Camera/Anchor/OfficerStory");
+            Assert.Contains("Text_Title [text: The Captain's Studies]", popup);
+            Assert.Contains("Text_OfficerName [text: Captain Tarik]", popup);
+            Assert.Contains("Text_Description [text: Send the captain to the Starfleet Academy to study.]", popup);
+            int command = HUDdisplay.g_iCommand;
+            game.Do("tap GameUI/Camera/Anchor/OfficerStory/BottomAnchor/BottomPanel02", "wait 1");
+            Assert.Equal(command - 20, HUDdisplay.g_iCommand);
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, varda.GetSystemStatus());
+            // The captain walks from the bridge to the academy and studies there for the entity's minute.
+            game.Do("wait 30");
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, varda.GetSystemStatus());
+            Assert.Same(academy, Avatar.GetAvatarByOfficerCode("o1001").GetCurrentOccupiedTile());
+            game.Do("wait 90");
+            Assert.Equal(ESystemStatus.COLLECT_REWARDS, varda.GetSystemStatus());
+        }
+    }
+
+    // A player past the ship tutorial, at level 1 with no XP, earns a mission's reward of that much XP.
+    static GameSession StartAndEarnXp(int xp)
+    {
+        var game = new GameSession();
+        game.Do("wait 5");
+        TutorialController.getSharedInstance().shipTutorialCompleted();
+        game.Do("wait 1");
+        LevelManager.SharedInstance().MissionCompleted(new Cost(new Hashtable
+        {
+            ["badges"] = "0", ["cheatCost"] = "0", ["command"] = "0", ["crew"] = "0", ["crewCapacity"] = "0", ["points"] = xp.ToString(),
+            ["power"] = "0", ["research"] = "0", ["stime"] = "0", ["time"] = "0", ["upgrademaxcount"] = "0",
+        }));
+        return game;
+    }
+
+    [Fact]
+    public void XpThatReachesTheLevelsThresholdTakesThePlayerUpALevelAndPaysTheLevelsIncome()
+    {
+        // level1 asks 250 XP in the data's Levels.
+        using (var game = StartAndEarnXp(300))
+        {
+            string screen = game.Do("wait 10", "show GameUI/Camera/Anchor/PopUpPanel");
+            Assert.Equal(2, HUDdisplay.GetCurrentLevel());
+            Assert.Equal(300, HUDdisplay.g_iXP);
+            Assert.Contains("Text-Level27 [text: Level 2]", screen);
+            // Tapped on, the level up pays level1's income: 200 command, 150 research, 100 power, 5 dilithium.
+            string hud = game.Do("tap GameUI/Camera/Anchor/PopUpPanel", "wait 10", "show " + Hud);
+            Assert.Contains("Text_CommandNo [text: 700]", hud);
+            Assert.Contains("Text_ResearchNo [text: 450]", hud);
+            Assert.Contains("Text_PowerNo [text: 300]", hud);
+            Assert.Contains("Text_DilithiumNo [text: 30]", hud);
+        }
+    }
+
+    [Fact]
+    public void XpShortOfTheThresholdLeavesThePlayerAtTheirLevel()
+    {
+        using (var game = StartAndEarnXp(249))
+        {
+            string screen = game.Do("wait 10", "tap GameUI/Camera/Anchor/PopUpPanel", "wait 10", "show GameUI/Camera/Anchor/PopUpPanel");
+            Assert.Equal(249, HUDdisplay.g_iXP);
+            Assert.Equal(1, HUDdisplay.GetCurrentLevel());
+            Assert.DoesNotContain("Level Up", screen);
+            Assert.Contains("Text_CommandNo [text: 500]", game.Do("show " + Hud));
+        }
+    }
+}
