@@ -22,7 +22,7 @@ public class ShipViewTests
             Assert.Contains("Text_ResearchNo [text: 300]", hud);
             Assert.Contains("Text_PowerNo [text: 200]", hud);
             Assert.Contains("Text_DilithiumNo [text: 25]", hud);
-            Assert.Contains("Text_LevelNo [text: 1]", hud);
+            Assert.Contains("Text_LevelNo [text: 01]", hud);
             Assert.Contains("TileR28C3", game.Do("show MapRootObject"));
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
             // The ship tutorial's first step, from the data.
@@ -44,7 +44,7 @@ public class ShipViewTests
             string hud = game.Do("show " + Hud);
             Assert.Contains("Text_CommandNo [text: 380]", hud);
             Assert.Contains("Text_DilithiumNo [text: 20]", hud);
-            Assert.Contains("Text_LevelNo [text: 1]", hud);
+            Assert.Contains("Text_LevelNo [text: 01]", hud);
             Assert.Equal("o1601", Tile.getTilePtr(28, 3).m_RoomData.roomCode);
             Assert.Equal(Tile.ETileState.Constructing, Tile.getTilePtr(28, 3).getTileState());
         }

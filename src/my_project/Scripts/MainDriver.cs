@@ -55,6 +55,7 @@ public partial class MainDriver : MonoBehaviour
 	public static bool g_bIsIntroChallengeCaptainsLog = false;
 	public static bool g_bIsAnnouncementDownloaded = false;
 	public static bool g_bIsAnnouncementShown = false;
+	bool m_bAnnouncementPicked = false;
 	public static bool TutorialEpsiodeSuccess = false;
 	public static bool m_bisPVP = false;
 	public static bool m_bisShipView = false;
@@ -137,13 +138,15 @@ public partial class MainDriver : MonoBehaviour
 		EpisodeControl.SharedInstance().Update();
 		RedAlertControl.SharedInstance().Update();
 		DailyBonusManager.GetSharedInstance().Update();
-		// A downloaded announcement is shown once, when the ship view is free for it: isTextAnnouncemnt picks
-		// the offer to show, ShowAnnouncement shows it.
-		if (g_bIsAnnouncementDownloaded && !g_bIsAnnouncementShown && OfferManager.GetSharedInstance().PickRandomOfferToShowOnLaunch().m_alertType != -1)
+		// A downloaded announcement: isTextAnnouncemnt picks the offer to show once, when the download is in;
+		// ShowAnnouncement shows it (if any) the first frame the ship view is free for it.
+		if (g_bIsAnnouncementDownloaded && !m_bAnnouncementPicked)
 		{
+			m_bAnnouncementPicked = true;
 			OfferManager.GetSharedInstance().isTextAnnouncemnt();
-			OfferManager.GetSharedInstance().ShowAnnouncement();
 		}
+		if (m_bAnnouncementPicked && !g_bIsAnnouncementShown && OfferManager.GetSharedInstance().GetOfferToDisplay().m_alertType != -1)
+			OfferManager.GetSharedInstance().ShowAnnouncement();
 		HintLoopManager.GetSharedInstance().Update();
 		if (HUDdisplay.GetSharedInstance() != null)
 			HUDdisplay.GetSharedInstance().Update();

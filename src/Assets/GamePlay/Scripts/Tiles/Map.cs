@@ -533,6 +533,9 @@ public class Map : IEventListener
 		UIController.GetSharedInstance().GetPopupSharedInstance().CreateRoomPlacePopup("Build " + info.roomLabel + " here?", price.Trim(), info.roomLabel, roomCode);
 	}
 
+	// The price the open speed-up popup quoted (its data's "dil"): what its YES pays, once the speed-up has ended the timer.
+	public static string g_sQuotedSpeedUpPrice = "0";
+
 	// A room's speed-up button (id 0: its construction, 2: its upgrade): the popup asks whether to finish it now for the dilithium
 	// its remaining time costs; YES calls the speed-up answer of that id.
 	private void AskToSpeedUpRoom(Hashtable values)
@@ -546,6 +549,7 @@ public class Map : IEventListener
 		BaseRoom info = UIController.GetSharedInstance().GetBaseRoom(roomCode);
 		string roomName = info != null ? info.roomLabel : roomCode;
 		string what = id == 0 ? "building" : "upgrading";
+		g_sQuotedSpeedUpPrice = values["dil"].ToString();
 		UIController.GetSharedInstance().GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish " + what + " " + roomName + " now?", values["dil"] + " dilithium", roomName, roomCode, id);
 	}
 

@@ -219,6 +219,9 @@ public partial class UIController : IEventListener
 		// The scene's device back button holds the DeviceBackbutton that the popups name.
 		if (m_ptrdeviceBackbutton.GetComponent<DeviceBackbutton>() == null)
 			m_ptrdeviceBackbutton.AddComponent<DeviceBackbutton>();
+		// The scene's MainMenu holds the HUD's MainMenuAction (the level label, the XP bar, the crew counts, the HUD's buttons).
+		if (m_ptrMainMenu.GetComponent<MainMenuAction>() == null)
+			m_ptrMainMenu.AddComponent<MainMenuAction>();
 		// The away mission's crew selection screen, hidden in the scene, holds its AwayMissionCharacterSelect
 		// (started when first shown) and its engage button's label, its first child.
 		m_ptrAwayMissionCharacterSelectionPanel.SetActive(false);
@@ -634,32 +637,33 @@ public partial class UIController : IEventListener
 
 	#region Speed-up prices
 
-	// The last price quoted and the timer it was quoted for: a speed-up ends its timer at once, and the price
-	// asked for again right after (to pay it) is the one quoted, not that of the time now left (none).
-	static Timer s_quotedTimer;
-	static string s_quotedPrice;
-
+	// The dilithium the time left on a timer costs.
 	static string PriceFor(Timer timer, Const.k_Dilithium_Type type)
 	{
 		if (timer == null)
 			return "0";
-		if (timer == s_quotedTimer && timer.GetTimeRemaining() <= 0f)
-			return s_quotedPrice;
-		s_quotedTimer = timer;
-		s_quotedPrice = RoomCostHelper.GetSharedInstance().GetRequiredDilithium((int)timer.GetTimeRemaining(), type).ToString();
-		return s_quotedPrice;
+		return RoomCostHelper.GetSharedInstance().GetRequiredDilithium((int)timer.GetTimeRemaining(), type).ToString();
+	}
+
+	// A room's construction or upgrade: the speed-up popup's YES asks for the price once its speed-up has ended the
+	// timer, and pays what the popup quoted (Map.g_sQuotedSpeedUpPrice).
+	static string RoomPriceFor(Timer timer, Const.k_Dilithium_Type type)
+	{
+		if (timer == null || timer.GetTimeRemaining() <= 0)
+			return Map.g_sQuotedSpeedUpPrice;
+		return PriceFor(timer, type);
 	}
 
 	public string GetDilithiumCnt()
 	{
 		Tile tile = Map.GetClickedTile();
-		return PriceFor(tile != null ? tile.timeToconstruct : null, Const.k_Dilithium_Type.kBuild);
+		return RoomPriceFor(tile != null ? tile.timeToconstruct : null, Const.k_Dilithium_Type.kBuild);
 	}
 
 	public string GetDilithiumCntforUpgrade()
 	{
 		Tile tile = Map.GetClickedTile();
-		return PriceFor(tile != null ? tile.timeToupgrade : null, Const.k_Dilithium_Type.kUpgrade);
+		return RoomPriceFor(tile != null ? tile.timeToupgrade : null, Const.k_Dilithium_Type.kUpgrade);
 	}
 
 	public string GetDilithiumCntforRepair()

@@ -437,6 +437,12 @@ public class OfferManager : MonoBehaviour, IEventListener
         return true;
     }
 
+    // The offer that isTextAnnouncemnt picked (m_alertType -1: none to show).
+    public Offer GetOfferToDisplay()
+    {
+        return m_offerToDisplay;
+    }
+
     public void ShowAnnouncementAfterDelay()
     {
         if (m_offerToDisplay.m_alertType != -1)
