@@ -51,13 +51,12 @@ public class BonusAndOffersTests
     const string Hud = "GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel";
     const string DailyBonus = "GameUI/Camera/Anchor/DailyBonus";
 
-    [Fact]
-    public void TheNextDaysRunShowsTheDailyBonusAndCreditsItsReward()
+    // A first run past the tutorial, whose daily-bonus count is then dated that many days back at that day, as a run
+    // of an earlier day would have left it; answers the save folder.
+    static string SavedDaysAgo(int days, string day)
     {
-        string saveDir;
         using (var game = new GameSession())
         {
-            saveDir = game.SaveDir;
             game.Do("wait 5");
             TutorialController.getSharedInstance().shipTutorialCompleted();
             game.Do("wait 1");
@@ -65,10 +64,16 @@ public class BonusAndOffersTests
             Hashtable bonus = SessionManager.SharedInstance().GetDailyBonusDetail();
             Assert.Equal("0", bonus["BONUS_DAY"]);
             Assert.Equal(0, DailyBonusManager.GetSharedInstance().day);
-            // That run was a day ago.
-            int dayAgo = int.Parse(bonus["BONUS_REF_TIME"].ToString()) - 86400 - 60;
-            SessionManager.SharedInstance().AddDailyBonusDetails(new Hashtable { ["BONUS_DAY"] = "0", ["BONUS_REF_TIME"] = dayAgo.ToString() });
+            int then = int.Parse(bonus["BONUS_REF_TIME"].ToString()) - days * 86400 - 60;
+            SessionManager.SharedInstance().AddDailyBonusDetails(new Hashtable { ["BONUS_DAY"] = day, ["BONUS_REF_TIME"] = then.ToString() });
+            return game.SaveDir;
         }
+    }
+
+    [Fact]
+    public void TheNextDaysRunShowsTheDailyBonusAndCreditsItsReward()
+    {
+        string saveDir = SavedDaysAgo(1, "0");
         using (var game = new GameSession(saveDir))
         {
             game.Do("wait 5");
@@ -94,17 +99,8 @@ public class BonusAndOffersTests
     [Fact]
     public void AfterTwoDaysAwayTheDailyBonusStartsOverWithNoReward()
     {
-        string saveDir;
-        using (var game = new GameSession())
-        {
-            saveDir = game.SaveDir;
-            game.Do("wait 5");
-            TutorialController.getSharedInstance().shipTutorialCompleted();
-            game.Do("wait 1");
-            // The player was at day 3 two days ago.
-            int twoDaysAgo = int.Parse(SessionManager.SharedInstance().GetDailyBonusDetail()["BONUS_REF_TIME"].ToString()) - 2 * 86400 - 60;
-            SessionManager.SharedInstance().AddDailyBonusDetails(new Hashtable { ["BONUS_DAY"] = "3", ["BONUS_REF_TIME"] = twoDaysAgo.ToString() });
-        }
+        // The player was at day 3 two days ago.
+        string saveDir = SavedDaysAgo(2, "3");
         using (var game = new GameSession(saveDir))
         {
             game.Do("wait 5");
