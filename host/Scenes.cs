@@ -35,19 +35,28 @@ public static class Scenes
         },
     };
 
-    /// <summary>Builds a scene's root objects. Components whose class the build does not hold yet are left out.</summary>
+    /// <summary>Builds a scene's root objects, all of them before any component, as Unity loads a scene
+    /// before it wakes its scripts. A root's content that the game does not create itself comes from its view
+    /// file, Data/Scenes/&lt;scene&gt;/&lt;root&gt;.view, where there is one. Components whose class the build does
+    /// not hold yet are left out.</summary>
     public static void Load(string scene)
     {
         if (!s_scenes.TryGetValue(scene, out Root[] roots)) { Debug.LogError("No scene named " + scene); return; }
+        var made = new List<GameObject>();
         foreach (Root root in roots)
         {
             GameObject go = EngineLoop.CreateBlank(root.name);
             if (root.tag != null) go.tag = root.tag;
             foreach (string child in root.children) go.transform.Find(child);
-            foreach (string component in root.components)
+            made.Add(go);
+        }
+        for (int i = 0; i < roots.Length; i++)
+        {
+            Views.Fill(made[i], "Scenes/" + scene + "/" + roots[i].name);
+            foreach (string component in roots[i].components)
             {
                 Type type = EngineLoop.FindType(component);
-                if (type != null) go.AddComponent(type);
+                if (type != null) made[i].AddComponent(type);
             }
         }
     }

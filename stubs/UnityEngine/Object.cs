@@ -152,6 +152,13 @@ namespace UnityEngine
         static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return o != null && map.TryGetValue(o, out Object m) ? m : value;
+            // An instance of a [Serializable] class (NGUI's EventDelegate, say) is copied with its fields, as Unity serializes it.
+            if (value != null && IsSerializableClass(value.GetType()))
+            {
+                object copy = Activator.CreateInstance(value.GetType(), true);
+                CopyFields(value, copy, map);
+                return copy;
+            }
             if (value is Array arr)
             {
                 Array copy = (Array)arr.Clone();

@@ -10,16 +10,12 @@ public class BonusAndOffersTests
     [Fact]
     public void ANewPlayerEnteringTheArenaGetsThePvPIntroAndStartsItsTutorial()
     {
-        using (var game = new GameSession())
+        using (var game = GameSession.PastTheTutorial())
         {
-            game.Do("wait 5");
-            TutorialController.getSharedInstance().shipTutorialCompleted();
-            game.Do("wait 1");
             Assert.False(PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted());
             // A ship of the fleet, so that the arena lets the player in.
             SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
-            UIController.GetSharedInstance().m_ptrMainMenu.GetComponent<MainMenuAction>().OnClickArena();
-            game.Do("wait 4");
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Arena", "wait 4");
             Assert.Equal(UIController.EUIState.PVPBattle, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.True(SessionManager.SharedInstance().IsUserEnteredIntoArena());
             Assert.Contains("MESSAGE FROM STARFLEET", game.Do("show PvPIntroPopUp"));
@@ -35,13 +31,9 @@ public class BonusAndOffersTests
     [Fact]
     public void ANewPlayerWithNoShipIsNotLetIntoTheArena()
     {
-        using (var game = new GameSession())
+        using (var game = GameSession.PastTheTutorial())
         {
-            game.Do("wait 5");
-            TutorialController.getSharedInstance().shipTutorialCompleted();
-            game.Do("wait 1");
-            UIController.GetSharedInstance().m_ptrMainMenu.GetComponent<MainMenuAction>().OnClickArena();
-            Assert.Contains("You have to own atleast one ship to enter into Arena.", game.Do("wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            Assert.Contains("You have to own atleast one ship to enter into Arena.", game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Arena", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.False(SessionManager.SharedInstance().IsUserEnteredIntoArena());
             Assert.False(MainDriver.m_bisPVP);

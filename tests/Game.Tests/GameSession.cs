@@ -22,6 +22,23 @@ public sealed class GameSession : IDisposable
         Host.Start();
     }
 
+    /// <summary>A player past the ship tutorial: a first run ends the tutorial (as its last step does), and the game
+    /// is started again on that save.</summary>
+    public static GameSession PastTheTutorial()
+    {
+        string saveDir;
+        using (var first = new GameSession())
+        {
+            first.Do("wait 5");
+            TutorialController.getSharedInstance().shipTutorialCompleted();
+            first.Do("wait 1");
+            saveDir = first.SaveDir;
+        }
+        var game = new GameSession(saveDir);
+        game.Do("wait 5");
+        return game;
+    }
+
     public string Output { get { return m_output.ToString(); } }
 
     /// <summary>Runs commands, one a line, and answers what they printed.</summary>

@@ -10,25 +10,23 @@ public class PvPTests
     // The player past the ship tutorial presses the HUD's Arena button.
     static void EnterArena(GameSession game)
     {
-        UIController.GetSharedInstance().m_ptrMainMenu.GetComponent<MainMenuAction>().OnClickArena();
-        game.Do("wait 2");
+        game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Arena", "wait 2");
     }
 
-    static void PastTheShipTutorial(GameSession game)
+    static GameSession PastTheShipTutorial()
     {
-        game.Do("wait 5");
-        TutorialController.getSharedInstance().shipTutorialCompleted();
+        GameSession game = GameSession.PastTheTutorial();
         // ... and past the PvP tutorial, as its last step leaves it (-1: completed).
         PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
         game.Do("wait 1");
+        return game;
     }
 
     [Fact]
     public void TheArenaButtonOpensThePvPPartOnTheDeckScreenWithThePlayersResources()
     {
-        using (var game = new GameSession())
+        using (var game = PastTheShipTutorial())
         {
-            PastTheShipTutorial(game);
             EnterArena(game);
             Assert.True(MainDriver.m_bisPVP);
             Assert.Equal(UIController.EUIState.PVPBattle, UIController.GetSharedInstance().GetCurrentUIState());
@@ -43,9 +41,8 @@ public class PvPTests
     [Fact]
     public void ADamagedShipIsRepairedOnItsTimerForFleetBadges()
     {
-        using (var game = new GameSession())
+        using (var game = PastTheShipTutorial())
         {
-            PastTheShipTutorial(game);
             // A ship of the fleet came back from a battle with 60 hit points lost (its 40 of shield gone first).
             ShipsInfo damaged = new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001"));
             damaged.TakeDamage(100);
@@ -92,9 +89,8 @@ public class PvPTests
     [Fact]
     public void AShipIsBoughtInThePvPStoreWithFleetBadgesAndJoinsTheFleet()
     {
-        using (var game = new GameSession())
+        using (var game = PastTheShipTutorial())
         {
-            PastTheShipTutorial(game);
             EnterArena(game);
             int badges = HUDdisplay.g_iFleetBadges;
             Assert.Contains("purchase USS Reliant for 200 badges?", BuyShipInTheStore(game, "USS Reliant"));
@@ -110,9 +106,8 @@ public class PvPTests
     [Fact]
     public void AShipOwnedAlreadyIsNotSoldTwice()
     {
-        using (var game = new GameSession())
+        using (var game = PastTheShipTutorial())
         {
-            PastTheShipTutorial(game);
             EnterArena(game);
             BuyShipInTheStore(game, "USS Reliant");
             game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
@@ -138,10 +133,9 @@ public class PvPTests
     {
         string saveDir;
         ShipsInfo ship = null;
-        using (var game = new GameSession())
+        using (var game = PastTheShipTutorial())
         {
             saveDir = game.SaveDir;
-            PastTheShipTutorial(game);
             ship = new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001"));
             SessionManager.SharedInstance().AddSelectedship(ship);
             EnterArena(game);
@@ -167,9 +161,8 @@ public class PvPTests
     [Fact]
     public void ABattleAgainstTheBotIsPlayedToItsEndAndCountedInTheSession()
     {
-        using (var game = new GameSession())
+        using (var game = PastTheShipTutorial())
         {
-            PastTheShipTutorial(game);
             // The player's PvP profile (the profile screen's OK), a ship and two cards bought.
             SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
             SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));

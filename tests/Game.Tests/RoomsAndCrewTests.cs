@@ -11,11 +11,7 @@ public class RoomsAndCrewTests
     // A player past the ship tutorial, on the ship view.
     static GameSession Start()
     {
-        var game = new GameSession();
-        game.Do("wait 5");
-        TutorialController.getSharedInstance().shipTutorialCompleted();
-        game.Do("wait 1");
-        return game;
+        return GameSession.PastTheTutorial();
     }
 
     const string Store = "GameUI/Camera/Anchor/EmptyRoomClickMenu/Anchor - Bottom";
@@ -26,10 +22,7 @@ public class RoomsAndCrewTests
     static string BuildFromStore(GameSession game, Tile tile, string category, string roomName)
     {
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
-        game.Do("wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant());
-        EmptyRoomClickAction store = UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu.GetComponent<EmptyRoomClickAction>();
-        if (category == "Personnel") store.OnClickPersonnel(); else store.OnClickOperations();
-        game.Do("wait 1");
+        game.Do("wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant(), "wait 1");
         string popup = game.Do("tap " + Store + "/ScrollPanel/ScrollViewFor" + category + "/Grid/" + roomName, "wait 1", "show " + Popup);
         game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
         return popup;

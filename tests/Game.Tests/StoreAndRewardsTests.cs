@@ -7,14 +7,11 @@ public class StoreAndRewardsTests
 {
     const string Hud = "GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel";
     const string Popups = "GameUI/Camera/Anchor/PopUpPanel";
+    const string Panel = "GameUI/Camera/Anchor/DilithiumPanel";
 
     static GameSession StartPastTheTutorial()
     {
-        var game = new GameSession();
-        game.Do("wait 5");
-        TutorialController.getSharedInstance().shipTutorialCompleted();
-        game.Do("wait 1");
-        return game;
+        return GameSession.PastTheTutorial();
     }
 
     [Fact]
@@ -22,22 +19,20 @@ public class StoreAndRewardsTests
     {
         using (var game = StartPastTheTutorial())
         {
-            // The HUD's dilithium button opens the store; the scene's panel holds its script.
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MENUDILITHIUM_CLICK);
-            var store = GameObject.Find("GameUI").transform.FindChild("Camera/Anchor/DilithiumPanel").GetComponent<DilithiumPurchaseMenuAction>();
-            Assert.Contains("DilithiumCount [text: 25]", game.Do("wait 1", "show GameUI/Camera/Anchor/DilithiumPanel"));
+            // The HUD's dilithium button opens the store.
+            Assert.Contains("DilithiumCount [text: 25]", game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Top/btn_Dilithium", "wait 1", "show " + Panel));
             // No price list from the store: the first attempt asks for it and reports the error.
-            store.OnClick25Dilithium();
+            game.Do("tap " + Panel + "/Purachase_Center/Btn_25Dilithium");
             Assert.Contains("error connecting to the Google Play Store", game.Do("wait 1", "show " + Popups));
             // The next one reaches the store, which answers not paid.
-            store.OnClick25Dilithium();
+            game.Do("tap " + Panel + "/Purachase_Center/Btn_25Dilithium");
             Assert.Contains("Your transaction was unsuccessful", game.Do("wait 1", "show " + Popups));
             Assert.Equal(25, HUDdisplay.g_iDilithium);
             // Paid: the server checks the purchase and the pack is credited.
             GoogleIAB.ApproveNextPurchase();
-            store.OnClick25Dilithium();
+            game.Do("tap " + Panel + "/Purachase_Center/Btn_25Dilithium");
             Assert.Contains("You have successfully purchased 25 Dilithium.", game.Do("wait 2", "show " + Popups));
-            store.OnClickExit();
+            game.Do("tap " + Panel + "/Purachase_Right/Rightpannel_04");
             Assert.Contains("Text_DilithiumNo [text: 50]", game.Do("wait 1", "show " + Hud));
         }
     }

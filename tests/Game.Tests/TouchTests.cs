@@ -23,4 +23,23 @@ public class TouchTests
             Assert.Contains("Command Center", game.Do("show " + Store));
         }
     }
+
+    // Past the ship tutorial, the HUD's buttons (wired by the scene's view) open their screens, and each screen's exit
+    // closes it again.
+    [Theory]
+    [InlineData("Anchor - Top/btn_Dilithium", UIController.EUIState.DilithiumMenu, "DilithiumPanel", "Purachase_Right/Rightpannel_04")]
+    [InlineData("Anchor - Bottom/btn_Assignment", UIController.EUIState.AssignmentsScreen, "Assignments", "Center Anchor/ExitBG")]
+    public void AHudButtonOpensItsScreenAndTheScreensExitClosesIt(string button, UIController.EUIState state, string panel, string exit)
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/" + button, "wait 1");
+            Assert.Equal(state, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("No active object", game.Do("show GameUI/Camera/Anchor/" + panel));
+            game.Do("tap GameUI/Camera/Anchor/" + panel + "/" + exit, "wait 1");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Anchor/" + panel));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

@@ -12,8 +12,7 @@ public class TrainingTests
     static void BuildFromStore(GameSession game, Tile tile, string roomName)
     {
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
-        game.Do("wait 1", "tap " + Store + "/Panel/btn_personnel");
-        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu.GetComponent<EmptyRoomClickAction>().OnClickPersonnel();
+        game.Do("wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1");
         game.Do("wait 1", "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/" + roomName, "wait 1", "tap " + Popup + "/Btn_Ok", "wait 2");
     }
 
@@ -22,12 +21,9 @@ public class TrainingTests
     static GameSession StartWithAcademy(out Tile academy)
     {
         string saveDir;
-        using (var first = new GameSession())
+        using (var first = GameSession.PastTheTutorial())
         {
             saveDir = first.SaveDir;
-            first.Do("wait 5");
-            TutorialController.getSharedInstance().shipTutorialCompleted();
-            first.Do("wait 1");
             BuildFromStore(first, Tile.getTilePtr(28, 3), "Crew Quarters");
             BuildFromStore(first, Tile.getTilePtr(28, 5), "Starfleet Academy");
             first.Do("wait 30");
@@ -148,10 +144,7 @@ public class TrainingTests
     // A player past the ship tutorial, at level 1 with no XP, earns a mission's reward of that much XP.
     static GameSession StartAndEarnXp(int xp)
     {
-        var game = new GameSession();
-        game.Do("wait 5");
-        TutorialController.getSharedInstance().shipTutorialCompleted();
-        game.Do("wait 1");
+        var game = GameSession.PastTheTutorial();
         LevelManager.SharedInstance().MissionCompleted(new Cost(new Hashtable
         {
             ["badges"] = "0", ["cheatCost"] = "0", ["command"] = "0", ["crew"] = "0", ["crewCapacity"] = "0", ["points"] = xp.ToString(),

@@ -216,45 +216,6 @@ public partial class UIController : IEventListener
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
 		m_ptrdeviceBackbutton = FindPanel(A + "DeviceBackButton");
 		PVPROOT = GameObject.Find("PVPROOT");
-		// The scene's device back button holds the DeviceBackbutton that the popups name.
-		if (m_ptrdeviceBackbutton.GetComponent<DeviceBackbutton>() == null)
-			m_ptrdeviceBackbutton.AddComponent<DeviceBackbutton>();
-		// The scene's MainMenu holds the HUD's MainMenuAction (the level label, the XP bar, the crew counts, the HUD's buttons).
-		if (m_ptrMainMenu.GetComponent<MainMenuAction>() == null)
-			m_ptrMainMenu.AddComponent<MainMenuAction>();
-		// The away mission's crew selection screen, hidden in the scene, holds its AwayMissionCharacterSelect
-		// (started when first shown) and its engage button's label, its first child.
-		m_ptrAwayMissionCharacterSelectionPanel.SetActive(false);
-		m_ptrAwayMissionCharacterSelectionPanel.AddComponent<AwayMissionCharacterSelect>();
-		m_ptrAwayMissionCharacterSelectionPanel.transform.FindChild("BottomAnchor/btn_Accept/Text_Energize").GetComponent<UILabel>();
-		WireHudButtons();
-	}
-
-	// The scene wires the HUD's buttons to MainMenuAction on the MainMenu: the exploration map's and the
-	// ship view's (the back button that leaves the map); on a system's panels, engage (send a probe),
-	// speed up the probe, and the exit back to the map.
-	void WireHudButtons()
-	{
-		WireMainMenuAction(m_ptrExplorationbtn, a => a.OnClickExplorationMap());
-		WireMainMenuAction(m_ptrShipviewbtn, a => a.OnClickExplorationExit());
-		WireMainMenuAction(m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").gameObject, a => a.OnClickExplorationEngage());
-		WireMainMenuAction(m_ptrPanelUnexplored.transform.FindChild("BottomPannel_05").gameObject, a => a.OnClickSystemExit());
-		WireMainMenuAction(m_ptrPanelProbing.transform.FindChild("BottomPannel_04").gameObject, a => a.OnClickProbingSpeedUp());
-		WireMainMenuAction(m_ptrPanelProbing.transform.FindChild("BottomPannel_05").gameObject, a => a.OnClickSystemExit());
-		// The assignments panel's exits (from the ship view, from the exploration map) call its AssignmentsMenuAction.
-		AssignmentsMenuAction assignments = m_ptrAssignmentsPanel.GetComponent<AssignmentsMenuAction>();
-		UIButton exit = m_ptrAssignmentsPanel.transform.FindChild("Center Anchor/ExitBG").GetComponent<UIButton>();
-		UIButton exitExploration = m_ptrAssignmentsPanel.transform.FindChild("Center Anchor/ExitBGExploration").GetComponent<UIButton>();
-		if (exit.onClick.Count == 0)
-			exit.onClick.Add(new EventDelegate(assignments.OnClickExit));
-		if (exitExploration.onClick.Count == 0)
-			exitExploration.onClick.Add(new EventDelegate(assignments.OnClickExitExploration));
-	}
-
-	// A tap on the button calls that method of the MainMenu's MainMenuAction.
-	void WireMainMenuAction(GameObject button, System.Action<MainMenuAction> call)
-	{
-		button.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => call(m_ptrMainMenu.GetComponent<MainMenuAction>())));
 	}
 
 	// Shows the given panels and hides the others of the listed ones; with hideOthers the HUD's
