@@ -22,7 +22,9 @@ namespace UnityEngine
 /// onClick calls that method of the component of that class on the node or its nearest parent that has
 /// it, else the first one in the whole view; "Class.Method(argument)" gives the method its argument.
 /// "fields" sets the inspector values of the node's components: a number, text or true/false, or for a
-/// reference to an object, the path of an object in the view (from its root) or else of a prefab.</summary>
+/// reference to an object, the path of an object in the view (from its root) or else of a prefab. A scene's
+/// root may have its panels in files of their own (Scenes/UI/GameUI/Camera/Anchor/Store.view), whose root,
+/// for lookups, is the scene's root object.</summary>
 public static class Views
 {
     static GameObject s_prefabs;
@@ -38,24 +40,31 @@ public static class Views
         }
         GameObject prefab = EngineLoop.CreateBlank(Path.GetFileNameWithoutExtension(file));
         prefab.transform.parent = s_prefabs.transform;
-        Load(prefab, file);
+        Load(prefab, file, prefab);
         return prefab;
     }
 
-    /// <summary>Fills an object with the content of a view file: the file under the data folder at that
-    /// path (without ".view"); false if there is none.</summary>
+    /// <summary>Fills a scene's root object with the content of its view file: the file under the data folder
+    /// at that path (without ".view"), then the files below the folder of that name, each filling the object
+    /// at its path (a panel of the scene in a file of its own). False if there is none.</summary>
     public static bool Fill(GameObject root, string path)
     {
         string file = Resources.FindDataFile("", path, new[] { ".view" });
-        if (file == null) return false;
-        Load(root, file);
+        if (file != null) Load(root, file, root);
+        string folder = Path.Combine(EngineLoop.DataRoot, path);
+        if (!Directory.Exists(folder)) return file != null;
+        foreach (string part in Directory.GetFiles(folder, "*.view", SearchOption.AllDirectories).OrderBy(f => f.Count(c => c == '/' || c == '\\')).ThenBy(f => f))
+        {
+            string at = Path.GetRelativePath(folder, part).Replace('\\', '/');
+            Load(root.transform.Find(at.Substring(0, at.Length - ".view".Length)).gameObject, part, root);
+        }
         return true;
     }
 
-    static void Load(GameObject root, string file)
+    static void Load(GameObject go, string file, GameObject root)
     {
         var later = new List<Action>();
-        Fill(root, JsonNode.Parse(File.ReadAllText(file)) as JsonObject, root, later);
+        Fill(go, JsonNode.Parse(File.ReadAllText(file)) as JsonObject, root, later);
         foreach (Action action in later) action();
     }
 
