@@ -59,12 +59,13 @@ namespace GameServer
             return s_hosts.Contains((host ?? "").ToLowerInvariant());
         }
 
-        /// <summary>Forgets everything kept in memory (the uploads in the save folder stay).</summary>
+        /// <summary>Forgets everything kept in memory (the uploads in the save folder stay) and reads its schedule anew.</summary>
         public static void Reset()
         {
             Tournaments.Reset();
             Users.Reset();
             Announcements.Reset();
+            Schedule.Load();
         }
 
         public static ServerResponse Handle(string method, Uri uri, byte[] body, IDictionary<string, string> headers)
