@@ -54,6 +54,10 @@ namespace GameServer
         /// <summary>The server's clock: the engine's wall clock, as Unix seconds.</summary>
         public static long Now { get { return new DateTimeOffset(EngineLoop.Now).ToUnixTimeSeconds(); } }
 
+        /// <summary>The game's hosts answer as offline (every request fails): the setting GAME_OFFLINE (1 or true) at
+        /// each start; a test may change it while the game runs.</summary>
+        public static bool Offline;
+
         public static bool Serves(string host)
         {
             return s_hosts.Contains((host ?? "").ToLowerInvariant());
@@ -66,6 +70,8 @@ namespace GameServer
             Users.Reset();
             Announcements.Reset();
             Schedule.Load();
+            string offline = Environment.GetEnvironmentVariable("GAME_OFFLINE");
+            Offline = offline == "1" || string.Equals(offline, "true", StringComparison.OrdinalIgnoreCase);
         }
 
         public static ServerResponse Handle(string method, Uri uri, byte[] body, IDictionary<string, string> headers)

@@ -111,6 +111,7 @@ namespace UnityEngine
             if (!Uri.TryCreate(full, UriKind.Absolute, out Uri uri)) { Fail("Malformed URL: " + m_url); return; }
             if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) { Fail("Unsupported protocol: " + uri.Scheme); return; }
             if (!GameServer.Backend.Serves(uri.Host)) { Fail("Could not resolve host: " + uri.Host + " (the device is offline)"); return; }
+            if (GameServer.Backend.Offline) { Fail("Could not connect to " + uri.Host + " (the game's server is offline)"); return; }
 
             GameServer.ServerResponse response = GameServer.Backend.Handle(method, uri, body ?? s_empty, headers);
             m_bytes = response.Body ?? s_empty;

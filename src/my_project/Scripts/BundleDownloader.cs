@@ -670,6 +670,15 @@ public class BundleDownloader : MonoBehaviour
 			
 		}
 		isReadBundleCoroutineInProgress = false;
+		if (gameAssets != null && gameAssets.error != null)
+		{
+			// The bundle could not be fetched: the player retries (NoNetworkPopUpAction.OnClickRetry) or quits.
+			needtoStarCoRoutineReadBundle = true;
+			okNativeNoInternetPopup(Const.NO_NETWORK_ALERT_TITLE, Const.NO_NETWORK_ALERT_MESSAGE, "Retry", "Quit", NETWORK_POPUP_TYPE.NO_NETWORK_QUIT_RETRY);
+			gameAssets.Dispose();
+			gameAssets = null;
+			yield break;
+		}
 		if (m_bundleLoadedCurrentIndex < AssetBundleFileNames.Length)
 		{
 
