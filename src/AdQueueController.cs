@@ -467,7 +467,7 @@ public class AdQueueController : IEventListener
 	void GenerateVidStatusPopup(EVidStatus vidStatusType = EVidStatus.None)
 	{
 		m_bVideoAdPopUpActive = true;
-		if(vidStatusType == EVidStatus.FreeUser_PlayVideo || vidStatusType == EVidStatus.None)
+		if(vidStatusType == EVidStatus.FreeUser_PlayVideo || vidStatusType == EVidStatus.PremiumUser_ShowClaim || vidStatusType == EVidStatus.None)
 		{
 			if(curRewardData == Cost.zero)
 			{

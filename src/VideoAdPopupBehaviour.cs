@@ -16,11 +16,10 @@ public class VideoAdPopupBehaviour : MonoBehaviour
 
 		SetLabel("lbl_Title", GetTitle());
 		SetLabel("lbl_Message", GetMessage());
-		SetLabel("lbl_CurrentReward", RewardText(m_CurRewardData));
-		SetLabel("lbl_NextReward", RewardText(m_NextRewardData));
+		bool rewarded = vidStatus == EVidStatus.PremiumUser_ShowClaim || vidStatus == EVidStatus.FreeUser_PlayVideo;
+		SetLabel("lbl_CurrentReward", rewarded ? RewardText(m_CurRewardData) : string.Empty);
+		SetLabel("lbl_NextReward", rewarded ? RewardText(m_NextRewardData) : string.Empty);
 
-		SetButton("btn_Accept", "OnAccept");
-		SetButton("btn_Reject", "OnReject");
 		UIController.GetSharedInstance().AddDeviceBackbuttondelegate(new EventDelegate(this, "OnReject"));
 	}
 
@@ -78,19 +77,6 @@ public class VideoAdPopupBehaviour : MonoBehaviour
 			label.text = text;
 	}
 
-	void SetButton(string path, string method)
-	{
-		Transform child = transform.FindChild(path);
-		if (child == null)
-			return;
-		UIButton button = child.GetComponent<UIButton>();
-		if (button != null)
-		{
-			button.onClick.Clear();
-			button.onClick.Add(new EventDelegate(this, method));
-		}
-	}
-
 	public void OnAccept()
 	{
 		Close();
@@ -100,6 +86,7 @@ public class VideoAdPopupBehaviour : MonoBehaviour
 	public void OnReject()
 	{
 		Close();
+		UIController.GetSharedInstance().SetHudColliders(true);
 		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_VIDEO_STATUS_POPUP_REJECTED, m_eVidStatus);
 	}
 

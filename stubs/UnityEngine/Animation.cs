@@ -11,8 +11,18 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
+        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
+        public AnimationEvent[] events { get { return m_events.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    /// <summary>A call that a clip makes, at its time, to the method of that name on its object's scripts.</summary>
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
     }
 
     public sealed class AnimationState
@@ -130,6 +140,12 @@ namespace UnityEngine
             foreach (AnimationState other in m_states) if (other != s) other.Stop();
             s.Stop();
             s.Start();
+            foreach (AnimationEvent evt in s.clip.events)
+                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                {
+                    EngineLoop.CancelInvoke(script, evt.functionName);
+                    EngineLoop.AddInvoke(script, evt.functionName, s.speed != 0f ? evt.time / s.speed : 0f, 0f);
+                }
             return true;
         }
         public void CrossFade(string animation) { Play(animation); }

@@ -14,7 +14,9 @@ namespace UnityEngine
 /// object whose named children hold the components the game gets from them. The rest is blank, as an
 /// unwritten prefab is. View file: {"components": ["Class", ...], "children": {"Name": { ...the same
 /// form... }, ...}, "absent": ["Name", ...], "tag": "Tag", "active": false, "onClick": "Class.Method",
-/// "fields": {"Class.field": value}}.
+/// "fields": {"Class.field": value}, "animationEvents": {"Clip": "Method"}}.
+/// "animationEvents" are the animation events of the node's clips: at the end of that clip, the method of
+/// that name on the node's scripts is called.
 /// "absent" names the children that the prefab does not hold, such as those the game's own code creates
 /// there later (PvPBattle's "BattleRoot" under the PvP root's GameUI): Find and FindChild on that blank
 /// object give null for them until the game makes them, as in Unity.
@@ -95,6 +97,14 @@ public static class Views
             string call = (string)view["onClick"];
             later.Add(() => Wire(go, call, root));
         }
+        if (view["animationEvents"] is JsonObject clipEvents)
+            foreach (KeyValuePair<string, JsonNode> clipEvent in clipEvents)
+            {
+                Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+                AnimationClip clip = animation.GetClip(clipEvent.Key);
+                if (clip == null) animation.AddClip(clip = new AnimationClip { name = clipEvent.Key }, clipEvent.Key);
+                clip.AddEvent(new AnimationEvent { functionName = (string)clipEvent.Value, time = clip.length });
+            }
         if (view["children"] is JsonObject children)
             foreach (KeyValuePair<string, JsonNode> child in children)
                 Fill(go.transform.Find(child.Key).gameObject, child.Value as JsonObject, root, later);

@@ -180,7 +180,7 @@ public partial class UIController : IEventListener
 		m_ptrLcarsEnablebtn = FindPanel(H + "btn_LcarsEnable");
 		m_ptrMiniGamePlaybtndisable = FindPanel(H + "btn_MiniGamePlayDisable");
 		m_ptrFreeDilithiumBtn = FindPanel(H + "btn_FreeDilithium");
-		m_ptrvideoAd = FindPanel(H + "btn_VideoAd");
+		m_ptrvideoAd = FindPanel(A + "MainMenu/Anchor - Left/Panel/HudLeftShape_04");
 		m_ptrOfficersbtn = FindPanel(H + "btn_Officers");
 		m_ptrActivecrewbtn = FindPanel(H + "btn_ActiveCrew");
 		m_ptrmenubtn = FindPanel(H + "btn_Menu");
