@@ -274,6 +274,7 @@ public class TutorialController : IEventListener {
 		MainDriver.g_bIsShipTutorialRunning = false;
 		MainDriver.m_bisShipView = true;		
 		ViewDrag.m_benabledrag= false;		
+		UIController.GetSharedInstance().DisableCollidersforTiles(true);
 		SessionManager.SharedInstance().updateTutorialStatus(-1);
 		
 		string analyticsString = "New_Tutorial_Complete" ;	
@@ -402,6 +403,8 @@ public class TutorialController : IEventListener {
 	
 				if ( shipTutorialStepsCount >= totalNumberOfSteps)
 				{
+					// The data's last step is done: the whole tutorial ends, and the HUD comes back.
+					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ENTIRE_TUTORIAL_FINISHED);
 					return;
 				}
 				if(shipTutorialStepsCount == 1 && shipTutorialStepsIndex == 0)

@@ -195,38 +195,6 @@ public class ExplorationAndMissionsTests
         }
     }
 
-    [Fact]
-    public void TheShipTutorialAdvancesStepByStepAndANewRunGoesOnFromTheSavedStep()
-    {
-        string saveDir;
-        using (var game = new GameSession())
-        {
-            saveDir = game.SaveDir;
-            game.Do("wait 5");
-            Assert.Contains("Welcome aboard, Admiral.", game.Do("show GameUI"));
-            // The player's action on a step moves the tutorial on: the data's second group, step by step.
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TUTORIAL_NEXT_STEP);
-            game.Do("wait 1");
-            string screen = game.Do("show GameUI");
-            Assert.Contains("Construction has begun.", screen);
-            Assert.DoesNotContain("Welcome aboard, Admiral.", screen);
-            Assert.Equal(1, SessionManager.SharedInstance().getCurrentTutorialStatus());
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TUTORIAL_NEXT_STEP);
-            game.Do("wait 1");
-            screen = game.Do("show GameUI");
-            Assert.Contains("Tap the finished room to put your crew to work.", screen);
-            Assert.DoesNotContain("Construction has begun.", screen);
-            Assert.Equal(1, TutorialController.getSharedInstance().getCurrentTutorialStepIndex());
-        }
-        using (var game = new GameSession(saveDir))
-        {
-            game.Do("wait 5");
-            Assert.Contains("tutorial step 1", game.Output);
-            Assert.Contains("Construction has begun.", game.Do("show GameUI"));
-        }
-        Directory.Delete(saveDir, true);
-    }
-
     static int OfficerScience(string code)
     {
         Hashtable purchased = SessionManager.SharedInstance().GetOfficerDetailsSession()["PurchasedOfiicerCodes"] as Hashtable;

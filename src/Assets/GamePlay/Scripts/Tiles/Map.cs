@@ -703,7 +703,11 @@ public class Map : IEventListener
 			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
 			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
 			{
-				BuildRoom(s_ptrTileforRoomPlace, values["roomId"].ToString());
+				// The ship tutorial's room-building step ends when the room is placed.
+				if (BuildRoom(s_ptrTileforRoomPlace, values["roomId"].ToString()) && MainDriver.g_bIsShipTutorialRunning)
+				{
+					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TUTORIAL_NEXT_STEP);
+				}
 			}
 			break;
 		}

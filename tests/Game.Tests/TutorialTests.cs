@@ -1,0 +1,31 @@
+using Xunit;
+
+public class TutorialTests
+{
+    const string Anchor = "GameUI/Camera/Anchor";
+    const string Store = Anchor + "/EmptyRoomClickMenu/Anchor - Bottom";
+    const string Dilithium = "tap " + Anchor + "/MainMenu/Anchor - Top/btn_Dilithium";
+
+    // A new player builds the room the ship tutorial points at; its placement ends the tutorial's last step, and the
+    // HUD and the other tiles, untouchable during it, answer taps after it.
+    [Fact]
+    public void ANewPlayerGoesThroughTheShipTutorialByTapsAndThenHasTheHudAndTiles()
+    {
+        using (var game = new GameSession())
+        {
+            Assert.Contains("Tap the empty room to build your first room.", game.Do("wait 5", "show " + Anchor + "/PopUpPanel"));
+            // During the tutorial the HUD's buttons and the other tiles do nothing.
+            Assert.Contains("No active object", game.Do(Dilithium, "wait 1", "show " + Anchor + "/DilithiumPanel"));
+            Assert.Contains("No active object", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1", "show " + Anchor + "/EmptyRoomClickMenu"));
+            game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
+                "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1",
+                "tap " + Anchor + "/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 2");
+            Assert.False(MainDriver.g_bIsShipTutorialRunning);
+            Assert.Equal(-1, SessionManager.SharedInstance().getCurrentTutorialStatus());
+            Assert.DoesNotContain("Tutorial_PopUp", game.Do("show " + Anchor + "/PopUpPanel"));
+            Assert.Contains("Btn_25Dilithium", game.Do(Dilithium, "wait 1", "show " + Anchor + "/DilithiumPanel"));
+            game.Do("tap " + Anchor + "/DilithiumPanel/Purachase_Right/Rightpannel_04", "wait 1");
+            Assert.Contains("Row: 28 Col: 4", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1"));
+        }
+    }
+}
