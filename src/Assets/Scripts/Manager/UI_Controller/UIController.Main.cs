@@ -769,7 +769,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_DECONSTRUCTION_PANEL, EUIState.DeconstructionScreen },
 		{ EventId.EVENT_DECONSTRUCTIONFORCREW_PANEL, EUIState.DeconstructionScreenForCrew },
 		{ EventId.EVENT_DECONSTRUCTIONFORWORSKSCHEDULE_PANEL, EUIState.DeconstructionScreenForWorkSchedule },
-		{ EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, EUIState.PopUpMenu },
 		{ EventId.EVENT_ROOM_CONSTRUCTION_SPEEDUPPOPUP_CLICKNO, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMCONSTRUCTION_SPEEDUP, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICER_STORY_INFO_UI, EUIState.OfficerStoryInfoScreen },
@@ -794,7 +793,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_ASSIGNMENTSPANEL_HIDE, EUIState.MainMenu },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_PACK_EXIT, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT_EXPLORATION, EUIState.ExplorationMap },
-		{ EventId.EVENT_ASSIGNMENT_INITIATE_PANEL_ENABLE, EUIState.PopUpMenu },
 		{ EventId.EVENT_INITIATE_ASSIGNMENT_ACCEPTCLICK, EUIState.MainMenu },
 		{ EventId.EVENT_INITIATE_ASSIGNMENT_CHEATCLICK, EUIState.MainMenu },
 		{ EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_NO, EUIState.ExplorationStartexplored },
@@ -807,14 +805,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_SHOW_NOTIFICATIONS, EUIState.Notifications },
 		{ EventId.EVENT_SHOW_CREDITS_PANEL, EUIState.Credits },
 		{ EventId.EVENT_SHOW_CONTACTUS_PANEL, EUIState.ContactUs },
-		{ EventId.EVENT_PURCHASEPOPUPS_ENABLE, EUIState.PopUpMenu },
-		{ EventId.EVENT_PACK_PURCHASE_POPUPS_ENABLE, EUIState.PopUpMenu },
-		{ EventId.EVENT_SHOW_OKPOPUPS, EUIState.PopUpMenu },
-		{ EventId.EVENT_SHOW_HOLODECKPOPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_LEVEL_NOTREACHED_POPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_ROOM_LOCKEDPOPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_COMINSOON_POPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_INITIATE_ROOMREPAIRCONFIRMATION, EUIState.PopUpMenu },
 		{ EventId.EVENT_VIPOFFICERSSCREEN_EXIT, EUIState.MainMenu },
 		{ EventId.EVENT_VIP_PURCHASED, EUIState.VIPPurchaseButtonClick },
 		{ EventId.EVENT_HOLODECK_SELECT_CHALLENGEPOPUP_OK, EUIState.Challenge },
@@ -897,7 +887,17 @@ public partial class UIController : IEventListener
 				if (assignment != null)
 					GetPopupSharedInstance().CreateAssignmentInitatePopup(assignment.objective, assignment.description, assignment.tasktodo_cstm,
 						table["isCompleted"] is bool && (bool)table["isCompleted"], assignment.assignmentCost.income, assignment.code);
-				SetState(EUIState.PopUpMenu);
+				return;
+			}
+
+			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
+			{
+				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
+				Hashtable table = data as Hashtable;
+				ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
+				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
+					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
+						table["dil"] + " dilithium", null, null, 3);
 				return;
 			}
 
