@@ -129,10 +129,10 @@ public class PermissionController : MonoBehaviour {
 			if(!permGrantedForPhoneState || !permGrantedForSaveData)
 				Application.LoadLevel ("Loader");
 			else if((!flagForReadPhoneState && !flagForStorage) || (!flagForReadPhoneState && flagForStorage)){
-				MNAndroidMessage.Create ("Permissions Required","We require this permission to effectively store and maintain your game details on our server. In case there are issues, we will be able to easily access, retrieve and fix your game. Your privacy is important to us and you can rest assured these permissions will never be misused. \n If you decline permissions then you need to grant them from your phone settings ", "Ok");
+				MNAndroidMessage.Create ("Permissions Required","We require this permission to effectively store and maintain your game details on our server. In case there are issues, we will be able to easily access, retrieve and fix your game. Your privacy is important to us and you can rest assured these permissions will never be misused. \n If you decline permissions then you need to grant them from your phone settings ", "Ok").OnComplete += () => grantPermission (PermissionController.OPTIONS.READ_PHONE_STATE);
 			}
 			else if(flagForReadPhoneState && !flagForStorage){
-				MNAndroidMessage.Create ("Permissions Required","We require this permission to effectively store and maintain your game details on our server. In case there are issues, we will be able to easily access, retrieve and fix your game. Your privacy is important to us and you can rest assured these permissions will never be misused. \n If you decline permissions then you need to grant them from your phone settings ", "Ok");
+				MNAndroidMessage.Create ("Permissions Required","We require this permission to effectively store and maintain your game details on our server. In case there are issues, we will be able to easily access, retrieve and fix your game. Your privacy is important to us and you can rest assured these permissions will never be misused. \n If you decline permissions then you need to grant them from your phone settings ", "Ok").OnComplete += () => grantPermission (PermissionController.OPTIONS.WRITE_EXTERNAL_STORAGE);
 			}else{
 				Application.LoadLevel ("Loader");
 			}

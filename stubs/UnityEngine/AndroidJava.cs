@@ -1,5 +1,6 @@
 // Stand-in for Unity's Java bridge on Android: each call is recorded, none is performed; a call that
-// answers a Java object answers a recorded stand-in, any other answers the type's default.
+// answers a Java object answers a recorded stand-in, any other answers the type's default, except the
+// calls that the device stand-in (AndroidDevice) answers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,8 +28,13 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Record(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(methodName); }
-        public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Answer<T>(methodName); }
+        public void CallStatic(string methodName, params object[] args) { Record(methodName, args); object answer; AndroidDevice.Answer(m_className, methodName, args ?? new object[0], out answer); }
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            Record(methodName, args);
+            object answer;
+            return AndroidDevice.Answer(m_className, methodName, args ?? new object[0], out answer) ? (T)answer : Answer<T>(methodName);
+        }
         public T Get<T>(string fieldName) { Record(fieldName, null); return Answer<T>(fieldName); }
         public void Set<T>(string fieldName, T val) { Record(fieldName, new object[] { val }); }
         public T GetStatic<T>(string fieldName) { Record(fieldName, null); return Answer<T>(fieldName); }

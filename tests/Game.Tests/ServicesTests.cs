@@ -95,4 +95,33 @@ public class ServicesTests
             Assert.Contains("reward_amount", game.Output);
         }
     }
+
+    [Fact]
+    public void OnAndroid6ThePermissionsSplashAsksThenGoesOnToTheLoader()
+    {
+        Environment.SetEnvironmentVariable("GAME_ANDROID_VERSION", "23");
+        try
+        {
+            string saveDir;
+            using (var game = new GameSession())
+            {
+                Assert.Contains("Title [text: Permissions Required]", game.Do("wait 1", "show MNAndroidMessage"));
+                Assert.Equal("Splash", EngineLoop.LoadedScene);
+                game.Do("tap MNAndroidMessage/Ok", "wait 1");
+                Assert.Equal("Loader", EngineLoop.LoadedScene);
+                saveDir = game.SaveDir;
+            }
+            // Granted once, the permissions are not asked for again.
+            using (var again = new GameSession(saveDir))
+            {
+                again.Do("wait 1");
+                Assert.DoesNotContain("Permissions Required", again.Output);
+                Assert.NotEqual("Splash", EngineLoop.LoadedScene);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_ANDROID_VERSION", null);
+        }
+    }
 }
