@@ -18,14 +18,14 @@ public class GameHost
         Debug.Output = (type, text) => m_output.WriteLine(type == LogType.Log ? text : type + ": " + text);
     }
 
-    /// <summary>Starts the game afresh in this process, on the first scene, and runs its first frame.</summary>
-    public void Start()
+    /// <summary>Starts the game afresh in this process, on the first scene (or the scene named), and runs its first frame.</summary>
+    public void Start(string scene = null)
     {
         ResetGameState(Assembly.Load("Game"));
         EngineLoop.Reset();
         EngineLoop.SceneNames = Scenes.BuildOrder;
         EngineLoop.SceneLoader = Scenes.Load;
-        EngineLoop.LoadScene(Scenes.First);
+        EngineLoop.LoadScene(scene ?? Scenes.First);
         EngineLoop.Tick();
     }
 
@@ -85,6 +85,14 @@ public class GameHost
             case "tap":
                 Touch(rest, Vector2.zero);
                 break;
+            case "type":
+                GUI.Type(rest);
+                EngineLoop.Tick();
+                break;
+            case "press":
+                GUI.Press(rest);
+                EngineLoop.Tick();
+                break;
             case "drag":
                 string[] parts = rest.Split(' ');
                 float dx = float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture);
@@ -92,7 +100,7 @@ public class GameHost
                 Touch(string.Join(" ", parts.Take(parts.Length - 2)), new Vector2(dx, dy));
                 break;
             default:
-                m_output.WriteLine("Unknown command: " + words[0] + " (tap, drag, wait, show, quit)");
+                m_output.WriteLine("Unknown command: " + words[0] + " (tap, drag, type, press, wait, show, quit)");
                 break;
         }
         return !EngineLoop.QuitRequested;
@@ -152,7 +160,11 @@ public class GameHost
     {
         var text = new StringBuilder();
         if (string.IsNullOrEmpty(path))
+        {
             foreach (GameObject root in EngineLoop.Roots().Where(r => r.activeInHierarchy)) Show(root, 0, text);
+            if (GUI.Drawn.Count > 0) text.AppendLine("GUI");
+            foreach (var control in GUI.Drawn) text.Append("  ").Append(control.Key).Append(" [text: ").Append(control.Value.Replace("\n", "\\n")).AppendLine("]");
+        }
         else if (FindActive(path) is GameObject go) Show(go, 0, text);
         else text.AppendLine("No active object at " + path);
         return text.ToString();

@@ -26,6 +26,7 @@ public static class Scenes
             new Root { name = "MainDriver", components = new[] { "MainDriver", "BundleDownloader", "AsynchrounousLoader", "MediaPlayerBehavior", "IAPEvents_Callbacks" } },
             new Root { name = "Root", components = new string[0] },
         },
+        ["SessionUpgradeTool"] = new[] { new Root { name = "SessionUpgradeTool", components = new[] { "SessionUpgradeTool" } } },
         ["UI"] = new[]
         {
             new Root { name = "Main Camera", components = new[] { "UnityEngine.Camera", "ViewDrag" }, tag = "MainCamera" },

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -123,5 +125,47 @@ public class ServicesTests
         {
             Environment.SetEnvironmentVariable("GAME_ANDROID_VERSION", null);
         }
+    }
+
+    // A session as the repair tool reads it: its files, the rooms in PlacedObject.json at that level.
+    static byte[] ToolSession(int level)
+    {
+        var zip = new MemoryStream();
+        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
+            foreach (string name in new[] { "PlacedObject", "GamePlay", "Assignment", "AssignmentAddedToList", "StoryPendingList", "CompletedAssignment", "TutorialCompleted", "OpeningMissionStatus", "SessionDetails" })
+                using (var writer = new StreamWriter(archive.CreateEntry(name + ".json").Open()))
+                    writer.Write(name != "PlacedObject" ? "{}" : "{\"R28C1\": {\"code\": \"o301\", \"level_id\": " + level + ", \"roomUniqueID\": 1, \"TaskName\": 1, \"LowestPoint\": \"R28C1\"}}");
+        return zip.ToArray();
+    }
+
+    static void Upload(string user, byte[] session)
+    {
+        var form = new WWWForm();
+        form.AddBinaryData("staticFile", session, user + ".zip");
+        Assert.Null(new WWW("sessions.example/api/v1/star-trek-live-v1-5/users/add-static-session.json?username=" + user, form).error);
+    }
+
+    [Fact]
+    public void TheSessionToolRepairsAUsersSessionFromItsBackupAndUploadsIt()
+    {
+        using (var tool = new GameSession())
+        {
+            tool.Host.Start("SessionUpgradeTool");
+            Upload("kirk", ToolSession(3));
+            Upload("kirk", ToolSession(1));
+            Assert.Contains("Button [text: Check Session]", tool.Do("wait 1", "show"));
+            Assert.DoesNotContain("Upload Session", tool.Do("press Check Session", "wait 1", "show"));
+            string shown = tool.Do("type kirk", "press Check Session", "wait 1", "show");
+            Assert.Contains("Label [text: Rooms To Upgrade1]", shown);
+            Assert.Contains("Label [text: For User : kirk]", shown);
+            Assert.Contains("Label [text: Session Uploaded Successfully]", tool.Do("press Upload Session", "wait 1", "show"));
+            Assert.Contains("\"level_id\":3", Session(tool, "kirk"));
+        }
+    }
+
+    static string Session(GameSession game, string user)
+    {
+        using (var archive = new ZipArchive(new MemoryStream(File.ReadAllBytes(Path.Combine(game.SaveDir, "GameServer", "sessions", user, "session.zip")))))
+            return new StreamReader(archive.GetEntry("PlacedObject.json").Open()).ReadToEnd().Replace(" ", "");
     }
 }
