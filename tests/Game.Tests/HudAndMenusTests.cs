@@ -7,6 +7,49 @@ public class HudAndMenusTests
     const string Popups = Anchor + "/PopUpPanel/Anchor - Center";
     const string Trexel = Anchor + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Trexel Prime";
     const string Probing = Anchor + "/ExplorationMapPanel/PanelProbing/BottomPannel_04";
+    const string Top = Anchor + "/MainMenu/Anchor - Top";
+    const string Packs = "GameUI/ResourcePurchasePanel(Clone)";
+    const string Popup = Popups + "/PopupType1(Clone)/InsufficientFund_Center";
+
+    // A HUD top button's conversion panel: the pack tapped, its conversion confirmed and congratulated.
+    static void Convert(GameSession game, string hudButton, string pack)
+    {
+        game.Do("tap " + Top + "/" + hudButton, "wait 1", "tap " + Packs + "/Purachase_Center/" + pack, "wait 1");
+        game.Do("tap " + Popup + "/Btn_Ok", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 1");
+        game.Do("tap " + Packs + "/Purachase_Right/Rightpannel_04", "wait 1");
+    }
+
+    [Fact]
+    public void DilithiumConvertedOnTheHudsPanelsIsTakenAndCreditsTheResourceOfThePack()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Assert.Contains("RequiredDilithium [text: CONVERT 5 DILITHIUM]", game.Do("tap " + Top + "/btn_Command", "wait 1", "show " + Packs));
+            game.Do("tap " + Packs + "/Purachase_Right/Rightpannel_04", "wait 1");
+            // 25 dilithium: 5 for oc79's 2000 command, then 10 for oc80's 2000 research.
+            Convert(game, "btn_Command", "Btn_One");
+            Convert(game, "btn_Research", "Btn_Two");
+            string hud = game.Do("show " + Top + "/Panel");
+            Assert.Contains("Text_DilithiumNo [text: 10]", hud);
+            Assert.Contains("Text_CommandNo [text: 2500]", hud);
+            Assert.Contains("Text_ResearchNo [text: 2300]", hud);
+            Assert.DoesNotContain("ResourcePurchasePanel", game.Do("show GameUI"));
+        }
+    }
+
+    [Fact]
+    public void APackDearerThanTheDilithiumHeldIsRefused()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Top + "/btn_Power", "wait 1", "tap " + Packs + "/Purachase_Center/Btn_Four", "wait 1");
+            Assert.Contains("lbl_Expansion [text: INSUFFICIENT DILITHIUM]", game.Do("show " + Popups));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            Assert.Equal(25, HUDdisplay.g_iDilithium);
+            Assert.Equal(200, HUDdisplay.g_iPower);
+        }
+    }
 
     [Fact]
     public void AProbingSpeedUpPopupComesAloneAndLeavesNothingBehind()

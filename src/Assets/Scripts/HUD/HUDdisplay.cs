@@ -293,7 +293,7 @@ public class HUDdisplay : IEventListener
 	{
 		if(flag)
 		{
-			g_iDilithium+=g_iDilithiumToConvert;
+			g_iDilithium-=g_iDilithiumToConvert;
 			g_iCommand+=g_iCommandToConvert;
 			g_iResearch+=g_iResearchToConvert;
 			g_iPower+=g_iPowerToConvert;
