@@ -74,4 +74,34 @@ public class HudAndMenusTests
             Assert.Equal(ESystemStatus.REPORT_READY, ExplorationMapMenuAction.g_ptrClickedPlanet.GetSystemStatus());
         }
     }
+
+    const string Menu = "GameUI/MenuScreen(Clone)";
+    const string Settings = "GameUI/MenuSettings(Clone)";
+
+    [Fact]
+    public void MusicAndSoundTurnedOffInTheMenusSettingsStayOffAfterARestart()
+    {
+        string saveDir;
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Settings", "wait 1");
+            game.Do("tap " + Settings + "/Menu_Center/Music_Status", "wait 1", "tap " + Settings + "/Menu_Center/SoundEffects_Status", "wait 1");
+            Assert.False(SoundManager.SharedInstance.isMusicEnable);
+            // Back to the menu, and back to the ship with its HUD.
+            game.Do("tap " + Settings + "/Menu_Right/Btn_Back", "wait 1");
+            Assert.Contains("Btn_Settings", game.Do("show " + Menu));
+            game.Do("tap " + Menu + "/Menu_Right/Btn_Back", "wait 2");
+            Assert.Contains("Text_DilithiumNo", game.Do("show " + Anchor + "/MainMenu"));
+            saveDir = game.SaveDir;
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5", "tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Settings", "wait 1");
+            string settings = game.Do("show " + Settings + "/Menu_Center");
+            Assert.Contains("Music_Status\n    Text_Status [text: STATUS:OFF]", settings.Replace("\r", ""));
+            Assert.Contains("SoundEffects_Status\n    Text_Status [text: STATUS:OFF]", settings.Replace("\r", ""));
+            Assert.Contains("DoorSound_Status\n    Text_Status [text: STATUS:ON]", settings.Replace("\r", ""));
+            Assert.False(SoundManager.SharedInstance.isSFXEnable);
+        }
+    }
 }
