@@ -38,6 +38,13 @@ namespace UnityEngine
         public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
         int Index(int x, int y) { return Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1); }
+        /// <summary>Reads the screen into the texture: nothing is drawn, so the screen is black.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    if (destX + x < width && destY + y < height) m_pixels[(destY + y) * width + destX + x] = Color.black;
+        }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
 

@@ -104,4 +104,32 @@ public class HudAndMenusTests
             Assert.False(SoundManager.SharedInstance.isSFXEnable);
         }
     }
+
+    const string Gallery = Anchor + "/Gallery";
+    const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
+
+    [Fact]
+    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGallery()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            // The HUD's camera captures the frame; the player keeps it and the gallery shows it.
+            Assert.Contains("Captured Photo", game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "show " + Popups));
+            Assert.Contains("SavedScreen1", game.Do("tap " + Captured + "/Btn_Ok", "wait 1", "show " + Gallery + "/CenterAnchor/DraggablePanel"));
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "tap " + Captured + "/Btn_Ok", "wait 1");
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
+            // One not kept is not saved.
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "tap " + Captured + "/Btn_Empty", "wait 1");
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.SaveDir, "ScreenShots", "SavedScreen2.png")));
+            Assert.False(System.IO.File.Exists(System.IO.Path.Combine(game.SaveDir, "ScreenShots", "SavedScreen3.png")));
+            // The menu's gallery shows the two.
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Gallery", "wait 1");
+            string gallery = game.Do("show " + Gallery + "/CenterAnchor/DraggablePanel");
+            Assert.Contains("SavedScreen1", gallery);
+            Assert.Contains("SavedScreen2", gallery);
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
+            Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
+        }
+    }
 }

@@ -993,6 +993,7 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_TAKE_SCREENSHOT:
 				SetPanel(m_ptrScreenShotCam, true);
 				SocialConnect.m_bScreenshotTaken = true;
+				MainDriver.GetSharedInstance().StartCoroutine(SocialConnect.SharedInstance().CaptureScreenShot());
 				return;
 			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:

@@ -41,6 +41,8 @@ public class SocialConnect : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_FB_POST_MESSAGE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TWITTER_POST_MESSAGE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SEND_EMAIL, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SCREENSHOT_SAVE_YES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SCREENSHOT_SAVE_NO, this);
 	}
 
 	public void UnRegisterEvents()
@@ -48,6 +50,8 @@ public class SocialConnect : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_FB_POST_MESSAGE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TWITTER_POST_MESSAGE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SEND_EMAIL, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SCREENSHOT_SAVE_YES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SCREENSHOT_SAVE_NO, this);
 	}
 
 	#region Connections
@@ -191,13 +195,12 @@ public class SocialConnect : IEventListener
 
 	#region Gallery
 
-	// Loads the saved screenshots (ScreenShots/SavedScreenN.png) for the gallery screen.
+	// Loads the saved screenshots (ScreenShots/SavedScreenN.png) into the gallery screen: each a small image on its
+	// grid and a large one on its horizontal view.
 	public void InitializeGallery()
 	{
 		removeGalleryTextures();
 		string folder = Utility.getDataPath() + "/ScreenShots";
-		if (!Directory.Exists(folder))
-			return;
 		for (int id = 1; id <= m_iScreenShot_Id; id++)
 		{
 			Texture2D texture = Utility.LoadPNG(folder + "/SavedScreen" + id + ".png");
@@ -209,6 +212,43 @@ public class SocialConnect : IEventListener
 		}
 		if (m_pszGalleryTextures.Count > 0 && m_currentImageId == 0)
 			m_currentImageId = 1;
+		Transform gallery = UIController.camera_nui.transform.GetChild(0).FindChild("Gallery");
+		gallery.GetComponent<GalleryScreenAction>().Initialize();
+		foreach (Texture2D texture in m_pszGalleryTextures)
+		{
+			foreach (string grid in new string[] { "CenterAnchor/DraggablePanel", "CenterAnchor/DraggablePanel_Horizontal/GridView" })
+			{
+				GameObject image = new GameObject(texture.name);
+				image.transform.parent = gallery.FindChild(grid);
+				image.AddComponent<UITexture>().mainTexture = texture;
+			}
+			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ADD_GALLERY_IMAGE, int.Parse(texture.name.Substring("SavedScreen".Length)));
+		}
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_NO_IMAGES_AVAILABLE);
+	}
+
+	private Texture2D m_ptrScreenShot;
+
+	// The frame of the screenshot, read once it is drawn; the player is asked whether to keep it.
+	public IEnumerator CaptureScreenShot()
+	{
+		yield return new WaitForEndOfFrame();
+		m_ptrScreenShot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+		m_ptrScreenShot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+		m_ptrScreenShot.Apply();
+		UIController.GetSharedInstance().GetPopupSharedInstance().CreateSnapShotSaveConfirmationPopUp();
+	}
+
+	// A kept screenshot is saved as the next ScreenShots/SavedScreenN.png (as OfferManager saves a banner), and the
+	// gallery shows it.
+	private void SaveScreenShot()
+	{
+		m_iScreenShot_Id++;
+		Utility.checkDirectory(Utility.getDataPath() + "/ScreenShots");
+		File.WriteAllBytes(Utility.getDataPath() + "/ScreenShots/SavedScreen" + m_iScreenShot_Id + ".png", m_ptrScreenShot.EncodeToPNG());
+		PlayerPrefs.SetInt("ScreenShotId", m_iScreenShot_Id);
+		m_ptrScreenShot = null;
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_GALLERY_CLICK);
 	}
 
 	public void removeGalleryTextures()
@@ -243,6 +283,16 @@ public class SocialConnect : IEventListener
 				if (string.IsNullOrEmpty(description))
 					description = "I am playing " + Const.GAME_NAME + "! " + Const.PLAY_STORE_LINK;
 				ST_Twitter.getInstance().postMessage(description);
+				break;
+			case EventId.EVENT_SCREENSHOT_SAVE_YES:
+				MainMenuAction.g_bscreenshotPopupenable = false;
+				if (m_ptrScreenShot != null)
+					SaveScreenShot();
+				break;
+			case EventId.EVENT_SCREENSHOT_SAVE_NO:
+				MainMenuAction.g_bscreenshotPopupenable = false;
+				m_bScreenshotTaken = false;
+				m_ptrScreenShot = null;
 				break;
 			case EventId.EVENT_SEND_EMAIL:
 				Application.OpenURL("mailto:?subject=" + WWW.EscapeURL(Const.GAME_NAME) + "&body=" + WWW.EscapeURL("Join me in " + Const.GAME_NAME + ": " + Const.PLAY_STORE_LINK));
