@@ -24,7 +24,8 @@ public class UIAtlas : MonoBehaviour
 
     public Material spriteMaterial
     {
-        get { return m_material; }
+        // An atlas whose art was not shipped draws with a blank material.
+        get { if (m_material == null && m_placeholder) m_material = new Material { mainTexture = new Texture2D(PlaceholderSize, PlaceholderSize) }; return m_material; }
         set { m_material = value; }
     }
 

@@ -16,13 +16,16 @@ public class RoomsAndCrewTests
 
     const string Store = "GameUI/Camera/Anchor/EmptyRoomClickMenu/Anchor - Bottom";
 
-    // Taps the empty tile (as the ship view's touch does), then the store's category button (whose onClick, set in the
-    // scene, calls the store's OnClick<Category>) and the room's scroll item, and says yes to the place popup; answers
-    // the popup as shown.
+    static string TileAt(Tile tile)
+    {
+        return "MapRootObject/Tiles/TileR" + tile.getRow() + "C" + tile.getCol();
+    }
+
+    // Taps the empty tile, then the store's category button and the room's scroll item, and says yes to the place
+    // popup; answers the popup as shown.
     static string BuildFromStore(GameSession game, Tile tile, string category, string roomName)
     {
-        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
-        game.Do("wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant(), "wait 1");
+        game.Do("tap " + TileAt(tile), "wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant(), "wait 1");
         string popup = game.Do("tap " + Store + "/ScrollPanel/ScrollViewFor" + category + "/Grid/" + roomName, "wait 1", "show " + Popup);
         game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
         return popup;
@@ -34,8 +37,7 @@ public class RoomsAndCrewTests
         using (var game = Start())
         {
             Tile tile = Tile.getTilePtr(28, 3);
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
-            Assert.Contains("Crew Quarters", game.Do("wait 1", "show GameUI/Camera/Anchor/EmptyRoomClickMenu"));
+            Assert.Contains("Crew Quarters", game.Do("tap " + TileAt(tile), "wait 1", "show GameUI/Camera/Anchor/EmptyRoomClickMenu"));
             string popup = BuildFromStore(game, tile, "Personnel", "Crew Quarters");
             Assert.Contains("Build Crew Quarters here?", popup);
             Assert.Contains("lbl_toReachLevel [text: 50 command]", popup);
@@ -46,6 +48,21 @@ public class RoomsAndCrewTests
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
             Assert.Equal(2, CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count);
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(game.Do("show MapRootObject/Avatars"), "Crewman").Count);
+        }
+    }
+
+    // With 50 command left, a 150-command Science Lab is refused with the game's own popup and not built.
+    [Fact]
+    public void ARoomThePlayerCannotAffordIsRefused()
+    {
+        using (var game = Start())
+        {
+            HUDdisplay.ChangeCostValues(false, 450, 0, 0, 0);
+            string popup = BuildFromStore(game, Tile.getTilePtr(28, 4), "Science", "Science Lab");
+            Assert.Contains("lbl_toReachLevel [text: You don't have enough resources to place Room.]", popup);
+            Assert.Equal(50, HUDdisplay.g_iCommand);
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 4).getTileType());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 

@@ -525,6 +525,12 @@ public class Map : IEventListener
 			return;
 		}
 		Cost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel()).cost;
+		// A room the player can't afford is refused with the game's own popup.
+		if (!HUDdisplay.CheckCostValues(cost.command, cost.research, cost.power, cost.badges, cost.fleetBadges))
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(30);
+			return;
+		}
 		string price = string.Empty;
 		if (cost.command > 0) price += cost.command + " command ";
 		if (cost.research > 0) price += cost.research + " research ";

@@ -953,6 +953,12 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			// The room store opens: each room's item shows its lock state (level, limits, required rooms) and cost.
+			case EventId.EVENT_EMPTYROOMCLICK:
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
+				SetState(EUIState.EmptyRoomClickMenu);
+				return;
+
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
