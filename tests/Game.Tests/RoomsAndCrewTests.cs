@@ -129,9 +129,8 @@ public class RoomsAndCrewTests
             game.Do("wait 2");
             Tile room = Tile.getTilePtr(28, 5);
             BuildFromStore(game, room, "Operations", "Command Center");
-            // The HUD's speed-up button of the clicked room (MainMenuAction.OnClickSpeedUptask).
-            Hashtable speedUp = new Hashtable { ["tile"] = room, ["roomId"] = "o1601", ["dil"] = UIController.GetSharedInstance().GetDilithiumCnt(), ["id"] = 0 };
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, speedUp);
+            // A tap on the room under construction shows the construction panel; its speed-up button asks the price.
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
             // A minute left at ten minutes a dilithium (boostMinperDC_Build): 6 dilithium.
             string popup = game.Do("wait 1", "show " + Popup);
             Assert.Contains("Finish building Command Center now?", popup);
@@ -150,9 +149,8 @@ public class RoomsAndCrewTests
         {
             Tile room = BuildCommandCenter(game);
             Assert.Equal(1, room.getUpgradeLevel());
-            // The room info screen's upgrade button: upgradec1 costs 200 command and two minutes.
-            UIController.GetSharedInstance().m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>().OnClickUpgrade();
-            game.Do("wait 1");
+            // The room's move menu, its info button, and the info screen's upgrade button: upgradec1 costs 200 command and two minutes.
+            Upgrade(game, room);
             Assert.Contains("Text_CommandNo [text: 150]", game.Do("show " + Top));
             Assert.Equal(Tile.ETileState.Upgrading, room.getTileState());
             game.Do("wait 110");
@@ -160,6 +158,50 @@ public class RoomsAndCrewTests
             game.Do("wait 15");
             Assert.Equal(2, room.getUpgradeLevel());
             Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
+        }
+    }
+
+    const string Anchor = "GameUI/Camera/Anchor";
+
+    // Taps the finished room (its move menu), the menu's info button and the info screen's upgrade button.
+    static string Upgrade(GameSession game, Tile room)
+    {
+        game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1");
+        return game.Do("show " + Anchor + "/RoomScreenInfo/Pannel/LabBottom", "tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_05", "wait 1");
+    }
+
+    // The Command Center goes up two levels (oc112's upgradeUnlockLevels 1,1,5); its third upgrade needs level 5.
+    [Fact]
+    public void ARoomUpgradedTwiceIsRefusedItsThirdUpgradeBelowTheLevelItNeeds()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Upgrade(game, room);
+            game.Do("wait 125");
+            Assert.Contains("Numeric [text: 100]", Upgrade(game, room));
+            Assert.Contains("Text_CommandNo [text: 50]", game.Do("show " + Top));
+            game.Do("wait 185");
+            Assert.Equal(3, room.getUpgradeLevel());
+            Assert.Contains("Text_Upgrade [text: REQUIRES LEVEL 5]", Upgrade(game, room));
+            Assert.Equal(3, room.getUpgradeLevel());
+            Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    // The move menu's move button lifts the room; the empty tile tapped next takes it.
+    [Fact]
+    public void ARoomIsMovedToTheEmptyTileTappedAfterItsMoveButton()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Tile to = Tile.getTilePtr(29, 3);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Move", "wait 1", "tap " + TileAt(to), "wait 2");
+            Assert.Equal("o1601", to.m_RoomData.roomCode);
+            Assert.Equal(Tile.ETileType.Empty, room.getTileType());
+            Assert.Contains("Room", game.Do("show " + TileAt(to)));
         }
     }
 

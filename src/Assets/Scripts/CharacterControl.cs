@@ -148,7 +148,7 @@ public class CharacterControl : IEventListener
                 ht.Add("Current_level", HUDdisplay.GetCurrentLevel());
                 Analytics.Instance.onLogEvent(Analytics.ANALYTICS_TYPE.SK_ANALYTICS, "Assign_Crew", ht);
                 ht.Clear();
-                if (selectedCrewMember.GetCurrentOccupiedTile() != destinationTile)
+                if (selectedCrewMember.GetCurrentOccupiedTile() != destinationTile && !destinationTile.m_AvatarsWalkingList.Contains(selectedCrewMember))
                 {
                     destinationTile.m_AvatarsWalkingList.Add(selectedCrewMember);
                 }
@@ -183,7 +183,7 @@ public class CharacterControl : IEventListener
                         ht.Add("Current_level", HUDdisplay.GetCurrentLevel());
                         Analytics.Instance.onLogEvent(Analytics.ANALYTICS_TYPE.SK_ANALYTICS, "Assign_Crew", ht);
                         ht.Clear();
-                        if (newSelectedCrew.GetCurrentOccupiedTile() != destinationTile)
+                        if (newSelectedCrew.GetCurrentOccupiedTile() != destinationTile && !destinationTile.m_AvatarsWalkingList.Contains(newSelectedCrew))
                         {
                             destinationTile.m_AvatarsWalkingList.Add(newSelectedCrew);
                         }

@@ -660,6 +660,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 	}
 
 	public void UnRegisterEvents()
@@ -678,6 +679,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -753,6 +755,7 @@ public class Map : IEventListener
 				s_ptrTileforRoomPlace = (Tile)data;
 			}
 			break;
+		case EventId.EVENT_SHOW_CONSTRUCTIONPANEL:
 		case EventId.EVENT_OFFICERTRAINING_CLICK:
 			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
 			{

@@ -207,7 +207,7 @@ public partial class UIController : IEventListener
 		m_ptrBoostcover = FindPanel(A + "MoveMenu/BoostCover");
 		m_ptrNonresource = FindPanel(A + "MoveMenu/NonResource");
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
-		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
+		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_05");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
 		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
 		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
@@ -721,7 +721,7 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_STATICROOM_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKNO, EUIState.EmptyRoomClickMenu },
-		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.ConstructRoomMenu },
 		{ EventId.EVENT_CONSTRUCTIONPANEL_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICERSCLICK, EUIState.OfficersScreen },
 		{ EventId.EVENT_OFFICERSINFO_REASSIGN, EUIState.OfficersScreen },

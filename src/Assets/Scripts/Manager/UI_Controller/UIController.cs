@@ -131,6 +131,9 @@ public partial class UIController : IEventListener {
             }
 
             SetHudColliders(true);
+            // Back on the ship view, its rooms take touches again (the room screens turned them off); the tutorial picks its own.
+            if(!MainDriver.g_bIsShipTutorialRunning)
+                DisableCollidersforTiles(true);
             SetAssignmentcount(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(HUDdisplay.GetCurrentLevel()).Count);
             EnableGos(true);
             m_bMiniGamePanelShow = true;
@@ -636,6 +639,12 @@ public partial class UIController : IEventListener {
 
         case EUIState.RoomMoveMenu:
             UpdatePanels(new GameObject[] { m_ptrMainMenu, m_ptrPopupMenu, m_ptrMoveMenu, m_ptrNonresource, m_ptrBoostcover }, new GameObject[] { m_ptrMainMenuBottomPanel, m_ptrMainMenuBottomRightPanel, m_ptrReassign, m_ptrBoostbtn, m_ptrassign, m_powerhourbutton }, false);
+            camera_main.cullingMask = m_iMainCameraCullingMask;
+            DisableCDRP();
+            break;
+
+        case EUIState.ConstructRoomMenu:
+            UpdatePanels(new GameObject[] { m_ptrMainMenu, m_ptrPopupMenu, m_ptrConstructRoomsMenu }, new GameObject[] { m_powerhourbutton }, true);
             camera_main.cullingMask = m_iMainCameraCullingMask;
             DisableCDRP();
             break;
