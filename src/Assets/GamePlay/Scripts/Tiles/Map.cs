@@ -525,6 +525,12 @@ public class Map : IEventListener
 			return;
 		}
 		Cost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel()).cost;
+		// A room the player can't afford is refused with the game's own popup.
+		if (!HUDdisplay.CheckCostValues(cost.command, cost.research, cost.power, cost.badges, cost.fleetBadges))
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(30);
+			return;
+		}
 		string price = string.Empty;
 		if (cost.command > 0) price += cost.command + " command ";
 		if (cost.research > 0) price += cost.research + " research ";
@@ -654,6 +660,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 	}
 
 	public void UnRegisterEvents()
@@ -672,6 +679,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -751,6 +759,7 @@ public class Map : IEventListener
 				s_ptrTileforRoomPlace = (Tile)data;
 			}
 			break;
+		case EventId.EVENT_SHOW_CONSTRUCTIONPANEL:
 		case EventId.EVENT_OFFICERTRAINING_CLICK:
 			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
 			{

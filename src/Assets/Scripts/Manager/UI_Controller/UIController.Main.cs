@@ -207,7 +207,7 @@ public partial class UIController : IEventListener
 		m_ptrBoostcover = FindPanel(A + "MoveMenu/BoostCover");
 		m_ptrNonresource = FindPanel(A + "MoveMenu/NonResource");
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
-		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
+		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_05");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
 		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
 		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
@@ -721,7 +721,7 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_STATICROOM_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKNO, EUIState.EmptyRoomClickMenu },
-		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.ConstructRoomMenu },
 		{ EventId.EVENT_CONSTRUCTIONPANEL_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICERSCLICK, EUIState.OfficersScreen },
 		{ EventId.EVENT_OFFICERSINFO_REASSIGN, EUIState.OfficersScreen },
@@ -952,6 +952,12 @@ public partial class UIController : IEventListener
 					SetState(EUIState.RecruitScreen);
 				return;
 			}
+
+			// The room store opens: each room's item shows its lock state (level, limits, required rooms) and cost.
+			case EventId.EVENT_EMPTYROOMCLICK:
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
+				SetState(EUIState.EmptyRoomClickMenu);
+				return;
 
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
