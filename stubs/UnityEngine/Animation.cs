@@ -155,7 +155,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         public void SetBool(string name, bool value) { m_bools[name] = value; }
-        public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool v) && v; }
+        public bool GetBool(string name) { return (m_bools.TryGetValue(name, out bool v) && v) || m_triggers.Contains(name); }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }
         public void SetTrigger(string name) { m_triggers.Add(name); }

@@ -224,6 +224,15 @@ public class Map : IEventListener
 		{
 			tile.setTileStateafterMove(Tile.ETileState.Walkable);
 		}
+		if (tile.getTileGameObject() != null && tileType != (int)Tile.ETileType.Lift)
+		{
+			// The tile's door stands at its left wall; crew walking through it open it (Avatar.CheckAndPlayNextDoorAnim).
+			GameObject door = Utility.instantiateGameObjectFormBundle(null, "GamePlay/Prefabs/Tiles/Door1");
+			door.transform.parent = tile.getTileGameObject().transform;
+			door.transform.localPosition = new Vector3(-Tile.g_fTileWidth / 2f, 0f, 0f);
+			door.transform.localScale = new Vector3(20f, Tile.g_fTileHeight, 1f);
+			tile.SetDoor(door);
+		}
 		tile.setIndex(m_pszTileArray.Count);
 		m_tileIndexDictionary[key] = m_pszTileArray.Count;
 		m_pszTileArray.Add(tile);
