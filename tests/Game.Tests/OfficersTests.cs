@@ -35,4 +35,55 @@ public class OfficersTests
             Assert.False(Opened("TileR28C7"));
         }
     }
+
+    const string Officers = "GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Officers";
+    const string Avatars = "GameUI/Camera/Anchor/OfficersScreen/CenterPannel/Avatars";
+    const string Info = "GameUI/Camera/Anchor/OfficersInfo";
+
+    [Fact]
+    public void TheOfficersScreenListsTheRosterAndAnOfficerTappedShowsTheInfoPanel()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string roster = game.Do("tap " + Officers, "wait 2", "show " + Avatars);
+            Assert.Contains("Label [text: C.Tarik]", roster);
+            Assert.Contains("Label [text: Engineer]", roster);
+            string info = game.Do("tap " + Avatars + "/Avatar_01/Text_Name", "wait 2", "show " + Info);
+            Assert.Contains("Text_CharacterName [text: Captain Tarik]", info);
+            Assert.Contains("Text_Captain [text: CAPTAIN]", info);
+            // Back, and an engineer's category: the reserve holds none.
+            game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Bottom/CIBBack_Pannel", "wait 2", "tap " + Officers, "wait 2");
+            game.Do("tap " + Avatars + "/Avatar_04/Text_Rank", "wait 2");
+            Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    // From the officers screen, the recruit screen's first officer for hire, bought for dilithium.
+    static string Recruit(GameSession game)
+    {
+        game.Do("tap " + Officers, "wait 2", "tap GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Recruit", "wait 2");
+        string popup = game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Recruit/CIBDilithium_Pannel", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel");
+        game.Do("tap " + Popup + "/Btn_Ok", "wait 2");
+        return popup;
+    }
+
+    [Fact]
+    public void TwoOfficersForHireAreRecruitedForDilithiumIntoTheReserveAndOneIsAssignedToItsRank()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string popups = Recruit(game) + Recruit(game);
+            Assert.Contains("Do you want to purchase officer LIEUTENANT VARIS for 10 Dilithium?", popups);
+            Assert.Contains("Do you want to purchase officer ENSIGN SOREN for 10 Dilithium?", popups);
+            Assert.Contains("Text_DilithiumNo [text: 5]", game.Do("show GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel/HudTopShape_04"));
+            Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer));
+            // The 1st officer's category shows the reserve's first officer; assigned, she stands in the 1st officer's place.
+            string reserve = game.Do("tap " + Officers, "wait 2", "tap " + Avatars + "/Avatar_02/Text_Rank", "wait 2", "show " + Info);
+            Assert.Contains("Text_CharacterName [text: Lieutenant Varis]", reserve);
+            game.Do("tap " + Info + "/CharacterInfoScreen_Bottom/CIBAssign_Pannel", "wait 2");
+            Assert.Equal("o1002", Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer).GetOfficerInfo().code);
+            Assert.Contains("Label [text: L.Varis]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + "/Avatar_02"));
+        }
+    }
 }

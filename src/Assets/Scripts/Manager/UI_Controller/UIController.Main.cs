@@ -936,8 +936,21 @@ public partial class UIController : IEventListener
 					return;
 				if (m_ptrIOfficerpanelInfo != null)
 					m_ptrIOfficerpanelInfo.UnRegisterEvents();
-				SetState(EUIState.OfficersScreen);
+				SetState(EUIState.OfficerButtonClick);
 				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(null, catg["officerCatg"].ToString(), m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
+				return;
+			}
+
+			// An officer's name tapped on the officers menu: the info panel shows that officer; the reserve button: the
+			// reserve officers, each with its assign button.
+			case EventId.EVENT_OFFICERBUTTON_CLICK:
+			case EventId.EVENT_OFFICERSRESERVE_CLICK:
+			{
+				Hashtable item = data as Hashtable;
+				if (m_ptrIOfficerpanelInfo != null)
+					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				SetState(EUIState.OfficerButtonClick);
+				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(item != null ? item["officerItem"] as string : null, null, m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
 				return;
 			}
 

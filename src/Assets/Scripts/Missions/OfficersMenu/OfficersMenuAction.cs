@@ -137,6 +137,7 @@ public class OfficersMenuAction : MonoBehaviour , IEventListener
 		
 		if(_avatar != null)
 		{
+			_RankPos.FindChild("Text_Name").GetChild(0).GetComponent<UILabel>().text = Avatar.trimOfficerName(_avatar.GetOfficerInfo().label);
 			if(_avatar.GetOfficerRank() == EOfficerRank.captain)
 			{
 				transform.FindChild("CenterPannel/Avatars/Avatar_01/Avatar_Shine").GetComponent<SpriteRenderer>().sprite =  Resources.Load<Sprite>( "UI/Images/characterGlow");
