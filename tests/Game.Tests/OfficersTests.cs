@@ -86,4 +86,18 @@ public class OfficersTests
             Assert.Contains("Label [text: L.Varis]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + "/Avatar_02"));
         }
     }
+
+    [Fact]
+    public void AnOfficerForHireIsRefusedForWantOfDilithium()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            HUDdisplay.ChangeCostValues(false, 0, 0, 0, 20);
+            string popup = Recruit(game);
+            Assert.Contains("lbl_Expansion [text: Insufficient Dilithium]", popup);
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.False(SessionManager.SharedInstance().GetIsOfficerPurchased("o1002"));
+            Assert.False(SessionManager.SharedInstance().GetIsOfficerPurchased("o1003"));
+        }
+    }
 }

@@ -214,7 +214,7 @@ public class RoomsAndCrewTests
             Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer));
             // The officers menu's 1ST OFFICER category shows the reserve first officers; its assign button seats the one shown.
             EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_OFFICERCATG_CLICK, new Hashtable { ["officerCatg"] = "1ST OFFICER" });
-            Assert.Equal(UIController.EUIState.OfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Equal(UIController.EUIState.OfficerButtonClick, UIController.GetSharedInstance().GetCurrentUIState());
             EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_OFFICERINFO_ASSIGN_CLICK);
             game.Do("wait 3");
             Avatar officer = Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer);

@@ -100,7 +100,7 @@ public partial class UIController : IEventListener
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
-		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
+		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "CharacterTrainScreen");
 		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
 		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationShipInfo");
 		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
@@ -209,8 +209,8 @@ public partial class UIController : IEventListener
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
 		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
-		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
-		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
+		m_ptrTrainbutton = FindPanel(A + "CharacterTrainScreen/btn_Train");
+		m_ptrStarfleetnotfound = FindPanel(A + "CharacterTrainScreen/StarfleetNotFound");
 		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
 		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");

@@ -340,7 +340,7 @@ public class RoomTrainingCompleted : IEventListener
 			EventHandler.SharedInstance().TriggerEvent (EventId.EVENT_HIDE_UI_AND_GAME);
 			List<string> officers = new List<string>();
 			officers.Add(trainedOfficer.GetOfficerInfo().categoryCode+"-"+trainedOfficer.GetOfficerInfo().code);
-			for(int i=0;i<3;i++)
+			for(int i=0;i<3 && i<CharacterControl.SharedInstance().m_pszOfficerAvatarList.Count-1;i++)
 			{
 				Avatar temp;
 				do{
