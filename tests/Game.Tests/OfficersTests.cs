@@ -1,0 +1,103 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+public class OfficersTests
+{
+    const string Store = "GameUI/Camera/Anchor/EmptyRoomClickMenu/Anchor - Bottom";
+    const string Popup = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center";
+
+    // Taps the empty tile, the store's category and the room's scroll item, and says yes to the place popup.
+    static void BuildFromStore(GameSession game, string tile, string category, string roomName)
+    {
+        game.Do("tap MapRootObject/Tiles/" + tile, "wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant(), "wait 1");
+        game.Do("tap " + Store + "/ScrollPanel/ScrollViewFor" + category + "/Grid/" + roomName, "wait 1", "tap " + Popup + "/Btn_Ok", "wait 2");
+    }
+
+    static bool Opened(string tile)
+    {
+        Transform door = GameObject.Find("MapRootObject/Tiles/" + tile + "/Door1(Clone)").transform;
+        return door.FindChild("L Door").GetComponent<Animator>().GetBool("Open") && door.FindChild("R Door").GetComponent<Animator>().GetBool("Open");
+    }
+
+    [Fact]
+    public void ACrewMemberWalkingToARoomOpensTheDoorsOnTheWay()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            BuildFromStore(game, "TileR28C3", "Personnel", "Crew Quarters");
+            Assert.False(Opened("TileR28C4"));
+            // The builder walks from the crew quarters (column 3) through column 4's door to column 5's.
+            BuildFromStore(game, "TileR28C5", "Operations", "Command Center");
+            game.Do("wait 20");
+            Assert.True(Opened("TileR28C4"));
+            Assert.True(Opened("TileR28C5"));
+            Assert.False(Opened("TileR28C7"));
+        }
+    }
+
+    const string Officers = "GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Officers";
+    const string Avatars = "GameUI/Camera/Anchor/OfficersScreen/CenterPannel/Avatars";
+    const string Info = "GameUI/Camera/Anchor/OfficersInfo";
+
+    [Fact]
+    public void TheOfficersScreenListsTheRosterAndAnOfficerTappedShowsTheInfoPanel()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string roster = game.Do("tap " + Officers, "wait 2", "show " + Avatars);
+            Assert.Contains("Label [text: C.Tarik]", roster);
+            Assert.Contains("Label [text: Engineer]", roster);
+            string info = game.Do("tap " + Avatars + "/Avatar_01/Text_Name", "wait 2", "show " + Info);
+            Assert.Contains("Text_CharacterName [text: Captain Tarik]", info);
+            Assert.Contains("Text_Captain [text: CAPTAIN]", info);
+            // Back, and an engineer's category: the reserve holds none.
+            game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Bottom/CIBBack_Pannel", "wait 2", "tap " + Officers, "wait 2");
+            game.Do("tap " + Avatars + "/Avatar_04/Text_Rank", "wait 2");
+            Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    // From the officers screen, the recruit screen's first officer for hire, bought for dilithium.
+    static string Recruit(GameSession game)
+    {
+        game.Do("tap " + Officers, "wait 2", "tap GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Recruit", "wait 2");
+        string popup = game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Recruit/CIBDilithium_Pannel", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel");
+        game.Do("tap " + Popup + "/Btn_Ok", "wait 2");
+        return popup;
+    }
+
+    [Fact]
+    public void TwoOfficersForHireAreRecruitedForDilithiumIntoTheReserveAndOneIsAssignedToItsRank()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string popups = Recruit(game) + Recruit(game);
+            Assert.Contains("Do you want to purchase officer LIEUTENANT VARIS for 10 Dilithium?", popups);
+            Assert.Contains("Do you want to purchase officer ENSIGN SOREN for 10 Dilithium?", popups);
+            Assert.Contains("Text_DilithiumNo [text: 5]", game.Do("show GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel/HudTopShape_04"));
+            Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer));
+            // The 1st officer's category shows the reserve's first officer; assigned, she stands in the 1st officer's place.
+            string reserve = game.Do("tap " + Officers, "wait 2", "tap " + Avatars + "/Avatar_02/Text_Rank", "wait 2", "show " + Info);
+            Assert.Contains("Text_CharacterName [text: Lieutenant Varis]", reserve);
+            game.Do("tap " + Info + "/CharacterInfoScreen_Bottom/CIBAssign_Pannel", "wait 2");
+            Assert.Equal("o1002", Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer).GetOfficerInfo().code);
+            Assert.Contains("Label [text: L.Varis]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + "/Avatar_02"));
+        }
+    }
+
+    [Fact]
+    public void AnOfficerForHireIsRefusedForWantOfDilithium()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            HUDdisplay.ChangeCostValues(false, 0, 0, 0, 20);
+            string popup = Recruit(game);
+            Assert.Contains("lbl_Expansion [text: Insufficient Dilithium]", popup);
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.False(SessionManager.SharedInstance().GetIsOfficerPurchased("o1002"));
+            Assert.False(SessionManager.SharedInstance().GetIsOfficerPurchased("o1003"));
+        }
+    }
+}
