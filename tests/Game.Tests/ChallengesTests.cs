@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -74,6 +75,31 @@ public class ChallengesTests
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
             Assert.Contains("o3002", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
             Assert.Equal(command + 200, HUDdisplay.g_iCommand);
+        }
+    }
+
+    // Each tap on SpendDilithium pays 2 dilithium for 10 energy cubes, recorded against the challenge's mission;
+    // below 2 dilithium the button turns grey and refuses.
+    [Fact]
+    public void DilithiumSpentInAChallengeBuysEnergyCubesUntilTooLittleIsLeft()
+    {
+        using (var game = new GameSession())
+        {
+            PastTheTutorialWithAssignment(game, "o3002");
+            ExploreAndTap(game, "Vorn");
+            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
+            StartTheChallenge(game);
+            Transform cubes = GameHost.FindActive("ChallengeRoot/CubeRoot/NeutralCubes").transform;
+            int dilithium = HUDdisplay.g_iDilithium, before = cubes.childCount;
+            game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(dilithium - 2, HUDdisplay.g_iDilithium);
+            Assert.Equal(before + 10, cubes.childCount);
+            foreach (Hashtable mission in SessionManager.SharedInstance().getDilithiumUsedForMissions().Values) Assert.Equal("2", mission["badges"]);
+            while (HUDdisplay.g_iDilithium >= 2) game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            int left = HUDdisplay.g_iDilithium;
+            game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(left, HUDdisplay.g_iDilithium);
+            Assert.False(GameHost.FindActive(Challenge + "/Anchor - Top/Panel/SpendDilithium").GetComponent<UIButton>().enabled);
         }
     }
 
