@@ -29,6 +29,15 @@ public class ChallengesTests
         game.Do("tap " + Sector1 + "/" + system, "wait 1");
     }
 
+    // Vorn's red alert engaged and its crew challenge started.
+    static void StartVornsChallenge(GameSession game)
+    {
+        PastTheTutorialWithAssignment(game, "o3002");
+        ExploreAndTap(game, "Vorn");
+        game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
+        StartTheChallenge(game);
+    }
+
     // The crew challenge (oc10-o1201, scenario oc111-o1832): its start story plays, its start overlay waits
     // for the player, who starts it.
     static void StartTheChallenge(GameSession game)
@@ -85,10 +94,7 @@ public class ChallengesTests
     {
         using (var game = new GameSession())
         {
-            PastTheTutorialWithAssignment(game, "o3002");
-            ExploreAndTap(game, "Vorn");
-            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
-            StartTheChallenge(game);
+            StartVornsChallenge(game);
             Transform cubes = GameHost.FindActive("ChallengeRoot/CubeRoot/NeutralCubes").transform;
             int dilithium = HUDdisplay.g_iDilithium, before = cubes.childCount;
             game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
@@ -103,15 +109,47 @@ public class ChallengesTests
         }
     }
 
+    // A run closed in the middle of a challenge in which dilithium was spent: the next run shows the roll-back
+    // popup and returns that dilithium, once.
+    [Fact]
+    public void DilithiumSpentInAChallengeTheGameClosedOnReturnsOnTheNextRun()
+    {
+        string saveDir;
+        int dilithium;
+        using (var first = new GameSession())
+        {
+            saveDir = first.SaveDir;
+            StartVornsChallenge(first);
+            dilithium = HUDdisplay.g_iDilithium;
+            first.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium", "tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(dilithium - 4, HUDdisplay.g_iDilithium);
+        }
+        const string RollBack = Popups + "/PopUpPanel/Anchor - Center/PopupTypeUnlockHolodeck(Clone)/InsufficientFund_Center";
+        using (var game = new GameSession(saveDir))
+        {
+            string popup = game.Do("wait 5", "show " + RollBack);
+            Assert.Contains("lbl_Expansion [text: DILITHIUM ROLL BACK]", popup);
+            Assert.Contains("There was an improper close of Raiders at Vorn RedAlert", popup);
+            Assert.Contains("lbl_Commd [text: 4]", popup);
+            Assert.Equal(dilithium, HUDdisplay.g_iDilithium);
+            game.Do("tap " + RollBack + "/Btn_Ok", "wait 1");
+            Assert.Null(GameHost.FindActive(RollBack));
+        }
+        using (var again = new GameSession(saveDir))
+        {
+            again.Do("wait 5");
+            Assert.Null(GameHost.FindActive(RollBack));
+            Assert.Equal(dilithium, HUDdisplay.g_iDilithium);
+        }
+        Directory.Delete(saveDir, true);
+    }
+
     [Fact]
     public void ARedAlertsChallengeLostWhenItsTimeRunsOutEndsWithTheFailurePopupAndLeavesTheAssignmentOpen()
     {
         using (var game = new GameSession())
         {
-            PastTheTutorialWithAssignment(game, "o3002");
-            ExploreAndTap(game, "Vorn");
-            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
-            StartTheChallenge(game);
+            StartVornsChallenge(game);
             // No cube is spent: the challenge's 60 seconds run out and its failure story plays.
             game.Do("wait 55");
             Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());

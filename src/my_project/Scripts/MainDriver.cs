@@ -186,6 +186,8 @@ public partial class MainDriver : MonoBehaviour
 		TutorialController.getSharedInstance().startShipTutorial();
 		RestorePlacedRooms();
 		DailyBonusManager.GetSharedInstance().CheckDailyBonus();
+		// Dilithium spent in a challenge that the last run closed on goes back to the player.
+		ChallengeControl.SharedInstance().returnAllUnusedCurrenciesToUser();
 		// The launch announcements: asked of the server now, shown once in (see UpdateGame).
 		OfferManager.GetSharedInstance().Initialize();
 		AnnouncementDownloader.SharedInstance();

@@ -901,6 +901,18 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			case EventId.EVENT_DILITHIUM_ROLL_BACK:
+			{
+				// The roll-back's popup (its title, message and the dilithium returned, with an OK button); the
+				// dilithium goes back to the player. Without data the event closes a popup.
+				Hashtable table = data as Hashtable;
+				if (table == null || table["cost"] == null)
+					break;
+				HUDdisplay.ChangeCostValues(true, 0, 0, 0, int.Parse(table["cost"].ToString()));
+				GetPopupSharedInstance().CreateHolodeckUnlockDilPopUp(table["title"].ToString(), table["message"].ToString(), table["cost"].ToString());
+				return;
+			}
+
 			case EventId.EVENT_ENABLE_AVATARTRAINCOMPLETED:
 				if (data is Hashtable)
 				{
