@@ -7,7 +7,8 @@
 //   /ts.json                                  server time: {"status","cts"}
 //   /unityAssets/unityAssetsList.json         the bundle list: {"status","list":[{"type","file_path","ts"}]}
 //   /unityAssets/bundles/<name>.unity3d       a bundle of the list
-//   /game-info/download.plist                 the GameInfo data, zipped
+//   /game-info/download.plist                 the PvP game info (GameInfo.plist), zipped
+//   /game-info/images/<version>.zip           an image version's art, zipped
 //   /tournaments/list.json                    {"status","list":{"single":[tournament...]}}
 //   /tournaments/joinRoom.json                username, tournamentId, userType, dataKey
 //   /tournaments/updateTournamentScore.json   username, tournamentId, scoreOne, credits, rewards
@@ -86,6 +87,7 @@ namespace GameServer
         {
             string path = r.Path.ToLowerInvariant();
             if (path.StartsWith("/unityassets/bundles/", StringComparison.Ordinal)) return Content.Bundle(r);
+            if (path.StartsWith("/game-info/images/", StringComparison.Ordinal)) return Content.Images(r);
             switch (path)
             {
                 case "/ts.json": return ServerResponse.Success(ServerResponse.Member("cts", Now.ToString()));

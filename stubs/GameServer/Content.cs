@@ -1,5 +1,5 @@
 // Stand-in for the game's server (the SK backend): the content it hands out, the asset bundles and their
-// list and the zipped GameInfo data, taken from the game's data folder (EngineLoop.DataRoot/Bundles).
+// list from the game's data folder (EngineLoop.DataRoot/Bundles), and the PvP game info and image versions, zipped.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,21 +57,36 @@ namespace GameServer
             return ServerResponse.File(Encoding.UTF8.GetBytes("UnityWeb " + name), "application/vnd.unity");
         }
 
-        // The GameInfo bundle's data files, zipped, as the PvP sandbox downloads them.
+        // The PvP game info (Data/GameServer/GameInfo: master values, image versions, the PvP tutorial), zipped,
+        // as the PvP part downloads it.
         internal static ServerResponse GameInfo()
         {
-            string folder = Path.Combine(BundlesFolder, "GameInfo");
+            string folder = Path.Combine(EngineLoop.DataRoot, "GameServer", "GameInfo");
             if (!Directory.Exists(folder)) return ServerResponse.NotFound("No game info");
+            return ServerResponse.File(Zip(folder), "application/zip");
+        }
+
+        // An image version's art (Data/GameServer/Images/<version>/, none shipped: the art is blank), zipped.
+        internal static ServerResponse Images(ServerRequest r)
+        {
+            string version = Path.GetFileNameWithoutExtension(r.Path);
+            if (!r.Path.EndsWith(".zip", StringComparison.OrdinalIgnoreCase)) return ServerResponse.NotFound("No such image version: " + version);
+            return ServerResponse.File(Zip(Path.Combine(EngineLoop.DataRoot, "GameServer", "Images", version)), "application/zip");
+        }
+
+        static byte[] Zip(string folder)
+        {
             var stream = new MemoryStream();
             using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
             {
-                foreach (string file in Directory.GetFiles(folder, "*.plist", SearchOption.AllDirectories))
-                {
-                    ZipArchiveEntry entry = zip.CreateEntry(Path.GetRelativePath(folder, file).Replace('\\', '/'));
-                    using (Stream s = entry.Open()) s.Write(File.ReadAllBytes(file));
-                }
+                if (Directory.Exists(folder))
+                    foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                    {
+                        ZipArchiveEntry entry = zip.CreateEntry(Path.GetRelativePath(folder, file).Replace('\\', '/'));
+                        using (Stream s = entry.Open()) s.Write(File.ReadAllBytes(file));
+                    }
             }
-            return ServerResponse.File(stream.ToArray(), "application/zip");
+            return stream.ToArray();
         }
     }
 }

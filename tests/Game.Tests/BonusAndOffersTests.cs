@@ -8,27 +8,6 @@ using Xunit;
 public class BonusAndOffersTests
 {
     [Fact]
-    public void ANewPlayerEnteringTheArenaGetsThePvPIntroAndStartsItsTutorial()
-    {
-        using (var game = GameSession.PastTheTutorial())
-        {
-            Assert.False(PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted());
-            // A ship of the fleet, so that the arena lets the player in.
-            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
-            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Arena", "wait 4");
-            Assert.Equal(UIController.EUIState.PVPBattle, UIController.GetSharedInstance().GetCurrentUIState());
-            Assert.True(SessionManager.SharedInstance().IsUserEnteredIntoArena());
-            Assert.Contains("MESSAGE FROM STARFLEET", game.Do("show PvPIntroPopUp"));
-            // Two taps on the intro (each once its text has stood three seconds) start the tutorial's first step.
-            game.Do("tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1");
-            Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
-            Assert.Equal(0, PVPTutorialController.GetSharedInstance().GetTutorialCurrentStep());
-            Assert.Equal(0, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
-            Assert.DoesNotContain("Exception", game.Output);
-        }
-    }
-
-    [Fact]
     public void ANewPlayerWithNoShipIsNotLetIntoTheArena()
     {
         using (var game = GameSession.PastTheTutorial())

@@ -38,6 +38,49 @@ public class PvPTests
         }
     }
 
+    const string Tutorial = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/Tutorial_PopUp_Type_Top(Clone)/Anchor/Text-Tap";
+
+    [Fact]
+    public void ANewPlayerEnteringTheArenaGetsTheIntroAndTheTutorialsStepsFromTheDownloadedGameInfo()
+    {
+        string saveDir;
+        using (var game = GameSession.PastTheTutorial())
+        {
+            saveDir = game.SaveDir;
+            // A ship of the fleet, so that the arena lets the player in.
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+            EnterArena(game);
+            game.Do("wait 2");
+            Assert.True(SessionManager.SharedInstance().IsUserEnteredIntoArena());
+            Assert.Contains("MESSAGE FROM STARFLEET", game.Do("show PvPIntroPopUp"));
+            // Two taps on the intro (each once its text has stood three seconds) start the tutorial, whose steps the
+            // PvP part has downloaded with its game info and image versions meanwhile.
+            game.Do("tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1");
+            Assert.Contains("Image Versions Completly Downloaded", game.Output);
+            Assert.Contains("Tap the first slot and pick a ship.", game.Do("show " + Tutorial));
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipSelectionScreen/UIGrid/1", "wait 1");
+            Assert.Contains("Tap your ship in its slot to see its details.", game.Do("show " + Tutorial));
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
+            Assert.Contains("Tap ASSIGN CARDS.", game.Do("show " + Tutorial));
+            game.Do("tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1");
+            Assert.Equal(PVP_UIController.EUIState.OfficerSelectionPanel, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Equal(3, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+        // Back in the arena on the next start, the tutorial not done, its intro shows again; with the same image versions
+        // the game info comes again, the art does not.
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            EnterArena(game);
+            game.Do("wait 2", "tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1");
+            Assert.Contains("GameInfo Downloaded.", game.Output);
+            Assert.DoesNotContain("Image Versions Completly Downloaded", game.Output);
+            Assert.Contains("Tap the first slot and pick a ship.", game.Do("show " + Tutorial));
+        }
+        System.IO.Directory.Delete(saveDir, true);
+    }
+
     [Fact]
     public void ADamagedShipIsRepairedOnItsTimerForFleetBadges()
     {
@@ -122,8 +165,7 @@ public class PvPTests
     // The player taps the deck's first slot, then the ship in the fleet's list.
     static string TapShipInTheFleetList(GameSession game, ShipsInfo ship)
     {
-        DeckCreationMenuAction.ShipsSlots[0].OnClickShip();
-        game.Do("wait 1");
+        game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
         Assert.Equal(PVP_UIController.EUIState.ShipSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
         return game.Do("tap " + PvPUI + "/ShipSelectionScreen/UIGrid/" + ship.GuildNumber, "wait 1");
     }
@@ -144,7 +186,7 @@ public class PvPTests
             Assert.Contains("lable [text: 0/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot1"));
             Assert.True(SessionManager.SharedInstance().GetAllShipsInArena().ContainsKey(ship.uniqueID));
             // A ship with no cards cannot fight: the match is not searched.
-            PVP_MainDriver.m_MultiplayerComponent.FindMatch();
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 1");
             Assert.Contains("Assign cards to your ships before a battle.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
             Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
             Assert.DoesNotContain("Exception", game.Output);
@@ -175,7 +217,7 @@ public class PvPTests
             foreach (CardsInfo card in cards.PurchasedCards.ToArray())
                 Assert.True(cards.AddCardtoship(card, ship));
             int rank = SessionManager.SharedInstance().GetRank();
-            PVP_MainDriver.m_MultiplayerComponent.FindMatch();
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch");
             Assert.Equal(PVP_UIController.EUIState.BackGroundAnimations, PVP_UIController.GetSharedInstance().GetState());
             // No other player: once the wait is over the bot takes the match.
             game.Do("wait 31");

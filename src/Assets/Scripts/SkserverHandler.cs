@@ -17,6 +17,12 @@ public class SkserverHandler : MonoBehaviour
 	public string resetSpritesTs;
 	public string ImageVersions;
 
+	void Awake()
+	{
+		// the PvP game info downloaded last serves until the new one comes
+		PListManager.ParsePListFile(Application.persistentDataPath+"/Session/GameInfo/GameInfo.plist", ref g_HashGameInfo);
+	}
+
 	void Start()
 	{
 		gameInfoPath = Application.persistentDataPath+"/Session/GameInfo/";
@@ -55,6 +61,13 @@ public class SkserverHandler : MonoBehaviour
 			ImageVersions += (((Hashtable)imageVersions[i])["version"] as string) + ",";
 		}
 		PlayerPrefs.SetString("ImageVersions", ImageVersions);
+		// a PvP tutorial that started before its steps came in starts again with them
+		if (PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning() && PVP_MainDriver.g_pszTutorialInfo.Count == 0)
+		{
+			PVP_MainDriver.GetSharedInstance().LoadPVPTutorialInfo();
+			PVPTutorialController.GetSharedInstance().StartPVPTutorial();
+			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_PVP_TUTORIAL_NEXT_STEP);
+		}
 	}
 
 	void getImageVersionsLinksAndInitiateDownloading()
@@ -149,6 +162,7 @@ public class SkserverHandler : MonoBehaviour
 				Debug.Log(e.ToString());
 			}
 			File.Delete(gameInfoPath+"GameInfo.zip");
+			PListManager.ParsePListFile(gameInfoPath+"GameInfo.plist", ref g_HashGameInfo);
 		}
 	
 
