@@ -67,4 +67,49 @@ public class StoreAndRewardsTests
         }
         Directory.Delete(saveDir, true);
     }
+    const string Screens = "GameUI/Camera/Anchor/";
+
+    // The tab of a store screen whose (hidden) code label names that code: the screens fill their tabs in the data's order.
+    static string TabOf(string screen, string code)
+    {
+        foreach (string tab in new[] { "FirstTab", "SecondTab", "ThirdTab", "FourthTab" })
+        {
+            Transform t = GameObject.Find("GameUI").transform.FindChild("Camera/Anchor/" + screen + "/Pannel/CenterPannel/DraggablePanel/" + tab);
+            foreach (UILabel label in t.GetComponentsInChildren<UILabel>(true))
+                if (label.name.StartsWith("Label_") && label.text == code)
+                    return Screens + screen + "/Pannel/CenterPannel/DraggablePanel/" + tab + "/" + label.transform.parent.name;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void TheStoreSellsASecondHullForDilithiumWhichIsFlownAndRefusesOneTooDear()
+    {
+        using (var game = StartPastTheTutorial())
+        {
+            game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
+            game.Do("tap " + Screens + "SpecialUniformScreen/Pannel/btn_Ships", "wait 1");
+            string tng = TabOf("ShipsScreen", "TNG");
+            Assert.Contains("[text: ACTIVE]", game.Do("show " + TabOf("ShipsScreen", "TOS")));
+            // Its info, then the purchase asked for and confirmed: 20 of the 25 dilithium.
+            game.Do("tap " + tng.Substring(0, tng.LastIndexOf('/')) + "/Info", "wait 1");
+            Assert.Contains("Text_Message [text: The Galaxy-class hull of The Next Generation.]", game.Do("show " + Screens + "NextGenerationInfoScreen"));
+            game.Do("tap " + Screens + "NextGenerationInfoScreen/Anchor_Bottom/btn_Back", "wait 1", "tap " + tng, "wait 1");
+            Assert.Contains("Do you want to purchase Next Generation Ship Hull?", game.Do("show " + Popups));
+            game.Do("tap " + Popups + "/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.Contains("[text: EQUIP]", game.Do("show " + tng));
+            // Owned, it is flown, not bought again.
+            game.Do("tap " + tng, "wait 1");
+            Assert.Contains("[text: ACTIVE]", game.Do("show " + tng));
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.Equal("Ship_TNG_EXT(Clone)", ShipSelectionManager.GetSharedInstance().m_ptrShip.name);
+            // Voyager costs 150: refused.
+            game.Do("tap " + TabOf("ShipsScreen", "USS"), "wait 1");
+            Assert.Contains("Insufficient Dilithium", game.Do("show " + Popups));
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.False(((ArrayList)SessionManager.SharedInstance().RetrieveHUDDetailsValue()["PurchasedShipCodes"]).Contains("USS"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

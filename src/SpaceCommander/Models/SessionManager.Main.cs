@@ -142,11 +142,13 @@ public partial class SessionManager
 		m_hashHUDDetails["BadgeNumber"] = 0;
 		m_hashHUDDetails["FleetBadgeNumber"] = 0;
 		m_hashHUDDetails["ExperiencePoints"] = 0;
-		m_hashHUDDetails["GenerationCodes"] = new ArrayList();
+		// The uniform generation that the store's first tab shows as owned (the Original Series) is a new player's.
+		m_hashHUDDetails["GenerationCodes"] = new ArrayList { "o1" };
 		m_hashHUDDetails["PurchasedPacks"] = new ArrayList();
-		m_hashHUDDetails["PurchasedShipCodes"] = new ArrayList();
+		// A new player's ship is the one the ship code's default names (the Original Series), owned from the start.
+		m_hashHUDDetails["PurchasedShipCodes"] = new ArrayList { Const.SHIP_TOS_CODE };
 		m_hashHUDDetails["officersDressCode"] = string.Empty;
-		m_hashHUDDetails["shipCode"] = string.Empty;
+		m_hashHUDDetails["shipCode"] = Const.SHIP_TOS_CODE;
 	}
 
 	// Writes the whole session file (the first-commit parts call it after every change).

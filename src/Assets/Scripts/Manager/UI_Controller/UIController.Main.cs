@@ -102,7 +102,7 @@ public partial class UIController : IEventListener
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
 		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
 		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
-		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationShipInfo");
+		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationInfoScreen");
 		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
 		m_ptrVIPofficersPanel = FindPanel(A + "VIPOfficers");
 		m_ptrEmptyRoomClickMenu = FindPanel(A + "EmptyRoomClickMenu");
@@ -134,12 +134,12 @@ public partial class UIController : IEventListener
 		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficersScreen");
 		m_ptrSickCrewPanel = FindPanel(A + "SickCrew");
 		g_ptrRateTheAppPanel = FindPanel(A + "RateTheApp");
-		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationScreen");
+		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationPackScreen");
 		g_ptrProcessingBar = FindPanel(A + "ProcessingBar");
-		m_ptrUniformsPanel = FindPanel(A + "Uniforms");
-		m_ptrShipPanel = FindPanel(A + "Ships");
-		m_ptrAchievementPanel = FindPanel(A + "AchievementPanel");
-		m_ptrShipseriesScreen = FindPanel(A + "ShipSeries");
+		m_ptrUniformsPanel = FindPanel(A + "SpecialUniformScreen");
+		m_ptrShipPanel = FindPanel(A + "ShipsScreen");
+		m_ptrAchievementPanel = FindPanel(A + "Achievements");
+		m_ptrShipseriesScreen = FindPanel(A + "ShipsSeriesScreen");
 		m_ptrAwayMissionCharacterSelectionPanel = FindPanel(A + "AwayMissionCharacterSelection");
 		m_ptrOfficerStorySpeedupPanel = FindPanel(A + "OfficerStorySpeedup");
 		m_ptrMiniGamePanel = FindPanel(A + "MiniGamePanel");
@@ -787,7 +787,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_ROOMUPGRADATION_SPEEDUP, EUIState.MainMenu },
 		{ EventId.EVENT_SERIESPACKSCREEN_ENABLE, EUIState.ShipSeriesScreen },
 		{ EventId.EVENT_NEXTGENERATIONPACK_ENABLE, EUIState.NextGenerationPackScreen },
-		{ EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE, EUIState.NextGenerationShipInfoScreen },
 		{ EventId.EVENT_SICKOFFICER_INFO_SCREEN, EUIState.SickOfficerInfoScreen },
 		{ EventId.EVENT_SHOW_ASSIGNMENTPANEL, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT, EUIState.MainMenu },
@@ -807,7 +806,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_SHOW_NOTIFICATIONS, EUIState.Notifications },
 		{ EventId.EVENT_SHOW_CREDITS_PANEL, EUIState.Credits },
 		{ EventId.EVENT_SHOW_CONTACTUS_PANEL, EUIState.ContactUs },
-		{ EventId.EVENT_PURCHASEPOPUPS_ENABLE, EUIState.PopUpMenu },
 		{ EventId.EVENT_PACK_PURCHASE_POPUPS_ENABLE, EUIState.PopUpMenu },
 		{ EventId.EVENT_SHOW_OKPOPUPS, EUIState.PopUpMenu },
 		{ EventId.EVENT_SHOW_HOLODECKPOPUP, EUIState.PopUpMenu },
@@ -877,6 +875,19 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_SHOW_ROOMSCREENINFO:
 			case EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE:
 				ShowRoomScreenInfo(data as Hashtable);
+				return;
+
+			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
+			case EventId.EVENT_PURCHASEPOPUPS_ENABLE:
+				GetPopupSharedInstance().m_ptrGameObject = m_ptrGameObject;
+				GetPopupSharedInstance().Init();
+				GetPopupSharedInstance().CreatePurchasePopUps(data as Hashtable);
+				return;
+
+			// The ship hull's info screen shows the ship whose code the event names.
+			case EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE:
+				m_ptrNextGenerationShipInfo.transform.FindChild("Anchor_Center/lblShipCode").GetComponent<UILabel>().text = (data as Hashtable)["code"].ToString();
+				SetState(EUIState.NextGenerationShipInfoScreen);
 				return;
 
 			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
