@@ -112,4 +112,39 @@ public class StoreAndRewardsTests
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
+    [Fact]
+    public void UniformAndSeriesPacksAreAnsweredUnpaidCreditingNothingAndAnApprovedUniformPackIsEquipped()
+    {
+        using (var game = StartPastTheTutorial())
+        {
+            Hashtable hud = SessionManager.SharedInstance().RetrieveHUDDetailsValue();
+            game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
+            Assert.Contains("[text: ACTIVE]", game.Do("show " + TabOf("SpecialUniformScreen", "o1")));
+            string tng = TabOf("SpecialUniformScreen", "o932");
+            Assert.Contains("[text: $1.99]", game.Do("show " + tng));
+            // No price list: the first attempt reports the store's error; the next is answered unpaid.
+            game.Do("tap " + tng, "wait 1", "tap " + tng, "wait 1");
+            Assert.Contains("Your transaction was unsuccessful", game.Do("show " + Popups));
+            Assert.False(((ArrayList)hud["GenerationCodes"]).Contains("o932"));
+            // The series packs, one's info, and its purchase: unpaid, nothing credited.
+            game.Do("tap " + Screens + "SpecialUniformScreen/Pannel/btn_SeriesPack", "wait 1");
+            string pack = TabOf("ShipsSeriesScreen", "o1");
+            game.Do("tap " + pack.Substring(0, pack.LastIndexOf('/')) + "/Info", "wait 1");
+            string info = game.Do("show " + Screens + "NextGenerationPackScreen");
+            Assert.Contains("Text_Next Generation Pack [text: The Next Generation Pack]", info);
+            Assert.Contains("[text: $4.99]", info);
+            game.Do("tap " + Screens + "NextGenerationPackScreen/Anchor_Bottom/BottomPanel_04", "wait 1");
+            game.Do("tap " + Screens + "NextGenerationPackScreen/Anchor_Bottom/btn_Back", "wait 1", "tap " + pack, "wait 1");
+            Assert.Empty((ArrayList)hud["PurchasedPacks"]);
+            Assert.Equal(25, HUDdisplay.g_iDilithium);
+            Assert.False(((ArrayList)hud["PurchasedShipCodes"]).Contains("TNG"));
+            // Paid: the uniform pack is credited and worn.
+            GoogleIAB.ApproveNextPurchase();
+            game.Do("tap " + Screens + "ShipsSeriesScreen/Pannel/btn_Uniforms", "wait 1", "tap " + tng, "wait 1");
+            Assert.True(((ArrayList)hud["GenerationCodes"]).Contains("o932"));
+            Assert.Equal("o932", hud["officersDressCode"]);
+            Assert.Contains("[text: ACTIVE]", game.Do("show " + tng));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }
