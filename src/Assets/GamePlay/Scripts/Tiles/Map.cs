@@ -224,6 +224,15 @@ public class Map : IEventListener
 		{
 			tile.setTileStateafterMove(Tile.ETileState.Walkable);
 		}
+		if (tile.getTileGameObject() != null && tileType != (int)Tile.ETileType.Lift)
+		{
+			// The tile's door stands at its left wall; crew walking through it open it (Avatar.CheckAndPlayNextDoorAnim).
+			GameObject door = Utility.instantiateGameObjectFormBundle(null, "GamePlay/Prefabs/Tiles/Door1");
+			door.transform.parent = tile.getTileGameObject().transform;
+			door.transform.localPosition = new Vector3(-Tile.g_fTileWidth / 2f, 0f, 0f);
+			door.transform.localScale = new Vector3(20f, Tile.g_fTileHeight, 1f);
+			tile.SetDoor(door);
+		}
 		tile.setIndex(m_pszTileArray.Count);
 		m_tileIndexDictionary[key] = m_pszTileArray.Count;
 		m_pszTileArray.Add(tile);
@@ -525,6 +534,12 @@ public class Map : IEventListener
 			return;
 		}
 		Cost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel()).cost;
+		// A room the player can't afford is refused with the game's own popup.
+		if (!HUDdisplay.CheckCostValues(cost.command, cost.research, cost.power, cost.badges, cost.fleetBadges))
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(30);
+			return;
+		}
 		string price = string.Empty;
 		if (cost.command > 0) price += cost.command + " command ";
 		if (cost.research > 0) price += cost.research + " research ";
@@ -654,6 +669,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 	}
 
 	public void UnRegisterEvents()
@@ -672,6 +688,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -751,6 +768,7 @@ public class Map : IEventListener
 				s_ptrTileforRoomPlace = (Tile)data;
 			}
 			break;
+		case EventId.EVENT_SHOW_CONSTRUCTIONPANEL:
 		case EventId.EVENT_OFFICERTRAINING_CLICK:
 			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
 			{

@@ -100,9 +100,9 @@ public partial class UIController : IEventListener
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
-		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
+		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "CharacterTrainScreen");
 		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
-		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationShipInfo");
+		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationInfoScreen");
 		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
 		m_ptrVIPofficersPanel = FindPanel(A + "VIPOfficers");
 		m_ptrEmptyRoomClickMenu = FindPanel(A + "EmptyRoomClickMenu");
@@ -134,12 +134,12 @@ public partial class UIController : IEventListener
 		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficersScreen");
 		m_ptrSickCrewPanel = FindPanel(A + "SickCrew");
 		g_ptrRateTheAppPanel = FindPanel(A + "RateTheApp");
-		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationScreen");
+		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationPackScreen");
 		g_ptrProcessingBar = FindPanel(A + "ProcessingBar");
-		m_ptrUniformsPanel = FindPanel(A + "Uniforms");
-		m_ptrShipPanel = FindPanel(A + "Ships");
-		m_ptrAchievementPanel = FindPanel(A + "AchievementPanel");
-		m_ptrShipseriesScreen = FindPanel(A + "ShipSeries");
+		m_ptrUniformsPanel = FindPanel(A + "SpecialUniformScreen");
+		m_ptrShipPanel = FindPanel(A + "ShipsScreen");
+		m_ptrAchievementPanel = FindPanel(A + "Achievements");
+		m_ptrShipseriesScreen = FindPanel(A + "ShipsSeriesScreen");
 		m_ptrAwayMissionCharacterSelectionPanel = FindPanel(A + "AwayMissionCharacterSelection");
 		m_ptrOfficerStorySpeedupPanel = FindPanel(A + "OfficerStorySpeedup");
 		m_ptrMiniGamePanel = FindPanel(A + "MiniGamePanel");
@@ -207,10 +207,10 @@ public partial class UIController : IEventListener
 		m_ptrBoostcover = FindPanel(A + "MoveMenu/BoostCover");
 		m_ptrNonresource = FindPanel(A + "MoveMenu/NonResource");
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
-		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
+		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_05");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
-		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
-		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
+		m_ptrTrainbutton = FindPanel(A + "CharacterTrainScreen/btn_Train");
+		m_ptrStarfleetnotfound = FindPanel(A + "CharacterTrainScreen/StarfleetNotFound");
 		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
 		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
@@ -721,7 +721,7 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_STATICROOM_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKNO, EUIState.EmptyRoomClickMenu },
-		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.ConstructRoomMenu },
 		{ EventId.EVENT_CONSTRUCTIONPANEL_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICERSCLICK, EUIState.OfficersScreen },
 		{ EventId.EVENT_OFFICERSINFO_REASSIGN, EUIState.OfficersScreen },
@@ -786,7 +786,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_ROOMUPGRADATION_SPEEDUP, EUIState.MainMenu },
 		{ EventId.EVENT_SERIESPACKSCREEN_ENABLE, EUIState.ShipSeriesScreen },
 		{ EventId.EVENT_NEXTGENERATIONPACK_ENABLE, EUIState.NextGenerationPackScreen },
-		{ EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE, EUIState.NextGenerationShipInfoScreen },
 		{ EventId.EVENT_SICKOFFICER_INFO_SCREEN, EUIState.SickOfficerInfoScreen },
 		{ EventId.EVENT_SHOW_ASSIGNMENTPANEL, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT, EUIState.MainMenu },
@@ -869,6 +868,19 @@ public partial class UIController : IEventListener
 				ShowRoomScreenInfo(data as Hashtable);
 				return;
 
+			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
+			case EventId.EVENT_PURCHASEPOPUPS_ENABLE:
+				GetPopupSharedInstance().m_ptrGameObject = m_ptrGameObject;
+				GetPopupSharedInstance().Init();
+				GetPopupSharedInstance().CreatePurchasePopUps(data as Hashtable);
+				return;
+
+			// The ship hull's info screen shows the ship whose code the event names.
+			case EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE:
+				m_ptrNextGenerationShipInfo.transform.FindChild("Anchor_Center/lblShipCode").GetComponent<UILabel>().text = (data as Hashtable)["code"].ToString();
+				SetState(EUIState.NextGenerationShipInfoScreen);
+				return;
+
 			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
 				m_ptrIPvPShipInfo = new PvPStoreShipInfo(m_ptrPvPStoreShipInfo, EntityFor(data as Hashtable));
 				SetState(EUIState.PVPStoreShipInfo);
@@ -898,6 +910,18 @@ public partial class UIController : IEventListener
 				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
 					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
 						table["dil"] + " dilithium", null, null, 3);
+				return;
+			}
+
+			case EventId.EVENT_DILITHIUM_ROLL_BACK:
+			{
+				// The roll-back's popup (its title, message and the dilithium returned, with an OK button); the
+				// dilithium goes back to the player. Without data the event closes a popup.
+				Hashtable table = data as Hashtable;
+				if (table == null || table["cost"] == null)
+					break;
+				HUDdisplay.ChangeCostValues(true, 0, 0, 0, int.Parse(table["cost"].ToString()));
+				GetPopupSharedInstance().CreateHolodeckUnlockDilPopUp(table["title"].ToString(), table["message"].ToString(), table["cost"].ToString());
 				return;
 			}
 
@@ -936,8 +960,21 @@ public partial class UIController : IEventListener
 					return;
 				if (m_ptrIOfficerpanelInfo != null)
 					m_ptrIOfficerpanelInfo.UnRegisterEvents();
-				SetState(EUIState.OfficersScreen);
+				SetState(EUIState.OfficerButtonClick);
 				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(null, catg["officerCatg"].ToString(), m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
+				return;
+			}
+
+			// An officer's name tapped on the officers menu: the info panel shows that officer; the reserve button: the
+			// reserve officers, each with its assign button.
+			case EventId.EVENT_OFFICERBUTTON_CLICK:
+			case EventId.EVENT_OFFICERSRESERVE_CLICK:
+			{
+				Hashtable item = data as Hashtable;
+				if (m_ptrIOfficerpanelInfo != null)
+					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				SetState(EUIState.OfficerButtonClick);
+				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(item != null ? item["officerItem"] as string : null, null, m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
 				return;
 			}
 
@@ -952,6 +989,12 @@ public partial class UIController : IEventListener
 					SetState(EUIState.RecruitScreen);
 				return;
 			}
+
+			// The room store opens: each room's item shows its lock state (level, limits, required rooms) and cost.
+			case EventId.EVENT_EMPTYROOMCLICK:
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
+				SetState(EUIState.EmptyRoomClickMenu);
+				return;
 
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
@@ -993,6 +1036,7 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_TAKE_SCREENSHOT:
 				SetPanel(m_ptrScreenShotCam, true);
 				SocialConnect.m_bScreenshotTaken = true;
+				MainDriver.GetSharedInstance().StartCoroutine(SocialConnect.SharedInstance().CaptureScreenShot());
 				return;
 			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:
