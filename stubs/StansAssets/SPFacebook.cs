@@ -1,5 +1,6 @@
-// Stand-in for Stan's Assets' SPFacebook: a local player signs in with no friends; posts and requests are printed;
-// scores are kept in memory. Each call answers at once through the event the game listens to.
+// Stand-in for Stan's Assets' SPFacebook: a local player signs in with no friends, and stays signed in from one run
+// to the next (as the SDK keeps its token; a mark in the save folder) until signed out; posts and requests are
+// printed; scores are kept in memory. Each call answers at once through the event the game listens to.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,9 +31,16 @@ public class SPFacebook : SA_Singleton<SPFacebook>
         get { return m_appScores; }
     }
 
+    static string SignedInMark { get { return System.IO.Path.Combine(EngineLoop.SaveDir, "FacebookSignedIn.txt"); } }
+
     public void Init()
     {
         IsInited = true;
+        if (System.IO.File.Exists(SignedInMark))
+        {
+            IsLoggedIn = true;
+            UserId = LOCAL_USER_ID;
+        }
         dispatch("facebook_inited");
     }
 
@@ -41,6 +49,7 @@ public class SPFacebook : SA_Singleton<SPFacebook>
         m_loginRequested = true;
         IsLoggedIn = true;
         UserId = LOCAL_USER_ID;
+        System.IO.File.WriteAllText(SignedInMark, UserId);
         Debug.Log("[Facebook] local player signed in (" + scopes + ")");
         dispatch("authentication_succeeded");
     }
@@ -58,6 +67,7 @@ public class SPFacebook : SA_Singleton<SPFacebook>
         userInfo = null;
         friendsList = null;
         invitablefriendsList = null;
+        System.IO.File.Delete(SignedInMark);
         Debug.Log("[Facebook] signed out");
     }
 

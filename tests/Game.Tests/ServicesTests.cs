@@ -168,4 +168,32 @@ public class ServicesTests
         using (var archive = new ZipArchive(new MemoryStream(File.ReadAllBytes(Path.Combine(game.SaveDir, "GameServer", "sessions", user, "session.zip")))))
             return new StreamReader(archive.GetEntry("PlacedObject.json").Open()).ReadToEnd().Replace(" ", "");
     }
+
+    const string Popup = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center";
+
+    [Fact]
+    public void FacebookSignInPostInviteAndSyncFromTheMenus()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Hud + "Anchor - Bottom/btn_Menu", "wait 1", "tap GameUI/MenuScreen(Clone)/Menu_Center/Btn_Social", "wait 1");
+            game.Do("tap GameUI/MenuSocial(Clone)/Menu_Center/Btn_Facebook", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Contains("Text_link [text: Linked]", game.Do("show GameUI/MenuSocial(Clone)"));
+            // A post from the send-message screen, printed, and the game's success message.
+            game.Do("tap GameUI/MenuSocial(Clone)/Menu_Center/Btn_SendMessage", "wait 1");
+            string post = game.Do("tap GameUI/SendMessagePanel(Clone)/Menu_Center/Btn_Facebook", "wait 1", "show " + Popup);
+            Assert.Contains("[Facebook post] Star Trek Trexels", post);
+            Assert.Contains("Message successfully transmitted to the Facebook Universe.", post);
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1", "tap GameUI/SendMessagePanel(Clone)/Menu_Right/Btn_Back", "wait 1");
+            // The fleet button invites friends through Facebook's friend selector.
+            Assert.Contains("[Facebook request]", game.Do("tap GameUI/MenuSocial(Clone)/Menu_Center/Btn_Fleet", "wait 1"));
+            // Sync from the settings: the game's player is linked to the Facebook account; a second sync is refused.
+            game.Do("tap GameUI/MenuSocial(Clone)/Menu_Right/Btn_Back", "wait 1", "tap GameUI/MenuScreen(Clone)/Menu_Center/Btn_Settings", "wait 1");
+            Assert.Contains("SYNC YOUR GAME", game.Do("tap GameUI/MenuSettings(Clone)/Menu_Center/Btn_MultipleDevices", "wait 1", "show " + Popup));
+            Assert.Contains("successfully been synced", game.Do("tap " + Popup + "/Btn_Ok", "wait 2", "show " + Popup));
+            Assert.Equal(SPFacebook.LOCAL_USER_ID, DownloadContentManager.getInstance().getSKUserID());
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Contains("already synced", game.Do("tap GameUI/MenuSettings(Clone)/Menu_Center/Btn_MultipleDevices", "wait 1", "show " + Popup));
+        }
+    }
 }

@@ -1046,6 +1046,24 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_FIRST:
 				return;
 
+			// The social screen's fleet button: Facebook's friend selector, to invite friends; the social screen stays.
+			case EventId.EVENT_SOCIAL_INVITEFRIENDSFROMFB:
+				ST_FB.getInstance().CallAppRequestAsFriendSelector();
+				break;
+
+			// A like asked for (the holodeck popup's like): signed in, the game's page is opened and the like kept
+			// (ST_FB's OnAuth asks again once a sign-in that this started succeeds).
+			case EventId.EVENT_FB_LIKE:
+				if (!SocialConnect.IsFacebookConnected())
+				{
+					ST_FB.getInstance().login();
+					break;
+				}
+				ST_FB.getInstance().LikePage();
+				ST_FB.getInstance().CheckFBLike();
+				m_bIsFromHolodeckPopupLike = m_bIsFromAssignmentsLike = false;
+				break;
+
 			case EventId.EVENT_TIMER_DESTROYED:
 				if (data != null && data == m_popupTimer)
 				{

@@ -118,10 +118,8 @@ public class SocialConnect : IEventListener
 		form.AddField("udid", nativeUDID);
 		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/add.json", form);
 		yield return www;
-		if (www.error != null)
-			Debug.Log("addUserToSocialKenesis failed: " + www.error);
-		else if (IsSuccess(JSONResult.Parse(www.text)))
-			DownloadContentManager.getInstance().setSKUserID(userId);
+		if (www.error != null || !IsSuccess(JSONResult.Parse(www.text)))
+			Debug.Log("addUserToSocialKenesis failed: " + (www.error ?? www.text));
 		if (callback != null)
 			callback();
 	}
