@@ -211,17 +211,18 @@ public class RoomsAndCrewTests
         using (var game = Start())
         {
             Tile room = BuildCommandCenter(game);
-            // The HUD's assign button for the clicked room: a free crew member works there for the income's time (a minute).
-            Assert.Same(room, Map.GetClickedTile());
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOM_ASSIGN_YES);
-            game.Do("wait 1");
+            // The idle room's move menu offers Assign: a free crew member works there for the income's time (a minute).
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Assign", "wait 1");
             Assert.Equal(Tile.ETileState.ResourceAssign, room.getTileState());
-            Assert.Contains("Text_ActiveCrewReq [text: 1/2]", game.Do("show " + CrewCount));
-            game.Do("wait 65");
+            Assert.Single(CharacterControl.SharedInstance().GetFreeCrewAvatarList());
+            // A second assign takes no more crew, and the working room's menu has no Assign.
+            game.Do("tap " + Anchor + "/MoveMenu/btn_Assign", "wait 1");
+            Assert.Single(CharacterControl.SharedInstance().GetFreeCrewAvatarList());
+            Assert.DoesNotContain("btn_Assign", game.Do("tap " + TileAt(room), "wait 1", "show " + Anchor + "/MoveMenu"));
+            game.Do("tap " + Anchor + "/MoveMenu/btn_Close", "wait 65");
             Assert.Contains("Command(Clone)", game.Do("show MapRootObject/Tiles/TileR28C5/Room"));
             // A tap on the finished room collects its 50 command.
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_COLLECT_RESOURCES, room);
-            game.Do("wait 1");
+            game.Do("tap " + TileAt(room), "wait 1");
             Assert.Contains("Text_CommandNo [text: 400]", game.Do("show " + Top));
             Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));

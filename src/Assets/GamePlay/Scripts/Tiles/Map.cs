@@ -734,8 +734,8 @@ public class Map : IEventListener
 			}
 			break;
 		case EventId.EVENT_ROOM_ASSIGN_YES:
-			// The HUD's assign button: the clicked resource room gets a crew member to work it.
-			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom)
+			// The move menu's assign button: the clicked idle resource room gets a crew member to work it.
+			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom && s_ptrClickedTile.getTileState() == Tile.ETileState.Occupied)
 			{
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ASSIGN_ROOM, s_ptrClickedTile);
 			}

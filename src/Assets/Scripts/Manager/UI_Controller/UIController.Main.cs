@@ -959,6 +959,15 @@ public partial class UIController : IEventListener
 				SetState(EUIState.EmptyRoomClickMenu);
 				return;
 
+			// A finished room's move menu: an idle resource room offers its Assign button.
+			case EventId.EVENT_ENABLE_ROOMMOVE:
+			{
+				SetState(EUIState.RoomMoveMenu);
+				Tile tile = data as Tile;
+				SetPanel(m_ptrassign, tile != null && tile.m_ptrICurrentRoom is ResourceRoom && tile.getTileState() == Tile.ETileState.Occupied);
+				return;
+			}
+
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
