@@ -7,7 +7,8 @@
 //   /ts.json                                  server time: {"status","cts"}
 //   /unityAssets/unityAssetsList.json         the bundle list: {"status","list":[{"type","file_path","ts"}]}
 //   /unityAssets/bundles/<name>.unity3d       a bundle of the list
-//   /game-info/download.plist                 the GameInfo data, zipped
+//   /game-info/download.plist                 the PvP game info (GameInfo.plist), zipped
+//   /game-info/images/<version>.zip           an image version's art, zipped
 //   /tournaments/list.json                    {"status","list":{"single":[tournament...]}}
 //   /tournaments/joinRoom.json                username, tournamentId, userType, dataKey
 //   /tournaments/updateTournamentScore.json   username, tournamentId, scoreOne, credits, rewards
@@ -54,6 +55,10 @@ namespace GameServer
         /// <summary>The server's clock: the engine's wall clock, as Unix seconds.</summary>
         public static long Now { get { return new DateTimeOffset(EngineLoop.Now).ToUnixTimeSeconds(); } }
 
+        /// <summary>The game's hosts answer as offline (every request fails): the setting GAME_OFFLINE (1 or true) at
+        /// each start; a test may change it while the game runs.</summary>
+        public static bool Offline;
+
         public static bool Serves(string host)
         {
             return s_hosts.Contains((host ?? "").ToLowerInvariant());
@@ -66,6 +71,8 @@ namespace GameServer
             Users.Reset();
             Announcements.Reset();
             Schedule.Load();
+            string offline = Environment.GetEnvironmentVariable("GAME_OFFLINE");
+            Offline = offline == "1" || string.Equals(offline, "true", StringComparison.OrdinalIgnoreCase);
         }
 
         public static ServerResponse Handle(string method, Uri uri, byte[] body, IDictionary<string, string> headers)
@@ -86,6 +93,7 @@ namespace GameServer
         {
             string path = r.Path.ToLowerInvariant();
             if (path.StartsWith("/unityassets/bundles/", StringComparison.Ordinal)) return Content.Bundle(r);
+            if (path.StartsWith("/game-info/images/", StringComparison.Ordinal)) return Content.Images(r);
             switch (path)
             {
                 case "/ts.json": return ServerResponse.Success(ServerResponse.Member("cts", Now.ToString()));

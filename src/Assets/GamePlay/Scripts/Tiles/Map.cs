@@ -224,6 +224,15 @@ public class Map : IEventListener
 		{
 			tile.setTileStateafterMove(Tile.ETileState.Walkable);
 		}
+		if (tile.getTileGameObject() != null && tileType != (int)Tile.ETileType.Lift)
+		{
+			// The tile's door stands at its left wall; crew walking through it open it (Avatar.CheckAndPlayNextDoorAnim).
+			GameObject door = Utility.instantiateGameObjectFormBundle(null, "GamePlay/Prefabs/Tiles/Door1");
+			door.transform.parent = tile.getTileGameObject().transform;
+			door.transform.localPosition = new Vector3(-Tile.g_fTileWidth / 2f, 0f, 0f);
+			door.transform.localScale = new Vector3(20f, Tile.g_fTileHeight, 1f);
+			tile.SetDoor(door);
+		}
 		tile.setIndex(m_pszTileArray.Count);
 		m_tileIndexDictionary[key] = m_pszTileArray.Count;
 		m_pszTileArray.Add(tile);
@@ -711,7 +720,11 @@ public class Map : IEventListener
 			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
 			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
 			{
-				BuildRoom(s_ptrTileforRoomPlace, values["roomId"].ToString());
+				// The ship tutorial's room-building step ends when the room is placed.
+				if (BuildRoom(s_ptrTileforRoomPlace, values["roomId"].ToString()) && MainDriver.g_bIsShipTutorialRunning)
+				{
+					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TUTORIAL_NEXT_STEP);
+				}
 			}
 			break;
 		}

@@ -100,9 +100,9 @@ public partial class UIController : IEventListener
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
-		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
+		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "CharacterTrainScreen");
 		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
-		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationShipInfo");
+		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationInfoScreen");
 		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
 		m_ptrVIPofficersPanel = FindPanel(A + "VIPOfficers");
 		m_ptrEmptyRoomClickMenu = FindPanel(A + "EmptyRoomClickMenu");
@@ -134,12 +134,12 @@ public partial class UIController : IEventListener
 		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficersScreen");
 		m_ptrSickCrewPanel = FindPanel(A + "SickCrew");
 		g_ptrRateTheAppPanel = FindPanel(A + "RateTheApp");
-		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationScreen");
+		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationPackScreen");
 		g_ptrProcessingBar = FindPanel(A + "ProcessingBar");
-		m_ptrUniformsPanel = FindPanel(A + "Uniforms");
-		m_ptrShipPanel = FindPanel(A + "Ships");
-		m_ptrAchievementPanel = FindPanel(A + "AchievementPanel");
-		m_ptrShipseriesScreen = FindPanel(A + "ShipSeries");
+		m_ptrUniformsPanel = FindPanel(A + "SpecialUniformScreen");
+		m_ptrShipPanel = FindPanel(A + "ShipsScreen");
+		m_ptrAchievementPanel = FindPanel(A + "Achievements");
+		m_ptrShipseriesScreen = FindPanel(A + "ShipsSeriesScreen");
 		m_ptrAwayMissionCharacterSelectionPanel = FindPanel(A + "AwayMissionCharacterSelection");
 		m_ptrOfficerStorySpeedupPanel = FindPanel(A + "OfficerStorySpeedup");
 		m_ptrMiniGamePanel = FindPanel(A + "MiniGamePanel");
@@ -180,7 +180,7 @@ public partial class UIController : IEventListener
 		m_ptrLcarsEnablebtn = FindPanel(H + "btn_LcarsEnable");
 		m_ptrMiniGamePlaybtndisable = FindPanel(H + "btn_MiniGamePlayDisable");
 		m_ptrFreeDilithiumBtn = FindPanel(H + "btn_FreeDilithium");
-		m_ptrvideoAd = FindPanel(H + "btn_VideoAd");
+		m_ptrvideoAd = FindPanel(A + "MainMenu/Anchor - Left/Panel/HudLeftShape_04");
 		m_ptrOfficersbtn = FindPanel(H + "btn_Officers");
 		m_ptrActivecrewbtn = FindPanel(H + "btn_ActiveCrew");
 		m_ptrmenubtn = FindPanel(H + "btn_Menu");
@@ -209,8 +209,8 @@ public partial class UIController : IEventListener
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
 		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_05");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
-		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
-		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
+		m_ptrTrainbutton = FindPanel(A + "CharacterTrainScreen/btn_Train");
+		m_ptrStarfleetnotfound = FindPanel(A + "CharacterTrainScreen/StarfleetNotFound");
 		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
 		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
@@ -769,7 +769,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_DECONSTRUCTION_PANEL, EUIState.DeconstructionScreen },
 		{ EventId.EVENT_DECONSTRUCTIONFORCREW_PANEL, EUIState.DeconstructionScreenForCrew },
 		{ EventId.EVENT_DECONSTRUCTIONFORWORSKSCHEDULE_PANEL, EUIState.DeconstructionScreenForWorkSchedule },
-		{ EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, EUIState.PopUpMenu },
 		{ EventId.EVENT_ROOM_CONSTRUCTION_SPEEDUPPOPUP_CLICKNO, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMCONSTRUCTION_SPEEDUP, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICER_STORY_INFO_UI, EUIState.OfficerStoryInfoScreen },
@@ -787,14 +786,12 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_ROOMUPGRADATION_SPEEDUP, EUIState.MainMenu },
 		{ EventId.EVENT_SERIESPACKSCREEN_ENABLE, EUIState.ShipSeriesScreen },
 		{ EventId.EVENT_NEXTGENERATIONPACK_ENABLE, EUIState.NextGenerationPackScreen },
-		{ EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE, EUIState.NextGenerationShipInfoScreen },
 		{ EventId.EVENT_SICKOFFICER_INFO_SCREEN, EUIState.SickOfficerInfoScreen },
 		{ EventId.EVENT_SHOW_ASSIGNMENTPANEL, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT, EUIState.MainMenu },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_HIDE, EUIState.MainMenu },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_PACK_EXIT, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT_EXPLORATION, EUIState.ExplorationMap },
-		{ EventId.EVENT_ASSIGNMENT_INITIATE_PANEL_ENABLE, EUIState.PopUpMenu },
 		{ EventId.EVENT_INITIATE_ASSIGNMENT_ACCEPTCLICK, EUIState.MainMenu },
 		{ EventId.EVENT_INITIATE_ASSIGNMENT_CHEATCLICK, EUIState.MainMenu },
 		{ EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_NO, EUIState.ExplorationStartexplored },
@@ -807,14 +804,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_SHOW_NOTIFICATIONS, EUIState.Notifications },
 		{ EventId.EVENT_SHOW_CREDITS_PANEL, EUIState.Credits },
 		{ EventId.EVENT_SHOW_CONTACTUS_PANEL, EUIState.ContactUs },
-		{ EventId.EVENT_PURCHASEPOPUPS_ENABLE, EUIState.PopUpMenu },
-		{ EventId.EVENT_PACK_PURCHASE_POPUPS_ENABLE, EUIState.PopUpMenu },
-		{ EventId.EVENT_SHOW_OKPOPUPS, EUIState.PopUpMenu },
-		{ EventId.EVENT_SHOW_HOLODECKPOPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_LEVEL_NOTREACHED_POPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_ROOM_LOCKEDPOPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_COMINSOON_POPUP, EUIState.PopUpMenu },
-		{ EventId.EVENT_INITIATE_ROOMREPAIRCONFIRMATION, EUIState.PopUpMenu },
 		{ EventId.EVENT_VIPOFFICERSSCREEN_EXIT, EUIState.MainMenu },
 		{ EventId.EVENT_VIP_PURCHASED, EUIState.VIPPurchaseButtonClick },
 		{ EventId.EVENT_HOLODECK_SELECT_CHALLENGEPOPUP_OK, EUIState.Challenge },
@@ -879,6 +868,19 @@ public partial class UIController : IEventListener
 				ShowRoomScreenInfo(data as Hashtable);
 				return;
 
+			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
+			case EventId.EVENT_PURCHASEPOPUPS_ENABLE:
+				GetPopupSharedInstance().m_ptrGameObject = m_ptrGameObject;
+				GetPopupSharedInstance().Init();
+				GetPopupSharedInstance().CreatePurchasePopUps(data as Hashtable);
+				return;
+
+			// The ship hull's info screen shows the ship whose code the event names.
+			case EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE:
+				m_ptrNextGenerationShipInfo.transform.FindChild("Anchor_Center/lblShipCode").GetComponent<UILabel>().text = (data as Hashtable)["code"].ToString();
+				SetState(EUIState.NextGenerationShipInfoScreen);
+				return;
+
 			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
 				m_ptrIPvPShipInfo = new PvPStoreShipInfo(m_ptrPvPStoreShipInfo, EntityFor(data as Hashtable));
 				SetState(EUIState.PVPStoreShipInfo);
@@ -897,7 +899,29 @@ public partial class UIController : IEventListener
 				if (assignment != null)
 					GetPopupSharedInstance().CreateAssignmentInitatePopup(assignment.objective, assignment.description, assignment.tasktodo_cstm,
 						table["isCompleted"] is bool && (bool)table["isCompleted"], assignment.assignmentCost.income, assignment.code);
-				SetState(EUIState.PopUpMenu);
+				return;
+			}
+
+			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
+			{
+				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
+				Hashtable table = data as Hashtable;
+				ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
+				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
+					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
+						table["dil"] + " dilithium", null, null, 3);
+				return;
+			}
+
+			case EventId.EVENT_DILITHIUM_ROLL_BACK:
+			{
+				// The roll-back's popup (its title, message and the dilithium returned, with an OK button); the
+				// dilithium goes back to the player. Without data the event closes a popup.
+				Hashtable table = data as Hashtable;
+				if (table == null || table["cost"] == null)
+					break;
+				HUDdisplay.ChangeCostValues(true, 0, 0, 0, int.Parse(table["cost"].ToString()));
+				GetPopupSharedInstance().CreateHolodeckUnlockDilPopUp(table["title"].ToString(), table["message"].ToString(), table["cost"].ToString());
 				return;
 			}
 
@@ -936,8 +960,21 @@ public partial class UIController : IEventListener
 					return;
 				if (m_ptrIOfficerpanelInfo != null)
 					m_ptrIOfficerpanelInfo.UnRegisterEvents();
-				SetState(EUIState.OfficersScreen);
+				SetState(EUIState.OfficerButtonClick);
 				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(null, catg["officerCatg"].ToString(), m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
+				return;
+			}
+
+			// An officer's name tapped on the officers menu: the info panel shows that officer; the reserve button: the
+			// reserve officers, each with its assign button.
+			case EventId.EVENT_OFFICERBUTTON_CLICK:
+			case EventId.EVENT_OFFICERSRESERVE_CLICK:
+			{
+				Hashtable item = data as Hashtable;
+				if (m_ptrIOfficerpanelInfo != null)
+					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				SetState(EUIState.OfficerButtonClick);
+				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(item != null ? item["officerItem"] as string : null, null, m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
 				return;
 			}
 
@@ -1008,6 +1045,7 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_TAKE_SCREENSHOT:
 				SetPanel(m_ptrScreenShotCam, true);
 				SocialConnect.m_bScreenshotTaken = true;
+				MainDriver.GetSharedInstance().StartCoroutine(SocialConnect.SharedInstance().CaptureScreenShot());
 				return;
 			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:

@@ -1,0 +1,135 @@
+using UnityEngine;
+using Xunit;
+
+public class HudAndMenusTests
+{
+    const string Anchor = "GameUI/Camera/Anchor";
+    const string Popups = Anchor + "/PopUpPanel/Anchor - Center";
+    const string Trexel = Anchor + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Trexel Prime";
+    const string Probing = Anchor + "/ExplorationMapPanel/PanelProbing/BottomPannel_04";
+    const string Top = Anchor + "/MainMenu/Anchor - Top";
+    const string Packs = "GameUI/ResourcePurchasePanel(Clone)";
+    const string Popup = Popups + "/PopupType1(Clone)/InsufficientFund_Center";
+
+    // A HUD top button's conversion panel: the pack tapped, its conversion confirmed and congratulated.
+    static void Convert(GameSession game, string hudButton, string pack)
+    {
+        game.Do("tap " + Top + "/" + hudButton, "wait 1", "tap " + Packs + "/Purachase_Center/" + pack, "wait 1");
+        game.Do("tap " + Popup + "/Btn_Ok", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 1");
+        game.Do("tap " + Packs + "/Purachase_Right/Rightpannel_04", "wait 1");
+    }
+
+    [Fact]
+    public void DilithiumConvertedOnTheHudsPanelsIsTakenAndCreditsTheResourceOfThePack()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Assert.Contains("RequiredDilithium [text: CONVERT 5 DILITHIUM]", game.Do("tap " + Top + "/btn_Command", "wait 1", "show " + Packs));
+            game.Do("tap " + Packs + "/Purachase_Right/Rightpannel_04", "wait 1");
+            // 25 dilithium: 5 for oc79's 2000 command, then 10 for oc80's 2000 research.
+            Convert(game, "btn_Command", "Btn_One");
+            Convert(game, "btn_Research", "Btn_Two");
+            string hud = game.Do("show " + Top + "/Panel");
+            Assert.Contains("Text_DilithiumNo [text: 10]", hud);
+            Assert.Contains("Text_CommandNo [text: 2500]", hud);
+            Assert.Contains("Text_ResearchNo [text: 2300]", hud);
+            Assert.DoesNotContain("ResourcePurchasePanel", game.Do("show GameUI"));
+        }
+    }
+
+    [Fact]
+    public void APackDearerThanTheDilithiumHeldIsRefused()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Top + "/btn_Power", "wait 1", "tap " + Packs + "/Purachase_Center/Btn_Four", "wait 1");
+            Assert.Contains("lbl_Expansion [text: INSUFFICIENT DILITHIUM]", game.Do("show " + Popups));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            Assert.Equal(25, HUDdisplay.g_iDilithium);
+            Assert.Equal(200, HUDdisplay.g_iPower);
+        }
+    }
+
+    [Fact]
+    public void AProbingSpeedUpPopupComesAloneAndLeavesNothingBehind()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Trexel, "wait 1");
+            game.Do("tap " + Anchor + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 1", "tap " + Trexel, "wait 1");
+            // The speed-up asks alone, over the probing panel; no is answered, and the panel stays.
+            string popup = game.Do("tap " + Probing, "wait 1", "show " + Popups);
+            Assert.Contains("lbl_Expansion [text: Finish exploring Trexel Prime now?]", popup);
+            Assert.Contains("lbl_toReachLevel [text: 6 dilithium]", popup);
+            Assert.DoesNotContain("EXPANSION CONFIRMATION", popup);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(popup, @"\(Clone\)"));
+            game.Do("tap " + Popups + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Empty", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            Assert.Contains("PanelProbing", game.Do("show " + Anchor + "/ExplorationMapPanel"));
+            // Yes pays the price quoted and ends the probing; again nothing stays on the popup panel.
+            game.Do("tap " + Probing, "wait 1", "tap " + Popups + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            Assert.Equal(19, HUDdisplay.g_iDilithium);
+            Assert.Equal(ESystemStatus.REPORT_READY, ExplorationMapMenuAction.g_ptrClickedPlanet.GetSystemStatus());
+        }
+    }
+
+    const string Menu = "GameUI/MenuScreen(Clone)";
+    const string Settings = "GameUI/MenuSettings(Clone)";
+
+    [Fact]
+    public void MusicAndSoundTurnedOffInTheMenusSettingsStayOffAfterARestart()
+    {
+        string saveDir;
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Settings", "wait 1");
+            game.Do("tap " + Settings + "/Menu_Center/Music_Status", "wait 1", "tap " + Settings + "/Menu_Center/SoundEffects_Status", "wait 1");
+            Assert.False(SoundManager.SharedInstance.isMusicEnable);
+            // Back to the menu, and back to the ship with its HUD.
+            game.Do("tap " + Settings + "/Menu_Right/Btn_Back", "wait 1");
+            Assert.Contains("Btn_Settings", game.Do("show " + Menu));
+            game.Do("tap " + Menu + "/Menu_Right/Btn_Back", "wait 2");
+            Assert.Contains("Text_DilithiumNo", game.Do("show " + Anchor + "/MainMenu"));
+            saveDir = game.SaveDir;
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5", "tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Settings", "wait 1");
+            string settings = game.Do("show " + Settings + "/Menu_Center");
+            Assert.Contains("Music_Status\n    Text_Status [text: STATUS:OFF]", settings.Replace("\r", ""));
+            Assert.Contains("SoundEffects_Status\n    Text_Status [text: STATUS:OFF]", settings.Replace("\r", ""));
+            Assert.Contains("DoorSound_Status\n    Text_Status [text: STATUS:ON]", settings.Replace("\r", ""));
+            Assert.False(SoundManager.SharedInstance.isSFXEnable);
+        }
+    }
+
+    const string Gallery = Anchor + "/Gallery";
+    const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
+
+    [Fact]
+    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGallery()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            // The HUD's camera captures the frame; the player keeps it and the gallery shows it.
+            Assert.Contains("Captured Photo", game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "show " + Popups));
+            Assert.Contains("SavedScreen1", game.Do("tap " + Captured + "/Btn_Ok", "wait 1", "show " + Gallery + "/CenterAnchor/DraggablePanel"));
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "tap " + Captured + "/Btn_Ok", "wait 1");
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
+            // One not kept is not saved.
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "tap " + Captured + "/Btn_Empty", "wait 1");
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.SaveDir, "ScreenShots", "SavedScreen2.png")));
+            Assert.False(System.IO.File.Exists(System.IO.Path.Combine(game.SaveDir, "ScreenShots", "SavedScreen3.png")));
+            // The menu's gallery shows the two.
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Gallery", "wait 1");
+            string gallery = game.Do("show " + Gallery + "/CenterAnchor/DraggablePanel");
+            Assert.Contains("SavedScreen1", gallery);
+            Assert.Contains("SavedScreen2", gallery);
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
+            Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
+        }
+    }
+}
