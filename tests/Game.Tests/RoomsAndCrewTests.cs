@@ -205,6 +205,22 @@ public class RoomsAndCrewTests
         }
     }
 
+    // The info screen's deconstruct button and the deconstruction screen's yes: the room goes and its tile takes a new one.
+    [Fact]
+    public void ADeconstructedRoomLeavesItsTileFree()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "tap " + Anchor + "/RoomScreenInfo/Pannel/LabRight", "wait 1");
+            game.Do("tap " + Anchor + "/RoomDestruction/BottomAnchor/BottomPanel09", "wait 1");
+            Assert.Equal(Tile.ETileType.Empty, room.getTileType());
+            Assert.DoesNotContain("Room", game.Do("show " + TileAt(room)));
+            Assert.False(Map.m_pszRoomcount.ContainsKey("o1601"));
+            Assert.Contains("btn_operations", game.Do("tap " + TileAt(room), "wait 1", "show " + Store));
+        }
+    }
+
     [Fact]
     public void AResourceRoomProducesWhileCrewedAndItsIncomeIsCollected()
     {

@@ -670,6 +670,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
 	}
 
 	public void UnRegisterEvents()
@@ -689,6 +690,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -766,6 +768,16 @@ public class Map : IEventListener
 				s_ptrClickedTile = (Tile)data;
 				s_ptrTiletoMove = (Tile)data;
 				s_ptrTileforRoomPlace = (Tile)data;
+			}
+			break;
+		case EventId.EVENT_INITIATE_ROOMDESTRUCTION:
+			// The deconstruction screen's yes: the room goes, its tile is free, and the counts and the session follow.
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				Tile tile = (Tile)((Hashtable)data)["tile"];
+				tile.DestroyRoom();
+				SessionManager.SharedInstance().AddPlacedObject(tile);
+				RecountRooms();
 			}
 			break;
 		case EventId.EVENT_SHOW_CONSTRUCTIONPANEL:

@@ -911,8 +911,23 @@ public class Tile : IEventListener
 	}
 	
 	//Destroy the room when needed
-	private void DestroyRoom()
+	public void DestroyRoom()
 	{
+		if (m_ptrICurrentRoom != null)
+			m_ptrICurrentRoom.Destroy();
+		if (m_ptrRoomPlaced != null)
+			UnityEngine.Object.Destroy(m_ptrRoomPlaced);
+		m_ptrRoomPlaced = null;
+		m_ptrICurrentRoom = null;
+		m_RoomData = null;
+		m_HotSpots = null;
+		timeToconstruct = timeToupgrade = timeTorepair = timeTotrain = null;
+		m_ptrboosttimer = null;
+		setAssignedCrew(null);
+		setUpgradeLevel((int)ETileUpgradeLevel.LevelOne);
+		SetRoomType(ERoomType.None);
+		setTileType(ETileType.Empty);
+		setTileStateafterMove(ETileState.Walkable);
 	}
 	
 	//Set the roomobject, which means somethings been dropped on this tile
