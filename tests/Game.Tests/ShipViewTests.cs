@@ -50,4 +50,19 @@ public class ShipViewTests
         }
         Directory.Delete(saveDir, true);
     }
+
+    // A drag on the ship view pans its camera (ViewDrag on the main camera), within the map's outer tiles, and opens nothing.
+    [Fact]
+    public void ADragPansTheShipView()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Vector3 before = Camera.main.transform.position;
+            game.Do("drag MapRootObject/Tiles/TileR29C2 300 100", "wait 1");
+            Vector3 after = Camera.main.transform.position;
+            Assert.NotEqual(before, after);
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

@@ -339,7 +339,6 @@ public partial class UIController : IEventListener {
         AchievementScreenExit,
         AnnouncementExit,
         AnnouncementShow,
-        ApplicationMenu,
         AssignmentsScreen,
         AwayMissionCharacterSelectionScreen,
         Challenge,
@@ -366,6 +365,7 @@ public partial class UIController : IEventListener {
         Hide,
         HolodeckRoomMenu,
         MainMenu,
+        ApplicationMenu = MainMenu, // the ship view's state, as ViewDrag names it
         MapScreen,
         Menu,
         MenuSettingsScreen,

@@ -213,7 +213,25 @@ public class Map : IEventListener
 			AddTile(new Tile(cell.row, cell.col, cell.TypeofRoom, tilesRootObject, pos), cell.TypeofRoom);
 		}
 		LinkPathNodes();
+		SetViewDragBounds();
 		m_bIsLoading = false;
+	}
+
+	// The ship view's drag pans no further than the map's outer tiles (the top, bottom, left and right ones).
+	private void SetViewDragBounds()
+	{
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile == null || tile.getTileGameObject() == null || tile.getTileType() == Tile.ETileType.Boundary)
+			{
+				continue;
+			}
+			Vector3 pos = tile.getPosition();
+			if (ViewDrag.m_TileTop == null || pos.y > ViewDrag.m_TileTop.getPosition().y) ViewDrag.m_TileTop = tile;
+			if (ViewDrag.m_TileBot == null || pos.y < ViewDrag.m_TileBot.getPosition().y) ViewDrag.m_TileBot = tile;
+			if (ViewDrag.m_TileLeft == null || pos.x < ViewDrag.m_TileLeft.getPosition().x) ViewDrag.m_TileLeft = tile;
+			if (ViewDrag.m_TileRight == null || pos.x > ViewDrag.m_TileRight.getPosition().x) ViewDrag.m_TileRight = tile;
+		}
 	}
 
 	public void AddTile(Tile tile, int tileType)
