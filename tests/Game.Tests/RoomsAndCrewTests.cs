@@ -221,6 +221,30 @@ public class RoomsAndCrewTests
         }
     }
 
+    // oc8's first expansion (100 command) opens the Expand tiles of level 1, kept in the session; the next needs level 5.
+    [Fact]
+    public void AnExpansionBoughtOnAnExpandTileOpensItsTilesAndTheNextWaitsForItsLevel()
+    {
+        string saveDir;
+        using (var game = Start())
+        {
+            saveDir = game.SaveDir;
+            Tile tile = Tile.getTilePtr(28, 6);
+            Assert.Equal(Tile.ETileType.Expand, tile.getTileType());
+            game.Do("tap " + TileAt(tile), "wait 1", "tap " + Anchor + "/PopUpPanel/Anchor - Center/PopupTypeExpansion(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Equal(400, HUDdisplay.g_iCommand);
+            Assert.Equal(Tile.ETileType.Empty, tile.getTileType());
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(29, 6).getTileType());
+            Assert.Contains("You have to reach Level 5 to Unlock.", game.Do("tap " + TileAt(Tile.getTilePtr(30, 6)), "wait 1", "show " + Anchor + "/PopUpPanel"));
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 6).getTileType());
+            Assert.Equal(Tile.ETileType.Expand, Tile.getTilePtr(30, 6).getTileType());
+        }
+    }
+
     [Fact]
     public void AResourceRoomProducesWhileCrewedAndItsIncomeIsCollected()
     {

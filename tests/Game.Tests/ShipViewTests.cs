@@ -15,7 +15,7 @@ public class ShipViewTests
             saveDir = game.SaveDir;
             game.Do("wait 5");
             Assert.Equal("UI", EngineLoop.LoadedScene);
-            Assert.Contains("Game started: level 1, 26 tiles, tutorial step 0", game.Output);
+            Assert.Contains("Game started: level 1, 29 tiles, tutorial step 0", game.Output);
             string hud = game.Do("show " + Hud);
             // level0's income in the data: 500 command, 300 research, 200 power, 25 dilithium.
             Assert.Contains("Text_CommandNo [text: 500]", hud);
@@ -38,7 +38,7 @@ public class ShipViewTests
         {
             game.Do("wait 5");
             Assert.Contains("1 placed rooms restored", game.Output);
-            Assert.Contains("Game started: level 1, 26 tiles, tutorial step -1", game.Output);
+            Assert.Contains("Game started: level 1, 29 tiles, tutorial step -1", game.Output);
             // Past the tutorial, the default captain takes the bridge.
             Assert.Contains("Captain Tarik", game.Do("show MapRootObject/Avatars"));
             string hud = game.Do("show " + Hud);

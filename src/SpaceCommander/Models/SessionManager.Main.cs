@@ -183,6 +183,7 @@ public partial class SessionManager
 		m_hashHUDDetails["AvailableProbes"] = HUDdisplay.g_iAvailableProbes;
 		m_hashHUDDetails["SickCrew"] = HUDdisplay.g_iSickCrew;
 		m_hashHUDDetails["DamagedRoomsCount"] = MainDriver.g_iDamagedRoomsCount;
+		m_hashHUDDetails["ExpansionCount"] = MapExpansions.GetSharedInstance().ExpansionCount;
 		m_hashHUDDetails["AppVersion"] = Application.version;
 		int now = TimerController.SharedInstance().GetTimeStamp();
 		if (!m_hashHUDDetails.ContainsKey("FirstSaved"))

@@ -61,6 +61,10 @@ public class Map : IEventListener
 		{
 			root = new GameObject("MapRootObject");
 		}
+		// The ship's expansions bought so far (the session's ExpansionCount, 1 for a new ship).
+		object expansions = SessionManager.SharedInstance().RetrieveHUDDetailsValue()["ExpansionCount"];
+		MapExpansions.GetSharedInstance().ExpansionCount = expansions != null ? System.Convert.ToInt32(expansions) : 1;
+		MapExpansions.GetSharedInstance().LoadExpansionLevelData(MapExpansions.GetSharedInstance().ExpansionCount);
 		List<GridInfo> cells = new List<GridInfo>();
 		foreach (object cell in MainDriver.GetSharedInstance().g_hashGridInfo.Values)
 		{
@@ -210,7 +214,9 @@ public class Map : IEventListener
 		foreach (GridInfo cell in gridData)
 		{
 			Vector3 pos = new Vector3(cell.col * Tile.g_fTileWidth, -cell.row * Tile.g_fTileHeight, 0f);
-			AddTile(new Tile(cell.row, cell.col, cell.TypeofRoom, tilesRootObject, pos), cell.TypeofRoom);
+			// A cell of an expansion not bought yet is an Expand tile.
+			int type = cell.ExpansionLevel > MapExpansions.GetSharedInstance().Expansionlevel ? (int)Tile.ETileType.Expand : cell.TypeofRoom;
+			AddTile(new Tile(cell.row, cell.col, type, tilesRootObject, pos), type);
 		}
 		LinkPathNodes();
 		SetViewDragBounds();
@@ -689,6 +695,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ASSIGNMENT_ACTIONTYPE_EXPAND, this);
 	}
 
 	public void UnRegisterEvents()
@@ -709,6 +716,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ASSIGNMENT_ACTIONTYPE_EXPAND, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -786,6 +794,18 @@ public class Map : IEventListener
 				s_ptrClickedTile = (Tile)data;
 				s_ptrTiletoMove = (Tile)data;
 				s_ptrTileforRoomPlace = (Tile)data;
+			}
+			break;
+		case EventId.EVENT_ASSIGNMENT_ACTIONTYPE_EXPAND:
+			// An expansion bought: the Expand tiles of the cells up to its level open as their grid data has them.
+			foreach (object cell in MainDriver.GetSharedInstance().g_hashGridInfo.Values)
+			{
+				GridInfo grid = new GridInfo((Hashtable)cell);
+				Tile tile = Tile.getTilePtr(grid.row, grid.col);
+				if (tile != null && tile.getTileType() == Tile.ETileType.Expand && grid.ExpansionLevel <= (int)((Hashtable)data)["expansionLevel"])
+				{
+					tile.setTileType((Tile.ETileType)grid.TypeofRoom);
+				}
 			}
 			break;
 		case EventId.EVENT_INITIATE_ROOMDESTRUCTION:
