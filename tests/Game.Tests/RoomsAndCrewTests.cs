@@ -163,11 +163,13 @@ public class RoomsAndCrewTests
 
     const string Anchor = "GameUI/Camera/Anchor";
 
-    // Taps the finished room (its move menu), the menu's info button and the info screen's upgrade button.
+    const string LevelScreen = Anchor + "/SpecialRoomScreenInfo/Pannel";
+
+    // Taps the finished room (its move menu), the menu's info button (the resource room's level screen) and its upgrade button.
     static string Upgrade(GameSession game, Tile room)
     {
         game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1");
-        return game.Do("show " + Anchor + "/RoomScreenInfo/Pannel/LabBottom", "tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_05", "wait 1");
+        return game.Do("show " + LevelScreen + "/UpgradeDetail_Bottom", "tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_03", "wait 1");
     }
 
     // The Command Center goes up two levels (oc112's upgradeUnlockLevels 1,1,5); its third upgrade needs level 5.
@@ -205,14 +207,15 @@ public class RoomsAndCrewTests
         }
     }
 
-    // The info screen's deconstruct button and the deconstruction screen's yes: the room goes and its tile takes a new one.
+    // The level screen's room info, its deconstruct button and the deconstruction screen's yes: the room goes and its tile takes a new one.
     [Fact]
     public void ADeconstructedRoomLeavesItsTileFree()
     {
         using (var game = Start())
         {
             Tile room = BuildCommandCenter(game);
-            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "tap " + Anchor + "/RoomScreenInfo/Pannel/LabRight", "wait 1");
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "tap " + LevelScreen + "/UpgradeDetail_Right/btn_RoomInfo", "wait 1");
+            game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabRight", "wait 1");
             game.Do("tap " + Anchor + "/RoomDestruction/BottomAnchor/BottomPanel09", "wait 1");
             Assert.Equal(Tile.ETileType.Empty, room.getTileType());
             Assert.DoesNotContain("Room", game.Do("show " + TileAt(room)));
@@ -242,6 +245,23 @@ public class RoomsAndCrewTests
             game.Do("wait 5");
             Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 6).getTileType());
             Assert.Equal(Tile.ETileType.Expand, Tile.getTilePtr(30, 6).getTileType());
+        }
+    }
+
+    // A resource room's info screen goes back to its level screen, and the level screen back to the ship view.
+    [Fact]
+    public void TheRoomInfoScreenGoesBackThroughTheLevelScreenToTheShipView()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "tap " + LevelScreen + "/UpgradeDetail_Right/btn_RoomInfo", "wait 1");
+            Assert.Contains("Text_Premium [text: Assign crew to collect command.]", game.Do("show " + Anchor + "/RoomScreenInfo"));
+            game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 1");
+            Assert.Contains("Text_Upgrade [text: UPGRADE - LEVEL 1]", game.Do("show " + LevelScreen));
+            game.Do("tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_04", "wait 1");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("Row: 28 Col: 5", game.Do("tap " + TileAt(room), "wait 1"));
         }
     }
 

@@ -673,8 +673,9 @@ public partial class UIController : IEventListener
 		return result;
 	}
 
-	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile).
-	void ShowRoomScreenInfo(Hashtable data)
+	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile); a resource room's
+	// first screen (EVENT_SHOW_ROOMSCREENINFO) is its level screen, whose room info button leads to its info screen.
+	void ShowRoomScreenInfo(Hashtable data, bool levelScreen)
 	{
 		if (data == null || data["roomCode"] == null)
 			return;
@@ -684,11 +685,22 @@ public partial class UIController : IEventListener
 		m_ptrItile = tile;
 		int upgradeLevel = tile != null ? tile.getUpgradeLevel() : 0;
 		_isRoomCanUpgrade = false;
+		levelScreen = levelScreen && checkisResourceRoom(roomCode);
 		if (!isBuild && tile != null && tile.m_ptrICurrentRoom != null)
 		{
 			m_ptrItimer = tile.timeToupgrade;
-			SetRoomInfoDisplayData(roomCode, tile, m_ptrRoomInfoupgradebtn);
+			SetRoomInfoDisplayData(roomCode, tile, levelScreen ? m_ptrSpecialRoomInfoupgradebtn : m_ptrRoomInfoupgradebtn);
 			upgradeLevel = tile.getUpgradeLevel();
+		}
+		if (levelScreen)
+		{
+			m_ptrISpecialScreenInfo = new SpecialRoomScreen(m_ptrSpecialRoomScreenInfo, GetBaseRoom(roomCode), isBuild, upgradeLevel,
+				Utility.BoolOf(data["itemenable"]), Utility.BoolOf(data["requireenable"]), Utility.BoolOf(data["maxlimitenable"]));
+			// A placed room's level screen shows its deconstruct button: its room info is of the placed room, not the build.
+			SpecialRoomScreenInfoAction.m_bdestructbtnShow = !isBuild;
+			isRoomInfo = true;
+			SetState(EUIState.SpecialRoomScreenInfo);
+			return;
 		}
 		RoomCost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel());
 		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, Utility.BoolOf(data["itemenable"]),
@@ -865,7 +877,7 @@ public partial class UIController : IEventListener
 
 			case EventId.EVENT_SHOW_ROOMSCREENINFO:
 			case EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE:
-				ShowRoomScreenInfo(data as Hashtable);
+				ShowRoomScreenInfo(data as Hashtable, type == EventId.EVENT_SHOW_ROOMSCREENINFO);
 				return;
 
 			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
