@@ -154,7 +154,20 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
 
-        public void SetBool(string name, bool value) { m_bools[name] = value; }
+        // The controller's animation events, as a view's fields give them ("Parameter:seconds:Method", comma-separated):
+        // when that bool parameter turns on, the clip it plays calls that method of the object's scripts at that time.
+        string m_events;
+
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            m_bools[name] = value;
+            if (!value || was || m_events == null) return;
+            foreach (string[] e in m_events.Split(',').Select(e => e.Split(':')).Where(e => e.Length == 3 && e[0].Trim() == name))
+                foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
+                    if (script.GetType().GetMethod(e[2].Trim(), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null)
+                        EngineLoop.AddInvoke(script, e[2].Trim(), float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+        }
         public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool v) && v; }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }

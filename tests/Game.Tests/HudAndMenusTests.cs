@@ -132,4 +132,23 @@ public class HudAndMenusTests
             Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
         }
     }
+
+    [Fact]
+    public void TheHudsHintLoopShowsTheHintsTheExplorationQueuesInTurn()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string bottom = Anchor + "/MainMenu/Anchor - Bottom";
+            // The only probe sent: the hint to build another waits for the exploration map.
+            game.Do("tap " + bottom + "/btn_Exploration", "wait 1", "tap " + Trexel, "wait 1");
+            game.Do("tap " + Anchor + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 1");
+            game.Do("tap " + Anchor + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_05", "wait 1", "tap " + bottom + "/btn_ShipView", "wait 1");
+            Assert.DoesNotContain("[text:", game.Do("show " + Anchor + "/HintLoop"));
+            game.Do("tap " + bottom + "/btn_Exploration", "wait 12");
+            Assert.Contains("Lbl_HintText [text: All probes are out: build another to explore more systems.]", game.Do("show " + Anchor + "/HintLoop"));
+            // Its animation over, the next hint comes when the probe is back.
+            game.Do("wait 50");
+            Assert.Contains("Lbl_HintText [text: Send a probe to explore a system.]", game.Do("show " + Anchor + "/HintLoop"));
+        }
+    }
 }

@@ -229,8 +229,9 @@ public partial class UIController : IEventListener
 					shown.Add(go);
 		if (hideOthers)
 		{
+			// A screen that holds a panel to show (the HUD's bottom bar on the exploration map) stays.
 			foreach (GameObject go in AllScreens())
-				if (go != null && !shown.Contains(go))
+				if (go != null && !shown.Contains(go) && !shown.Exists(s => s.transform.IsChildOf(go.transform)))
 					go.SetActive(false);
 		}
 		if (hide != null)
