@@ -151,4 +151,25 @@ public class HudAndMenusTests
             Assert.Contains("Lbl_HintText [text: Send a probe to explore a system.]", game.Do("show " + Anchor + "/HintLoop"));
         }
     }
+
+    [Fact]
+    public void AtTheLevelTheMasterValuesNameTheGameAsksToBeRatedAndFiveStarsOpenTheStore()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            // A mission's reward of 1400 XP takes the player through the levels to 5 (levelLimitForAppRating).
+            LevelManager.SharedInstance().MissionCompleted(new Cost(new System.Collections.Hashtable
+            {
+                ["badges"] = "0", ["cheatCost"] = "0", ["command"] = "0", ["crew"] = "0", ["crewCapacity"] = "0", ["points"] = "1400",
+                ["power"] = "0", ["research"] = "0", ["stime"] = "0", ["time"] = "0", ["upgrademaxcount"] = "0",
+            }));
+            string rate = "";
+            for (int screens = 0; screens < 8 && !rate.Contains("Btn_5Stars"); screens++)
+                rate = game.Do("wait 10", "tap " + Anchor + "/PopUpPanel", "wait 10", "show " + Anchor + "/RateTheApp");
+            Assert.Equal(5, HUDdisplay.GetCurrentLevel());
+            Assert.Contains("Btn_5Stars", rate);
+            Assert.Contains("OpenURL https://play.google.com/store/apps/details", game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1"));
+            Assert.True(MainDriver.GetSharedInstance().IsGameRatedAlredy());
+        }
+    }
 }
