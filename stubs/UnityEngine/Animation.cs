@@ -11,8 +11,18 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
+        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
+        public AnimationEvent[] events { get { return m_events.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    /// <summary>A call that a clip makes, at its time, to the method of that name on its object's scripts.</summary>
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
     }
 
     public sealed class AnimationState
@@ -130,6 +140,12 @@ namespace UnityEngine
             foreach (AnimationState other in m_states) if (other != s) other.Stop();
             s.Stop();
             s.Start();
+            foreach (AnimationEvent evt in s.clip.events)
+                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                {
+                    EngineLoop.CancelInvoke(script, evt.functionName);
+                    EngineLoop.AddInvoke(script, evt.functionName, s.speed != 0f ? evt.time / s.speed : 0f, 0f);
+                }
             return true;
         }
         public void CrossFade(string animation) { Play(animation); }
@@ -154,21 +170,21 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
 
-        // The controller's animation events, as a view's fields give them ("Parameter:seconds:Method", comma-separated):
-        // when that bool parameter turns on, the clip it plays calls that method of the object's scripts at that time.
-        string m_events;
+        // The clips' animation events, as a view's "animationEvents" give them by the bool parameter that plays the clip:
+        // when that parameter turns on, the clip plays and, at its end, calls that method of the object's scripts.
+        readonly List<KeyValuePair<string, AnimationEvent>> m_events = new List<KeyValuePair<string, AnimationEvent>>();
+        internal void AddEvent(string parameter, AnimationEvent evt) { m_events.Add(new KeyValuePair<string, AnimationEvent>(parameter, evt)); }
 
         public void SetBool(string name, bool value)
         {
             bool was = GetBool(name);
             m_bools[name] = value;
-            if (!value || was || m_events == null) return;
-            foreach (string[] e in m_events.Split(',').Select(e => e.Split(':')).Where(e => e.Length == 3 && e[0].Trim() == name))
-                foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
-                    if (script.GetType().GetMethod(e[2].Trim(), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null)
-                        EngineLoop.AddInvoke(script, e[2].Trim(), float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+            if (!value || was) return;
+            foreach (KeyValuePair<string, AnimationEvent> e in m_events.Where(e => e.Key == name))
+                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                    EngineLoop.AddInvoke(script, e.Value.functionName, e.Value.time, 0f);
         }
-        public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool v) && v; }
+        public bool GetBool(string name) { return (m_bools.TryGetValue(name, out bool v) && v) || m_triggers.Contains(name); }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }
         public void SetTrigger(string name) { m_triggers.Add(name); }
