@@ -47,7 +47,7 @@ public class Const
 	public enum OK_POPUP_TYPE
 	{
 		NONE,
-		NO_CREW_AVAILABLE
+		NO_CREW_AVAILABLE = 10
 	}
 
 	public enum POPUP_DIRECTION_TYPE

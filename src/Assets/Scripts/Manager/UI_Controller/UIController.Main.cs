@@ -903,6 +903,12 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			// An OK popup by its number (PopUp.CreateOKpopups), over the screen that asked.
+			case EventId.EVENT_SHOW_OKPOPUPS:
+				if (data is Hashtable && ((Hashtable)data)["id"] is int)
+					GetPopupSharedInstance().CreateOKpopups((int)((Hashtable)data)["id"]);
+				return;
+
 			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
 			{
 				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
