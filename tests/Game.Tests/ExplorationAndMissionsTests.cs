@@ -16,33 +16,47 @@ public class ExplorationAndMissionsTests
         TutorialController.getSharedInstance().shipTutorialCompleted();
     }
 
+    const string Probing = "GameUI/Camera/Anchor/ExplorationMapPanel/PanelProbing";
+    const string SpeedUpPopup = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center";
+
+    // Two systems probed by taps: the second's ENGAGE is refused while the only probe is out; the first is sped up for
+    // dilithium, and each report is accepted by the probing panel's button.
     [Fact]
-    public void TheExplorationMapOpensAndAProbedSystemReportsWhenItsTimerEnds()
+    public void TwoSystemsAreProbedAndTheirReportsAcceptedByTapsOneSpedUpAndEngageRefusedWithoutAProbe()
     {
         using (var game = new GameSession())
         {
             PastTheTutorial(game);
             game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 2");
-            Assert.Equal(UIController.EUIState.ExplorationMap, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Contains("Trexel Prime [spriteName: o1552_1]", game.Do("show " + Sector1));
-            game.Do("tap " + Sector1 + "/Trexel Prime");
-            ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
-            Assert.Equal("o1552", planet.GetQuadrantSystemInfo().code);
+            game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1");
+            ExplorationMapMenuAction prime = ExplorationMapMenuAction.g_ptrClickedPlanet;
             Assert.Equal(UIController.EUIState.ExplorationProbe, UIController.GetSharedInstance().GetCurrentUIState());
             // Engage: the only probe leaves for the system's exploration time (60 seconds in the data).
-            game.Do("tap " + Unexplored + "/BottomPannel_04");
-            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
-            Assert.Equal(0, ExplorationControl.SharedInstance().m_AvailableProbes);
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
+            Assert.Equal(ESystemStatus.PROBING_SYSTEM, prime.GetSystemStatus());
             Assert.Equal("statusExploring", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1552")["Status"]);
-            game.Do("wait 30");
-            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
-            game.Do("wait 35");
-            Assert.Equal(ESystemStatus.REPORT_READY, planet.GetSystemStatus());
-            Assert.Equal(1, ExplorationControl.SharedInstance().m_AvailableProbes);
-            // The report is accepted: the system is explored.
-            planet.OnClickAccept();
+            // No probe is left for Kelvar: its ENGAGE says so and sends nothing.
+            Assert.Contains("Text_engage [text: PROBE REQUIRED]", game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "show " + Unexplored));
+            ExplorationMapMenuAction kelvar = ExplorationMapMenuAction.g_ptrClickedPlanet;
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
+            Assert.Equal(ESystemStatus.NONE, kelvar.GetSystemStatus());
+            // Trexel Prime's probe is sped up for the dilithium its remaining time costs.
+            game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1");
+            Assert.Contains("Finish probing Trexel Prime now?", game.Do("tap " + Probing + "/BottomPannel_04", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            game.Do("tap " + SpeedUpPopup + "/Btn_Ok", "wait 2");
+            Assert.Equal(19, HUDdisplay.g_iDilithium);
+            Assert.Equal(ESystemStatus.REPORT_READY, prime.GetSystemStatus());
+            // Its report is accepted by the panel's button: the system is explored.
+            game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
             Assert.Equal("statusExplored", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1552")["Status"]);
-            Assert.Equal(ESystemStatus.MISSION_READY, planet.GetSystemStatus());
+            Assert.Equal(ESystemStatus.MISSION_READY, prime.GetSystemStatus());
+            // The probe is back: Kelvar is probed for its two minutes, and its report accepted the same way.
+            Assert.Contains("Text_engage [text: ENGAGE]", game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "show " + Unexplored));
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
+            Assert.Equal(ESystemStatus.REPORT_READY, kelvar.GetSystemStatus());
+            game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
+            Assert.Equal("statusExplored", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1553")["Status"]);
         }
     }
 

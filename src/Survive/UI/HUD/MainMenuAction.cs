@@ -885,6 +885,7 @@ public class MainMenuAction : MonoBehaviour, IEventListener
         if (UIController.GetSharedInstance().isFromSystemComplete)
         {
             UIController.GetSharedInstance().isFromSystemComplete = false;
+            ExplorationMapMenuAction.g_ptrClickedPlanet.OnClickAccept();
             UIController.GetSharedInstance().SetState(UIController.EUIState.ExplorationMissionReady);
             return;
         }

@@ -170,6 +170,7 @@ public partial class UIController : IEventListener {
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TIMER_DESTROYED, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_REAL_PURCHASE_CONFORMATION, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ENTIRE_TUTORIAL_FINISHED, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_PROBEREQUIRED_EXPLORATION, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_INITIATE_ROOMREPAIRCONFIRMATION, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_FIRST, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY, this);

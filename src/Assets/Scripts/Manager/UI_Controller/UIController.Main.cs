@@ -465,6 +465,10 @@ public partial class UIController : IEventListener
 			m_ptrmenubtn, m_ptrStorebtn, m_ptrBtnCamera, m_ptrbtnAssignment };
 		foreach (GameObject button in buttons)
 			SetButtonColor(button, color);
+		// The buttons that a screen over the HUD turned off come back with their colours (SetMainMenuColliders
+		// does one or the other).
+		if (enable)
+			EnableExplorationFreeCrewAssignmentsButtons(true);
 	}
 
 	static void SetCollider(GameObject go, bool enable)
@@ -975,6 +979,14 @@ public partial class UIController : IEventListener
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
 
+			case EventId.EVENT_PROBEREQUIRED_EXPLORATION:
+				// No probe left: the probing panel's ENGAGE says so and takes no tap (a probe back puts it again).
+				if (m_ptrPanelUnexplored != null)
+				{
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04/Text_engage").GetComponent<UILabel>().text = "PROBE REQUIRED";
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").GetComponent<UIButton>().enabled = false;
+				}
+				return;
 			case EventId.EVENT_ENABLE_CDRP_BUTTONS:
 				EnableExplorationFreeCrewAssignmentsButtons(true);
 				UpdateHudButtonsColors(true);

@@ -86,6 +86,7 @@ public partial class UIController : IEventListener {
         case EUIState.ExplorationSystemCompleted:
             UpdatePanels(new GameObject[] { m_ptrExplorationMapMenu, m_ptrPanelProbing, m_ptrShipviewbtn, m_ptrProbesbtn }, null, true);
             DisableCDRP();
+            UIController.GetSharedInstance().isFromSystemComplete = true;
             UIController.GetSharedInstance().m_ptrPanelProbing.transform.FindChild("BottomPannel_04").GetComponent<UIButton>().enabled = true;
             UIController.GetSharedInstance().m_ptrPanelProbing.transform.FindChild("BottomPannel_04/Text_DilithiumCnt").GetComponent<UILabel>().enabled = false;
             UIController.GetSharedInstance().m_ptrPanelProbing.transform.FindChild("BottomPannel_04/Text_SpriteDil").GetComponent<UISprite>().enabled = false;

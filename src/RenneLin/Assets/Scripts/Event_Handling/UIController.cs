@@ -163,6 +163,7 @@ public partial class UIController : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TIMER_DESTROYED, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_REAL_PURCHASE_CONFORMATION, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ENTIRE_TUTORIAL_FINISHED, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_PROBEREQUIRED_EXPLORATION, this);
         EventHandler.SharedInstance().AddListener(EventId.EVENT_INITIATE_ROOMREPAIRCONFIRMATION, this);
         EventHandler.SharedInstance().AddListener(EventId.EVENT_FIRST, this);
         EventHandler.SharedInstance().AddListener(EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY, this);
