@@ -92,8 +92,7 @@ public class ExplorationAndMissionsTests
     {
         game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/" + system);
         ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
-        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
-        planet.OnClickAccept();
+        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125", "tap " + Sector1 + "/" + system, "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
         Assert.Equal(ESystemStatus.MISSION_READY, planet.GetSystemStatus());
         return planet;
     }
@@ -109,7 +108,7 @@ public class ExplorationAndMissionsTests
     }
 
     [Fact]
-    public void AMissionWithAnOfficerSucceedsOnItsTimerAndRewardsTheOfficer()
+    public void AMissionWithAnOfficerSucceedsOnItsTimerRewardsTheOfficerAndFreesHimForTheNext()
     {
         using (var game = new GameSession())
         {
@@ -129,6 +128,11 @@ public class ExplorationAndMissionsTests
             game.Do("tap " + Popups + "/MissionSuccess/Anchor - Right/btn_Accept", "wait 1");
             Assert.Empty(kelvar.GetRemainingTasks());
             Assert.Equal(science + 5, OfficerScience("o1001"));
+            // The mission is over and its officer back: the same captain goes on Trexel Prime's mission next.
+            Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
+            ExplorationMapMenuAction trexel = ExploreSystem(game, "Trexel Prime");
+            EngageWithTheCaptain(game, "Trexel Prime");
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, trexel.GetSystemStatus());
         }
     }
 

@@ -3,7 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 // The exploration missions: the Missions running or open now, restored from the session at load; when a mission's
-// timer ends it shows that mission's success or failure popup, and a stopped mission leaves the list.
+// timer ends it shows that mission's success or failure popup, and a stopped mission (a failure's or an accepted
+// success's) leaves the list.
 public class MissionControl : IEventListener
 {
 	private static MissionControl s_sharedInstance = null;
@@ -88,15 +89,23 @@ public class MissionControl : IEventListener
 	public void RegisterEvents()
 	{
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TIMER_DESTROYED, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_MISSION_ACCEPT_CLICK, this);
 	}
 
 	public void UnRegisterEvents()
 	{
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TIMER_DESTROYED, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_MISSION_ACCEPT_CLICK, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
 	{
+		// A success's popup accepted: the mission is over, its officers back.
+		if (type == EventId.EVENT_MISSION_ACCEPT_CLICK && data is Hashtable)
+		{
+			StopMission(((Hashtable)data)["mission"] as Mission);
+			return;
+		}
 		if (type != EventId.EVENT_TIMER_DESTROYED)
 		{
 			return;
