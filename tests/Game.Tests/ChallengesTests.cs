@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -26,6 +27,15 @@ public class ChallengesTests
         game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
         planet.OnClickAccept();
         game.Do("tap " + Sector1 + "/" + system, "wait 1");
+    }
+
+    // Vorn's red alert engaged and its crew challenge started.
+    static void StartVornsChallenge(GameSession game)
+    {
+        PastTheTutorialWithAssignment(game, "o3002");
+        ExploreAndTap(game, "Vorn");
+        game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
+        StartTheChallenge(game);
     }
 
     // The crew challenge (oc10-o1201, scenario oc111-o1832): its start story plays, its start overlay waits
@@ -77,15 +87,69 @@ public class ChallengesTests
         }
     }
 
+    // Each tap on SpendDilithium pays 2 dilithium for 10 energy cubes, recorded against the challenge's mission;
+    // below 2 dilithium the button turns grey and refuses.
+    [Fact]
+    public void DilithiumSpentInAChallengeBuysEnergyCubesUntilTooLittleIsLeft()
+    {
+        using (var game = new GameSession())
+        {
+            StartVornsChallenge(game);
+            Transform cubes = GameHost.FindActive("ChallengeRoot/CubeRoot/NeutralCubes").transform;
+            int dilithium = HUDdisplay.g_iDilithium, before = cubes.childCount;
+            game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(dilithium - 2, HUDdisplay.g_iDilithium);
+            Assert.Equal(before + 10, cubes.childCount);
+            foreach (Hashtable mission in SessionManager.SharedInstance().getDilithiumUsedForMissions().Values) Assert.Equal("2", mission["badges"]);
+            while (HUDdisplay.g_iDilithium >= 2) game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            int left = HUDdisplay.g_iDilithium;
+            game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(left, HUDdisplay.g_iDilithium);
+            Assert.False(GameHost.FindActive(Challenge + "/Anchor - Top/Panel/SpendDilithium").GetComponent<UIButton>().enabled);
+        }
+    }
+
+    // A run closed in the middle of a challenge in which dilithium was spent: the next run shows the roll-back
+    // popup and returns that dilithium, once.
+    [Fact]
+    public void DilithiumSpentInAChallengeTheGameClosedOnReturnsOnTheNextRun()
+    {
+        string saveDir;
+        int dilithium;
+        using (var first = new GameSession())
+        {
+            saveDir = first.SaveDir;
+            StartVornsChallenge(first);
+            dilithium = HUDdisplay.g_iDilithium;
+            first.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium", "tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(dilithium - 4, HUDdisplay.g_iDilithium);
+        }
+        const string RollBack = Popups + "/PopUpPanel/Anchor - Center/PopupTypeUnlockHolodeck(Clone)/InsufficientFund_Center";
+        using (var game = new GameSession(saveDir))
+        {
+            string popup = game.Do("wait 5", "show " + RollBack);
+            Assert.Contains("lbl_Expansion [text: DILITHIUM ROLL BACK]", popup);
+            Assert.Contains("There was an improper close of Raiders at Vorn RedAlert", popup);
+            Assert.Contains("lbl_Commd [text: 4]", popup);
+            Assert.Equal(dilithium, HUDdisplay.g_iDilithium);
+            game.Do("tap " + RollBack + "/Btn_Ok", "wait 1");
+            Assert.Null(GameHost.FindActive(RollBack));
+        }
+        using (var again = new GameSession(saveDir))
+        {
+            again.Do("wait 5");
+            Assert.Null(GameHost.FindActive(RollBack));
+            Assert.Equal(dilithium, HUDdisplay.g_iDilithium);
+        }
+        Directory.Delete(saveDir, true);
+    }
+
     [Fact]
     public void ARedAlertsChallengeLostWhenItsTimeRunsOutEndsWithTheFailurePopupAndLeavesTheAssignmentOpen()
     {
         using (var game = new GameSession())
         {
-            PastTheTutorialWithAssignment(game, "o3002");
-            ExploreAndTap(game, "Vorn");
-            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
-            StartTheChallenge(game);
+            StartVornsChallenge(game);
             // No cube is spent: the challenge's 60 seconds run out and its failure story plays.
             game.Do("wait 55");
             Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
