@@ -43,7 +43,7 @@ public class ExplorationAndMissionsTests
             Assert.Equal(ESystemStatus.NONE, kelvar.GetSystemStatus());
             // Trexel Prime's probe is sped up for the dilithium its remaining time costs.
             game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1");
-            Assert.Contains("Finish probing Trexel Prime now?", game.Do("tap " + Probing + "/BottomPannel_04", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            Assert.Contains("Finish exploring Trexel Prime now?", game.Do("tap " + Probing + "/BottomPannel_04", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
             game.Do("tap " + SpeedUpPopup + "/Btn_Ok", "wait 2");
             Assert.Equal(19, HUDdisplay.g_iDilithium);
             Assert.Equal(ESystemStatus.REPORT_READY, prime.GetSystemStatus());

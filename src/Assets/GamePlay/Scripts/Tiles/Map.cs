@@ -556,14 +556,6 @@ public class Map : IEventListener
 	private void AskToSpeedUpRoom(Hashtable values)
 	{
 		int id = int.Parse(values["id"].ToString());
-		if (id == 3 && ExplorationMapMenuAction.g_ptrClickedPlanet != null)
-		{
-			// The probing panel's speed-up: the probe of the clicked planet reports now.
-			string planet = ExplorationMapMenuAction.g_ptrClickedPlanet.GetQuadrantSystemInfo().label;
-			g_sQuotedSpeedUpPrice = values["dil"].ToString();
-			UIController.GetSharedInstance().GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish probing " + planet + " now?", values["dil"] + " dilithium", planet, null, 3);
-			return;
-		}
 		if (id != 0 && id != 2)
 		{
 			return;
@@ -762,7 +754,7 @@ public class Map : IEventListener
 			}
 			break;
 		case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
-			if (data is Hashtable && (((Hashtable)data)["tile"] is Tile || "3".Equals(((Hashtable)data)["id"].ToString())))
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
 			{
 				AskToSpeedUpRoom((Hashtable)data);
 			}
