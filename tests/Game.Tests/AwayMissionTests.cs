@@ -6,6 +6,7 @@ public class AwayMissionTests
 {
     const string Sector1 = "GameUI/Camera/Anchor/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001";
     const string Unexplored = "GameUI/Camera/Anchor/ExplorationMapPanel/PanelUnexplored";
+    const string Probing = "GameUI/Camera/Anchor/ExplorationMapPanel/PanelProbing";
     const string Popups = "GameUI/Camera/Anchor";
     const string Challenge = Popups + "/Challenge_1_4_1_Panel(Clone)";
 
@@ -36,8 +37,7 @@ public class AwayMissionTests
     {
         game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Selka");
         ExplorationMapMenuAction selka = ExplorationMapMenuAction.g_ptrClickedPlanet;
-        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
-        selka.OnClickAccept();
+        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125", "tap " + Sector1 + "/Selka", "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
         game.Do("tap " + Sector1 + "/Selka", "wait 1");
         string popup = game.Do("show " + Popups + "/StartAwayMission");
         Assert.Contains("Text_EpisodeDescription [text: A beacon on Selka calls for help. Beam down and find its keepers.]", popup);
@@ -65,6 +65,24 @@ public class AwayMissionTests
         // The crew challenge (oc10-o1201) waits at its start overlay for the player.
         Assert.Equal(EChallengeState.PAUSED, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
         game.Do("tap " + Challenge + "/Anchor - Center/Panel/btn_Accept", "wait 1");
+    }
+
+    // A new player has the captain alone on the bridge: the crew selection shows the ranks with no officer empty,
+    // a tap on one chooses no one, and Energize beams the captain down.
+    [Fact]
+    public void ANewPlayersCrewSelectionHasTheCaptainAloneAndEnergizeStartsTheMission()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.security));
+            OpenTheAwayMission(game);
+            const string Selection = Popups + "/AwayMissionCharacterSelection";
+            Assert.Contains("Text_Name [text: C.Tarik]", game.Do("show " + Selection + "/OfficerPanels/Captain"));
+            Assert.Contains("Text_Energize [text: ENERGIZE(1/1)]", game.Do("tap " + Selection + "/OfficerPanels/Security", "wait 1", "show " + Selection + "/BottomAnchor"));
+            game.Do("tap " + Selection + "/BottomAnchor/btn_Accept", "wait 15");
+            Assert.Equal(EAwayMissionStates.PlanetaryBackground, AwayMissionControl.SharedInstance().GetCurrentAwayMission().m_CurrentState);
+            Assert.Contains("o2401", game.Do("show AwayMissionRoot/PlanetBackground"));
+        }
     }
 
     [Fact]

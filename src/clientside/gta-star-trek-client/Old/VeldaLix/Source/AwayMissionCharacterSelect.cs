@@ -146,18 +146,19 @@ public class AwayMissionCharacterSelect : MonoBehaviour, IEventListener
         m_RankButton.Add (EOfficerRank.counselor,	  this.transform.FindChild ("OfficerPanels/Counselor").gameObject);
         m_RankButton.Add (EOfficerRank.comm,		  this.transform.FindChild ("OfficerPanels/Comm").gameObject);
 
-        m_RankButton [EOfficerRank.firstofficer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text = Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.firstofficer).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.captain].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.captain).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.security].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.security).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.medical].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.medical).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.engineer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.engineer).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.helmsman].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.helmsman).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.counselor].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.counselor).GetAvatarGameObject().name);
-        m_RankButton [EOfficerRank.comm].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 			= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.comm).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.firstofficer) != null) m_RankButton [EOfficerRank.firstofficer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text = Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.firstofficer).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.captain) != null) m_RankButton [EOfficerRank.captain].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.captain).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.security) != null) m_RankButton [EOfficerRank.security].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.security).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.medical) != null) m_RankButton [EOfficerRank.medical].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.medical).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.engineer) != null) m_RankButton [EOfficerRank.engineer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.engineer).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.helmsman) != null) m_RankButton [EOfficerRank.helmsman].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.helmsman).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.counselor) != null) m_RankButton [EOfficerRank.counselor].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.counselor).GetAvatarGameObject().name);
+        if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.comm) != null) m_RankButton [EOfficerRank.comm].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 			= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.comm).GetAvatarGameObject().name);
 
         for (int i = 0; i < 8; ++i)
         {
             Avatar pAvatar = Avatar.GetAssignedOfficerAtRank((EOfficerRank)i);
+            if (pAvatar == null) continue; // a rank with no officer has no one to choose
 
             GameObject pStand = Instantiate ( Resources.Load<GameObject>("Avatars/Prefabs/OfficerMaleStand") ) as GameObject;
             pStand.name = "AvatarStand";
@@ -399,18 +400,19 @@ public class AwayMissionCharacterSelect : MonoBehaviour, IEventListener
 
             if(m_RankButton != null)
             {
-                m_RankButton [EOfficerRank.firstofficer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text = Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.firstofficer).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.captain].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.captain).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.security].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.security).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.medical].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.medical).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.engineer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.engineer).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.helmsman].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.helmsman).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.counselor].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.counselor).GetAvatarGameObject().name);
-                m_RankButton [EOfficerRank.comm].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.comm).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.firstofficer) != null) m_RankButton [EOfficerRank.firstofficer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text = Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.firstofficer).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.captain) != null) m_RankButton [EOfficerRank.captain].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.captain).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.security) != null) m_RankButton [EOfficerRank.security].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.security).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.medical) != null) m_RankButton [EOfficerRank.medical].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.medical).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.engineer) != null) m_RankButton [EOfficerRank.engineer].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.engineer).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.helmsman) != null) m_RankButton [EOfficerRank.helmsman].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.helmsman).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.counselor) != null) m_RankButton [EOfficerRank.counselor].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 	= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.counselor).GetAvatarGameObject().name);
+                if (Avatar.GetAssignedOfficerAtRank (EOfficerRank.comm) != null) m_RankButton [EOfficerRank.comm].transform.FindChild ("Text_Name").GetComponent<UILabel>().text 		= Avatar.trimOfficerName(Avatar.GetAssignedOfficerAtRank (EOfficerRank.comm).GetAvatarGameObject().name);
 
                 for (int i = 0; i < 8; ++i)
                 {
                     Avatar pAvatar = Avatar.GetAssignedOfficerAtRank((EOfficerRank)i);
+                    if (pAvatar == null) continue; // a rank with no officer has no one to choose
 
                     GameObject pStand = Instantiate ( Resources.Load<GameObject>("Avatars/Prefabs/OfficerMaleStand") ) as GameObject;
                     pStand.name = "AvatarStand";
