@@ -198,4 +198,61 @@ public class ChallengesTests
         }
         Directory.Delete(saveDir, true);
     }
+
+    const string Combat = Popups + "/Challenge_1_5_0_Panel(Clone)";
+
+    // Kessik's red alert (oc12-o2102) is a space combat (oc10-o1202, scenario oc127-o2497): its start overlay
+    // waits for the player, who starts it.
+    static void StartKessiksCombat(GameSession game)
+    {
+        game.Do("wait 5");
+        TutorialController.getSharedInstance().shipTutorialCompleted();
+        ExploreAndTap(game, "Kessik");
+        Assert.Contains("Text_Title [text: RED ALERT: BLOCKADE]", game.Do("show " + Popups + "/RedAlert"));
+        game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage", "wait 10");
+        Assert.Contains("TextAbortMission [text: START MISSION]", game.Do("show " + Combat + "/ChallengeOverlay"));
+        game.Do("tap " + Combat + "/ChallengeOverlay/CenterAnchor/StartMissionButton", "wait 1");
+        Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+    }
+
+    // Attack cubes come over time; five collected arm the crosshair, and each shot takes 10 of the warship's 20
+    // points. With fewer than five the crosshair does nothing.
+    [Fact]
+    public void ASpaceCombatIsWonByCollectingAttackCubesAndFiringTwiceOnTheWarship()
+    {
+        using (var game = new GameSession())
+        {
+            StartKessiksCombat(game);
+            STChallenge combat = ChallengeControl.SharedInstance().GetCurrentChallenge();
+            game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 0.5");
+            Assert.Equal(20, combat.GetAllEnemiesHealthList()[0]);
+            for (int i = 0; i < 30 && combat.GetCubeManager().GetAttackCubesCount() < 10; i++) game.Do("tap ChallengeRoot/CubeRoot/AttackCubes/RedCubes", "wait 0.5");
+            game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 2");
+            Assert.Equal(10, combat.GetAllEnemiesHealthList()[0]);
+            Assert.Equal(5, combat.GetCubeManager().GetAttackCubesCount());
+            game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 10");
+            Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+            string popup = game.Do("show " + Popups + "/RedAlertSuccess");
+            Assert.Contains("Text_SuccessDescription [text: The blockade is broken; Kessik is free.]", popup);
+            game.Do("tap " + Popups + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
+        }
+    }
+
+    // Left alone, the warship fires every 6 seconds for a quarter of the officer's health: the combat is lost.
+    [Fact]
+    public void ASpaceCombatIsLostWhenTheWarshipsFireWearsTheOfficerDown()
+    {
+        using (var game = new GameSession())
+        {
+            StartKessiksCombat(game);
+            game.Do("wait 20");
+            Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+            game.Do("wait 15");
+            Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+            Assert.Contains("Text_Description [text: The warship drove the ship off.]", game.Do("show " + Popups + "/RedAlertFailure"));
+            game.Do("tap " + Popups + "/RedAlertFailure/RightPanel/btn_Exit", "wait 1");
+            Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
+        }
+    }
 }

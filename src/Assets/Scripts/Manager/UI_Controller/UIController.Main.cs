@@ -95,7 +95,6 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
