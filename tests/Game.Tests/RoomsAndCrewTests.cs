@@ -16,13 +16,16 @@ public class RoomsAndCrewTests
 
     const string Store = "GameUI/Camera/Anchor/EmptyRoomClickMenu/Anchor - Bottom";
 
-    // Taps the empty tile (as the ship view's touch does), then the store's category button (whose onClick, set in the
-    // scene, calls the store's OnClick<Category>) and the room's scroll item, and says yes to the place popup; answers
-    // the popup as shown.
+    static string TileAt(Tile tile)
+    {
+        return "MapRootObject/Tiles/TileR" + tile.getRow() + "C" + tile.getCol();
+    }
+
+    // Taps the empty tile, then the store's category button and the room's scroll item, and says yes to the place
+    // popup; answers the popup as shown.
     static string BuildFromStore(GameSession game, Tile tile, string category, string roomName)
     {
-        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
-        game.Do("wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant(), "wait 1");
+        game.Do("tap " + TileAt(tile), "wait 1", "tap " + Store + "/Panel/btn_" + category.ToLowerInvariant(), "wait 1");
         string popup = game.Do("tap " + Store + "/ScrollPanel/ScrollViewFor" + category + "/Grid/" + roomName, "wait 1", "show " + Popup);
         game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
         return popup;
@@ -34,8 +37,7 @@ public class RoomsAndCrewTests
         using (var game = Start())
         {
             Tile tile = Tile.getTilePtr(28, 3);
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK, tile);
-            Assert.Contains("Crew Quarters", game.Do("wait 1", "show GameUI/Camera/Anchor/EmptyRoomClickMenu"));
+            Assert.Contains("Crew Quarters", game.Do("tap " + TileAt(tile), "wait 1", "show GameUI/Camera/Anchor/EmptyRoomClickMenu"));
             string popup = BuildFromStore(game, tile, "Personnel", "Crew Quarters");
             Assert.Contains("Build Crew Quarters here?", popup);
             Assert.Contains("lbl_toReachLevel [text: 50 command]", popup);
@@ -46,6 +48,21 @@ public class RoomsAndCrewTests
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
             Assert.Equal(2, CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count);
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(game.Do("show MapRootObject/Avatars"), "Crewman").Count);
+        }
+    }
+
+    // With 50 command left, a 150-command Science Lab is refused with the game's own popup and not built.
+    [Fact]
+    public void ARoomThePlayerCannotAffordIsRefused()
+    {
+        using (var game = Start())
+        {
+            HUDdisplay.ChangeCostValues(false, 450, 0, 0, 0);
+            string popup = BuildFromStore(game, Tile.getTilePtr(28, 4), "Science", "Science Lab");
+            Assert.Contains("lbl_toReachLevel [text: You don't have enough resources to place Room.]", popup);
+            Assert.Equal(50, HUDdisplay.g_iCommand);
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 4).getTileType());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 
@@ -112,9 +129,8 @@ public class RoomsAndCrewTests
             game.Do("wait 2");
             Tile room = Tile.getTilePtr(28, 5);
             BuildFromStore(game, room, "Operations", "Command Center");
-            // The HUD's speed-up button of the clicked room (MainMenuAction.OnClickSpeedUptask).
-            Hashtable speedUp = new Hashtable { ["tile"] = room, ["roomId"] = "o1601", ["dil"] = UIController.GetSharedInstance().GetDilithiumCnt(), ["id"] = 0 };
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, speedUp);
+            // A tap on the room under construction shows the construction panel; its speed-up button asks the price.
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
             // A minute left at ten minutes a dilithium (boostMinperDC_Build): 6 dilithium.
             string popup = game.Do("wait 1", "show " + Popup);
             Assert.Contains("Finish building Command Center now?", popup);
@@ -133,9 +149,8 @@ public class RoomsAndCrewTests
         {
             Tile room = BuildCommandCenter(game);
             Assert.Equal(1, room.getUpgradeLevel());
-            // The room info screen's upgrade button: upgradec1 costs 200 command and two minutes.
-            UIController.GetSharedInstance().m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>().OnClickUpgrade();
-            game.Do("wait 1");
+            // The room's move menu, its info button, and the info screen's upgrade button: upgradec1 costs 200 command and two minutes.
+            Upgrade(game, room);
             Assert.Contains("Text_CommandNo [text: 150]", game.Do("show " + Top));
             Assert.Equal(Tile.ETileState.Upgrading, room.getTileState());
             game.Do("wait 110");
@@ -143,6 +158,50 @@ public class RoomsAndCrewTests
             game.Do("wait 15");
             Assert.Equal(2, room.getUpgradeLevel());
             Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
+        }
+    }
+
+    const string Anchor = "GameUI/Camera/Anchor";
+
+    // Taps the finished room (its move menu), the menu's info button and the info screen's upgrade button.
+    static string Upgrade(GameSession game, Tile room)
+    {
+        game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1");
+        return game.Do("show " + Anchor + "/RoomScreenInfo/Pannel/LabBottom", "tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_05", "wait 1");
+    }
+
+    // The Command Center goes up two levels (oc112's upgradeUnlockLevels 1,1,5); its third upgrade needs level 5.
+    [Fact]
+    public void ARoomUpgradedTwiceIsRefusedItsThirdUpgradeBelowTheLevelItNeeds()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Upgrade(game, room);
+            game.Do("wait 125");
+            Assert.Contains("Numeric [text: 100]", Upgrade(game, room));
+            Assert.Contains("Text_CommandNo [text: 50]", game.Do("show " + Top));
+            game.Do("wait 185");
+            Assert.Equal(3, room.getUpgradeLevel());
+            Assert.Contains("Text_Upgrade [text: REQUIRES LEVEL 5]", Upgrade(game, room));
+            Assert.Equal(3, room.getUpgradeLevel());
+            Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    // The move menu's move button lifts the room; the empty tile tapped next takes it.
+    [Fact]
+    public void ARoomIsMovedToTheEmptyTileTappedAfterItsMoveButton()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Tile to = Tile.getTilePtr(29, 3);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Move", "wait 1", "tap " + TileAt(to), "wait 2");
+            Assert.Equal("o1601", to.m_RoomData.roomCode);
+            Assert.Equal(Tile.ETileType.Empty, room.getTileType());
+            Assert.Contains("Room", game.Do("show " + TileAt(to)));
         }
     }
 
@@ -214,7 +273,7 @@ public class RoomsAndCrewTests
             Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer));
             // The officers menu's 1ST OFFICER category shows the reserve first officers; its assign button seats the one shown.
             EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_OFFICERCATG_CLICK, new Hashtable { ["officerCatg"] = "1ST OFFICER" });
-            Assert.Equal(UIController.EUIState.OfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Equal(UIController.EUIState.OfficerButtonClick, UIController.GetSharedInstance().GetCurrentUIState());
             EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_OFFICERINFO_ASSIGN_CLICK);
             game.Do("wait 3");
             Avatar officer = Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer);
