@@ -103,10 +103,15 @@ public class GameHost
     {
         string[] names = path.Trim('/').Split('/');
         GameObject current = EngineLoop.Roots().FirstOrDefault(r => r.name == names[0] && r.activeInHierarchy);
-        foreach (string name in names.Skip(1))
+        foreach (string step in names.Skip(1))
         {
             if (current == null) return null;
-            current = current.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            // "Name#2": the second active child of that name, where several share it
+            string name = step;
+            int nth = 1, hash = step.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(step.Substring(hash + 1), out nth)) name = step.Substring(0, hash);
+            else nth = 1;
+            current = current.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
         }
         return current;
     }

@@ -11,7 +11,8 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        readonly List<Vector3> m_positions = new List<Vector3>();
+        // as Unity's, a new line has two positions
+        readonly List<Vector3> m_positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
         float m_startWidth = 1f, m_endWidth = 1f;
         Color m_startColor = Color.white, m_endColor = Color.white;

@@ -200,22 +200,64 @@ public class PvPTests
         System.IO.Directory.Delete(saveDir, true);
     }
 
+    // The player's PvP profile (the profile screen's OK), a ship and two weapon cards bought.
+    static GameSession PlayerWithAShipAndTwoCards()
+    {
+        GameSession game = PastTheShipTutorial();
+        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
+        SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
+        return game;
+    }
+
+    // The deck built by hand: the ship into the first slot, then from its details both cards onto it.
+    static ShipsInfo BuildTheDeckByHand(GameSession game)
+    {
+        ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+        TapShipInTheFleetList(game, ship);
+        string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+        game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1",
+            "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1",
+            "tap " + cards + "Attack", "wait 1", "tap " + cards + "Attack#2", "wait 1",
+            "tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1");
+        Assert.Equal(2, ship.selectedcards.Count);
+        Assert.Contains("lable [text: 2/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot1"));
+        return ship;
+    }
+
+    [Fact]
+    public void ABattleAgainstTheBotIsWonByTappingCardsAndEnemyShipsAndPaysItsRewards()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            BuildTheDeckByHand(game);
+            int badges = HUDdisplay.g_iFleetBadges;
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            Assert.Equal(PVP_UIController.EUIState.BattleScreen, PVP_UIController.GetSharedInstance().GetState());
+            // Each turn: a weapon card, then the enemy ship it fires at; the cards come back once both are played.
+            for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
+                game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
+                    "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
+            Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            // The guild's 20 badges, give or take the master values' offset of 5.
+            string rewards = game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3", "show " + PvPUI + "/PopupType1(Clone)");
+            Assert.Contains("You have earned", rewards);
+            Assert.InRange(HUDdisplay.g_iFleetBadges - badges, 15, 25);
+            Assert.Equal(1, SessionManager.SharedInstance().GetBattleWinCount());
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.DoesNotContain("LineRenderer", game.Output);
+        }
+    }
+
     [Fact]
     public void ABattleAgainstTheBotIsPlayedToItsEndAndCountedInTheSession()
     {
-        using (var game = PastTheShipTutorial())
+        using (var game = PlayerWithAShipAndTwoCards())
         {
-            // The player's PvP profile (the profile screen's OK), a ship and two cards bought.
-            SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
-            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
-            SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
-            SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
             EnterArena(game);
-            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
-            TapShipInTheFleetList(game, ship);
-            CardsSelection cards = PVP_MainDriver.GetSharedInstance().m_cardSelection;
-            foreach (CardsInfo card in cards.PurchasedCards.ToArray())
-                Assert.True(cards.AddCardtoship(card, ship));
+            ShipsInfo ship = BuildTheDeckByHand(game);
             int rank = SessionManager.SharedInstance().GetRank();
             game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch");
             Assert.Equal(PVP_UIController.EUIState.BackGroundAnimations, PVP_UIController.GetSharedInstance().GetState());

@@ -980,6 +980,15 @@ public class ShipSelection : IEventListener
 	public void AssignCardsButtonAction()
 	{
 		PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.OfficerSelectionPanel);
+		// the cards that the player may put on the ship (the tutorial's: each card alone)
+		if (PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning())
+		{
+			PVP_MainDriver.GetSharedInstance().m_cardSelection.PopulateCardsSelectionListForTutorial();
+		}
+		else
+		{
+			PVP_MainDriver.GetSharedInstance().m_cardSelection.PopulateCardsSelectionList();
+		}
 		DeckCreationMenuAction.CurrentSelectedShip.openslots = DeckCreationMenuAction.CurrentSelectedShip.openslots;
 		PVP_MainDriver.GetSharedInstance().m_OfficerSelection.UpdateOfficerSelectionListColors();
 		PVP_MainDriver.GetSharedInstance().m_OfficerSelection.UpdateShipDetails(DeckCreationMenuAction.CurrentSelectedShip);

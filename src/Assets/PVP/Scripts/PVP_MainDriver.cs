@@ -579,6 +579,18 @@ public class PVP_MainDriver : MonoBehaviour
 	/// <summary>
 	/// Hides the card details of the battle and of the deck.
 	/// </summary>
+	// the officer and card selection's Done
+	public void BackorDoneButtonAction()
+	{
+		m_OfficerSelection.BackorDoneButtonAction();
+	}
+
+	// the ship details' close
+	public void CloseButtonAction()
+	{
+		m_ShipSelection.CloseButtonAction();
+	}
+
 	public void CloseDeck()
 	{
 		GameObject battleScreen = PVP_UIController.GetSharedInstance().m_BattleScreenPanel;
