@@ -66,6 +66,21 @@ public class RoomsAndCrewTests
         }
     }
 
+    // oc114's Starfleet Academy has a limit of one: the store marks it, and a second one is refused.
+    [Fact]
+    public void ARoomOverItsLimitIsRefused()
+    {
+        using (var game = Start())
+        {
+            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Starfleet Academy");
+            game.Do("wait 2");
+            string popup = BuildFromStore(game, Tile.getTilePtr(28, 4), "Personnel", "Starfleet Academy");
+            Assert.Contains("lbl_Expansion [text: MAX LIMIT REACHED]", popup);
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 4).getTileType());
+            Assert.Equal(400, HUDdisplay.g_iCommand);
+        }
+    }
+
     [Fact]
     public void ARoomIsBuiltByTheFreeCrewMemberWhoWalksThereAndIsFreedWhenItIsDone()
     {

@@ -738,7 +738,19 @@ public class Map : IEventListener
 			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
 			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
 			{
-				AskToPlaceRoom(values["roomId"].ToString());
+				// The item's lock state as the store shows it: a room over its limit, or of a level not reached, is refused.
+				if ("True".Equals(values["maxlimitenable"]))
+				{
+					UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(11);
+				}
+				else if ("False".Equals(values["itemenable"]))
+				{
+					UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(15, UnlockingScrollItems.GetUnlockLevelforScrollItems(values["roomId"].ToString()));
+				}
+				else
+				{
+					AskToPlaceRoom(values["roomId"].ToString());
+				}
 			}
 			break;
 		}
