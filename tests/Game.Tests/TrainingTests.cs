@@ -37,14 +37,14 @@ public class TrainingTests
         return game;
     }
 
-    // The confirmation popup's YES, as OfficerTrainingMenuAction sends it: the officer, the training and the room.
-    static void Train(string officer, string training, Tile room)
+    // Taps the academy, the officer list's NEXT (its first officer, the captain, picked), the course in the training
+    // screen's list, TRAIN, and the confirmation's YES.
+    static void Train(GameSession game, string training)
     {
-        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TRAINOFFICER_CLICK, new Hashtable
-        {
-            ["TrainingId"] = training, ["OfficerId"] = officer, ["tile"] = room, ["isLoading"] = false,
-            ["TrainingStartTime"] = TimerController.SharedInstance().GetTimeStamp().ToString()
-        });
+        game.Do("tap MapRootObject/Tiles/TileR28C5", "wait 1", "tap GameUI/Camera/Anchor/OfficerTraining/CenterAnchor/btn_Next", "wait 1");
+        game.Do("tap GameUI/Camera/Anchor/CharacterTrainScreen/Center_Pannel/DraggablePanel/" + training, "wait 1", "tap GameUI/Camera/Anchor/CharacterTrainScreen/btn_Train", "wait 1");
+        Assert.Contains("Do you want to train this officer?", game.Do("show GameUI/Camera/Anchor/PopUpPanel"));
+        game.Do("tap " + Popup + "/Btn_Ok");
     }
 
     static Hashtable Record(string officer)
@@ -60,7 +60,7 @@ public class TrainingTests
         {
             int command = HUDdisplay.g_iCommand;
             // oc117's engineering course: 150 command and two minutes.
-            Train("o1001", "o803", academy);
+            Train(game, "o803");
             game.Do("wait 1");
             Assert.Equal(command - 150, HUDdisplay.g_iCommand);
             Assert.Equal(Tile.ETileState.UnderTraining, academy.getTileState());
@@ -77,6 +77,9 @@ public class TrainingTests
             game.Do("tap MapRootObject/Tiles/TileR28C5", "wait 1");
             string log = game.Do("show GameUI/Camera/Anchor/PopUpPanel");
             Assert.Contains("Training Success", log);
+            // Accepted, the holographic test starts: a challenge for the trained officer, the only officer aboard.
+            game.Do("tap GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/Captains Log(Clone)/Anchor - Right/btn_Accept", "wait 5");
+            Assert.NotNull(ChallengeControl.SharedInstance().GetCurrentChallenge());
             // (The next run's load throws in AwayMissionCharacterSelect.OnDisable, outside training: only what follows counts.)
             Assert.DoesNotContain("Exception", game.Output.Substring(game.Output.IndexOf("Game started")));
         }
@@ -91,7 +94,7 @@ public class TrainingTests
         using (var game = StartWithAcademy(out academy))
         {
             saveDir = game.SaveDir;
-            Train("o1001", "o803", academy);
+            Train(game, "o803");
             game.Do("wait 20");
             command = HUDdisplay.g_iCommand;
         }

@@ -326,6 +326,15 @@ public partial class UIController : IEventListener
 		}
 		BuildRoomScrollItems();
 		BuildPvPStoreItems();
+		BuildTrainingItems();
+	}
+
+	// The training screen's course list: one item for each officer training, under the screen's draggable panel.
+	void BuildTrainingItems()
+	{
+		Object prefab = Resources.Load("UI/Prefabs/TrainingItem");
+		for (int i = 0; i < m_pszOfficerTrainingInfos.Count && m_ptrOfficerTrainingInfoPanel != null; i++)
+			TrainingItem.SharedInstance().createTrainingPopUp(m_ptrOfficerTrainingInfoPanel, new Vector3(0f, -150f * i, 0f), m_pszOfficerTrainingInfos[i], prefab);
 	}
 
 	// One scroll item for each room of the four store categories, under its category's grid.

@@ -131,6 +131,8 @@ public partial class UIController : IEventListener {
             }
 
             SetHudColliders(true);
+            if(!MainDriver.g_bIsShipTutorialRunning)
+                DisableCollidersforTiles(true);
             SetAssignmentcount(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(HUDdisplay.GetCurrentLevel()).Count);
             EnableGos(true);
             m_bMiniGamePanelShow = true;
