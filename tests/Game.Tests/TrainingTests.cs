@@ -38,10 +38,13 @@ public class TrainingTests
     }
 
     // Taps the academy, the officer list's NEXT (its first officer, the captain, picked), the course in the training
-    // screen's list, TRAIN, and the confirmation's YES.
+    // screen's list (the engineering course is picked at first), TRAIN, and the confirmation's YES.
     static void Train(GameSession game, string training)
     {
         game.Do("tap MapRootObject/Tiles/TileR28C5", "wait 1", "tap GameUI/Camera/Anchor/OfficerTraining/CenterAnchor/btn_Next", "wait 1");
+        string courses = game.Do("show GameUI/Camera/Anchor/CharacterTrainScreen/Center_Pannel/DraggablePanel");
+        Assert.Contains("Text_CombatTraining [text: Engineering Course]", courses);
+        Assert.Contains("Text_CombatTraining [text: Science Course]", courses);
         game.Do("tap GameUI/Camera/Anchor/CharacterTrainScreen/Center_Pannel/DraggablePanel/" + training, "wait 1", "tap GameUI/Camera/Anchor/CharacterTrainScreen/btn_Train", "wait 1");
         Assert.Contains("Do you want to train this officer?", game.Do("show GameUI/Camera/Anchor/PopUpPanel"));
         game.Do("tap " + Popup + "/Btn_Ok");
@@ -58,17 +61,17 @@ public class TrainingTests
         Tile academy;
         using (var game = StartWithAcademy(out academy))
         {
-            int command = HUDdisplay.g_iCommand;
-            // oc117's engineering course: 150 command and two minutes.
-            Train(game, "o803");
+            int research = HUDdisplay.g_iResearch;
+            // oc117's science course: 100 research and two minutes.
+            Train(game, "o804");
             game.Do("wait 1");
-            Assert.Equal(command - 150, HUDdisplay.g_iCommand);
+            Assert.Equal(research - 100, HUDdisplay.g_iResearch);
             Assert.Equal(Tile.ETileState.UnderTraining, academy.getTileState());
             Avatar officer = Avatar.GetAvatarByOfficerCode("o1001");
             Assert.True(Map.GetSharedInstance().IsOfficerUnderTraining(officer));
             Assert.Equal("STARFLEET ACADEMY BUSY", Map.GetSharedInstance().SearchforStarfleetAcademy());
             Assert.Equal("1", Record("o1001")["OfficerCurrentProcessType"].ToString());
-            Assert.Equal("o803", Record("o1001")["trainingCode"]);
+            Assert.Equal("o804", Record("o1001")["trainingCode"]);
             game.Do("wait 110");
             Assert.Equal(Tile.ETileState.UnderTraining, academy.getTileState());
             game.Do("wait 15");

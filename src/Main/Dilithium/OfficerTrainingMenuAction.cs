@@ -106,6 +106,7 @@ public class OfficerTrainingMenuAction : MonoBehaviour,IEventListener
 	public void OnEnable()
 	{
 		m_ptrdraggable = GameObject.Find ("GameUI/Camera/Anchor/CharacterTrainScreen/Center_Pannel/DraggablePanel").gameObject;
+		m_bIsenableTap = true;
 		RegisterEvents();
 		
 		List<EventDelegate> eventdelegates = UIController.GetSharedInstance().m_ptrOfficerTrainingInfoPanel.transform.FindChild("Bottom_Pannel/BottomPannel_05").GetComponent<UIButton>().onClick;
