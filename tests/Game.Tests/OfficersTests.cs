@@ -78,12 +78,14 @@ public class OfficersTests
             Assert.Contains("Do you want to purchase officer ENSIGN SOREN for 10 Dilithium?", popups);
             Assert.Contains("Text_DilithiumNo [text: 5]", game.Do("show GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel/HudTopShape_04"));
             Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer));
-            // The 1st officer's category shows the reserve's first officer; assigned, she stands in the 1st officer's place.
-            string reserve = game.Do("tap " + Officers, "wait 2", "tap " + Avatars + "/Avatar_02/Text_Rank", "wait 2", "show " + Info);
-            Assert.Contains("Text_CharacterName [text: Lieutenant Varis]", reserve);
+            Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.comm));
+            // The reserve shows one of the recruits; assigned, that officer stands in the place of their rank.
+            string reserve = game.Do("tap " + Officers, "wait 2", "tap GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Reserve", "wait 2", "show " + Info);
+            bool varis = reserve.Contains("Text_CharacterName [text: Lieutenant Varis]");
+            Assert.True(varis || reserve.Contains("Text_CharacterName [text: Ensign Soren]"));
             game.Do("tap " + Info + "/CharacterInfoScreen_Bottom/CIBAssign_Pannel", "wait 2");
-            Assert.Equal("o1002", Avatar.GetAssignedOfficerAtRank(EOfficerRank.firstofficer).GetOfficerInfo().code);
-            Assert.Contains("Label [text: L.Varis]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + "/Avatar_02"));
+            Assert.Equal(varis ? "o1002" : "o1003", Avatar.GetAssignedOfficerAtRank(varis ? EOfficerRank.firstofficer : EOfficerRank.comm).GetOfficerInfo().code);
+            Assert.Contains(varis ? "Label [text: L.Varis]" : "Label [text: E.Soren]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + (varis ? "/Avatar_02" : "/Avatar_07")));
         }
     }
 
