@@ -23,10 +23,8 @@ public class ChallengesTests
     static void ExploreAndTap(GameSession game, string system)
     {
         game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/" + system);
-        ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
-        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
-        planet.OnClickAccept();
-        game.Do("tap " + Sector1 + "/" + system, "wait 1");
+        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125", "tap " + Sector1 + "/" + system, "wait 1");
+        game.Do("tap GameUI/Camera/Anchor/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1", "tap " + Sector1 + "/" + system, "wait 1");
     }
 
     // Vorn's red alert engaged and its crew challenge started.
