@@ -186,20 +186,25 @@ public class ExplorationAndMissionsTests
         }
     }
 
+    // The HUD's assignments button opens the panel with the level's assignments; a tap on an item opens its popup,
+    // whose accept takes it on. Probing Kelvar completes the first: its rewards are paid, and no popup stays behind.
     [Fact]
-    public void AnAcceptedAssignmentIsCompletedByProbingItsSystemAndPaysItsReward()
+    public void TwoAssignmentsAcceptedFromThePanelOneCompletedAndPaidWithNoPopupLeftBehind()
     {
-        using (var game = new GameSession())
+        using (var game = GameSession.PastTheTutorial())
         {
-            PastTheTutorial(game);
             const string Initiate = Popups + "/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
-            // The assignments panel's item opens the assignment's popup; its accept button takes it on.
-            Assignments.OnClickAssignment("o3001");
-            game.Do("wait 1");
-            Assert.Contains("Text_Title [text: EXPLORE KELVAR]", game.Do("show " + Initiate));
+            const string Panel = "tap " + Popups + "/MainMenu/Anchor - Bottom/btn_Assignment";
+            const string Grid = Popups + "/Assignments/Center Anchor/Grid";
+            string list = game.Do(Panel, "wait 1", "show " + Grid);
+            Assert.Contains("Text_Objective [text: EXPLORE KELVAR]", list);
+            Assert.Contains("Text_Objective [text: DEFEND VORN]", list);
+            Assert.Contains("Text_Title [text: EXPLORE KELVAR]", game.Do("tap " + Grid + "/o3001", "wait 1", "show " + Initiate));
+            game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 1", Panel, "wait 1", "tap " + Grid + "/o3002", "wait 1");
+            Assert.Contains("Text_Title [text: DEFEND VORN]", game.Do("show " + Initiate));
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 1");
-            Assert.Contains("o3001", AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
-            // Probing Kelvar does what it asks: the completed assignment shows its popup.
+            Assert.Equal(new[] { "o3001", "o3002" }, AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments.ToArray());
+            // Probing Kelvar does what the first asks: the completed assignment shows its popup.
             game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Kelvar");
             game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
             string popup = game.Do("show " + Initiate);
@@ -207,9 +212,14 @@ public class ExplorationAndMissionsTests
             Assert.Contains("Text_Enagage [text: REWARDS]", popup);
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
             Assert.Contains("o3001", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
-            Assert.Empty(AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
-            // The rewards' congratulation has paid the 150 command of the data.
+            Assert.Equal(new[] { "o3002" }, AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments.ToArray());
+            // The rewards' congratulation has paid the 150 command of the data; the screen it was asked from is back,
+            // with no popup left; the completed one is no longer among those the panel lists.
             Assert.Equal(650, HUDdisplay.g_iCommand);
+            string screen = game.Do("show " + Popups);
+            Assert.Contains("Trexelian Sector 001", screen);
+            Assert.DoesNotContain("Popup", screen);
+            Assert.Equal("o3002", Assert.Single(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(1)).code);
         }
     }
 
