@@ -95,7 +95,6 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
@@ -229,8 +228,9 @@ public partial class UIController : IEventListener
 					shown.Add(go);
 		if (hideOthers)
 		{
+			// A screen that holds a panel to show (the HUD's bottom bar on the exploration map) stays.
 			foreach (GameObject go in AllScreens())
-				if (go != null && !shown.Contains(go))
+				if (go != null && !shown.Contains(go) && !shown.Exists(s => s.transform.IsChildOf(go.transform)))
 					go.SetActive(false);
 		}
 		if (hide != null)
@@ -906,6 +906,12 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			// An OK popup by its number (PopUp.CreateOKpopups), over the screen that asked.
+			case EventId.EVENT_SHOW_OKPOPUPS:
+				if (data is Hashtable && ((Hashtable)data)["id"] is int)
+					GetPopupSharedInstance().CreateOKpopups((int)((Hashtable)data)["id"]);
+				return;
+
 			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
 			{
 				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
@@ -999,6 +1005,15 @@ public partial class UIController : IEventListener
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
 				SetState(EUIState.EmptyRoomClickMenu);
 				return;
+
+			// A finished room's move menu: an idle resource room offers its Assign button.
+			case EventId.EVENT_ENABLE_ROOMMOVE:
+			{
+				SetState(EUIState.RoomMoveMenu);
+				Tile tile = data as Tile;
+				SetPanel(m_ptrassign, tile != null && tile.m_ptrICurrentRoom is ResourceRoom && tile.getTileState() == Tile.ETileState.Occupied);
+				return;
+			}
 
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
