@@ -227,6 +227,31 @@ public class PvPTests
     }
 
     [Fact]
+    public void AShipOfTheFleetIsMarkedFavouriteShownAndSoldByTapsOnItsListItem()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+            string item = PvPUI + "/ShipSelectionScreen/UIGrid/" + ship.GuildNumber;
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + item + "/favourite", "wait 1");
+            Assert.Equal("True", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["isfavourite"].ToString());
+            game.Do("tap " + item + "/InfoIcon", "wait 1");
+            Assert.Equal(PVP_UIController.EUIState.ShipDetails, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("ShipName [text: USS Reliant]", game.Do("show " + PvPUI + "/ShipDetails"));
+            game.Do("tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
+            int badges = HUDdisplay.g_iFleetBadges;
+            // Sold for half its repair cost of 10.
+            Assert.Contains("Do you want to sell the ship, USS Reliant?", game.Do("tap " + item + "/Sell", "wait 1", "show " + PvPUI + "/PopupType1(Clone)"));
+            game.Do("tap " + PvPUI + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Empty(ShipSelection.m_AllShips);
+            Assert.Null(SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID));
+            Assert.Equal(badges + 5, HUDdisplay.g_iFleetBadges);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
     public void ABattleAgainstTheBotIsWonByTappingCardsAndEnemyShipsAndPaysItsRewards()
     {
         using (var game = PlayerWithAShipAndTwoCards())

@@ -467,6 +467,8 @@ public class PVP_MainDriver : MonoBehaviour
 		}
 		SessionManager.SharedInstance().Removeshipfromalldecks(ship);
 		SessionManager.SharedInstance().RemoveShip(ship);
+		SessionManager.SharedInstance().GetAllShips().Remove(ship.uniqueID);
+		PVP_SessionManager.instance.Save();
 		ShipSelection.m_AllShips.Remove(ship);
 		ShipSelection.GetsharedInstance().RemoveShip();
 		ChangesCostValues(true, 0, 0, 0, 0, 0, ship.RepairCost / 2);
