@@ -117,14 +117,14 @@ public class PvPTests
     const string StoreShips = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForShips/Grid/";
     const string PopUp = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)";
 
-    // From the PvP part, the store's PvP tab, then its ships: the player taps a ship's info and buys it there.
+    // The store's PvP tab (opened from the store hub), then its ships: the player taps a ship's info and buys it there.
     static string BuyShipInTheStore(GameSession game, string ship)
     {
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
-        PVPStoreAction store = UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>();
-        store.OnClickShips();
-        game.Do("wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
-        store.OnClickPurchase(ship);
+        game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
+            "wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
+        // The info screen's purchase (the room store's info panel, not wired here)
+        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase(ship);
         game.Do("wait 1");
         return game.Do("show " + PopUp);
     }
