@@ -117,14 +117,14 @@ public class PvPTests
     const string StoreShips = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForShips/Grid/";
     const string PopUp = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)";
 
-    // From the PvP part, the store's PvP tab, then its ships: the player taps a ship's info and buys it there.
+    // The store's PvP tab (opened from the store hub), then its ships: the player taps a ship's info and buys it there.
     static string BuyShipInTheStore(GameSession game, string ship)
     {
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
-        PVPStoreAction store = UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>();
-        store.OnClickShips();
-        game.Do("wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
-        store.OnClickPurchase(ship);
+        game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
+            "wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
+        // The info screen's purchase (the room store's info panel, not wired here)
+        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase(ship);
         game.Do("wait 1");
         return game.Do("show " + PopUp);
     }
@@ -200,22 +200,89 @@ public class PvPTests
         System.IO.Directory.Delete(saveDir, true);
     }
 
+    // The player's PvP profile (the profile screen's OK), a ship and two weapon cards bought.
+    static GameSession PlayerWithAShipAndTwoCards()
+    {
+        GameSession game = PastTheShipTutorial();
+        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
+        SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
+        return game;
+    }
+
+    // The deck built by hand: the ship into the first slot, then from its details both cards onto it.
+    static ShipsInfo BuildTheDeckByHand(GameSession game)
+    {
+        ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+        TapShipInTheFleetList(game, ship);
+        string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+        game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1",
+            "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1",
+            "tap " + cards + "Attack", "wait 1", "tap " + cards + "Attack#2", "wait 1",
+            "tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1");
+        Assert.Equal(2, ship.selectedcards.Count);
+        Assert.Contains("lable [text: 2/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot1"));
+        return ship;
+    }
+
+    [Fact]
+    public void AShipOfTheFleetIsMarkedFavouriteShownAndSoldByTapsOnItsListItem()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+            string item = PvPUI + "/ShipSelectionScreen/UIGrid/" + ship.GuildNumber;
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + item + "/favourite", "wait 1");
+            Assert.Equal("True", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["isfavourite"].ToString());
+            game.Do("tap " + item + "/InfoIcon", "wait 1");
+            Assert.Equal(PVP_UIController.EUIState.ShipDetails, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("ShipName [text: USS Reliant]", game.Do("show " + PvPUI + "/ShipDetails"));
+            game.Do("tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
+            int badges = HUDdisplay.g_iFleetBadges;
+            // Sold for half its repair cost of 10.
+            Assert.Contains("Do you want to sell the ship, USS Reliant?", game.Do("tap " + item + "/Sell", "wait 1", "show " + PvPUI + "/PopupType1(Clone)"));
+            game.Do("tap " + PvPUI + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Empty(ShipSelection.m_AllShips);
+            Assert.Null(SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID));
+            Assert.Equal(badges + 5, HUDdisplay.g_iFleetBadges);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void ABattleAgainstTheBotIsWonByTappingCardsAndEnemyShipsAndPaysItsRewards()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            BuildTheDeckByHand(game);
+            int badges = HUDdisplay.g_iFleetBadges;
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            Assert.Equal(PVP_UIController.EUIState.BattleScreen, PVP_UIController.GetSharedInstance().GetState());
+            // Each turn: a weapon card, then the enemy ship it fires at; the cards come back once both are played.
+            for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
+                game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
+                    "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
+            Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            // The guild's 20 badges, give or take the master values' offset of 5.
+            string rewards = game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3", "show " + PvPUI + "/PopupType1(Clone)");
+            Assert.Contains("You have earned", rewards);
+            Assert.InRange(HUDdisplay.g_iFleetBadges - badges, 15, 25);
+            Assert.Equal(1, SessionManager.SharedInstance().GetBattleWinCount());
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.DoesNotContain("LineRenderer", game.Output);
+        }
+    }
+
     [Fact]
     public void ABattleAgainstTheBotIsPlayedToItsEndAndCountedInTheSession()
     {
-        using (var game = PastTheShipTutorial())
+        using (var game = PlayerWithAShipAndTwoCards())
         {
-            // The player's PvP profile (the profile screen's OK), a ship and two cards bought.
-            SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
-            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
-            SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
-            SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
             EnterArena(game);
-            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
-            TapShipInTheFleetList(game, ship);
-            CardsSelection cards = PVP_MainDriver.GetSharedInstance().m_cardSelection;
-            foreach (CardsInfo card in cards.PurchasedCards.ToArray())
-                Assert.True(cards.AddCardtoship(card, ship));
+            ShipsInfo ship = BuildTheDeckByHand(game);
             int rank = SessionManager.SharedInstance().GetRank();
             game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch");
             Assert.Equal(PVP_UIController.EUIState.BackGroundAnimations, PVP_UIController.GetSharedInstance().GetState());

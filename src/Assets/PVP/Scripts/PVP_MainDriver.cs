@@ -467,6 +467,8 @@ public class PVP_MainDriver : MonoBehaviour
 		}
 		SessionManager.SharedInstance().Removeshipfromalldecks(ship);
 		SessionManager.SharedInstance().RemoveShip(ship);
+		SessionManager.SharedInstance().GetAllShips().Remove(ship.uniqueID);
+		PVP_SessionManager.instance.Save();
 		ShipSelection.m_AllShips.Remove(ship);
 		ShipSelection.GetsharedInstance().RemoveShip();
 		ChangesCostValues(true, 0, 0, 0, 0, 0, ship.RepairCost / 2);
@@ -579,6 +581,18 @@ public class PVP_MainDriver : MonoBehaviour
 	/// <summary>
 	/// Hides the card details of the battle and of the deck.
 	/// </summary>
+	// the officer and card selection's Done
+	public void BackorDoneButtonAction()
+	{
+		m_OfficerSelection.BackorDoneButtonAction();
+	}
+
+	// the ship details' close
+	public void CloseButtonAction()
+	{
+		m_ShipSelection.CloseButtonAction();
+	}
+
 	public void CloseDeck()
 	{
 		GameObject battleScreen = PVP_UIController.GetSharedInstance().m_BattleScreenPanel;
