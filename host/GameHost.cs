@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>Does Unity's part for the game: loads the first scene, runs frames and passes the player's
-/// typed commands (tap, drag, wait, show, quit) to the game.</summary>
+/// typed commands (tap, hold, drag, wait, show, quit) to the game.</summary>
 public class GameHost
 {
     readonly TextWriter m_output;
@@ -85,6 +85,10 @@ public class GameHost
             case "tap":
                 Touch(rest, Vector2.zero);
                 break;
+            case "hold":
+                int cut = rest.LastIndexOf(' ');
+                Touch(rest.Substring(0, cut), Vector2.zero, float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
+                break;
             case "drag":
                 string[] parts = rest.Split(' ');
                 float dx = float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture);
@@ -92,7 +96,7 @@ public class GameHost
                 Touch(string.Join(" ", parts.Take(parts.Length - 2)), new Vector2(dx, dy));
                 break;
             default:
-                m_output.WriteLine("Unknown command: " + words[0] + " (tap, drag, wait, show, quit)");
+                m_output.WriteLine("Unknown command: " + words[0] + " (tap, hold, drag, wait, show, quit)");
                 break;
         }
         return !EngineLoop.QuitRequested;
@@ -113,8 +117,9 @@ public class GameHost
 
     // A touch on the object: NGUI's UICamera sends it OnPress first (so that a tapped button keeps the
     // touch from the game's own input), then the touch goes down, moves by delta and lifts, aimed at the
-    // object for the game's raycasts; a touch that did not move is a click.
-    void Touch(string path, Vector2 delta)
+    // object for the game's raycasts; a touch that did not move is a click. A held touch stays down, still,
+    // for that many seconds of game time before it lifts.
+    void Touch(string path, Vector2 delta, float hold = 0f)
     {
         GameObject target = FindActive(path);
         if (target == null) { m_output.WriteLine("No active object at " + path); return; }
@@ -124,6 +129,7 @@ public class GameHost
         Input.SetTouch(at, TouchPhase.Began);
         Input.SetMouseButton(0, true);
         EngineLoop.Tick();
+        if (hold > 0f) EngineLoop.Run(hold);
         if (delta != Vector2.zero)
         {
             Input.SetTouch(at + delta, TouchPhase.Moved);

@@ -56,7 +56,7 @@ public static class Scenes
             foreach (string component in roots[i].components)
             {
                 Type type = EngineLoop.FindType(component);
-                if (type != null) made[i].AddComponent(type);
+                if (type != null && made[i].GetComponents(type).Length == 0) made[i].AddComponent(type);
             }
         }
     }

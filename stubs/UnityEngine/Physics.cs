@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics queries: Ray, RaycastHit, Collider, BoxCollider, Rigidbody, LayerMask and
 // Physics.Raycast. A ray hits the object that the current touch targets (Input.SetTouchTarget, set by
-// the host) when that object is active and has an enabled collider on a layer the mask takes.
+// the host) when that object is active and has an enabled collider on a layer the mask takes. Triggers:
+// when two enabled colliders, one a trigger, come to overlap in a frame, both objects get OnTriggerEnter.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,6 +35,8 @@ namespace UnityEngine
 
     public class Collider : Component
     {
+        internal static readonly List<Collider> s_all = new List<Collider>();
+        public Collider() { s_all.Add(this); }
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -160,6 +163,36 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Cast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Cast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
+
+        static HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
+
+        static bool Live(Collider c) { return c && c.enabled && c.gameObject.activeInHierarchy; }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 d = a.center - b.center, e = a.extents + b.extents;
+            return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
+        }
+
+        /// <summary>Once a frame: each pair of a live trigger and another live collider that overlap now and did not
+        /// in the last frame gets OnTriggerEnter on both objects, each with the other's collider.</summary>
+        internal static void Simulate()
+        {
+            Collider.s_all.RemoveAll(c => !c);
+            List<Collider> triggers = Collider.s_all.Where(c => c.isTrigger && Live(c)).ToList();
+            if (triggers.Count == 0) { s_touching.Clear(); return; }
+            List<Collider> all = Collider.s_all.Where(Live).ToList();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (Collider trigger in triggers)
+                foreach (Collider other in all)
+                    if (other.gameObject != trigger.gameObject && Overlap(trigger.bounds, other.bounds)) now.Add((trigger, other));
+            foreach ((Collider trigger, Collider other) in now.Where(p => !s_touching.Contains(p)).ToList())
+            {
+                if (Live(trigger) && Live(other)) trigger.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+                if (Live(trigger) && Live(other)) other.gameObject.SendMessage("OnTriggerEnter", trigger, SendMessageOptions.DontRequireReceiver);
+            }
+            s_touching = now;
+        }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(origin, direction, distance, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)

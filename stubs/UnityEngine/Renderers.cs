@@ -11,7 +11,8 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        readonly List<Vector3> m_positions = new List<Vector3>();
+        // A new line has two points, as in Unity.
+        readonly List<Vector3> m_positions = new List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
         float m_startWidth = 1f, m_endWidth = 1f;
         Color m_startColor = Color.white, m_endColor = Color.white;

@@ -160,6 +160,8 @@ public static class Views
         Component component = type == null ? null : go.GetComponents(type).FirstOrDefault();
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         FieldInfo field = component == null ? null : component.GetType().GetField(name.Substring(dot + 1), flags);
+        PropertyInfo property = field != null || component == null ? null : component.GetType().GetProperty(name.Substring(dot + 1), flags);
+        if (property != null) { property.SetValue(component, Value(value.ToJsonString(), property.PropertyType, root)); return; }
         if (field == null) { Debug.LogError("View: no field " + name + " on " + go.name); return; }
         field.SetValue(component, Value(value is JsonValue v && v.TryGetValue(out string s) ? s : value.ToJsonString(), field.FieldType, root));
     }

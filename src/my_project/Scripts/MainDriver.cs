@@ -9,7 +9,7 @@ using System.Collections.Generic;
  * GameInfo plist into the tables once BundleDownloader has the bundle, owns the scene controller,
  * ticks the input manager and the UI state machine, and starts the ad SDKs and Facebook.
  */
-public partial class MainDriver : MonoBehaviour
+public partial class MainDriver : MonoBehaviour, IEventListener
 {
 	private static MainDriver m_ptrMainDriver;
 
@@ -69,6 +69,7 @@ public partial class MainDriver : MonoBehaviour
 	public static string[] packageInfo = new string[] { Application.version, "1" };
 
 	private ShipViewStarsController m_ptrShipViewStars;
+	private MiniGameManager m_ptrMiniGameManager;
 	private Camera m_ptrSavedCamera;
 	private Vector3 m_v3SavedCameraPosition;
 	private float m_fSavedOrthographicSize;
@@ -152,6 +153,26 @@ public partial class MainDriver : MonoBehaviour
 			HUDdisplay.GetSharedInstance().Update();
 		if (m_ptrShipViewStars != null)
 			m_ptrShipViewStars.Update();
+		if (m_ptrMiniGameManager != null)
+			m_ptrMiniGameManager.Update();
+	}
+
+	// The asteroid mini-game runs from its HUD button until its exit button: the driver makes its manager, which
+	// starts the asteroids coming, ticks it, and ends it.
+	public void Event_Handler_Callback(EventId type, object data)
+	{
+		if (type == EventId.EVENT_MINIGAME_START && m_ptrMiniGameManager == null)
+		{
+			m_bisMiniGame = true;
+			m_ptrMiniGameManager = new MiniGameManager();
+			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MINIGAME_START_ASTEROID_GENERATION);
+		}
+		else if (type == EventId.EVENT_MINIGAME_EXITCLICK && m_ptrMiniGameManager != null)
+		{
+			m_ptrMiniGameManager.Destroy();
+			m_ptrMiniGameManager = null;
+			m_bisMiniGame = false;
+		}
 	}
 
 	// Once the game scene is in: the UI finds its screens, the HUD takes the player's resources
@@ -182,6 +203,8 @@ public partial class MainDriver : MonoBehaviour
 		// or on a mission go on.
 		ExplorationControl.SharedInstance().ShowExplorationPanel();
 		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_APPLICATION_START);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_MINIGAME_START, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_MINIGAME_EXITCLICK, this);
 		m_bisShipView = true;
 		TutorialController.getSharedInstance().startShipTutorial();
 		RestorePlacedRooms();
