@@ -132,4 +132,44 @@ public class HudAndMenusTests
             Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
         }
     }
+
+    [Fact]
+    public void TheHudsHintLoopShowsTheHintsTheExplorationQueuesInTurn()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string bottom = Anchor + "/MainMenu/Anchor - Bottom";
+            // The only probe sent: the hint to build another waits for the exploration map.
+            game.Do("tap " + bottom + "/btn_Exploration", "wait 1", "tap " + Trexel, "wait 1");
+            game.Do("tap " + Anchor + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 1");
+            game.Do("tap " + Anchor + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_05", "wait 1", "tap " + bottom + "/btn_ShipView", "wait 1");
+            Assert.DoesNotContain("[text:", game.Do("show " + Anchor + "/HintLoop"));
+            game.Do("tap " + bottom + "/btn_Exploration", "wait 12");
+            Assert.Contains("Lbl_HintText [text: All probes are out: build another to explore more systems.]", game.Do("show " + Anchor + "/HintLoop"));
+            // Its animation over, the next hint comes when the probe is back.
+            game.Do("wait 50");
+            Assert.Contains("Lbl_HintText [text: Send a probe to explore a system.]", game.Do("show " + Anchor + "/HintLoop"));
+        }
+    }
+
+    [Fact]
+    public void AtTheLevelTheMasterValuesNameTheGameAsksToBeRatedAndFiveStarsOpenTheStore()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            // A mission's reward of 1400 XP takes the player through the levels to 5 (levelLimitForAppRating).
+            LevelManager.SharedInstance().MissionCompleted(new Cost(new System.Collections.Hashtable
+            {
+                ["badges"] = "0", ["cheatCost"] = "0", ["command"] = "0", ["crew"] = "0", ["crewCapacity"] = "0", ["points"] = "1400",
+                ["power"] = "0", ["research"] = "0", ["stime"] = "0", ["time"] = "0", ["upgrademaxcount"] = "0",
+            }));
+            string rate = "";
+            for (int screens = 0; screens < 8 && !rate.Contains("Btn_5Stars"); screens++)
+                rate = game.Do("wait 10", "tap " + Anchor + "/PopUpPanel", "wait 10", "show " + Anchor + "/RateTheApp");
+            Assert.Equal(5, HUDdisplay.GetCurrentLevel());
+            Assert.Contains("Btn_5Stars", rate);
+            Assert.Contains("OpenURL https://play.google.com/store/apps/details", game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1"));
+            Assert.True(MainDriver.GetSharedInstance().IsGameRatedAlredy());
+        }
+    }
 }

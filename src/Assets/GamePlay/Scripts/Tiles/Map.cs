@@ -213,7 +213,25 @@ public class Map : IEventListener
 			AddTile(new Tile(cell.row, cell.col, cell.TypeofRoom, tilesRootObject, pos), cell.TypeofRoom);
 		}
 		LinkPathNodes();
+		SetViewDragBounds();
 		m_bIsLoading = false;
+	}
+
+	// The ship view's drag pans no further than the map's outer tiles (the top, bottom, left and right ones).
+	private void SetViewDragBounds()
+	{
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile == null || tile.getTileGameObject() == null || tile.getTileType() == Tile.ETileType.Boundary)
+			{
+				continue;
+			}
+			Vector3 pos = tile.getPosition();
+			if (ViewDrag.m_TileTop == null || pos.y > ViewDrag.m_TileTop.getPosition().y) ViewDrag.m_TileTop = tile;
+			if (ViewDrag.m_TileBot == null || pos.y < ViewDrag.m_TileBot.getPosition().y) ViewDrag.m_TileBot = tile;
+			if (ViewDrag.m_TileLeft == null || pos.x < ViewDrag.m_TileLeft.getPosition().x) ViewDrag.m_TileLeft = tile;
+			if (ViewDrag.m_TileRight == null || pos.x > ViewDrag.m_TileRight.getPosition().x) ViewDrag.m_TileRight = tile;
+		}
 	}
 
 	public void AddTile(Tile tile, int tileType)
@@ -670,6 +688,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
 	}
 
 	public void UnRegisterEvents()
@@ -689,6 +708,7 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -747,8 +767,8 @@ public class Map : IEventListener
 			}
 			break;
 		case EventId.EVENT_ROOM_ASSIGN_YES:
-			// The HUD's assign button: the clicked resource room gets a crew member to work it.
-			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom)
+			// The move menu's assign button: the clicked idle resource room gets a crew member to work it.
+			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom && s_ptrClickedTile.getTileState() == Tile.ETileState.Occupied)
 			{
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ASSIGN_ROOM, s_ptrClickedTile);
 			}
@@ -766,6 +786,16 @@ public class Map : IEventListener
 				s_ptrClickedTile = (Tile)data;
 				s_ptrTiletoMove = (Tile)data;
 				s_ptrTileforRoomPlace = (Tile)data;
+			}
+			break;
+		case EventId.EVENT_INITIATE_ROOMDESTRUCTION:
+			// The deconstruction screen's yes: the room goes, its tile is free, and the counts and the session follow.
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				Tile tile = (Tile)((Hashtable)data)["tile"];
+				tile.DestroyRoom();
+				SessionManager.SharedInstance().AddPlacedObject(tile);
+				RecountRooms();
 			}
 			break;
 		case EventId.EVENT_SHOW_CONSTRUCTIONPANEL:

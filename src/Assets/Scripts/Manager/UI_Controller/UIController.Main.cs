@@ -228,8 +228,9 @@ public partial class UIController : IEventListener
 					shown.Add(go);
 		if (hideOthers)
 		{
+			// A screen that holds a panel to show (the HUD's bottom bar on the exploration map) stays.
 			foreach (GameObject go in AllScreens())
-				if (go != null && !shown.Contains(go))
+				if (go != null && !shown.Contains(go) && !shown.Exists(s => s.transform.IsChildOf(go.transform)))
 					go.SetActive(false);
 		}
 		if (hide != null)
@@ -464,6 +465,10 @@ public partial class UIController : IEventListener
 			m_ptrmenubtn, m_ptrStorebtn, m_ptrBtnCamera, m_ptrbtnAssignment };
 		foreach (GameObject button in buttons)
 			SetButtonColor(button, color);
+		// The buttons that a screen over the HUD turned off come back with their colours (SetMainMenuColliders
+		// does one or the other).
+		if (enable)
+			EnableExplorationFreeCrewAssignmentsButtons(true);
 	}
 
 	static void SetCollider(GameObject go, bool enable)
@@ -901,6 +906,12 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			// An OK popup by its number (PopUp.CreateOKpopups), over the screen that asked.
+			case EventId.EVENT_SHOW_OKPOPUPS:
+				if (data is Hashtable && ((Hashtable)data)["id"] is int)
+					GetPopupSharedInstance().CreateOKpopups((int)((Hashtable)data)["id"]);
+				return;
+
 			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
 			{
 				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
@@ -995,6 +1006,15 @@ public partial class UIController : IEventListener
 				SetState(EUIState.EmptyRoomClickMenu);
 				return;
 
+			// A finished room's move menu: an idle resource room offers its Assign button.
+			case EventId.EVENT_ENABLE_ROOMMOVE:
+			{
+				SetState(EUIState.RoomMoveMenu);
+				Tile tile = data as Tile;
+				SetPanel(m_ptrassign, tile != null && tile.m_ptrICurrentRoom is ResourceRoom && tile.getTileState() == Tile.ETileState.Occupied);
+				return;
+			}
+
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
@@ -1017,6 +1037,14 @@ public partial class UIController : IEventListener
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
 
+			case EventId.EVENT_PROBEREQUIRED_EXPLORATION:
+				// No probe left: the probing panel's ENGAGE says so and takes no tap (a probe back puts it again).
+				if (m_ptrPanelUnexplored != null)
+				{
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04/Text_engage").GetComponent<UILabel>().text = "PROBE REQUIRED";
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").GetComponent<UIButton>().enabled = false;
+				}
+				return;
 			case EventId.EVENT_ENABLE_CDRP_BUTTONS:
 				EnableExplorationFreeCrewAssignmentsButtons(true);
 				UpdateHudButtonsColors(true);
