@@ -106,12 +106,12 @@ public class GameHost
         foreach (string step in names.Skip(1))
         {
             if (current == null) return null;
-            // "Name#2": the second active child of that name, where several share it
+            // "Name#2": the second active child of that name, where several share it; "*": any name
             string name = step;
             int nth = 1, hash = step.LastIndexOf('#');
             if (hash > 0 && int.TryParse(step.Substring(hash + 1), out nth)) name = step.Substring(0, hash);
             else nth = 1;
-            current = current.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
+            current = current.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => (name == "*" || g.name == name) && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
         }
         return current;
     }

@@ -47,8 +47,10 @@ public class PvPTests
         using (var game = GameSession.PastTheTutorial())
         {
             saveDir = game.SaveDir;
-            // A ship of the fleet, so that the arena lets the player in.
+            // A ship of the fleet, so that the arena lets the player in, and the four cards the tutorial has the player put on it.
             SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+            foreach (string card in new[] { "o3201", "o3202", "o3203", "o3204" })
+                SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-" + card)));
             EnterArena(game);
             game.Do("wait 2");
             Assert.True(SessionManager.SharedInstance().IsUserEnteredIntoArena());
@@ -63,20 +65,35 @@ public class PvPTests
             game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
             Assert.Contains("Tap ASSIGN CARDS.", game.Do("show " + Tutorial));
             game.Do("tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1");
-            Assert.Equal(PVP_UIController.EUIState.OfficerSelectionPanel, PVP_UIController.GetSharedInstance().GetState());
             Assert.Equal(3, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            // The cards one at a time, the first of the list: a tap on another is not taken.
+            string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+            game.Do("tap " + cards + "*", "wait 1", "tap " + cards + "*#2", "wait 1");
+            Assert.Equal(4, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            game.Do("tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1");
+            Assert.Contains("Tap the OFFICERS tab.", game.Do("show " + Tutorial));
+            game.Do("tap " + PvPUI + "/OfficerSelectionPanel/OfficersTab", "wait 1",
+                "tap " + PvPUI + "/OfficerSelectionPanel/BoxPanel/OfficersScrollView/UIGrid/o1001", "wait 1");
+            Assert.Contains("Your ship is ready. Tap DONE.", game.Do("show " + Tutorial));
+            game.Do("tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1");
+            Assert.Contains("Tap FIND MATCH to meet an opponent.", game.Do("show " + Tutorial));
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            Assert.Equal(PVP_UIController.EUIState.BattleScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("The battle begins. Each turn you play one card.",
+                game.Do("show GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/Tutorial_PopUp_Type_Bottom(Clone)/Anchor/Text-Tap"));
+            Assert.Equal(11, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
             Assert.DoesNotContain("Exception", game.Output);
         }
-        // Back in the arena on the next start, the tutorial not done, its intro shows again; with the same image versions
-        // the game info comes again, the art does not.
+        // Back in the arena on the next start: the game info comes again, the art of the same image versions does not;
+        // the tutorial, left in its battle, goes on from the deck.
         using (var game = new GameSession(saveDir))
         {
             game.Do("wait 5");
             EnterArena(game);
-            game.Do("wait 2", "tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1");
             Assert.Contains("GameInfo Downloaded.", game.Output);
             Assert.DoesNotContain("Image Versions Completly Downloaded", game.Output);
-            Assert.Contains("Tap the first slot and pick a ship.", game.Do("show " + Tutorial));
+            Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
         }
         System.IO.Directory.Delete(saveDir, true);
     }

@@ -980,7 +980,8 @@ public class ShipSelection : IEventListener
 	public void AssignCardsButtonAction()
 	{
 		PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.OfficerSelectionPanel);
-		// the cards that the player may put on the ship (the tutorial's: each card alone)
+		// the officers and cards that the player may put on the ship (the tutorial's cards: each alone)
+		PVP_MainDriver.GetSharedInstance().m_OfficerSelection.RemakeList();
 		if (PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning())
 		{
 			PVP_MainDriver.GetSharedInstance().m_cardSelection.PopulateCardsSelectionListForTutorial();
