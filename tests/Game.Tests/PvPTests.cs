@@ -79,9 +79,13 @@ public class PvPTests
             Assert.Contains("Tap FIND MATCH to meet an opponent.", game.Do("show " + Tutorial));
             game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
             Assert.Equal(PVP_UIController.EUIState.BattleScreen, PVP_UIController.GetSharedInstance().GetState());
-            Assert.Contains("The battle begins. Each turn you play one card.",
-                game.Do("show GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/Tutorial_PopUp_Type_Bottom(Clone)/Anchor/Text-Tap"));
+            string battleTip = "show GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/Tutorial_PopUp_Type_Bottom(Clone)/Anchor/Text-Tap";
+            Assert.Contains("The battle begins. Tap a weapon card.", game.Do(battleTip));
             Assert.Equal(11, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            // The bot's tutorial fleet has two ships; the tutorial lets the first be fired at.
+            Assert.Equal(2, PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo.Count);
+            game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/*/*", "wait 1");
+            Assert.Contains("Tap an enemy ship to fire at it.", game.Do(battleTip));
             Assert.DoesNotContain("Exception", game.Output);
         }
         // Back in the arena on the next start: the game info comes again, the art of the same image versions does not;
