@@ -16,33 +16,47 @@ public class ExplorationAndMissionsTests
         TutorialController.getSharedInstance().shipTutorialCompleted();
     }
 
+    const string Probing = "GameUI/Camera/Anchor/ExplorationMapPanel/PanelProbing";
+    const string SpeedUpPopup = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center";
+
+    // Two systems probed by taps: the second's ENGAGE is refused while the only probe is out; the first is sped up for
+    // dilithium, and each report is accepted by the probing panel's button.
     [Fact]
-    public void TheExplorationMapOpensAndAProbedSystemReportsWhenItsTimerEnds()
+    public void TwoSystemsAreProbedAndTheirReportsAcceptedByTapsOneSpedUpAndEngageRefusedWithoutAProbe()
     {
         using (var game = new GameSession())
         {
             PastTheTutorial(game);
             game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 2");
-            Assert.Equal(UIController.EUIState.ExplorationMap, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Contains("Trexel Prime [spriteName: o1552_1]", game.Do("show " + Sector1));
-            game.Do("tap " + Sector1 + "/Trexel Prime");
-            ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
-            Assert.Equal("o1552", planet.GetQuadrantSystemInfo().code);
+            game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1");
+            ExplorationMapMenuAction prime = ExplorationMapMenuAction.g_ptrClickedPlanet;
             Assert.Equal(UIController.EUIState.ExplorationProbe, UIController.GetSharedInstance().GetCurrentUIState());
             // Engage: the only probe leaves for the system's exploration time (60 seconds in the data).
-            game.Do("tap " + Unexplored + "/BottomPannel_04");
-            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
-            Assert.Equal(0, ExplorationControl.SharedInstance().m_AvailableProbes);
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
+            Assert.Equal(ESystemStatus.PROBING_SYSTEM, prime.GetSystemStatus());
             Assert.Equal("statusExploring", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1552")["Status"]);
-            game.Do("wait 30");
-            Assert.Equal(ESystemStatus.PROBING_SYSTEM, planet.GetSystemStatus());
-            game.Do("wait 35");
-            Assert.Equal(ESystemStatus.REPORT_READY, planet.GetSystemStatus());
-            Assert.Equal(1, ExplorationControl.SharedInstance().m_AvailableProbes);
-            // The report is accepted: the system is explored.
-            planet.OnClickAccept();
+            // No probe is left for Kelvar: its ENGAGE says so and sends nothing.
+            Assert.Contains("Text_engage [text: PROBE REQUIRED]", game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "show " + Unexplored));
+            ExplorationMapMenuAction kelvar = ExplorationMapMenuAction.g_ptrClickedPlanet;
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
+            Assert.Equal(ESystemStatus.NONE, kelvar.GetSystemStatus());
+            // Trexel Prime's probe is sped up for the dilithium its remaining time costs.
+            game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1");
+            Assert.Contains("Finish exploring Trexel Prime now?", game.Do("tap " + Probing + "/BottomPannel_04", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            game.Do("tap " + SpeedUpPopup + "/Btn_Ok", "wait 2");
+            Assert.Equal(19, HUDdisplay.g_iDilithium);
+            Assert.Equal(ESystemStatus.REPORT_READY, prime.GetSystemStatus());
+            // Its report is accepted by the panel's button: the system is explored.
+            game.Do("tap " + Sector1 + "/Trexel Prime", "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
             Assert.Equal("statusExplored", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1552")["Status"]);
-            Assert.Equal(ESystemStatus.MISSION_READY, planet.GetSystemStatus());
+            Assert.Equal(ESystemStatus.MISSION_READY, prime.GetSystemStatus());
+            // The probe is back: Kelvar is probed for its two minutes, and its report accepted the same way.
+            Assert.Contains("Text_engage [text: ENGAGE]", game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "show " + Unexplored));
+            game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
+            Assert.Equal(ESystemStatus.REPORT_READY, kelvar.GetSystemStatus());
+            game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
+            Assert.Equal("statusExplored", SessionManager.SharedInstance().GetQuadrantSystemStatus("o1553")["Status"]);
         }
     }
 
@@ -78,8 +92,7 @@ public class ExplorationAndMissionsTests
     {
         game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/" + system);
         ExplorationMapMenuAction planet = ExplorationMapMenuAction.g_ptrClickedPlanet;
-        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
-        planet.OnClickAccept();
+        game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125", "tap " + Sector1 + "/" + system, "wait 1", "tap " + Probing + "/BottomPannel_04", "wait 1");
         Assert.Equal(ESystemStatus.MISSION_READY, planet.GetSystemStatus());
         return planet;
     }
@@ -95,7 +108,7 @@ public class ExplorationAndMissionsTests
     }
 
     [Fact]
-    public void AMissionWithAnOfficerSucceedsOnItsTimerAndRewardsTheOfficer()
+    public void AMissionWithAnOfficerSucceedsOnItsTimerRewardsTheOfficerAndFreesHimForTheNext()
     {
         using (var game = new GameSession())
         {
@@ -115,6 +128,11 @@ public class ExplorationAndMissionsTests
             game.Do("tap " + Popups + "/MissionSuccess/Anchor - Right/btn_Accept", "wait 1");
             Assert.Empty(kelvar.GetRemainingTasks());
             Assert.Equal(science + 5, OfficerScience("o1001"));
+            // The mission is over and its officer back: the same captain goes on Trexel Prime's mission next.
+            Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
+            ExplorationMapMenuAction trexel = ExploreSystem(game, "Trexel Prime");
+            EngageWithTheCaptain(game, "Trexel Prime");
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, trexel.GetSystemStatus());
         }
     }
 
@@ -168,20 +186,25 @@ public class ExplorationAndMissionsTests
         }
     }
 
+    // The HUD's assignments button opens the panel with the level's assignments; a tap on an item opens its popup,
+    // whose accept takes it on. Probing Kelvar completes the first: its rewards are paid, and no popup stays behind.
     [Fact]
-    public void AnAcceptedAssignmentIsCompletedByProbingItsSystemAndPaysItsReward()
+    public void TwoAssignmentsAcceptedFromThePanelOneCompletedAndPaidWithNoPopupLeftBehind()
     {
-        using (var game = new GameSession())
+        using (var game = GameSession.PastTheTutorial())
         {
-            PastTheTutorial(game);
             const string Initiate = Popups + "/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
-            // The assignments panel's item opens the assignment's popup; its accept button takes it on.
-            Assignments.OnClickAssignment("o3001");
-            game.Do("wait 1");
-            Assert.Contains("Text_Title [text: EXPLORE KELVAR]", game.Do("show " + Initiate));
+            const string Panel = "tap " + Popups + "/MainMenu/Anchor - Bottom/btn_Assignment";
+            const string Grid = Popups + "/Assignments/Center Anchor/Grid";
+            string list = game.Do(Panel, "wait 1", "show " + Grid);
+            Assert.Contains("Text_Objective [text: EXPLORE KELVAR]", list);
+            Assert.Contains("Text_Objective [text: DEFEND VORN]", list);
+            Assert.Contains("Text_Title [text: EXPLORE KELVAR]", game.Do("tap " + Grid + "/o3001", "wait 1", "show " + Initiate));
+            game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 1", Panel, "wait 1", "tap " + Grid + "/o3002", "wait 1");
+            Assert.Contains("Text_Title [text: DEFEND VORN]", game.Do("show " + Initiate));
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 1");
-            Assert.Contains("o3001", AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
-            // Probing Kelvar does what it asks: the completed assignment shows its popup.
+            Assert.Equal(new[] { "o3001", "o3002" }, AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments.ToArray());
+            // Probing Kelvar does what the first asks: the completed assignment shows its popup.
             game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Kelvar");
             game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 1");
             string popup = game.Do("show " + Initiate);
@@ -189,9 +212,14 @@ public class ExplorationAndMissionsTests
             Assert.Contains("Text_Enagage [text: REWARDS]", popup);
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
             Assert.Contains("o3001", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
-            Assert.Empty(AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments);
-            // The rewards' congratulation has paid the 150 command of the data.
+            Assert.Equal(new[] { "o3002" }, AssignmentManager.GetSharedInstance().m_pszAcceptedAssignments.ToArray());
+            // The rewards' congratulation has paid the 150 command of the data; the screen it was asked from is back,
+            // with no popup left; the completed one is no longer among those the panel lists.
             Assert.Equal(650, HUDdisplay.g_iCommand);
+            string screen = game.Do("show " + Popups);
+            Assert.Contains("Trexelian Sector 001", screen);
+            Assert.DoesNotContain("Popup", screen);
+            Assert.Equal("o3002", Assert.Single(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(1)).code);
         }
     }
 

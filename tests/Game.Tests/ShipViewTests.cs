@@ -15,7 +15,7 @@ public class ShipViewTests
             saveDir = game.SaveDir;
             game.Do("wait 5");
             Assert.Equal("UI", EngineLoop.LoadedScene);
-            Assert.Contains("Game started: level 1, 26 tiles, tutorial step 0", game.Output);
+            Assert.Contains("Game started: level 1, 29 tiles, tutorial step 0", game.Output);
             string hud = game.Do("show " + Hud);
             // level0's income in the data: 500 command, 300 research, 200 power, 25 dilithium.
             Assert.Contains("Text_CommandNo [text: 500]", hud);
@@ -38,7 +38,7 @@ public class ShipViewTests
         {
             game.Do("wait 5");
             Assert.Contains("1 placed rooms restored", game.Output);
-            Assert.Contains("Game started: level 1, 26 tiles, tutorial step -1", game.Output);
+            Assert.Contains("Game started: level 1, 29 tiles, tutorial step -1", game.Output);
             // Past the tutorial, the default captain takes the bridge.
             Assert.Contains("Captain Tarik", game.Do("show MapRootObject/Avatars"));
             string hud = game.Do("show " + Hud);
@@ -49,5 +49,20 @@ public class ShipViewTests
             Assert.Equal(Tile.ETileState.Constructing, Tile.getTilePtr(28, 3).getTileState());
         }
         Directory.Delete(saveDir, true);
+    }
+
+    // A drag on the ship view pans its camera (ViewDrag on the main camera), within the map's outer tiles, and opens nothing.
+    [Fact]
+    public void ADragPansTheShipView()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Vector3 before = Camera.main.transform.position;
+            game.Do("drag MapRootObject/Tiles/TileR29C2 300 100", "wait 1");
+            Vector3 after = Camera.main.transform.position;
+            Assert.NotEqual(before, after);
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
     }
 }

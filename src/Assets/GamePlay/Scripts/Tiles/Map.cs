@@ -61,6 +61,10 @@ public class Map : IEventListener
 		{
 			root = new GameObject("MapRootObject");
 		}
+		// The ship's expansions bought so far (the session's ExpansionCount, 1 for a new ship).
+		object expansions = SessionManager.SharedInstance().RetrieveHUDDetailsValue()["ExpansionCount"];
+		MapExpansions.GetSharedInstance().ExpansionCount = expansions != null ? System.Convert.ToInt32(expansions) : 1;
+		MapExpansions.GetSharedInstance().LoadExpansionLevelData(MapExpansions.GetSharedInstance().ExpansionCount);
 		List<GridInfo> cells = new List<GridInfo>();
 		foreach (object cell in MainDriver.GetSharedInstance().g_hashGridInfo.Values)
 		{
@@ -210,10 +214,30 @@ public class Map : IEventListener
 		foreach (GridInfo cell in gridData)
 		{
 			Vector3 pos = new Vector3(cell.col * Tile.g_fTileWidth, -cell.row * Tile.g_fTileHeight, 0f);
-			AddTile(new Tile(cell.row, cell.col, cell.TypeofRoom, tilesRootObject, pos), cell.TypeofRoom);
+			// A cell of an expansion not bought yet is an Expand tile.
+			int type = cell.ExpansionLevel > MapExpansions.GetSharedInstance().Expansionlevel ? (int)Tile.ETileType.Expand : cell.TypeofRoom;
+			AddTile(new Tile(cell.row, cell.col, type, tilesRootObject, pos), type);
 		}
 		LinkPathNodes();
+		SetViewDragBounds();
 		m_bIsLoading = false;
+	}
+
+	// The ship view's drag pans no further than the map's outer tiles (the top, bottom, left and right ones).
+	private void SetViewDragBounds()
+	{
+		foreach (Tile tile in m_pszTileArray)
+		{
+			if (tile == null || tile.getTileGameObject() == null || tile.getTileType() == Tile.ETileType.Boundary)
+			{
+				continue;
+			}
+			Vector3 pos = tile.getPosition();
+			if (ViewDrag.m_TileTop == null || pos.y > ViewDrag.m_TileTop.getPosition().y) ViewDrag.m_TileTop = tile;
+			if (ViewDrag.m_TileBot == null || pos.y < ViewDrag.m_TileBot.getPosition().y) ViewDrag.m_TileBot = tile;
+			if (ViewDrag.m_TileLeft == null || pos.x < ViewDrag.m_TileLeft.getPosition().x) ViewDrag.m_TileLeft = tile;
+			if (ViewDrag.m_TileRight == null || pos.x > ViewDrag.m_TileRight.getPosition().x) ViewDrag.m_TileRight = tile;
+		}
 	}
 
 	public void AddTile(Tile tile, int tileType)
@@ -223,6 +247,15 @@ public class Map : IEventListener
 		if (tile.getTileGameObject() != null && tile.getTileState() == Tile.ETileState.Invalid)
 		{
 			tile.setTileStateafterMove(Tile.ETileState.Walkable);
+		}
+		if (tile.getTileGameObject() != null && tileType != (int)Tile.ETileType.Lift)
+		{
+			// The tile's door stands at its left wall; crew walking through it open it (Avatar.CheckAndPlayNextDoorAnim).
+			GameObject door = Utility.instantiateGameObjectFormBundle(null, "GamePlay/Prefabs/Tiles/Door1");
+			door.transform.parent = tile.getTileGameObject().transform;
+			door.transform.localPosition = new Vector3(-Tile.g_fTileWidth / 2f, 0f, 0f);
+			door.transform.localScale = new Vector3(20f, Tile.g_fTileHeight, 1f);
+			tile.SetDoor(door);
 		}
 		tile.setIndex(m_pszTileArray.Count);
 		m_tileIndexDictionary[key] = m_pszTileArray.Count;
@@ -525,6 +558,12 @@ public class Map : IEventListener
 			return;
 		}
 		Cost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel()).cost;
+		// A room the player can't afford is refused with the game's own popup.
+		if (!HUDdisplay.CheckCostValues(cost.command, cost.research, cost.power, cost.badges, cost.fleetBadges))
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(30);
+			return;
+		}
 		string price = string.Empty;
 		if (cost.command > 0) price += cost.command + " command ";
 		if (cost.research > 0) price += cost.research + " research ";
@@ -654,6 +693,9 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_ASSIGNMENT_ACTIONTYPE_EXPAND, this);
 	}
 
 	public void UnRegisterEvents()
@@ -672,6 +714,9 @@ public class Map : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMUPGRADATION_COMPLETE, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ROOM_ASSIGN_YES, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SHOW_CONSTRUCTIONPANEL, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_INITIATE_ROOMDESTRUCTION, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_ASSIGNMENT_ACTIONTYPE_EXPAND, this);
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -693,7 +738,19 @@ public class Map : IEventListener
 			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
 			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
 			{
-				AskToPlaceRoom(values["roomId"].ToString());
+				// The item's lock state as the store shows it: a room over its limit, or of a level not reached, is refused.
+				if ("True".Equals(values["maxlimitenable"]))
+				{
+					UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(11);
+				}
+				else if ("False".Equals(values["itemenable"]))
+				{
+					UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(15, UnlockingScrollItems.GetUnlockLevelforScrollItems(values["roomId"].ToString()));
+				}
+				else
+				{
+					AskToPlaceRoom(values["roomId"].ToString());
+				}
 			}
 			break;
 		}
@@ -730,8 +787,8 @@ public class Map : IEventListener
 			}
 			break;
 		case EventId.EVENT_ROOM_ASSIGN_YES:
-			// The HUD's assign button: the clicked resource room gets a crew member to work it.
-			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom)
+			// The move menu's assign button: the clicked idle resource room gets a crew member to work it.
+			if (s_ptrClickedTile != null && s_ptrClickedTile.m_ptrICurrentRoom is ResourceRoom && s_ptrClickedTile.getTileState() == Tile.ETileState.Occupied)
 			{
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ASSIGN_ROOM, s_ptrClickedTile);
 			}
@@ -751,6 +808,29 @@ public class Map : IEventListener
 				s_ptrTileforRoomPlace = (Tile)data;
 			}
 			break;
+		case EventId.EVENT_ASSIGNMENT_ACTIONTYPE_EXPAND:
+			// An expansion bought: the Expand tiles of the cells up to its level open as their grid data has them.
+			foreach (object cell in MainDriver.GetSharedInstance().g_hashGridInfo.Values)
+			{
+				GridInfo grid = new GridInfo((Hashtable)cell);
+				Tile tile = Tile.getTilePtr(grid.row, grid.col);
+				if (tile != null && tile.getTileType() == Tile.ETileType.Expand && grid.ExpansionLevel <= (int)((Hashtable)data)["expansionLevel"])
+				{
+					tile.setTileType((Tile.ETileType)grid.TypeofRoom);
+				}
+			}
+			break;
+		case EventId.EVENT_INITIATE_ROOMDESTRUCTION:
+			// The deconstruction screen's yes: the room goes, its tile is free, and the counts and the session follow.
+			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
+			{
+				Tile tile = (Tile)((Hashtable)data)["tile"];
+				tile.DestroyRoom();
+				SessionManager.SharedInstance().AddPlacedObject(tile);
+				RecountRooms();
+			}
+			break;
+		case EventId.EVENT_SHOW_CONSTRUCTIONPANEL:
 		case EventId.EVENT_OFFICERTRAINING_CLICK:
 			if (data is Hashtable && ((Hashtable)data)["tile"] is Tile)
 			{

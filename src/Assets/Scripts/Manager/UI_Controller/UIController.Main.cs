@@ -95,14 +95,13 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
-		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
+		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "CharacterTrainScreen");
 		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
-		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationShipInfo");
+		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationInfoScreen");
 		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
 		m_ptrVIPofficersPanel = FindPanel(A + "VIPOfficers");
 		m_ptrEmptyRoomClickMenu = FindPanel(A + "EmptyRoomClickMenu");
@@ -134,12 +133,12 @@ public partial class UIController : IEventListener
 		m_ptrSickOfficersPanel = FindPanel(A + "SickOfficersScreen");
 		m_ptrSickCrewPanel = FindPanel(A + "SickCrew");
 		g_ptrRateTheAppPanel = FindPanel(A + "RateTheApp");
-		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationScreen");
+		m_ptrNextGenerationScreen = FindPanel(A + "NextGenerationPackScreen");
 		g_ptrProcessingBar = FindPanel(A + "ProcessingBar");
-		m_ptrUniformsPanel = FindPanel(A + "Uniforms");
-		m_ptrShipPanel = FindPanel(A + "Ships");
-		m_ptrAchievementPanel = FindPanel(A + "AchievementPanel");
-		m_ptrShipseriesScreen = FindPanel(A + "ShipSeries");
+		m_ptrUniformsPanel = FindPanel(A + "SpecialUniformScreen");
+		m_ptrShipPanel = FindPanel(A + "ShipsScreen");
+		m_ptrAchievementPanel = FindPanel(A + "Achievements");
+		m_ptrShipseriesScreen = FindPanel(A + "ShipsSeriesScreen");
 		m_ptrAwayMissionCharacterSelectionPanel = FindPanel(A + "AwayMissionCharacterSelection");
 		m_ptrOfficerStorySpeedupPanel = FindPanel(A + "OfficerStorySpeedup");
 		m_ptrMiniGamePanel = FindPanel(A + "MiniGamePanel");
@@ -180,7 +179,7 @@ public partial class UIController : IEventListener
 		m_ptrLcarsEnablebtn = FindPanel(H + "btn_LcarsEnable");
 		m_ptrMiniGamePlaybtndisable = FindPanel(H + "btn_MiniGamePlayDisable");
 		m_ptrFreeDilithiumBtn = FindPanel(H + "btn_FreeDilithium");
-		m_ptrvideoAd = FindPanel(H + "btn_VideoAd");
+		m_ptrvideoAd = FindPanel(A + "MainMenu/Anchor - Left/Panel/HudLeftShape_04");
 		m_ptrOfficersbtn = FindPanel(H + "btn_Officers");
 		m_ptrActivecrewbtn = FindPanel(H + "btn_ActiveCrew");
 		m_ptrmenubtn = FindPanel(H + "btn_Menu");
@@ -207,10 +206,10 @@ public partial class UIController : IEventListener
 		m_ptrBoostcover = FindPanel(A + "MoveMenu/BoostCover");
 		m_ptrNonresource = FindPanel(A + "MoveMenu/NonResource");
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
-		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
+		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_05");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
-		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
-		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
+		m_ptrTrainbutton = FindPanel(A + "CharacterTrainScreen/btn_Train");
+		m_ptrStarfleetnotfound = FindPanel(A + "CharacterTrainScreen/StarfleetNotFound");
 		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
 		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
@@ -229,8 +228,9 @@ public partial class UIController : IEventListener
 					shown.Add(go);
 		if (hideOthers)
 		{
+			// A screen that holds a panel to show (the HUD's bottom bar on the exploration map) stays.
 			foreach (GameObject go in AllScreens())
-				if (go != null && !shown.Contains(go))
+				if (go != null && !shown.Contains(go) && !shown.Exists(s => s.transform.IsChildOf(go.transform)))
 					go.SetActive(false);
 		}
 		if (hide != null)
@@ -326,6 +326,15 @@ public partial class UIController : IEventListener
 		}
 		BuildRoomScrollItems();
 		BuildPvPStoreItems();
+		BuildTrainingItems();
+	}
+
+	// The training screen's course list: one item for each officer training, under the screen's draggable panel.
+	void BuildTrainingItems()
+	{
+		Object prefab = Resources.Load("UI/Prefabs/TrainingItem");
+		for (int i = 0; i < m_pszOfficerTrainingInfos.Count && m_ptrOfficerTrainingInfoPanel != null; i++)
+			TrainingItem.SharedInstance().createTrainingPopUp(m_ptrOfficerTrainingInfoPanel, new Vector3(0f, -150f * i, 0f), m_pszOfficerTrainingInfos[i], prefab);
 	}
 
 	// One scroll item for each room of the four store categories, under its category's grid.
@@ -465,6 +474,10 @@ public partial class UIController : IEventListener
 			m_ptrmenubtn, m_ptrStorebtn, m_ptrBtnCamera, m_ptrbtnAssignment };
 		foreach (GameObject button in buttons)
 			SetButtonColor(button, color);
+		// The buttons that a screen over the HUD turned off come back with their colours (SetMainMenuColliders
+		// does one or the other).
+		if (enable)
+			EnableExplorationFreeCrewAssignmentsButtons(true);
 	}
 
 	static void SetCollider(GameObject go, bool enable)
@@ -673,8 +686,9 @@ public partial class UIController : IEventListener
 		return result;
 	}
 
-	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile).
-	void ShowRoomScreenInfo(Hashtable data)
+	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile); a resource room's
+	// first screen (EVENT_SHOW_ROOMSCREENINFO) is its level screen, whose room info button leads to its info screen.
+	void ShowRoomScreenInfo(Hashtable data, bool levelScreen)
 	{
 		if (data == null || data["roomCode"] == null)
 			return;
@@ -684,11 +698,22 @@ public partial class UIController : IEventListener
 		m_ptrItile = tile;
 		int upgradeLevel = tile != null ? tile.getUpgradeLevel() : 0;
 		_isRoomCanUpgrade = false;
+		levelScreen = levelScreen && checkisResourceRoom(roomCode);
 		if (!isBuild && tile != null && tile.m_ptrICurrentRoom != null)
 		{
 			m_ptrItimer = tile.timeToupgrade;
-			SetRoomInfoDisplayData(roomCode, tile, m_ptrRoomInfoupgradebtn);
+			SetRoomInfoDisplayData(roomCode, tile, levelScreen ? m_ptrSpecialRoomInfoupgradebtn : m_ptrRoomInfoupgradebtn);
 			upgradeLevel = tile.getUpgradeLevel();
+		}
+		if (levelScreen)
+		{
+			m_ptrISpecialScreenInfo = new SpecialRoomScreen(m_ptrSpecialRoomScreenInfo, GetBaseRoom(roomCode), isBuild, upgradeLevel,
+				Utility.BoolOf(data["itemenable"]), Utility.BoolOf(data["requireenable"]), Utility.BoolOf(data["maxlimitenable"]));
+			// A placed room's level screen shows its deconstruct button: its room info is of the placed room, not the build.
+			SpecialRoomScreenInfoAction.m_bdestructbtnShow = !isBuild;
+			isRoomInfo = true;
+			SetState(EUIState.SpecialRoomScreenInfo);
+			return;
 		}
 		RoomCost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel());
 		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, Utility.BoolOf(data["itemenable"]),
@@ -721,7 +746,7 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_STATICROOM_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKNO, EUIState.EmptyRoomClickMenu },
-		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.ConstructRoomMenu },
 		{ EventId.EVENT_CONSTRUCTIONPANEL_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICERSCLICK, EUIState.OfficersScreen },
 		{ EventId.EVENT_OFFICERSINFO_REASSIGN, EUIState.OfficersScreen },
@@ -786,7 +811,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_ROOMUPGRADATION_SPEEDUP, EUIState.MainMenu },
 		{ EventId.EVENT_SERIESPACKSCREEN_ENABLE, EUIState.ShipSeriesScreen },
 		{ EventId.EVENT_NEXTGENERATIONPACK_ENABLE, EUIState.NextGenerationPackScreen },
-		{ EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE, EUIState.NextGenerationShipInfoScreen },
 		{ EventId.EVENT_SICKOFFICER_INFO_SCREEN, EUIState.SickOfficerInfoScreen },
 		{ EventId.EVENT_SHOW_ASSIGNMENTPANEL, EUIState.AssignmentsScreen },
 		{ EventId.EVENT_ASSIGNMENTSPANEL_EXIT, EUIState.MainMenu },
@@ -866,7 +890,20 @@ public partial class UIController : IEventListener
 
 			case EventId.EVENT_SHOW_ROOMSCREENINFO:
 			case EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE:
-				ShowRoomScreenInfo(data as Hashtable);
+				ShowRoomScreenInfo(data as Hashtable, type == EventId.EVENT_SHOW_ROOMSCREENINFO);
+				return;
+
+			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
+			case EventId.EVENT_PURCHASEPOPUPS_ENABLE:
+				GetPopupSharedInstance().m_ptrGameObject = m_ptrGameObject;
+				GetPopupSharedInstance().Init();
+				GetPopupSharedInstance().CreatePurchasePopUps(data as Hashtable);
+				return;
+
+			// The ship hull's info screen shows the ship whose code the event names.
+			case EventId.EVENT_NEXTGENERATIONSHIPINFO_ENABLE:
+				m_ptrNextGenerationShipInfo.transform.FindChild("Anchor_Center/lblShipCode").GetComponent<UILabel>().text = (data as Hashtable)["code"].ToString();
+				SetState(EUIState.NextGenerationShipInfoScreen);
 				return;
 
 			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
@@ -890,6 +927,12 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			// An OK popup by its number (PopUp.CreateOKpopups), over the screen that asked.
+			case EventId.EVENT_SHOW_OKPOPUPS:
+				if (data is Hashtable && ((Hashtable)data)["id"] is int)
+					GetPopupSharedInstance().CreateOKpopups((int)((Hashtable)data)["id"]);
+				return;
+
 			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
 			{
 				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
@@ -898,6 +941,18 @@ public partial class UIController : IEventListener
 				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
 					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
 						table["dil"] + " dilithium", null, null, 3);
+				return;
+			}
+
+			case EventId.EVENT_DILITHIUM_ROLL_BACK:
+			{
+				// The roll-back's popup (its title, message and the dilithium returned, with an OK button); the
+				// dilithium goes back to the player. Without data the event closes a popup.
+				Hashtable table = data as Hashtable;
+				if (table == null || table["cost"] == null)
+					break;
+				HUDdisplay.ChangeCostValues(true, 0, 0, 0, int.Parse(table["cost"].ToString()));
+				GetPopupSharedInstance().CreateHolodeckUnlockDilPopUp(table["title"].ToString(), table["message"].ToString(), table["cost"].ToString());
 				return;
 			}
 
@@ -936,8 +991,21 @@ public partial class UIController : IEventListener
 					return;
 				if (m_ptrIOfficerpanelInfo != null)
 					m_ptrIOfficerpanelInfo.UnRegisterEvents();
-				SetState(EUIState.OfficersScreen);
+				SetState(EUIState.OfficerButtonClick);
 				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(null, catg["officerCatg"].ToString(), m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
+				return;
+			}
+
+			// An officer's name tapped on the officers menu: the info panel shows that officer; the reserve button: the
+			// reserve officers, each with its assign button.
+			case EventId.EVENT_OFFICERBUTTON_CLICK:
+			case EventId.EVENT_OFFICERSRESERVE_CLICK:
+			{
+				Hashtable item = data as Hashtable;
+				if (m_ptrIOfficerpanelInfo != null)
+					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				SetState(EUIState.OfficerButtonClick);
+				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(item != null ? item["officerItem"] as string : null, null, m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
 				return;
 			}
 
@@ -950,6 +1018,21 @@ public partial class UIController : IEventListener
 				// With no officer to recruit the panel has sent the player to the no-officers screen.
 				if (m_eState == before)
 					SetState(EUIState.RecruitScreen);
+				return;
+			}
+
+			// The room store opens: each room's item shows its lock state (level, limits, required rooms) and cost.
+			case EventId.EVENT_EMPTYROOMCLICK:
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
+				SetState(EUIState.EmptyRoomClickMenu);
+				return;
+
+			// A finished room's move menu: an idle resource room offers its Assign button.
+			case EventId.EVENT_ENABLE_ROOMMOVE:
+			{
+				SetState(EUIState.RoomMoveMenu);
+				Tile tile = data as Tile;
+				SetPanel(m_ptrassign, tile != null && tile.m_ptrICurrentRoom is ResourceRoom && tile.getTileState() == Tile.ETileState.Occupied);
 				return;
 			}
 
@@ -975,6 +1058,14 @@ public partial class UIController : IEventListener
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
 
+			case EventId.EVENT_PROBEREQUIRED_EXPLORATION:
+				// No probe left: the probing panel's ENGAGE says so and takes no tap (a probe back puts it again).
+				if (m_ptrPanelUnexplored != null)
+				{
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04/Text_engage").GetComponent<UILabel>().text = "PROBE REQUIRED";
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").GetComponent<UIButton>().enabled = false;
+				}
+				return;
 			case EventId.EVENT_ENABLE_CDRP_BUTTONS:
 				EnableExplorationFreeCrewAssignmentsButtons(true);
 				UpdateHudButtonsColors(true);
@@ -993,6 +1084,7 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_TAKE_SCREENSHOT:
 				SetPanel(m_ptrScreenShotCam, true);
 				SocialConnect.m_bScreenshotTaken = true;
+				MainDriver.GetSharedInstance().StartCoroutine(SocialConnect.SharedInstance().CaptureScreenShot());
 				return;
 			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:
