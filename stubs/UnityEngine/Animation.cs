@@ -1,6 +1,8 @@
 // Stand-in for Unity's animation: legacy Animation with its AnimationStates and AnimationClips, Animator
 // with its parameters and RuntimeAnimatorController, AnimationCurve. Nothing moves on screen; a clip
-// that is played runs on game time and finishes after its length (unless it loops).
+// that is played runs on game time and finishes after its length (unless it loops), then raises its end
+// event (the AnimationEvent that the clip asset holds at its end; for content that is not written, the one a
+// view names in the Animation's clipEndEvent).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +15,8 @@ namespace UnityEngine
     {
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
+        /// <summary>The function its end's animation event calls on the animated object, if any.</summary>
+        public string endEvent { get; set; }
     }
 
     public sealed class AnimationState
@@ -21,6 +25,7 @@ namespace UnityEngine
         float m_startTime;
         float m_pausedAt;
         internal bool m_playing;
+        internal bool m_endPending;
 
         internal AnimationState(Animation owner, AnimationClip clip, string name)
         {
@@ -53,8 +58,8 @@ namespace UnityEngine
             set { m_pausedAt = value; m_startTime = Time.time - (speed != 0f ? value / speed : 0f); }
         }
 
-        internal void Start() { m_playing = true; m_startTime = Time.time - (speed != 0f ? m_pausedAt / speed : 0f); }
-        internal void Stop() { m_playing = false; m_pausedAt = 0f; }
+        internal void Start() { m_playing = true; m_endPending = true; m_startTime = Time.time - (speed != 0f ? m_pausedAt / speed : 0f); }
+        internal void Stop() { m_playing = false; m_endPending = false; m_pausedAt = 0f; }
 
         // Playing until its time runs past its length (backwards: below zero), unless it wraps forever.
         internal bool Playing
@@ -77,6 +82,8 @@ namespace UnityEngine
         AnimationClip m_clip;
 
         public WrapMode wrapMode { get; set; }
+        /// <summary>The end event of the content's clips (an inspector value of the unwritten animation asset).</summary>
+        public string clipEndEvent;
 
         /// <summary>The default clip. On an object that stands for unwritten content, the content's own.</summary>
         public AnimationClip clip
@@ -101,7 +108,7 @@ namespace UnityEngine
             }
             if (s == null && gameObject != null && gameObject.m_blank && !string.IsNullOrEmpty(name))
             {
-                s = new AnimationState(this, new AnimationClip { name = name }, name);
+                s = new AnimationState(this, new AnimationClip { name = name, endEvent = clipEndEvent }, name);
                 m_states.Add(s);
             }
             return s;
@@ -134,6 +141,17 @@ namespace UnityEngine
         }
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
+
+        // Once a frame: each clip that has run to its end raises its end event.
+        internal void RaiseEndEvents()
+        {
+            foreach (AnimationState s in m_states.ToList())
+            {
+                if (!s.m_endPending || s.Playing) continue;
+                s.m_endPending = false;
+                if (!string.IsNullOrEmpty(s.clip.endEvent)) SendMessage(s.clip.endEvent, SendMessageOptions.DontRequireReceiver);
+            }
+        }
 
         public void Stop() { foreach (AnimationState s in m_states) s.Stop(); }
         public void Stop(string name) { AnimationState s = m_states.FirstOrDefault(x => x.name == name); if (s != null) s.Stop(); }

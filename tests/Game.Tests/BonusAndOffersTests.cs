@@ -45,7 +45,7 @@ public class BonusAndOffersTests
 
     // A first run past the tutorial, whose daily-bonus count is then dated that many days back at that day, as a run
     // of an earlier day would have left it; answers the save folder.
-    static string SavedDaysAgo(int days, string day)
+    internal static string SavedDaysAgo(int days, string day)
     {
         using (var game = new GameSession())
         {
@@ -78,8 +78,7 @@ public class BonusAndOffersTests
             Assert.Contains("CommandText [text: 100]", panel);
             Assert.DoesNotContain("ResearchText", panel);
             // The panel's continue button credits it.
-            GameObject.Find("GameUI").transform.FindChild("Camera/Anchor/DailyBonus").GetComponent<DailyBonusAction>().ContinueClick();
-            game.Do("wait 1");
+            game.Do("tap " + DailyBonus + "/BottomAnchor/btn_Continue", "wait 1");
             Assert.Contains("Text_CommandNo [text: 600]", game.Do("show " + Hud));
             Assert.Contains("No active object", game.Do("show " + DailyBonus));
             Assert.Equal("1", SessionManager.SharedInstance().GetDailyBonusDetail()["BONUS_DAY"]);

@@ -44,14 +44,14 @@ public class StoreAndRewardsTests
         using (var game = StartPastTheTutorial())
         {
             saveDir = game.SaveDir;
-            // The data's achievement: hold 650 command. The player has 500; collecting 100 makes 92%.
-            HUDdisplay.ChangeCostValues(true, 100, 0, 0, 0);
+            // The data's achievement: hold 600 command. The player has 500; collecting 50 makes 91%.
+            HUDdisplay.ChangeCostValues(true, 50, 0, 0, 0);
             game.Do("wait 1");
             Hashtable progress = (Hashtable)SessionManager.SharedInstance().GetAchievementsDetails()["o1720"];
-            Assert.Equal(92, progress["CompletedPercentage"]);
+            Assert.Equal(91, progress["CompletedPercentage"]);
             Assert.Empty(AchievementManager.GetSharedInstance().m_CompletedAchievementsQueue);
-            // 100 more completes it, and its panel is queued.
-            HUDdisplay.ChangeCostValues(true, 100, 0, 0, 0);
+            // 50 more completes it, and its panel is queued.
+            HUDdisplay.ChangeCostValues(true, 50, 0, 0, 0);
             game.Do("wait 1");
             progress = (Hashtable)SessionManager.SharedInstance().GetAchievementsDetails()["o1720"];
             Assert.Equal(100, progress["CompletedPercentage"]);
@@ -69,18 +69,7 @@ public class StoreAndRewardsTests
     }
     const string Screens = "GameUI/Camera/Anchor/";
 
-    // The tab of a store screen whose (hidden) code label names that code: the screens fill their tabs in the data's order.
-    static string TabOf(string screen, string code)
-    {
-        foreach (string tab in new[] { "FirstTab", "SecondTab", "ThirdTab", "FourthTab" })
-        {
-            Transform t = GameObject.Find("GameUI").transform.FindChild("Camera/Anchor/" + screen + "/Pannel/CenterPannel/DraggablePanel/" + tab);
-            foreach (UILabel label in t.GetComponentsInChildren<UILabel>(true))
-                if (label.name.StartsWith("Label_") && label.text == code)
-                    return Screens + screen + "/Pannel/CenterPannel/DraggablePanel/" + tab + "/" + label.transform.parent.name;
-        }
-        return null;
-    }
+    const string Tabs = "/Pannel/CenterPannel/DraggablePanel/";
 
     [Fact]
     public void TheStoreSellsASecondHullForDilithiumWhichIsFlownAndRefusesOneTooDear()
@@ -89,8 +78,8 @@ public class StoreAndRewardsTests
         {
             game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
             game.Do("tap " + Screens + "SpecialUniformScreen/Pannel/btn_Ships", "wait 1");
-            string tng = TabOf("ShipsScreen", "TNG");
-            Assert.Contains("[text: ACTIVE]", game.Do("show " + TabOf("ShipsScreen", "TOS")));
+            string tng = Screens + "ShipsScreen" + Tabs + "SecondTab/Centerpannel_010";
+            Assert.Contains("[text: ACTIVE]", game.Do("show " + Screens + "ShipsScreen" + Tabs + "FirstTab/Centerpannel_09"));
             // Its info, then the purchase asked for and confirmed: 20 of the 25 dilithium.
             game.Do("tap " + tng.Substring(0, tng.LastIndexOf('/')) + "/Info", "wait 1");
             Assert.Contains("Text_Message [text: The Galaxy-class hull of The Next Generation.]", game.Do("show " + Screens + "NextGenerationInfoScreen"));
@@ -105,7 +94,7 @@ public class StoreAndRewardsTests
             Assert.Equal(5, HUDdisplay.g_iDilithium);
             Assert.Equal("Ship_TNG_EXT(Clone)", ShipSelectionManager.GetSharedInstance().m_ptrShip.name);
             // Voyager costs 150: refused.
-            game.Do("tap " + TabOf("ShipsScreen", "USS"), "wait 1");
+            game.Do("tap " + Screens + "ShipsScreen" + Tabs + "ThirdTab/Centerpannel_011", "wait 1");
             Assert.Contains("Insufficient Dilithium", game.Do("show " + Popups));
             Assert.Equal(5, HUDdisplay.g_iDilithium);
             Assert.False(((ArrayList)SessionManager.SharedInstance().RetrieveHUDDetailsValue()["PurchasedShipCodes"]).Contains("USS"));
@@ -119,8 +108,8 @@ public class StoreAndRewardsTests
         {
             Hashtable hud = SessionManager.SharedInstance().RetrieveHUDDetailsValue();
             game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
-            Assert.Contains("[text: ACTIVE]", game.Do("show " + TabOf("SpecialUniformScreen", "o1")));
-            string tng = TabOf("SpecialUniformScreen", "o932");
+            Assert.Contains("[text: ACTIVE]", game.Do("show " + Screens + "SpecialUniformScreen" + Tabs + "FirstTab/Centerpannel_09"));
+            string tng = Screens + "SpecialUniformScreen" + Tabs + "ThirdTab/Centerpannel_011";
             Assert.Contains("[text: $1.99]", game.Do("show " + tng));
             // No price list: the first attempt reports the store's error; the next is answered unpaid.
             game.Do("tap " + tng, "wait 1", "tap " + tng, "wait 1");
@@ -128,7 +117,7 @@ public class StoreAndRewardsTests
             Assert.False(((ArrayList)hud["GenerationCodes"]).Contains("o932"));
             // The series packs, one's info, and its purchase: unpaid, nothing credited.
             game.Do("tap " + Screens + "SpecialUniformScreen/Pannel/btn_SeriesPack", "wait 1");
-            string pack = TabOf("ShipsSeriesScreen", "o1");
+            string pack = Screens + "ShipsSeriesScreen" + Tabs + "FirstTab/Centerpannel_09";
             game.Do("tap " + pack.Substring(0, pack.LastIndexOf('/')) + "/Info", "wait 1");
             string info = game.Do("show " + Screens + "NextGenerationPackScreen");
             Assert.Contains("Text_Next Generation Pack [text: The Next Generation Pack]", info);
@@ -146,5 +135,34 @@ public class StoreAndRewardsTests
             Assert.Contains("[text: ACTIVE]", game.Do("show " + tng));
             Assert.DoesNotContain("Exception", game.Output);
         }
+    }
+    [Fact]
+    public void TheNextDaysBonusCompletesAnAchievementWhoseBannerShowsAndGoesAndTheAchievementsScreenListsIt()
+    {
+        const string Bottom = Screens + "MainMenu/Anchor - Bottom/";
+        string saveDir = BonusAndOffersTests.SavedDaysAgo(1, "0");
+        using (var game = new GameSession(saveDir))
+        {
+            // The day's bonus of 100 command brings the player to the 600 that "Command Reserve" asks.
+            game.Do("wait 5", "tap " + Bottom + "btn_Exploration", "wait 2", "tap " + Screens + "DailyBonus/BottomAnchor/btn_Continue", "wait 0.5");
+            Assert.Contains("No active object", game.Do("show " + Screens + "AchievementPanel"));
+            // Back on the exploration map its banner shows, and goes once its animation has ended.
+            game.Do("tap " + Screens + "Assignments/Center Anchor/ExitBGExploration", "wait 0.3");
+            string banner = game.Do("show " + Screens + "AchievementPanel");
+            Assert.Contains("Title [text: Command Reserve]", banner);
+            Assert.Contains("subTitle [text: Hold 600 Command.]", banner);
+            Assert.Contains("No active object", game.Do("wait 2", "show " + Screens + "AchievementPanel"));
+            // The menu's achievements button lists it, completed (the menu screen's own content stands blank here).
+            game.Do("tap " + Bottom + "btn_ShipView", "wait 1", "tap " + Bottom + "btn_Menu", "wait 1");
+            GameObject.Find("GameUI").transform.FindChild("MenuScreen(Clone)").GetComponent<MenuButtonAction>().AchievementsClick();
+            string list = game.Do("wait 1", "show " + Screens + "Achievements");
+            Assert.Contains("Text_Title [text: Command Reserve]", list);
+            Assert.Contains("Text_Percentage [text: 100%]", list);
+            Assert.Contains("Text_Gained_Points [text: 10/10]", list);
+            game.Do("tap " + Screens + "Achievements/btn_Back", "wait 1");
+            Assert.Equal(UIController.EUIState.Menu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+        Directory.Delete(saveDir, true);
     }
 }

@@ -138,6 +138,7 @@ public partial class MainDriver : MonoBehaviour
 		EpisodeControl.SharedInstance().Update();
 		RedAlertControl.SharedInstance().Update();
 		DailyBonusManager.GetSharedInstance().Update();
+		AchievementManager.GetSharedInstance().Update();
 		// A downloaded announcement: isTextAnnouncemnt picks the offer to show once, when the download is in;
 		// ShowAnnouncement shows it (if any) the first frame the ship view is free for it.
 		if (g_bIsAnnouncementDownloaded && !m_bAnnouncementPicked)

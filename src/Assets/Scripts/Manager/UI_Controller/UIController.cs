@@ -1067,6 +1067,7 @@ public partial class UIController : IEventListener {
             SetExplorationMapColliders(false);
             m_ptrAchievementPanel.transform.FindChild("LeftPanel/TextGameCenter").GetComponent<UILabel>().text = "GOOGLE PLAY\nACHIEVEMENTS";
             m_ptrAchievementPanel.transform.FindChild("LeftPanel/TextGameCenter").GetComponent<UILabel>().fontSize = 50;
+            MainDriver.GetSharedInstance().StartCoroutine(AchievementManager.GetSharedInstance().DisplayAchievements(m_ptrAchievementPanel));
             break;
 
         case EUIState.AchievementScreenExit:
