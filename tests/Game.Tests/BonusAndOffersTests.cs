@@ -106,50 +106,36 @@ public class BonusAndOffersTests
 
     const string Announcement = "GameUI/Camera/Anchor/Announcement";
 
-    // The server's text announcement of today, with 10 dilithium.
-    static void ServerAnnounces()
-    {
-        GameServer.Announcements.Add(new Dictionary<string, string>
-        {
-            ["offerId"] = "a1", ["offerSubType"] = "2", ["alertType"] = "0", ["title"] = "Welcome Back",
-            ["description"] = "Starfleet sends 10 dilithium, Admiral.", ["ipadImageURL"] = "", ["isFreeReward"] = "true",
-            ["fromDate"] = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), ["toDate"] = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd")
-        }, new Dictionary<string, string> { ["badges"] = "10" });
-    }
-
     [Fact]
-    public void AServerAnnouncementIsShownAtLaunchItsDilithiumCreditedOnContinueAndNotShownAgain()
+    public void TheScheduledAnnouncementIsShownAtLaunchItsDilithiumCreditedOnContinueAndNotShownAgain()
     {
         string saveDir;
-        using (var game = new GameSession())
+        // The server stand-in's schedule (the shipped data file) announces 10 dilithium.
+        Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", GameServer.Schedule.File);
+        using (var game = GameSession.PastTheTutorial())
         {
             saveDir = game.SaveDir;
-            ServerAnnounces();
-            game.Do("wait 5");
-            TutorialController.getSharedInstance().shipTutorialCompleted();
-            string shown = game.Do("wait 1", "show " + Announcement);
-            Assert.Contains("Title [text: Welcome Back]", shown);
-            Assert.Contains("Description [text: Starfleet sends 10 dilithium, Admiral.]", shown);
+            string shown = game.Do("show " + Announcement);
+            Assert.Contains("Title [text: Welcome Aboard]", shown);
+            Assert.Contains("Description [text: Starfleet sends 10 dilithium for your first command, Admiral.]", shown);
             Assert.Contains("Dilithium [text: 10]", shown);
             Assert.Equal(UIController.EUIState.AnnouncementShow, UIController.GetSharedInstance().GetCurrentUIState());
-            // Its continue button (the device's back button calls the same).
-            DeviceBackbutton.Instance.OnClickContinueOnAnnouncement();
-            game.Do("wait 1");
+            game.Do("tap " + Announcement + "/btn_Continue", "wait 1");
             Assert.Equal(35, HUDdisplay.g_iDilithium);
             Assert.Contains("No active object", game.Do("show " + Announcement));
-            Assert.True(OfferManager.GetSharedInstance().IsOfferUsed("a1"));
+            Assert.True(OfferManager.GetSharedInstance().IsOfferUsed("welcome1"));
             Assert.DoesNotContain("Exception", game.Output);
         }
         using (var game = new GameSession(saveDir))
         {
             // The server still lists it: used, it is not shown again.
-            ServerAnnounces();
             game.Do("wait 6");
             Assert.True(MainDriver.g_bIsAnnouncementDownloaded);
-            Assert.DoesNotContain("Welcome Back", game.Do("show " + Announcement));
+            Assert.Contains("No active object", game.Do("show " + Announcement));
             Assert.NotEqual(UIController.EUIState.AnnouncementShow, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Equal(35, HUDdisplay.g_iDilithium);
         }
+        Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
         Directory.Delete(saveDir, true);
     }
 }

@@ -13,11 +13,22 @@ public sealed class GameSession : IDisposable
     readonly StringWriter m_output = new StringWriter();
     public readonly GameHost Host;
     public readonly string SaveDir;
+    readonly string m_schedule;
 
     public GameSession(string saveDir = null)
     {
         SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
+        // The shipped schedule's launch announcement would greet every fresh save: a session sees the schedule
+        // without its announcements, unless its test names a schedule (GAME_SERVER_SCHEDULE) itself.
+        if (Environment.GetEnvironmentVariable("GAME_SERVER_SCHEDULE") == null)
+        {
+            var schedule = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File)).AsObject();
+            schedule["announcements"] = new System.Text.Json.Nodes.JsonArray();
+            m_schedule = Path.Combine(Path.GetTempPath(), "game-test-schedule-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(m_schedule, schedule.ToJsonString());
+            Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", m_schedule);
+        }
         Host = new GameHost(m_output);
         Host.Start();
     }
@@ -53,5 +64,10 @@ public sealed class GameSession : IDisposable
     {
         Host.Stop();
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", null);
+        if (m_schedule != null)
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            File.Delete(m_schedule);
+        }
     }
 }

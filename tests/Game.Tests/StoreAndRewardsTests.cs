@@ -19,8 +19,10 @@ public class StoreAndRewardsTests
     {
         using (var game = StartPastTheTutorial())
         {
-            // The HUD's dilithium button opens the store.
-            Assert.Contains("DilithiumCount [text: 25]", game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Top/btn_Dilithium", "wait 1", "show " + Panel));
+            // The HUD's dilithium button opens the store, whose packs carry the master values' 20% bonus offer.
+            string pack = game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Top/btn_Dilithium", "wait 1", "show " + Panel + "/Purachase_Center/Btn_25Dilithium");
+            Assert.Contains("DilithiumCount [text: 30]", pack);
+            Assert.Contains("Bonus_Tag\n    TextBonus [text: 20%\\nMORE]", pack);
             // No price list from the store: the first attempt asks for it and reports the error.
             game.Do("tap " + Panel + "/Purachase_Center/Btn_25Dilithium");
             Assert.Contains("error connecting to the Google Play Store", game.Do("wait 1", "show " + Popups));
@@ -28,12 +30,12 @@ public class StoreAndRewardsTests
             game.Do("tap " + Panel + "/Purachase_Center/Btn_25Dilithium");
             Assert.Contains("Your transaction was unsuccessful", game.Do("wait 1", "show " + Popups));
             Assert.Equal(25, HUDdisplay.g_iDilithium);
-            // Paid: the server checks the purchase and the pack is credited.
+            // Paid: the server checks the purchase and the pack is credited, with its bonus.
             GoogleIAB.ApproveNextPurchase();
             game.Do("tap " + Panel + "/Purachase_Center/Btn_25Dilithium");
             Assert.Contains("You have successfully purchased 25 Dilithium.", game.Do("wait 2", "show " + Popups));
             game.Do("tap " + Panel + "/Purachase_Right/Rightpannel_04");
-            Assert.Contains("Text_DilithiumNo [text: 50]", game.Do("wait 1", "show " + Hud));
+            Assert.Contains("Text_DilithiumNo [text: 55]", game.Do("wait 1", "show " + Hud));
         }
     }
 
