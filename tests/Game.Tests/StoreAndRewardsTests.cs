@@ -46,14 +46,14 @@ public class StoreAndRewardsTests
         using (var game = StartPastTheTutorial())
         {
             saveDir = game.SaveDir;
-            // The data's achievement: hold 600 command. The player has 500; collecting 50 makes 91%.
-            HUDdisplay.ChangeCostValues(true, 50, 0, 0, 0);
+            // The data's achievement: hold 550 command. The player has 500; collecting 25 makes 95%.
+            HUDdisplay.ChangeCostValues(true, 25, 0, 0, 0);
             game.Do("wait 1");
             Hashtable progress = (Hashtable)SessionManager.SharedInstance().GetAchievementsDetails()["o1720"];
-            Assert.Equal(91, progress["CompletedPercentage"]);
+            Assert.Equal(95, progress["CompletedPercentage"]);
             Assert.Empty(AchievementManager.GetSharedInstance().m_CompletedAchievementsQueue);
-            // 50 more completes it, and its panel is queued.
-            HUDdisplay.ChangeCostValues(true, 50, 0, 0, 0);
+            // 25 more completes it, and its panel is queued.
+            HUDdisplay.ChangeCostValues(true, 25, 0, 0, 0);
             game.Do("wait 1");
             progress = (Hashtable)SessionManager.SharedInstance().GetAchievementsDetails()["o1720"];
             Assert.Equal(100, progress["CompletedPercentage"]);
@@ -145,14 +145,14 @@ public class StoreAndRewardsTests
         string saveDir = BonusAndOffersTests.SavedDaysAgo(1, "0");
         using (var game = new GameSession(saveDir))
         {
-            // The day's bonus of 100 command brings the player to the 600 that "Command Reserve" asks.
+            // The day's bonus of 100 command brings the player past the 550 that "Command Reserve" asks.
             game.Do("wait 5", "tap " + Bottom + "btn_Exploration", "wait 2", "tap " + Screens + "DailyBonus/BottomAnchor/btn_Continue", "wait 0.5");
             Assert.Contains("No active object", game.Do("show " + Screens + "AchievementPanel"));
             // Back on the exploration map its banner shows, and goes once its animation has ended.
             game.Do("tap " + Screens + "Assignments/Center Anchor/ExitBGExploration", "wait 0.3");
             string banner = game.Do("show " + Screens + "AchievementPanel");
             Assert.Contains("Title [text: Command Reserve]", banner);
-            Assert.Contains("subTitle [text: Hold 600 Command.]", banner);
+            Assert.Contains("subTitle [text: Hold 550 Command.]", banner);
             Assert.Contains("No active object", game.Do("wait 2", "show " + Screens + "AchievementPanel"));
             // The menu's achievements button lists it, completed (the menu screen's own content stands blank here).
             game.Do("tap " + Bottom + "btn_ShipView", "wait 1", "tap " + Bottom + "btn_Menu", "wait 1");
