@@ -1,8 +1,6 @@
 // Stand-in for Unity's animation: legacy Animation with its AnimationStates and AnimationClips, Animator
 // with its parameters and RuntimeAnimatorController, AnimationCurve. Nothing moves on screen; a clip
-// that is played runs on game time and finishes after its length (unless it loops), then raises its end
-// event (the AnimationEvent that the clip asset holds at its end; for content that is not written, the one a
-// view names in the Animation's clipEndEvent).
+// that is played runs on game time and finishes after its length (unless it loops).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,10 +11,18 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Object
     {
+        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
-        /// <summary>The function its end's animation event calls on the animated object, if any.</summary>
-        public string endEvent { get; set; }
+        public AnimationEvent[] events { get { return m_events.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    /// <summary>A call that a clip makes, at its time, to the method of that name on its object's scripts.</summary>
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
     }
 
     public sealed class AnimationState
@@ -25,7 +31,6 @@ namespace UnityEngine
         float m_startTime;
         float m_pausedAt;
         internal bool m_playing;
-        internal bool m_endPending;
 
         internal AnimationState(Animation owner, AnimationClip clip, string name)
         {
@@ -58,8 +63,8 @@ namespace UnityEngine
             set { m_pausedAt = value; m_startTime = Time.time - (speed != 0f ? value / speed : 0f); }
         }
 
-        internal void Start() { m_playing = true; m_endPending = true; m_startTime = Time.time - (speed != 0f ? m_pausedAt / speed : 0f); }
-        internal void Stop() { m_playing = false; m_endPending = false; m_pausedAt = 0f; }
+        internal void Start() { m_playing = true; m_startTime = Time.time - (speed != 0f ? m_pausedAt / speed : 0f); }
+        internal void Stop() { m_playing = false; m_pausedAt = 0f; }
 
         // Playing until its time runs past its length (backwards: below zero), unless it wraps forever.
         internal bool Playing
@@ -82,8 +87,6 @@ namespace UnityEngine
         AnimationClip m_clip;
 
         public WrapMode wrapMode { get; set; }
-        /// <summary>The end event of the content's clips (an inspector value of the unwritten animation asset).</summary>
-        public string clipEndEvent;
 
         /// <summary>The default clip. On an object that stands for unwritten content, the content's own.</summary>
         public AnimationClip clip
@@ -108,7 +111,7 @@ namespace UnityEngine
             }
             if (s == null && gameObject != null && gameObject.m_blank && !string.IsNullOrEmpty(name))
             {
-                s = new AnimationState(this, new AnimationClip { name = name, endEvent = clipEndEvent }, name);
+                s = new AnimationState(this, new AnimationClip { name = name }, name);
                 m_states.Add(s);
             }
             return s;
@@ -137,21 +140,16 @@ namespace UnityEngine
             foreach (AnimationState other in m_states) if (other != s) other.Stop();
             s.Stop();
             s.Start();
+            foreach (AnimationEvent evt in s.clip.events)
+                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                {
+                    EngineLoop.CancelInvoke(script, evt.functionName);
+                    EngineLoop.AddInvoke(script, evt.functionName, s.speed != 0f ? evt.time / s.speed : 0f, 0f);
+                }
             return true;
         }
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
-        // Once a frame: each clip that has run to its end raises its end event.
-        internal void RaiseEndEvents()
-        {
-            foreach (AnimationState s in m_states.ToList())
-            {
-                if (!s.m_endPending || s.Playing) continue;
-                s.m_endPending = false;
-                if (!string.IsNullOrEmpty(s.clip.endEvent)) SendMessage(s.clip.endEvent, SendMessageOptions.DontRequireReceiver);
-            }
-        }
 
         public void Stop() { foreach (AnimationState s in m_states) s.Stop(); }
         public void Stop(string name) { AnimationState s = m_states.FirstOrDefault(x => x.name == name); if (s != null) s.Stop(); }
@@ -172,8 +170,21 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
 
-        public void SetBool(string name, bool value) { m_bools[name] = value; }
-        public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool v) && v; }
+        // The clips' animation events, as a view's "animationEvents" give them by the bool parameter that plays the clip:
+        // when that parameter turns on, the clip plays and, at its end, calls that method of the object's scripts.
+        readonly List<KeyValuePair<string, AnimationEvent>> m_events = new List<KeyValuePair<string, AnimationEvent>>();
+        internal void AddEvent(string parameter, AnimationEvent evt) { m_events.Add(new KeyValuePair<string, AnimationEvent>(parameter, evt)); }
+
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            m_bools[name] = value;
+            if (!value || was) return;
+            foreach (KeyValuePair<string, AnimationEvent> e in m_events.Where(e => e.Key == name))
+                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                    EngineLoop.AddInvoke(script, e.Value.functionName, e.Value.time, 0f);
+        }
+        public bool GetBool(string name) { return (m_bools.TryGetValue(name, out bool v) && v) || m_triggers.Contains(name); }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }
         public void SetTrigger(string name) { m_triggers.Add(name); }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -26,6 +27,15 @@ public class ChallengesTests
         game.Do("tap " + Unexplored + "/BottomPannel_04", "wait 125");
         planet.OnClickAccept();
         game.Do("tap " + Sector1 + "/" + system, "wait 1");
+    }
+
+    // Vorn's red alert engaged and its crew challenge started.
+    static void StartVornsChallenge(GameSession game)
+    {
+        PastTheTutorialWithAssignment(game, "o3002");
+        ExploreAndTap(game, "Vorn");
+        game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
+        StartTheChallenge(game);
     }
 
     // The crew challenge (oc10-o1201, scenario oc111-o1832): its start story plays, its start overlay waits
@@ -77,15 +87,69 @@ public class ChallengesTests
         }
     }
 
+    // Each tap on SpendDilithium pays 2 dilithium for 10 energy cubes, recorded against the challenge's mission;
+    // below 2 dilithium the button turns grey and refuses.
+    [Fact]
+    public void DilithiumSpentInAChallengeBuysEnergyCubesUntilTooLittleIsLeft()
+    {
+        using (var game = new GameSession())
+        {
+            StartVornsChallenge(game);
+            Transform cubes = GameHost.FindActive("ChallengeRoot/CubeRoot/NeutralCubes").transform;
+            int dilithium = HUDdisplay.g_iDilithium, before = cubes.childCount;
+            game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(dilithium - 2, HUDdisplay.g_iDilithium);
+            Assert.Equal(before + 10, cubes.childCount);
+            foreach (Hashtable mission in SessionManager.SharedInstance().getDilithiumUsedForMissions().Values) Assert.Equal("2", mission["badges"]);
+            while (HUDdisplay.g_iDilithium >= 2) game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            int left = HUDdisplay.g_iDilithium;
+            game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(left, HUDdisplay.g_iDilithium);
+            Assert.False(GameHost.FindActive(Challenge + "/Anchor - Top/Panel/SpendDilithium").GetComponent<UIButton>().enabled);
+        }
+    }
+
+    // A run closed in the middle of a challenge in which dilithium was spent: the next run shows the roll-back
+    // popup and returns that dilithium, once.
+    [Fact]
+    public void DilithiumSpentInAChallengeTheGameClosedOnReturnsOnTheNextRun()
+    {
+        string saveDir;
+        int dilithium;
+        using (var first = new GameSession())
+        {
+            saveDir = first.SaveDir;
+            StartVornsChallenge(first);
+            dilithium = HUDdisplay.g_iDilithium;
+            first.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium", "tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
+            Assert.Equal(dilithium - 4, HUDdisplay.g_iDilithium);
+        }
+        const string RollBack = Popups + "/PopUpPanel/Anchor - Center/PopupTypeUnlockHolodeck(Clone)/InsufficientFund_Center";
+        using (var game = new GameSession(saveDir))
+        {
+            string popup = game.Do("wait 5", "show " + RollBack);
+            Assert.Contains("lbl_Expansion [text: DILITHIUM ROLL BACK]", popup);
+            Assert.Contains("There was an improper close of Raiders at Vorn RedAlert", popup);
+            Assert.Contains("lbl_Commd [text: 4]", popup);
+            Assert.Equal(dilithium, HUDdisplay.g_iDilithium);
+            game.Do("tap " + RollBack + "/Btn_Ok", "wait 1");
+            Assert.Null(GameHost.FindActive(RollBack));
+        }
+        using (var again = new GameSession(saveDir))
+        {
+            again.Do("wait 5");
+            Assert.Null(GameHost.FindActive(RollBack));
+            Assert.Equal(dilithium, HUDdisplay.g_iDilithium);
+        }
+        Directory.Delete(saveDir, true);
+    }
+
     [Fact]
     public void ARedAlertsChallengeLostWhenItsTimeRunsOutEndsWithTheFailurePopupAndLeavesTheAssignmentOpen()
     {
         using (var game = new GameSession())
         {
-            PastTheTutorialWithAssignment(game, "o3002");
-            ExploreAndTap(game, "Vorn");
-            game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
-            StartTheChallenge(game);
+            StartVornsChallenge(game);
             // No cube is spent: the challenge's 60 seconds run out and its failure story plays.
             game.Do("wait 55");
             Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
@@ -133,5 +197,62 @@ public class ChallengesTests
             Assert.Equal(UIController.EUIState.ExplorationMap, UIController.GetSharedInstance().GetCurrentUIState());
         }
         Directory.Delete(saveDir, true);
+    }
+
+    const string Combat = Popups + "/Challenge_1_5_0_Panel(Clone)";
+
+    // Kessik's red alert (oc12-o2102) is a space combat (oc10-o1202, scenario oc127-o2497): its start overlay
+    // waits for the player, who starts it.
+    static void StartKessiksCombat(GameSession game)
+    {
+        game.Do("wait 5");
+        TutorialController.getSharedInstance().shipTutorialCompleted();
+        ExploreAndTap(game, "Kessik");
+        Assert.Contains("Text_Title [text: RED ALERT: BLOCKADE]", game.Do("show " + Popups + "/RedAlert"));
+        game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage", "wait 10");
+        Assert.Contains("TextAbortMission [text: START MISSION]", game.Do("show " + Combat + "/ChallengeOverlay"));
+        game.Do("tap " + Combat + "/ChallengeOverlay/CenterAnchor/StartMissionButton", "wait 1");
+        Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+    }
+
+    // Attack cubes come over time; five collected arm the crosshair, and each shot takes 10 of the warship's 20
+    // points. With fewer than five the crosshair does nothing.
+    [Fact]
+    public void ASpaceCombatIsWonByCollectingAttackCubesAndFiringTwiceOnTheWarship()
+    {
+        using (var game = new GameSession())
+        {
+            StartKessiksCombat(game);
+            STChallenge combat = ChallengeControl.SharedInstance().GetCurrentChallenge();
+            game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 0.5");
+            Assert.Equal(20, combat.GetAllEnemiesHealthList()[0]);
+            for (int i = 0; i < 30 && combat.GetCubeManager().GetAttackCubesCount() < 10; i++) game.Do("tap ChallengeRoot/CubeRoot/AttackCubes/RedCubes", "wait 0.5");
+            game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 2");
+            Assert.Equal(10, combat.GetAllEnemiesHealthList()[0]);
+            Assert.Equal(5, combat.GetCubeManager().GetAttackCubesCount());
+            game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 10");
+            Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+            string popup = game.Do("show " + Popups + "/RedAlertSuccess");
+            Assert.Contains("Text_SuccessDescription [text: The blockade is broken; Kessik is free.]", popup);
+            game.Do("tap " + Popups + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
+        }
+    }
+
+    // Left alone, the warship fires every 6 seconds for a quarter of the officer's health: the combat is lost.
+    [Fact]
+    public void ASpaceCombatIsLostWhenTheWarshipsFireWearsTheOfficerDown()
+    {
+        using (var game = new GameSession())
+        {
+            StartKessiksCombat(game);
+            game.Do("wait 20");
+            Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
+            game.Do("wait 15");
+            Assert.Null(ChallengeControl.SharedInstance().GetCurrentChallenge());
+            Assert.Contains("Text_Description [text: The warship drove the ship off.]", game.Do("show " + Popups + "/RedAlertFailure"));
+            game.Do("tap " + Popups + "/RedAlertFailure/RightPanel/btn_Exit", "wait 1");
+            Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
+        }
     }
 }

@@ -95,12 +95,11 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
-		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "OfficerTrainingInfo");
+		m_ptrOfficerTrainingInfoPanel = FindPanel(A + "CharacterTrainScreen");
 		m_ptrOfficerTrainingPanel = FindPanel(A + "OfficerTraining");
 		m_ptrNextGenerationShipInfo = FindPanel(A + "NextGenerationInfoScreen");
 		m_ptrHolodeckRoommenuPanel = FindPanel(A + "HolodeckRoomMenu");
@@ -180,7 +179,7 @@ public partial class UIController : IEventListener
 		m_ptrLcarsEnablebtn = FindPanel(H + "btn_LcarsEnable");
 		m_ptrMiniGamePlaybtndisable = FindPanel(H + "btn_MiniGamePlayDisable");
 		m_ptrFreeDilithiumBtn = FindPanel(H + "btn_FreeDilithium");
-		m_ptrvideoAd = FindPanel(H + "btn_VideoAd");
+		m_ptrvideoAd = FindPanel(A + "MainMenu/Anchor - Left/Panel/HudLeftShape_04");
 		m_ptrOfficersbtn = FindPanel(H + "btn_Officers");
 		m_ptrActivecrewbtn = FindPanel(H + "btn_ActiveCrew");
 		m_ptrmenubtn = FindPanel(H + "btn_Menu");
@@ -207,10 +206,10 @@ public partial class UIController : IEventListener
 		m_ptrBoostcover = FindPanel(A + "MoveMenu/BoostCover");
 		m_ptrNonresource = FindPanel(A + "MoveMenu/NonResource");
 		m_ptrRoomDestructionCrewQuarter = FindPanel(A + "RoomDestructionCrewQuarter");
-		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_03");
+		m_ptrRoomInfoupgradebtn = FindPanel(A + "RoomScreenInfo/Pannel/LabBottom/BottomPannel_05");
 		m_ptrSpecialRoomInfoupgradebtn = FindPanel(A + "SpecialRoomScreenInfo/Pannel/UpgradeDetail_Bottom/BottomPannel_03");
-		m_ptrTrainbutton = FindPanel(A + "OfficerTrainingInfo/btn_Train");
-		m_ptrStarfleetnotfound = FindPanel(A + "OfficerTrainingInfo/StarfleetNotFound");
+		m_ptrTrainbutton = FindPanel(A + "CharacterTrainScreen/btn_Train");
+		m_ptrStarfleetnotfound = FindPanel(A + "CharacterTrainScreen/StarfleetNotFound");
 		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
 		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
 		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
@@ -229,8 +228,9 @@ public partial class UIController : IEventListener
 					shown.Add(go);
 		if (hideOthers)
 		{
+			// A screen that holds a panel to show (the HUD's bottom bar on the exploration map) stays.
 			foreach (GameObject go in AllScreens())
-				if (go != null && !shown.Contains(go))
+				if (go != null && !shown.Contains(go) && !shown.Exists(s => s.transform.IsChildOf(go.transform)))
 					go.SetActive(false);
 		}
 		if (hide != null)
@@ -465,6 +465,10 @@ public partial class UIController : IEventListener
 			m_ptrmenubtn, m_ptrStorebtn, m_ptrBtnCamera, m_ptrbtnAssignment };
 		foreach (GameObject button in buttons)
 			SetButtonColor(button, color);
+		// The buttons that a screen over the HUD turned off come back with their colours (SetMainMenuColliders
+		// does one or the other).
+		if (enable)
+			EnableExplorationFreeCrewAssignmentsButtons(true);
 	}
 
 	static void SetCollider(GameObject go, bool enable)
@@ -721,7 +725,7 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_STATICROOM_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKYES, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMPLACEPOPUPPANEL_CLICKNO, EUIState.EmptyRoomClickMenu },
-		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.EmptyRoomClickMenu },
+		{ EventId.EVENT_SHOW_CONSTRUCTIONPANEL, EUIState.ConstructRoomMenu },
 		{ EventId.EVENT_CONSTRUCTIONPANEL_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_OFFICERSCLICK, EUIState.OfficersScreen },
 		{ EventId.EVENT_OFFICERSINFO_REASSIGN, EUIState.OfficersScreen },
@@ -902,6 +906,12 @@ public partial class UIController : IEventListener
 				return;
 			}
 
+			// An OK popup by its number (PopUp.CreateOKpopups), over the screen that asked.
+			case EventId.EVENT_SHOW_OKPOPUPS:
+				if (data is Hashtable && ((Hashtable)data)["id"] is int)
+					GetPopupSharedInstance().CreateOKpopups((int)((Hashtable)data)["id"]);
+				return;
+
 			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
 			{
 				// The probing's speed-up (id 3) asks here, a room's in Map: the popup over the screen, which stays.
@@ -910,6 +920,18 @@ public partial class UIController : IEventListener
 				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
 					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
 						table["dil"] + " dilithium", null, null, 3);
+				return;
+			}
+
+			case EventId.EVENT_DILITHIUM_ROLL_BACK:
+			{
+				// The roll-back's popup (its title, message and the dilithium returned, with an OK button); the
+				// dilithium goes back to the player. Without data the event closes a popup.
+				Hashtable table = data as Hashtable;
+				if (table == null || table["cost"] == null)
+					break;
+				HUDdisplay.ChangeCostValues(true, 0, 0, 0, int.Parse(table["cost"].ToString()));
+				GetPopupSharedInstance().CreateHolodeckUnlockDilPopUp(table["title"].ToString(), table["message"].ToString(), table["cost"].ToString());
 				return;
 			}
 
@@ -948,8 +970,21 @@ public partial class UIController : IEventListener
 					return;
 				if (m_ptrIOfficerpanelInfo != null)
 					m_ptrIOfficerpanelInfo.UnRegisterEvents();
-				SetState(EUIState.OfficersScreen);
+				SetState(EUIState.OfficerButtonClick);
 				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(null, catg["officerCatg"].ToString(), m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
+				return;
+			}
+
+			// An officer's name tapped on the officers menu: the info panel shows that officer; the reserve button: the
+			// reserve officers, each with its assign button.
+			case EventId.EVENT_OFFICERBUTTON_CLICK:
+			case EventId.EVENT_OFFICERSRESERVE_CLICK:
+			{
+				Hashtable item = data as Hashtable;
+				if (m_ptrIOfficerpanelInfo != null)
+					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				SetState(EUIState.OfficerButtonClick);
+				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(item != null ? item["officerItem"] as string : null, null, m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
 				return;
 			}
 
@@ -962,6 +997,21 @@ public partial class UIController : IEventListener
 				// With no officer to recruit the panel has sent the player to the no-officers screen.
 				if (m_eState == before)
 					SetState(EUIState.RecruitScreen);
+				return;
+			}
+
+			// The room store opens: each room's item shows its lock state (level, limits, required rooms) and cost.
+			case EventId.EVENT_EMPTYROOMCLICK:
+				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
+				SetState(EUIState.EmptyRoomClickMenu);
+				return;
+
+			// A finished room's move menu: an idle resource room offers its Assign button.
+			case EventId.EVENT_ENABLE_ROOMMOVE:
+			{
+				SetState(EUIState.RoomMoveMenu);
+				Tile tile = data as Tile;
+				SetPanel(m_ptrassign, tile != null && tile.m_ptrICurrentRoom is ResourceRoom && tile.getTileState() == Tile.ETileState.Occupied);
 				return;
 			}
 
@@ -987,6 +1037,14 @@ public partial class UIController : IEventListener
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
 
+			case EventId.EVENT_PROBEREQUIRED_EXPLORATION:
+				// No probe left: the probing panel's ENGAGE says so and takes no tap (a probe back puts it again).
+				if (m_ptrPanelUnexplored != null)
+				{
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04/Text_engage").GetComponent<UILabel>().text = "PROBE REQUIRED";
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").GetComponent<UIButton>().enabled = false;
+				}
+				return;
 			case EventId.EVENT_ENABLE_CDRP_BUTTONS:
 				EnableExplorationFreeCrewAssignmentsButtons(true);
 				UpdateHudButtonsColors(true);
@@ -1005,6 +1063,7 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_TAKE_SCREENSHOT:
 				SetPanel(m_ptrScreenShotCam, true);
 				SocialConnect.m_bScreenshotTaken = true;
+				MainDriver.GetSharedInstance().StartCoroutine(SocialConnect.SharedInstance().CaptureScreenShot());
 				return;
 			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:

@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class ServicesTests
+{
+    const string NoNetworkPopup = "Root/Camera/Panel/Anchor - Center/PopupTypeNoNetwork(Clone)/InsufficientFund_Center";
+
+    [Fact]
+    public void TheNoNetworkPopupRetriesTheDownloadUntilTheServerAnswers()
+    {
+        using (var game = new GameSession())
+        {
+            game.Do("wait 0.15");
+            GameServer.Backend.Offline = true;
+            Assert.Contains("[text: Retry]", game.Do("wait 1", "show " + NoNetworkPopup));
+            Assert.Contains("[text: Quit]", game.Do("tap " + NoNetworkPopup + "/Btn_Ok", "wait 1", "show " + NoNetworkPopup));
+            Assert.Equal("Loader", EngineLoop.LoadedScene);
+            GameServer.Backend.Offline = false;
+            game.Do("tap " + NoNetworkPopup + "/Btn_Ok", "wait 3");
+            Assert.Equal("UI", EngineLoop.LoadedScene);
+            Assert.False(EngineLoop.QuitRequested);
+        }
+    }
+
+    [Fact]
+    public void AStartWithTheServerOfflineShowsTheNoNetworkPopupAndQuitQuits()
+    {
+        string saveDir;
+        using (var first = new GameSession())
+        {
+            first.Do("wait 0.15");
+            saveDir = first.SaveDir;
+        }
+        Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+        try
+        {
+            using (var game = new GameSession(saveDir))
+            {
+                Assert.Contains("[text: No Network]", game.Do("wait 1", "show " + NoNetworkPopup));
+                game.Do("tap " + NoNetworkPopup + "/Btn_Empty");
+                Assert.True(EngineLoop.QuitRequested);
+            }
+            using (var fresh = new GameSession())
+            {
+                Assert.Contains("[text: Missing File!]", fresh.Do("wait 1", "show " + NoNetworkPopup));
+                fresh.Do("tap " + NoNetworkPopup + "/Btn_Ok");
+                Assert.True(EngineLoop.QuitRequested);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+        }
+    }
+
+    const string Hud = "GameUI/Camera/Anchor/MainMenu/";
+    const string VideoAdButton = Hud + "Anchor - Left/Panel/HudLeftShape_04";
+
+    static int Shown(GameSession game, string path)
+    {
+        string shown = game.Do("show " + path);
+        Assert.True(Regex.IsMatch(shown, @"\[text: (\d+)"), shown);
+        return int.Parse(Regex.Match(shown, @"\[text: (\d+)").Groups[1].Value);
+    }
+
+    [Fact]
+    public void VideoAdRewardsAreCreditedUntilTheDaysCountIsUsedUp()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Assert.Contains("No active object", game.Do("show " + VideoAdButton));
+            game.Do("tap " + Hud + "Anchor - Bottom/btn_LcarsDisable", "wait 2");
+            Assert.Equal(3, Shown(game, VideoAdButton + "/Bg/Index"));
+            Assert.Contains("Watch a video once", game.Do("tap " + VideoAdButton, "wait 1", "show VideoAdPopup(Clone)"));
+            game.Do("tap VideoAdPopup(Clone)/btn_Accept", "wait 2");
+            game.Do("tap " + VideoAdButton, "wait 1", "tap VideoAdPopup(Clone)/btn_Reject", "wait 2");
+            Assert.Equal(3, Shown(game, VideoAdButton + "/Bg/Index"));
+            foreach (string resource in new[] { "Command", "Research", "Power" })
+            {
+                string popup = game.Do("tap " + VideoAdButton, "wait 1", "show VideoAdPopup(Clone)");
+                Assert.Contains("[text: CLAIM REWARD]", popup);
+                int reward = int.Parse(Regex.Match(popup, @"lbl_CurrentReward \[text: (\d+) " + resource).Groups[1].Value);
+                string counter = Hud + "Anchor - Top/Panel/HudTopShape_0" + (Array.IndexOf(new[] { "Command", "Research", "Power" }, resource) + 1) + "/Text_" + resource + "No";
+                int before = Shown(game, counter);
+                game.Do("tap VideoAdPopup(Clone)/btn_Accept", "wait 5");
+                Assert.Equal(before + reward, Shown(game, counter));
+            }
+            Assert.Equal(0, Shown(game, VideoAdButton + "/Bg/Index"));
+            int command = Shown(game, Hud + "Anchor - Top/Panel/HudTopShape_01/Text_CommandNo");
+            Assert.Contains("COME BACK LATER", game.Do("tap " + VideoAdButton, "wait 1", "show VideoAdPopup(Clone)"));
+            game.Do("tap VideoAdPopup(Clone)/btn_Accept", "wait 5");
+            Assert.Equal(command, Shown(game, Hud + "Anchor - Top/Panel/HudTopShape_01/Text_CommandNo"));
+            Assert.Contains("reward_amount", game.Output);
+        }
+    }
+
+    [Fact]
+    public void OnAndroid6ThePermissionsSplashAsksThenGoesOnToTheLoader()
+    {
+        Environment.SetEnvironmentVariable("GAME_ANDROID_VERSION", "23");
+        try
+        {
+            string saveDir;
+            using (var game = new GameSession())
+            {
+                Assert.Contains("Title [text: Permissions Required]", game.Do("wait 1", "show MNAndroidMessage"));
+                Assert.Equal("Splash", EngineLoop.LoadedScene);
+                game.Do("tap MNAndroidMessage/Ok", "wait 1");
+                Assert.Equal("Loader", EngineLoop.LoadedScene);
+                saveDir = game.SaveDir;
+            }
+            // Granted once, the permissions are not asked for again.
+            using (var again = new GameSession(saveDir))
+            {
+                again.Do("wait 1");
+                Assert.DoesNotContain("Permissions Required", again.Output);
+                Assert.NotEqual("Splash", EngineLoop.LoadedScene);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_ANDROID_VERSION", null);
+        }
+    }
+
+    // A session as the repair tool reads it: its files, the rooms in PlacedObject.json at that level.
+    static byte[] ToolSession(int level)
+    {
+        var zip = new MemoryStream();
+        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
+            foreach (string name in new[] { "PlacedObject", "GamePlay", "Assignment", "AssignmentAddedToList", "StoryPendingList", "CompletedAssignment", "TutorialCompleted", "OpeningMissionStatus", "SessionDetails" })
+                using (var writer = new StreamWriter(archive.CreateEntry(name + ".json").Open()))
+                    writer.Write(name != "PlacedObject" ? "{}" : "{\"R28C1\": {\"code\": \"o301\", \"level_id\": " + level + ", \"roomUniqueID\": 1, \"TaskName\": 1, \"LowestPoint\": \"R28C1\"}}");
+        return zip.ToArray();
+    }
+
+    static void Upload(string user, byte[] session)
+    {
+        var form = new WWWForm();
+        form.AddBinaryData("staticFile", session, user + ".zip");
+        Assert.Null(new WWW("sessions.example/api/v1/star-trek-live-v1-5/users/add-static-session.json?username=" + user, form).error);
+    }
+
+    [Fact]
+    public void TheSessionToolRepairsAUsersSessionFromItsBackupAndUploadsIt()
+    {
+        using (var tool = new GameSession())
+        {
+            tool.Host.Start("SessionUpgradeTool");
+            Upload("kirk", ToolSession(3));
+            Upload("kirk", ToolSession(1));
+            Assert.Contains("Button [text: Check Session]", tool.Do("wait 1", "show"));
+            Assert.DoesNotContain("Upload Session", tool.Do("press Check Session", "wait 1", "show"));
+            string shown = tool.Do("type kirk", "press Check Session", "wait 1", "show");
+            Assert.Contains("Label [text: Rooms To Upgrade1]", shown);
+            Assert.Contains("Label [text: For User : kirk]", shown);
+            Assert.Contains("Label [text: Session Uploaded Successfully]", tool.Do("press Upload Session", "wait 1", "show"));
+            Assert.Contains("\"level_id\":3", Session(tool, "kirk"));
+        }
+    }
+
+    static string Session(GameSession game, string user)
+    {
+        using (var archive = new ZipArchive(new MemoryStream(File.ReadAllBytes(Path.Combine(game.SaveDir, "GameServer", "sessions", user, "session.zip")))))
+            return new StreamReader(archive.GetEntry("PlacedObject.json").Open()).ReadToEnd().Replace(" ", "");
+    }
+}
