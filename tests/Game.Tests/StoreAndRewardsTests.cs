@@ -154,10 +154,9 @@ public class StoreAndRewardsTests
             Assert.Contains("Title [text: Command Reserve]", banner);
             Assert.Contains("subTitle [text: Hold 550 Command.]", banner);
             Assert.Contains("No active object", game.Do("wait 2", "show " + Screens + "AchievementPanel"));
-            // The menu's achievements button lists it, completed (the menu screen's own content stands blank here).
+            // The menu's achievements button lists it, completed.
             game.Do("tap " + Bottom + "btn_ShipView", "wait 1", "tap " + Bottom + "btn_Menu", "wait 1");
-            GameObject.Find("GameUI").transform.FindChild("MenuScreen(Clone)").GetComponent<MenuButtonAction>().AchievementsClick();
-            string list = game.Do("wait 1", "show " + Screens + "Achievements");
+            string list = game.Do("tap GameUI/MenuScreen(Clone)/Menu_Center/Btn_Achievements", "wait 1", "show " + Screens + "Achievements");
             Assert.Contains("Text_Title [text: Command Reserve]", list);
             Assert.Contains("Text_Percentage [text: 100%]", list);
             Assert.Contains("Text_Gained_Points [text: 10/10]", list);
