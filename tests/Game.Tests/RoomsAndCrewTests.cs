@@ -207,6 +207,24 @@ public class RoomsAndCrewTests
         }
     }
 
+    // A tap on the room being upgraded opens its level screen, whose upgrade button now speeds the upgrade up.
+    [Fact]
+    public void AnUpgradeIsSpedUpFromTheRoomsLevelScreen()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Upgrade(game, room);
+            Assert.Equal(Tile.ETileState.Upgrading, room.getTileState());
+            // Once its worker is there (the game offers no speed-up while a crew member walks to the room).
+            game.Do("wait 30", "tap " + TileAt(room), "wait 1", "tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_03", "wait 1");
+            Assert.Contains("Finish upgrading Command Center now?", game.Do("show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 5");
+            Assert.Equal(2, room.getUpgradeLevel());
+            Assert.True(HUDdisplay.g_iDilithium < 25);
+        }
+    }
+
     // The move menu's move button lifts the room; the empty tile tapped next takes it.
     [Fact]
     public void ARoomIsMovedToTheEmptyTileTappedAfterItsMoveButton()

@@ -805,7 +805,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_INITIATECHALLENGE_AFTERTRAINING, EUIState.Challenge },
 		{ EventId.EVENT_ADDSKILLS_AFTERTRAINING, EUIState.MainMenu },
 		{ EventId.EVENT_DESTROY_CAPTAINLOGS, EUIState.MainMenu },
-		{ EventId.EVENT_ENABLE_ROOMUPGRADEPANEL, EUIState.RoomScreenInfo },
 		{ EventId.EVENT_INITATE_ROOMUPGRADE, EUIState.MainMenu },
 		{ EventId.EVENT_UPGRADEPANEL_CLOSE, EUIState.MainMenu },
 		{ EventId.EVENT_ROOMUPGRADATION_SPEEDUP, EUIState.MainMenu },
@@ -1026,6 +1025,15 @@ public partial class UIController : IEventListener
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_UNLOCK_SCROLLITEMS);
 				SetState(EUIState.EmptyRoomClickMenu);
 				return;
+
+			// A tap on a room being upgraded: its screen, whose upgrade button offers the speed-up (SetRoomInfoDisplayData).
+			case EventId.EVENT_ENABLE_ROOMUPGRADEPANEL:
+			{
+				Tile tile = data is Hashtable ? ((Hashtable)data)["tile"] as Tile : null;
+				if (tile != null && tile.m_RoomData != null)
+					ShowRoomScreenInfo(new Hashtable { { "roomCode", tile.m_RoomData.roomCode }, { "isbuild", false }, { "tile", tile } }, true);
+				return;
+			}
 
 			// A finished room's move menu: an idle resource room offers its Assign button.
 			case EventId.EVENT_ENABLE_ROOMMOVE:
