@@ -224,7 +224,9 @@ public partial class Avatar : IEventListener
 			SetState(E_AVATAR_STATES.STATE_WALK);
 			
 
-			//set the target room and tile
+			//set the target room and tile (a crew member sent elsewhere on the way no longer walks to the old one)
+			if(m_ptrTargetTile != null)
+				m_ptrTargetTile.m_AvatarsWalkingList.Remove(this);
 			m_ptrTargetTile = targetTile;
 			
 			if(addToTileWalkingList) 
