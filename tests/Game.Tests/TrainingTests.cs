@@ -119,7 +119,7 @@ public class TrainingTests
     const string Sector1 = "GameUI/Camera/Anchor/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001";
 
     [Fact]
-    public void AnOfficerStoryOfAnExploredSystemIsPaidSendsItsOfficerToTheRoomAndIsReadyForItsRewardWhenItsTimeIsUp()
+    public void AnOfficerStoryOfAnExploredSystemIsPaidSendsItsOfficerToTheRoomAndPaysItsRewardWhenItsTimeIsUp()
     {
         Tile academy;
         using (var game = StartWithAcademy(out academy))
@@ -144,6 +144,14 @@ public class TrainingTests
             Assert.Same(academy, Avatar.GetAvatarByOfficerCode("o1001").GetCurrentOccupiedTile());
             game.Do("wait 90");
             Assert.Equal(ESystemStatus.COLLECT_REWARDS, varda.GetSystemStatus());
+            // Back on the ship view, the captain tapped shows the story's reward; REWARDS pays its 100 command.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_ShipView", "wait 2");
+            string reward = game.Do("tap MapRootObject/Avatars/Captain Tarik", "wait 2", "show GameUI/Camera/Anchor/OfficerStory");
+            Assert.Contains("Text_Item_Description [text: STORY REWARD]", reward);
+            Assert.Contains("Text_Description [text: 100 command]", reward);
+            command = HUDdisplay.g_iCommand;
+            game.Do("tap GameUI/Camera/Anchor/OfficerStory/BottomAnchor/BottomPanel02", "wait 5");
+            Assert.Equal(command + 100, HUDdisplay.g_iCommand);
         }
     }
 

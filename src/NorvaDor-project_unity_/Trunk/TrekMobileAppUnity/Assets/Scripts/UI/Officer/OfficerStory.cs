@@ -1151,7 +1151,7 @@ public class OfficerStory : IEventListener
                     }
                 }
 
-                if (((UIController.GetSharedInstance().GetCurrentUIState() != UIController.EUIState.None) && 
+                if (((UIController.GetSharedInstance().GetCurrentUIState() != UIController.EUIState.None) && (UIController.GetSharedInstance().GetCurrentUIState() != UIController.EUIState.MainMenu) && 
                     (UIController.GetSharedInstance().GetCurrentUIState() != UIController.EUIState.RoomMoveMenu) && 
                     (UIController.GetSharedInstance().GetCurrentUIState() != UIController.EUIState.ConstructRoomMenu) && 
                     (UIController.GetSharedInstance().GetCurrentUIState() != UIController.EUIState.StaticRoomsMenu)) ||
