@@ -55,6 +55,10 @@ public class OfficersTests
             game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Bottom/CIBBack_Pannel", "wait 2", "tap " + Officers, "wait 2");
             game.Do("tap " + Avatars + "/Avatar_04/Text_Rank", "wait 2");
             Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            // The reserve button with no officer in reserve: the same screen.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_ShipView", "wait 1", "tap " + Officers, "wait 2");
+            game.Do("tap GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Reserve", "wait 2");
+            Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.DoesNotContain("Exception", game.Output);
         }
     }

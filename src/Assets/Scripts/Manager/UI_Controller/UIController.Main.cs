@@ -982,6 +982,15 @@ public partial class UIController : IEventListener
 				Hashtable item = data as Hashtable;
 				if (m_ptrIOfficerpanelInfo != null)
 					m_ptrIOfficerpanelInfo.UnRegisterEvents();
+				// An empty reserve: the no-officers screen, as for a category with none.
+				int reserved = 0;
+				foreach (ArrayList ranked in ((Hashtable)SessionManager.SharedInstance().GetOfficerDetailsSession()["ReserveOfficers"]).Values)
+					reserved += ranked.Count;
+				if (type == EventId.EVENT_OFFICERSRESERVE_CLICK && reserved == 0)
+				{
+					SetState(EUIState.NoOfficersScreen);
+					return;
+				}
 				SetState(EUIState.OfficerButtonClick);
 				m_ptrIOfficerpanelInfo = new OfficerPanelInfo(item != null ? item["officerItem"] as string : null, null, m_ptrOfficerInfoCenterPanel.transform, m_ptrOfficerInfoLeftPanel.transform, null, null);
 				return;
