@@ -66,6 +66,21 @@ public class RoomsAndCrewTests
         }
     }
 
+    // oc114's Starfleet Academy has a limit of one: the store marks it, and a second one is refused.
+    [Fact]
+    public void ARoomOverItsLimitIsRefused()
+    {
+        using (var game = Start())
+        {
+            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Starfleet Academy");
+            game.Do("wait 2");
+            string popup = BuildFromStore(game, Tile.getTilePtr(28, 4), "Personnel", "Starfleet Academy");
+            Assert.Contains("lbl_Expansion [text: MAX LIMIT REACHED]", popup);
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 4).getTileType());
+            Assert.Equal(400, HUDdisplay.g_iCommand);
+        }
+    }
+
     [Fact]
     public void ARoomIsBuiltByTheFreeCrewMemberWhoWalksThereAndIsFreedWhenItIsDone()
     {
@@ -163,11 +178,13 @@ public class RoomsAndCrewTests
 
     const string Anchor = "GameUI/Camera/Anchor";
 
-    // Taps the finished room (its move menu), the menu's info button and the info screen's upgrade button.
+    const string LevelScreen = Anchor + "/SpecialRoomScreenInfo/Pannel";
+
+    // Taps the finished room (its move menu), the menu's info button (the resource room's level screen) and its upgrade button.
     static string Upgrade(GameSession game, Tile room)
     {
         game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1");
-        return game.Do("show " + Anchor + "/RoomScreenInfo/Pannel/LabBottom", "tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_05", "wait 1");
+        return game.Do("show " + LevelScreen + "/UpgradeDetail_Bottom", "tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_03", "wait 1");
     }
 
     // The Command Center goes up two levels (oc112's upgradeUnlockLevels 1,1,5); its third upgrade needs level 5.
@@ -205,23 +222,82 @@ public class RoomsAndCrewTests
         }
     }
 
+    // The level screen's room info, its deconstruct button and the deconstruction screen's yes: the room goes and its tile takes a new one.
+    [Fact]
+    public void ADeconstructedRoomLeavesItsTileFree()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "tap " + LevelScreen + "/UpgradeDetail_Right/btn_RoomInfo", "wait 1");
+            game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabRight", "wait 1");
+            game.Do("tap " + Anchor + "/RoomDestruction/BottomAnchor/BottomPanel09", "wait 1");
+            Assert.Equal(Tile.ETileType.Empty, room.getTileType());
+            Assert.DoesNotContain("Room", game.Do("show " + TileAt(room)));
+            Assert.False(Map.m_pszRoomcount.ContainsKey("o1601"));
+            Assert.Contains("btn_operations", game.Do("tap " + TileAt(room), "wait 1", "show " + Store));
+        }
+    }
+
+    // oc8's first expansion (100 command) opens the Expand tiles of level 1, kept in the session; the next needs level 5.
+    [Fact]
+    public void AnExpansionBoughtOnAnExpandTileOpensItsTilesAndTheNextWaitsForItsLevel()
+    {
+        string saveDir;
+        using (var game = Start())
+        {
+            saveDir = game.SaveDir;
+            Tile tile = Tile.getTilePtr(28, 6);
+            Assert.Equal(Tile.ETileType.Expand, tile.getTileType());
+            game.Do("tap " + TileAt(tile), "wait 1", "tap " + Anchor + "/PopUpPanel/Anchor - Center/PopupTypeExpansion(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Equal(400, HUDdisplay.g_iCommand);
+            Assert.Equal(Tile.ETileType.Empty, tile.getTileType());
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(29, 6).getTileType());
+            Assert.Contains("You have to reach Level 5 to Unlock.", game.Do("tap " + TileAt(Tile.getTilePtr(30, 6)), "wait 1", "show " + Anchor + "/PopUpPanel"));
+        }
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 6).getTileType());
+            Assert.Equal(Tile.ETileType.Expand, Tile.getTilePtr(30, 6).getTileType());
+        }
+    }
+
+    // A resource room's info screen goes back to its level screen, and the level screen back to the ship view.
+    [Fact]
+    public void TheRoomInfoScreenGoesBackThroughTheLevelScreenToTheShipView()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "tap " + LevelScreen + "/UpgradeDetail_Right/btn_RoomInfo", "wait 1");
+            Assert.Contains("Text_Premium [text: Assign crew to collect command.]", game.Do("show " + Anchor + "/RoomScreenInfo"));
+            game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 1");
+            Assert.Contains("Text_Upgrade [text: UPGRADE - LEVEL 1]", game.Do("show " + LevelScreen));
+            game.Do("tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_04", "wait 1");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("Row: 28 Col: 5", game.Do("tap " + TileAt(room), "wait 1"));
+        }
+    }
+
     [Fact]
     public void AResourceRoomProducesWhileCrewedAndItsIncomeIsCollected()
     {
         using (var game = Start())
         {
             Tile room = BuildCommandCenter(game);
-            // The HUD's assign button for the clicked room: a free crew member works there for the income's time (a minute).
-            Assert.Same(room, Map.GetClickedTile());
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOM_ASSIGN_YES);
-            game.Do("wait 1");
+            // The idle room's move menu offers Assign: a free crew member works there for the income's time (a minute).
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Assign", "wait 1");
             Assert.Equal(Tile.ETileState.ResourceAssign, room.getTileState());
-            Assert.Contains("Text_ActiveCrewReq [text: 1/2]", game.Do("show " + CrewCount));
-            game.Do("wait 65");
+            Assert.Single(CharacterControl.SharedInstance().GetFreeCrewAvatarList());
+            // A second assign takes no more crew, and the working room's menu has no Assign.
+            game.Do("tap " + Anchor + "/MoveMenu/btn_Assign", "wait 1");
+            Assert.Single(CharacterControl.SharedInstance().GetFreeCrewAvatarList());
+            Assert.DoesNotContain("btn_Assign", game.Do("tap " + TileAt(room), "wait 1", "show " + Anchor + "/MoveMenu"));
+            game.Do("tap " + Anchor + "/MoveMenu/btn_Close", "wait 65");
             Assert.Contains("Command(Clone)", game.Do("show MapRootObject/Tiles/TileR28C5/Room"));
             // A tap on the finished room collects its 50 command.
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_COLLECT_RESOURCES, room);
-            game.Do("wait 1");
+            game.Do("tap " + TileAt(room), "wait 1");
             Assert.Contains("Text_CommandNo [text: 400]", game.Do("show " + Top));
             Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));

@@ -95,7 +95,6 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrChallengeMenu_1_5_0 = FindPanel(A + "ChallengeMenu_1_5_0");
 		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
@@ -229,8 +228,9 @@ public partial class UIController : IEventListener
 					shown.Add(go);
 		if (hideOthers)
 		{
+			// A screen that holds a panel to show (the HUD's bottom bar on the exploration map) stays.
 			foreach (GameObject go in AllScreens())
-				if (go != null && !shown.Contains(go))
+				if (go != null && !shown.Contains(go) && !shown.Exists(s => s.transform.IsChildOf(go.transform)))
 					go.SetActive(false);
 		}
 		if (hide != null)
@@ -474,6 +474,10 @@ public partial class UIController : IEventListener
 			m_ptrmenubtn, m_ptrStorebtn, m_ptrBtnCamera, m_ptrbtnAssignment };
 		foreach (GameObject button in buttons)
 			SetButtonColor(button, color);
+		// The buttons that a screen over the HUD turned off come back with their colours (SetMainMenuColliders
+		// does one or the other).
+		if (enable)
+			EnableExplorationFreeCrewAssignmentsButtons(true);
 	}
 
 	static void SetCollider(GameObject go, bool enable)
@@ -682,8 +686,9 @@ public partial class UIController : IEventListener
 		return result;
 	}
 
-	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile).
-	void ShowRoomScreenInfo(Hashtable data)
+	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile); a resource room's
+	// first screen (EVENT_SHOW_ROOMSCREENINFO) is its level screen, whose room info button leads to its info screen.
+	void ShowRoomScreenInfo(Hashtable data, bool levelScreen)
 	{
 		if (data == null || data["roomCode"] == null)
 			return;
@@ -693,11 +698,22 @@ public partial class UIController : IEventListener
 		m_ptrItile = tile;
 		int upgradeLevel = tile != null ? tile.getUpgradeLevel() : 0;
 		_isRoomCanUpgrade = false;
+		levelScreen = levelScreen && checkisResourceRoom(roomCode);
 		if (!isBuild && tile != null && tile.m_ptrICurrentRoom != null)
 		{
 			m_ptrItimer = tile.timeToupgrade;
-			SetRoomInfoDisplayData(roomCode, tile, m_ptrRoomInfoupgradebtn);
+			SetRoomInfoDisplayData(roomCode, tile, levelScreen ? m_ptrSpecialRoomInfoupgradebtn : m_ptrRoomInfoupgradebtn);
 			upgradeLevel = tile.getUpgradeLevel();
+		}
+		if (levelScreen)
+		{
+			m_ptrISpecialScreenInfo = new SpecialRoomScreen(m_ptrSpecialRoomScreenInfo, GetBaseRoom(roomCode), isBuild, upgradeLevel,
+				Utility.BoolOf(data["itemenable"]), Utility.BoolOf(data["requireenable"]), Utility.BoolOf(data["maxlimitenable"]));
+			// A placed room's level screen shows its deconstruct button: its room info is of the placed room, not the build.
+			SpecialRoomScreenInfoAction.m_bdestructbtnShow = !isBuild;
+			isRoomInfo = true;
+			SetState(EUIState.SpecialRoomScreenInfo);
+			return;
 		}
 		RoomCost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel());
 		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, Utility.BoolOf(data["itemenable"]),
@@ -874,7 +890,7 @@ public partial class UIController : IEventListener
 
 			case EventId.EVENT_SHOW_ROOMSCREENINFO:
 			case EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE:
-				ShowRoomScreenInfo(data as Hashtable);
+				ShowRoomScreenInfo(data as Hashtable, type == EventId.EVENT_SHOW_ROOMSCREENINFO);
 				return;
 
 			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
@@ -910,6 +926,12 @@ public partial class UIController : IEventListener
 						table["isCompleted"] is bool && (bool)table["isCompleted"], assignment.assignmentCost.income, assignment.code);
 				return;
 			}
+
+			// An OK popup by its number (PopUp.CreateOKpopups), over the screen that asked.
+			case EventId.EVENT_SHOW_OKPOPUPS:
+				if (data is Hashtable && ((Hashtable)data)["id"] is int)
+					GetPopupSharedInstance().CreateOKpopups((int)((Hashtable)data)["id"]);
+				return;
 
 			case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUPPOPUP:
 			{
@@ -1014,6 +1036,15 @@ public partial class UIController : IEventListener
 				SetState(EUIState.EmptyRoomClickMenu);
 				return;
 
+			// A finished room's move menu: an idle resource room offers its Assign button.
+			case EventId.EVENT_ENABLE_ROOMMOVE:
+			{
+				SetState(EUIState.RoomMoveMenu);
+				Tile tile = data as Tile;
+				SetPanel(m_ptrassign, tile != null && tile.m_ptrICurrentRoom is ResourceRoom && tile.getTileState() == Tile.ETileState.Occupied);
+				return;
+			}
+
 			case EventId.EVENT_EMPTYROOMPANEL_PERSONNEL:
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
@@ -1036,6 +1067,14 @@ public partial class UIController : IEventListener
 				ShowRoomCategory(m_ptrScrollviewforPersonnel);
 				return;
 
+			case EventId.EVENT_PROBEREQUIRED_EXPLORATION:
+				// No probe left: the probing panel's ENGAGE says so and takes no tap (a probe back puts it again).
+				if (m_ptrPanelUnexplored != null)
+				{
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04/Text_engage").GetComponent<UILabel>().text = "PROBE REQUIRED";
+					m_ptrPanelUnexplored.transform.FindChild("BottomPannel_04").GetComponent<UIButton>().enabled = false;
+				}
+				return;
 			case EventId.EVENT_ENABLE_CDRP_BUTTONS:
 				EnableExplorationFreeCrewAssignmentsButtons(true);
 				UpdateHudButtonsColors(true);
