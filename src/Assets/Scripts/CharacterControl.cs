@@ -484,6 +484,7 @@ public class CharacterControl : IEventListener
             case EventId.EVENT_MAP_READY:
                 {
                     LoadAvatars();
+                    QuickTask.SharedInstance();
                 }
                 break;
         }
