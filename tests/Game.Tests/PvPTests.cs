@@ -117,14 +117,14 @@ public class PvPTests
     const string StoreShips = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForShips/Grid/";
     const string PopUp = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)";
 
-    // From the PvP part, the store's PvP tab, then its ships: the player taps a ship's info and buys it there.
+    // The store's PvP tab (opened from the store hub), then its ships: the player taps a ship's info and buys it there.
     static string BuyShipInTheStore(GameSession game, string ship)
     {
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
-        PVPStoreAction store = UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>();
-        store.OnClickShips();
-        game.Do("wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
-        store.OnClickPurchase(ship);
+        game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
+            "wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
+        // The info screen's purchase (the room store's info panel, not wired here)
+        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase(ship);
         game.Do("wait 1");
         return game.Do("show " + PopUp);
     }
@@ -224,6 +224,31 @@ public class PvPTests
         Assert.Equal(2, ship.selectedcards.Count);
         Assert.Contains("lable [text: 2/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot1"));
         return ship;
+    }
+
+    [Fact]
+    public void AShipOfTheFleetIsMarkedFavouriteShownAndSoldByTapsOnItsListItem()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+            string item = PvPUI + "/ShipSelectionScreen/UIGrid/" + ship.GuildNumber;
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + item + "/favourite", "wait 1");
+            Assert.Equal("True", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["isfavourite"].ToString());
+            game.Do("tap " + item + "/InfoIcon", "wait 1");
+            Assert.Equal(PVP_UIController.EUIState.ShipDetails, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("ShipName [text: USS Reliant]", game.Do("show " + PvPUI + "/ShipDetails"));
+            game.Do("tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
+            int badges = HUDdisplay.g_iFleetBadges;
+            // Sold for half its repair cost of 10.
+            Assert.Contains("Do you want to sell the ship, USS Reliant?", game.Do("tap " + item + "/Sell", "wait 1", "show " + PvPUI + "/PopupType1(Clone)"));
+            game.Do("tap " + PvPUI + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Empty(ShipSelection.m_AllShips);
+            Assert.Null(SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID));
+            Assert.Equal(badges + 5, HUDdisplay.g_iFleetBadges);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
     }
 
     [Fact]

@@ -326,6 +326,15 @@ public partial class UIController : IEventListener
 		}
 		BuildRoomScrollItems();
 		BuildPvPStoreItems();
+		BuildTrainingItems();
+	}
+
+	// The training screen's course list: one item for each officer training, under the screen's draggable panel.
+	void BuildTrainingItems()
+	{
+		Object prefab = Resources.Load("UI/Prefabs/TrainingItem");
+		for (int i = 0; i < m_pszOfficerTrainingInfos.Count && m_ptrOfficerTrainingInfoPanel != null; i++)
+			TrainingItem.SharedInstance().createTrainingPopUp(m_ptrOfficerTrainingInfoPanel, new Vector3(0f, -150f * i, 0f), m_pszOfficerTrainingInfos[i], prefab);
 	}
 
 	// One scroll item for each room of the four store categories, under its category's grid.
@@ -677,8 +686,9 @@ public partial class UIController : IEventListener
 		return result;
 	}
 
-	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile).
-	void ShowRoomScreenInfo(Hashtable data)
+	// The room info screen for the room an event names (roomCode, isbuild, the enable flags, tile); a resource room's
+	// first screen (EVENT_SHOW_ROOMSCREENINFO) is its level screen, whose room info button leads to its info screen.
+	void ShowRoomScreenInfo(Hashtable data, bool levelScreen)
 	{
 		if (data == null || data["roomCode"] == null)
 			return;
@@ -688,11 +698,22 @@ public partial class UIController : IEventListener
 		m_ptrItile = tile;
 		int upgradeLevel = tile != null ? tile.getUpgradeLevel() : 0;
 		_isRoomCanUpgrade = false;
+		levelScreen = levelScreen && checkisResourceRoom(roomCode);
 		if (!isBuild && tile != null && tile.m_ptrICurrentRoom != null)
 		{
 			m_ptrItimer = tile.timeToupgrade;
-			SetRoomInfoDisplayData(roomCode, tile, m_ptrRoomInfoupgradebtn);
+			SetRoomInfoDisplayData(roomCode, tile, levelScreen ? m_ptrSpecialRoomInfoupgradebtn : m_ptrRoomInfoupgradebtn);
 			upgradeLevel = tile.getUpgradeLevel();
+		}
+		if (levelScreen)
+		{
+			m_ptrISpecialScreenInfo = new SpecialRoomScreen(m_ptrSpecialRoomScreenInfo, GetBaseRoom(roomCode), isBuild, upgradeLevel,
+				Utility.BoolOf(data["itemenable"]), Utility.BoolOf(data["requireenable"]), Utility.BoolOf(data["maxlimitenable"]));
+			// A placed room's level screen shows its deconstruct button: its room info is of the placed room, not the build.
+			SpecialRoomScreenInfoAction.m_bdestructbtnShow = !isBuild;
+			isRoomInfo = true;
+			SetState(EUIState.SpecialRoomScreenInfo);
+			return;
 		}
 		RoomCost cost = RoomCostHelper.GetSharedInstance().GetBaseRoomCost(roomCode, HUDdisplay.GetCurrentLevel());
 		m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, GetBaseRoom(roomCode), isBuild, Utility.BoolOf(data["itemenable"]),
@@ -869,7 +890,7 @@ public partial class UIController : IEventListener
 
 			case EventId.EVENT_SHOW_ROOMSCREENINFO:
 			case EventId.EVENT_SHOW_ROOMSCREENINFO_FORRESOURCE:
-				ShowRoomScreenInfo(data as Hashtable);
+				ShowRoomScreenInfo(data as Hashtable, type == EventId.EVENT_SHOW_ROOMSCREENINFO);
 				return;
 
 			// The purchase popups (a ship hull, a pack) over the screen that asked, with the data that names them.
@@ -1072,6 +1093,24 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
 			case EventId.EVENT_FIRST:
 				return;
+
+			// The social screen's fleet button: Facebook's friend selector, to invite friends; the social screen stays.
+			case EventId.EVENT_SOCIAL_INVITEFRIENDSFROMFB:
+				ST_FB.getInstance().CallAppRequestAsFriendSelector();
+				break;
+
+			// A like asked for (the holodeck popup's like): signed in, the game's page is opened and the like kept
+			// (ST_FB's OnAuth asks again once a sign-in that this started succeeds).
+			case EventId.EVENT_FB_LIKE:
+				if (!SocialConnect.IsFacebookConnected())
+				{
+					ST_FB.getInstance().login();
+					break;
+				}
+				ST_FB.getInstance().LikePage();
+				ST_FB.getInstance().CheckFBLike();
+				m_bIsFromHolodeckPopupLike = m_bIsFromAssignmentsLike = false;
+				break;
 
 			case EventId.EVENT_TIMER_DESTROYED:
 				if (data != null && data == m_popupTimer)
