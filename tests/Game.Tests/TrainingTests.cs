@@ -127,8 +127,8 @@ public class TrainingTests
             // Varda is probed and its report accepted; tapped again, its task (the story s901) opens its popup.
             game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Varda");
             ExplorationMapMenuAction varda = ExplorationMapMenuAction.g_ptrClickedPlanet;
-            game.Do("tap GameUI/Camera/Anchor/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 125");
-            varda.OnClickAccept();
+            game.Do("tap GameUI/Camera/Anchor/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 125", "tap " + Sector1 + "/Varda", "wait 1");
+            game.Do("tap GameUI/Camera/Anchor/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1");
             game.Do("tap " + Sector1 + "/Varda", "wait 1");
             string popup = game.Do("show GameUI/Camera/Anchor/OfficerStory");
             Assert.Contains("Text_Title [text: The Captain's Studies]", popup);
