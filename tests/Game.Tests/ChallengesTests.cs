@@ -11,12 +11,13 @@ public class ChallengesTests
     const string Initiate = Popups + "/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
     const string Challenge = Popups + "/Challenge_1_4_1_Panel(Clone)";
 
-    static void PastTheTutorialWithAssignment(GameSession game, string assignment)
+    // A player past the ship tutorial accepts the assignment from the HUD's assignments panel.
+    static GameSession PastTheTutorialWithAssignment(string assignment)
     {
-        game.Do("wait 5");
-        TutorialController.getSharedInstance().shipTutorialCompleted();
-        Assignments.OnClickAssignment(assignment);
-        game.Do("wait 1", "tap " + Initiate + "/Right/btn_Accept", "wait 1");
+        GameSession game = GameSession.PastTheTutorial();
+        game.Do("tap " + Popups + "/MainMenu/Anchor - Bottom/btn_Assignment", "wait 1", "tap " + Popups + "/Assignments/Center Anchor/Grid/" + assignment, "wait 1");
+        game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 1");
+        return game;
     }
 
     // The system is probed and its report accepted; tapping it again starts its task.
@@ -28,12 +29,13 @@ public class ChallengesTests
     }
 
     // Vorn's red alert engaged and its crew challenge started.
-    static void StartVornsChallenge(GameSession game)
+    static GameSession StartVornsChallenge()
     {
-        PastTheTutorialWithAssignment(game, "o3002");
+        GameSession game = PastTheTutorialWithAssignment("o3002");
         ExploreAndTap(game, "Vorn");
         game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
         StartTheChallenge(game);
+        return game;
     }
 
     // The crew challenge (oc10-o1201, scenario oc111-o1832): its start story plays, its start overlay waits
@@ -63,9 +65,8 @@ public class ChallengesTests
     [Fact]
     public void ARedAlertsChallengeWonWithItsEnergyCubesCompletesTheAcceptedAssignmentAndPaysItsReward()
     {
-        using (var game = new GameSession())
+        using (var game = PastTheTutorialWithAssignment("o3002"))
         {
-            PastTheTutorialWithAssignment(game, "o3002");
             ExploreAndTap(game, "Vorn");
             Assert.Contains("Text_Title [text: RED ALERT: RAIDERS]", game.Do("show " + Popups + "/RedAlert"));
             game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
@@ -90,9 +91,8 @@ public class ChallengesTests
     [Fact]
     public void DilithiumSpentInAChallengeBuysEnergyCubesUntilTooLittleIsLeft()
     {
-        using (var game = new GameSession())
+        using (var game = StartVornsChallenge())
         {
-            StartVornsChallenge(game);
             Transform cubes = GameHost.FindActive("ChallengeRoot/CubeRoot/NeutralCubes").transform;
             int dilithium = HUDdisplay.g_iDilithium, before = cubes.childCount;
             game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
@@ -114,10 +114,9 @@ public class ChallengesTests
     {
         string saveDir;
         int dilithium;
-        using (var first = new GameSession())
+        using (var first = StartVornsChallenge())
         {
             saveDir = first.SaveDir;
-            StartVornsChallenge(first);
             dilithium = HUDdisplay.g_iDilithium;
             first.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium", "tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
             Assert.Equal(dilithium - 4, HUDdisplay.g_iDilithium);
@@ -145,9 +144,8 @@ public class ChallengesTests
     [Fact]
     public void ARedAlertsChallengeLostWhenItsTimeRunsOutEndsWithTheFailurePopupAndLeavesTheAssignmentOpen()
     {
-        using (var game = new GameSession())
+        using (var game = StartVornsChallenge())
         {
-            StartVornsChallenge(game);
             // No cube is spent: the challenge's 60 seconds run out and its failure story plays.
             game.Do("wait 55");
             Assert.Equal(EChallengeState.IN_CHALLENGE, ChallengeControl.SharedInstance().GetCurrentChallenge().GetState());
