@@ -164,9 +164,10 @@ public static class Views
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         FieldInfo field = component == null ? null : component.GetType().GetField(name.Substring(dot + 1), flags);
         PropertyInfo property = field != null || component == null ? null : component.GetType().GetProperty(name.Substring(dot + 1), flags);
-        if (property != null) { property.SetValue(component, Value(value.ToJsonString(), property.PropertyType, root)); return; }
+        string text = value is JsonValue v && v.TryGetValue(out string s) ? s : value.ToJsonString();
+        if (property != null) { property.SetValue(component, Value(text, property.PropertyType, root)); return; }
         if (field == null) { Debug.LogError("View: no field " + name + " on " + go.name); return; }
-        field.SetValue(component, Value(value is JsonValue v && v.TryGetValue(out string s) ? s : value.ToJsonString(), field.FieldType, root));
+        field.SetValue(component, Value(text, field.FieldType, root));
     }
 
     // A value written in a view, as the type that takes it.
