@@ -29,7 +29,7 @@ public class ChallengesTests
     }
 
     // Vorn's red alert engaged and its crew challenge started.
-    static GameSession StartVornsChallenge()
+    internal static GameSession StartVornsChallenge()
     {
         GameSession game = PastTheTutorialWithAssignment("o3002");
         ExploreAndTap(game, "Vorn");
@@ -51,7 +51,7 @@ public class ChallengesTests
 
     // The energy cubes come over the challenge's time; six collected pay for two attacks of 3 cubes and 50%
     // progress each: the bar is full, the success story plays and the challenge reports back.
-    static void WinTheChallenge(GameSession game)
+    internal static void WinTheChallenge(GameSession game)
     {
         CubeManager cubes = ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager();
         for (int i = 0; i < 60 && cubes.GetNeutralCubesCount() < 6; i++) game.Do("tap ChallengeRoot/CubeRoot/NeutralCubes/YellowCubes", "wait 0.5");
@@ -201,7 +201,7 @@ public class ChallengesTests
     // waits for the player, who starts it.
     static void StartKessiksCombat(GameSession game)
     {
-        game.Do("wait 5");
+        game.ThroughTheNarration();
         TutorialController.getSharedInstance().shipTutorialCompleted();
         ExploreAndTap(game, "Kessik");
         Assert.Contains("Text_Title [text: RED ALERT: BLOCKADE]", game.Do("show " + Popups + "/RedAlert"));

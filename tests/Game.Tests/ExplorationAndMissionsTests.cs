@@ -12,7 +12,7 @@ public class ExplorationAndMissionsTests
 
     static void PastTheTutorial(GameSession game)
     {
-        game.Do("wait 5");
+        game.ThroughTheNarration();
         TutorialController.getSharedInstance().shipTutorialCompleted();
     }
 
@@ -187,7 +187,8 @@ public class ExplorationAndMissionsTests
     }
 
     // The HUD's assignments button opens the panel with the level's assignments; a tap on an item opens its popup,
-    // whose accept takes it on. Probing Kelvar completes the first: its rewards are paid, and no popup stays behind.
+    // whose accept takes it on. Probing Kelvar completes the first: its rewards are paid, no popup stays behind and the
+    // HUD is back.
     [Fact]
     public void TwoAssignmentsAcceptedFromThePanelOneCompletedAndPaidWithNoPopupLeftBehind()
     {
@@ -219,6 +220,8 @@ public class ExplorationAndMissionsTests
             string screen = game.Do("show " + Popups);
             Assert.Contains("Trexelian Sector 001", screen);
             Assert.DoesNotContain("Popup", screen);
+            // The HUD, off while the rewards showed, answers again there.
+            Assert.Contains("Btn_Settings", game.Do("tap " + Popups + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "show GameUI/MenuScreen(Clone)"));
             Assert.Equal("o3002", Assert.Single(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(1)).code);
         }
     }

@@ -50,6 +50,13 @@ public sealed class GameSession : IDisposable
         return game;
     }
 
+    /// <summary>A new player's first screen: the intro narration's five messages, tapped through to the ship tutorial.</summary>
+    public string ThroughTheNarration()
+    {
+        const string Tap = "tap ChallengeIntroPanel(Clone)/Anchor - Center/CenterPanel/lbl_Info";
+        return Do("wait 5", Tap, Tap, Tap, Tap, Tap, "wait 1");
+    }
+
     public string Output { get { return m_output.ToString(); } }
 
     /// <summary>Runs commands, one a line, and answers what they printed.</summary>

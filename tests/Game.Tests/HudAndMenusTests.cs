@@ -152,20 +152,24 @@ public class HudAndMenusTests
         }
     }
 
+    // Defending Vorn (assignment o3002) pays 80 XP besides its command, and each level asks 20 more (Levels in the data):
+    // its rewards take the player up level by level to 5, where the game asks to be rated (levelLimitForAppRating).
     [Fact]
-    public void AtTheLevelTheMasterValuesNameTheGameAsksToBeRatedAndFiveStarsOpenTheStore()
+    public void AJobsXpTakesThePlayerUpTheLevelsToWhereTheGameAsksToBeRatedAndFiveStarsOpenTheStore()
     {
-        using (var game = GameSession.PastTheTutorial())
+        using (var game = ChallengesTests.StartVornsChallenge())
         {
-            // A mission's reward of 1400 XP takes the player through the levels to 5 (levelLimitForAppRating).
-            LevelManager.SharedInstance().MissionCompleted(new Cost(new System.Collections.Hashtable
-            {
-                ["badges"] = "0", ["cheatCost"] = "0", ["command"] = "0", ["crew"] = "0", ["crewCapacity"] = "0", ["points"] = "1400",
-                ["power"] = "0", ["research"] = "0", ["stime"] = "0", ["time"] = "0", ["upgrademaxcount"] = "0",
-            }));
+            ChallengesTests.WinTheChallenge(game);
+            game.Do("tap " + Anchor + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
+            string screens = game.Do("tap " + Popups + "/AssignmentInitiatePopup(Clone)/Right/btn_Accept", "wait 10", "show " + Popups);
             string rate = "";
-            for (int screens = 0; screens < 8 && !rate.Contains("Btn_5Stars"); screens++)
-                rate = game.Do("wait 10", "tap " + Anchor + "/PopUpPanel", "wait 10", "show " + Anchor + "/RateTheApp");
+            for (int shown = 0; shown < 10 && !rate.Contains("Btn_5Stars"); shown++)
+            {
+                screens += game.Do("wait 10", "show " + Popups);
+                rate = game.Do("tap " + Anchor + "/PopUpPanel", "wait 10", "show " + Anchor + "/RateTheApp");
+            }
+            Assert.Contains("Text-Level27 [text: Level 2]", screens);
+            Assert.Equal(80, HUDdisplay.g_iXP);
             Assert.Equal(5, HUDdisplay.GetCurrentLevel());
             Assert.Contains("Btn_5Stars", rate);
             Assert.Contains("OpenURL https://play.google.com/store/apps/details", game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1"));

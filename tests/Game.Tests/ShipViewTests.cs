@@ -13,9 +13,10 @@ public class ShipViewTests
         using (var game = new GameSession())
         {
             saveDir = game.SaveDir;
-            game.Do("wait 5");
+            game.ThroughTheNarration();
             Assert.Equal("UI", EngineLoop.LoadedScene);
-            Assert.Contains("Game started: level 1, 29 tiles, tutorial step 0", game.Output);
+            Assert.Contains("Game started: level 1, 0 tiles, tutorial step 0", game.Output);
+            Assert.Contains("Map created: 29 tiles", game.Output);
             string hud = game.Do("show " + Hud);
             // level0's income in the data: 500 command, 300 research, 200 power, 25 dilithium.
             Assert.Contains("Text_CommandNo [text: 500]", hud);

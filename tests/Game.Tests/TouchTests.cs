@@ -13,7 +13,7 @@ public class TouchTests
     {
         using (var game = new GameSession())
         {
-            game.Do("wait 5");
+            game.ThroughTheNarration();
             Assert.Contains("Tap the empty room to build your first room.", game.Do("show GameUI"));
             game.Do("tap MapRootObject/Tiles/TileR28C5", "wait 1");
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());

@@ -170,12 +170,12 @@ public class TrainingTests
     [Fact]
     public void XpThatReachesTheLevelsThresholdTakesThePlayerUpALevelAndPaysTheLevelsIncome()
     {
-        // level1 asks 250 XP in the data's Levels.
-        using (var game = StartAndEarnXp(300))
+        // level1 asks 20 XP in the data's Levels, level2 40.
+        using (var game = StartAndEarnXp(30))
         {
             string screen = game.Do("wait 10", "show GameUI/Camera/Anchor/PopUpPanel");
             Assert.Equal(2, HUDdisplay.GetCurrentLevel());
-            Assert.Equal(300, HUDdisplay.g_iXP);
+            Assert.Equal(30, HUDdisplay.g_iXP);
             Assert.Contains("Text-Level27 [text: Level 2]", screen);
             // Tapped on, the level up pays level1's income: 200 command, 150 research, 100 power, 5 dilithium.
             string hud = game.Do("tap GameUI/Camera/Anchor/PopUpPanel", "wait 10", "show " + Hud);
@@ -189,10 +189,10 @@ public class TrainingTests
     [Fact]
     public void XpShortOfTheThresholdLeavesThePlayerAtTheirLevel()
     {
-        using (var game = StartAndEarnXp(249))
+        using (var game = StartAndEarnXp(19))
         {
             string screen = game.Do("wait 10", "tap GameUI/Camera/Anchor/PopUpPanel", "wait 10", "show GameUI/Camera/Anchor/PopUpPanel");
-            Assert.Equal(249, HUDdisplay.g_iXP);
+            Assert.Equal(19, HUDdisplay.g_iXP);
             Assert.Equal(1, HUDdisplay.GetCurrentLevel());
             Assert.DoesNotContain("Level Up", screen);
             Assert.Contains("Text_CommandNo [text: 500]", game.Do("show " + Hud));

@@ -6,14 +6,26 @@ public class TutorialTests
     const string Store = Anchor + "/EmptyRoomClickMenu/Anchor - Bottom";
     const string Dilithium = "tap " + Anchor + "/MainMenu/Anchor - Top/btn_Dilithium";
 
-    // A new player builds the room the ship tutorial points at; its placement ends the tutorial's last step, and the
-    // HUD and the other tiles, untouchable during it, answer taps after it.
+    const string Narration = "ChallengeIntroPanel(Clone)/Anchor - Center/CenterPanel";
+
+    // A new player first sees the intro narration (the blast sequence's end starts it); each tap shows its next message,
+    // and the last starts the ship tutorial. The player builds the room the ship tutorial points at; its placement ends
+    // the tutorial's last step, and the HUD and the other tiles, untouchable during it, answer taps after it.
     [Fact]
-    public void ANewPlayerGoesThroughTheShipTutorialByTapsAndThenHasTheHudAndTiles()
+    public void ANewPlayerGoesThroughTheNarrationAndTheShipTutorialByTapsAndThenHasTheHudAndTiles()
     {
         using (var game = new GameSession())
         {
-            Assert.Contains("Tap the empty room to build your first room.", game.Do("wait 5", "show " + Anchor + "/PopUpPanel"));
+            string first = game.Do("wait 5", "show " + Narration);
+            Assert.Contains("lbl_Title [text: INCOMING MESSAGE]", first);
+            Assert.Contains("lbl_Info [text: Greetings, Admiral.", first);
+            Assert.Contains("lbl_Info [text: You have been selected", game.Do("tap " + Narration + "/lbl_Info", "show " + Narration));
+            Assert.Contains("No active object", game.Do("show " + Anchor + "/MainMenu"));
+            Assert.Contains("lbl_Info [text: But be warned", game.Do("tap " + Narration + "/lbl_Info", "tap " + Narration + "/lbl_Info", "tap " + Narration + "/lbl_Info", "show " + Narration));
+            game.Do("tap " + Narration + "/lbl_Info", "wait 1");
+            Assert.True(SessionManager.SharedInstance().getOpeningMissionStatus());
+            Assert.Contains("No active object", game.Do("show " + Narration));
+            Assert.Contains("Tap the empty room to build your first room.", game.Do("show " + Anchor + "/PopUpPanel"));
             // During the tutorial the HUD's buttons and the other tiles do nothing.
             Assert.Contains("No active object", game.Do(Dilithium, "wait 1", "show " + Anchor + "/DilithiumPanel"));
             Assert.Contains("No active object", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1", "show " + Anchor + "/EmptyRoomClickMenu"));

@@ -207,7 +207,12 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_MINIGAME_START, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_MINIGAME_EXITCLICK, this);
 		m_bisShipView = true;
-		TutorialController.getSharedInstance().startShipTutorial();
+		// A new player first sees the blast sequence (no art here, so it ends at once) and its end starts the
+		// intro narration, whose last tap starts the ship tutorial.
+		if (!SessionManager.SharedInstance().getOpeningMissionStatus() && SessionManager.SharedInstance().getCurrentTutorialStatus() == 0)
+			TutorialController.getSharedInstance().blastSequenceFinished();
+		else
+			TutorialController.getSharedInstance().startShipTutorial();
 		RestorePlacedRooms();
 		DailyBonusManager.GetSharedInstance().CheckDailyBonus();
 		// Dilithium spent in a challenge that the last run closed on goes back to the player.
@@ -449,6 +454,9 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		float started = Time.realtimeSinceStartup;
 		Map.GetSharedInstance().Init();
 		Debug.Log("Map created: " + Map.m_pszTileArray.Count + " tiles in " + (Time.realtimeSinceStartup - started).ToString("0.000") + "s (asked at a frame of " + frameTime.ToString("0.000") + "s)");
+		// The map is in: the loading screen (shown again after the intro narration) goes.
+		if (m_ptrLoaderUiRoot != null)
+			m_ptrLoaderUiRoot.SetActive(false);
 	}
 
 	// "No" to the quit-game popup: the popup open, if any, closes and the game goes on where it was

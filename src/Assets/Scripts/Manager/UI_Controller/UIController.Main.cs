@@ -1106,6 +1106,9 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED:
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:
 				SetAssignmentcount(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(HUDdisplay.GetCurrentLevel()).Count);
+				// The reward's or level's congratulation turned the HUD's buttons off; once it is over they answer again.
+				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && !MainDriver.g_bIsShipTutorialRunning)
+					SetHudColliders(true);
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
 			case EventId.EVENT_FIRST:
