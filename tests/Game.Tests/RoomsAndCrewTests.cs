@@ -321,4 +321,57 @@ public class RoomsAndCrewTests
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
         }
     }
+
+    const string VipInfo = "GameUI/Camera/Anchor/CharacterInfoPanel";
+    const string VipPopup = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center";
+
+    // The transporter room's tile opens the VIP officers screen, whose Starbase button opens the starbase (oc123);
+    // its embassy (oc124) shows its VIP locked, and a tap on it shows the VIP's info with its dilithium cost.
+    static string OpenEmbassyVip(GameSession game)
+    {
+        game.Do("tap MapRootObject/Tiles/TileR31C3", "wait 1", "tap " + Anchor + "/VIPOfficers/BottomAnchor/Bottom Panel08", "wait 1");
+        Assert.Contains("Name [text: Federation Embassy]", game.Do("show " + Anchor + "/StarBase"));
+        game.Do("tap " + Anchor + "/StarBase/o2001", "wait 1");
+        Assert.Contains("o1100_Locked", game.Do("show " + Anchor + "/FederationRoom"));
+        string info = game.Do("tap " + Anchor + "/FederationRoom/Sprites/o1100_Locked", "wait 1", "show " + VipInfo);
+        Assert.Contains("Text_CharacterName [text: Ambassador Velan]", info);
+        return info;
+    }
+
+    static void SetDilithium(int dilithium)
+    {
+        int more = dilithium - HUDdisplay.g_iDilithium;
+        HUDdisplay.ChangeCostValues(more > 0, 0, 0, 0, System.Math.Abs(more));
+    }
+
+    [Fact]
+    public void AVipOfTheStarbasesRoomIsBeamedAboardForDilithium()
+    {
+        using (var game = Start())
+        {
+            SetDilithium(20);
+            Assert.Contains("Numeric [text: 15]", OpenEmbassyVip(game));
+            string popup = game.Do("tap " + VipInfo + "/CharacterVIPInfoScreen_Bottom/CIBAssign_Pannel", "wait 1", "show " + VipPopup);
+            Assert.Contains("Do you want to beam aboard VIP for 15 Dilithium?", popup);
+            game.Do("tap " + VipPopup + "/Btn_Ok", "wait 1");
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.Contains("o1100", game.Do("show " + Anchor + "/FederationRoom/Sprites"));
+            Assert.DoesNotContain("o1100_Locked", game.Do("show " + Anchor + "/FederationRoom/Sprites"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void AVipIsNotBeamedAboardWithoutTheDilithium()
+    {
+        using (var game = Start())
+        {
+            SetDilithium(10);
+            OpenEmbassyVip(game);
+            string popup = game.Do("tap " + VipInfo + "/CharacterVIPInfoScreen_Bottom/CIBAssign_Pannel", "wait 1", "show " + VipPopup);
+            Assert.Contains("Please purchase more Dilithium to unlock this VIP.", popup);
+            Assert.Equal(10, HUDdisplay.g_iDilithium);
+            Assert.False(CharacterControl.SharedInstance().m_VIPStoryDict.ContainsKey("o1100"));
+        }
+    }
 }

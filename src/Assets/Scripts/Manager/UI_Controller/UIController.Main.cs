@@ -95,7 +95,7 @@ public partial class UIController : IEventListener
 		m_ptrExplorationMapMenu = FindPanel(A + "ExplorationMapPanel");
 		m_ptrPanelProbing = FindPanel(A + "ExplorationMapPanel/PanelProbing");
 		m_ptrPanelUnexplored = FindPanel(A + "ExplorationMapPanel/PanelUnexplored");
-		m_ptrFederationRoom = FindPanel(A + "FederationRoom");
+		// FederationRoom: StarBaseAction makes it from the VIP rooms bundle when a starbase room is first opened.
 		m_ptrStarBase = FindPanel(A + "StarBase");
 		m_ptrMiniGameShip = FindPanel(A + "MiniGameShip");
 		m_ptrTeleportingGrid = FindPanel(A + "TeleportingGrid");
@@ -121,7 +121,7 @@ public partial class UIController : IEventListener
 		m_ptrCharacterInfoBottom = FindPanel(A + "CharacterInfo/Bottom");
 		m_ptrCharacterInfoRecruit = FindPanel(A + "CharacterInfo/Recruit");
 		m_ptrCharacterInfoSick = FindPanel(A + "CharacterInfo/Sick");
-		m_ptrCharacterInfoVIPBottom = FindPanel(A + "CharacterInfo/VIPBottom");
+		m_ptrCharacterInfoVIPBottom = FindPanel(A + "CharacterInfoPanel/CharacterVIPInfoScreen_Bottom");
 		m_ptrOfficersScreen = FindPanel(A + "OfficersScreen");
 		m_ptrOfficersBottomPanel = FindPanel(A + "OfficersScreen/BottomPanel");
 		m_ptrOfficersInfoPanel = FindPanel(A + "OfficersInfo");
@@ -212,7 +212,7 @@ public partial class UIController : IEventListener
 		m_ptrStarfleetnotfound = FindPanel(A + "CharacterTrainScreen/StarfleetNotFound");
 		m_ptrOfficerArrows = FindPanel(A + "OfficersScreen/Arrows");
 		m_ptrRecruitArrows = FindPanel(A + "CharacterInfo/Recruit/Arrows");
-		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfo/VIPBottom/Arrows");
+		m_ptrVIPRecruitArrows = FindPanel(A + "CharacterInfoPanel/CharacterInfoScreen_Left/VIPRecruitArrows");
 		m_ptrdeviceBackbutton = FindPanel(A + "DeviceBackButton");
 		PVPROOT = GameObject.Find("PVPROOT");
 	}
@@ -335,6 +335,29 @@ public partial class UIController : IEventListener
 		Object prefab = Resources.Load("UI/Prefabs/TrainingItem");
 		for (int i = 0; i < m_pszOfficerTrainingInfos.Count && m_ptrOfficerTrainingInfoPanel != null; i++)
 			TrainingItem.SharedInstance().createTrainingPopUp(m_ptrOfficerTrainingInfoPanel, new Vector3(0f, -150f * i, 0f), m_pszOfficerTrainingInfos[i], prefab);
+	}
+
+	// The transporter room's VIP officers screen: its manager anew (it lets its events go when the screen is left), and
+	// an item for each VIP the player has, whose story is to run (active) or has run (available), made once the VIP
+	// rooms' bundle is there; the manager's loading then shows the screen.
+	void ShowVIPOfficers()
+	{
+		if (m_ptrIVIProomManager != null)
+			m_ptrIVIProomManager.Destroy();
+		m_ptrIVIProomManager = new TranspoterRoomManager(m_ptrVIPofficersPanel);
+		Object prefab = Resources.Load("UI/Prefabs/VIPOfficerItem");
+		int active = 0, available = 0;
+		foreach (KeyValuePair<string, string> vip in CharacterControl.SharedInstance().m_VIPStoryDict)
+		{
+			bool isActive = vip.Value != "Completed" && vip.Value != "Linked";
+			List<string> list = isActive ? m_ptrIVIProomManager.listActiveVips : m_ptrIVIProomManager.listavailableVips;
+			list.Add(vip.Key);
+			TranspoterRoomManager.callbackpublic create = isActive ? (TranspoterRoomManager.callbackpublic)m_ptrIVIProomManager.CreateActiveVIPofficerItem : m_ptrIVIProomManager.CreateAvailableVIPofficerItem;
+			int index = isActive ? active++ : available++;
+			MainDriver.GetSharedInstance().StartCoroutine(m_ptrIVIProomManager.LoadVIPBundles(create, m_ptrVIPofficersPanel, new Vector3(0f, -120f * index, 0f), vip.Key, index == 0, prefab));
+		}
+		if (active + available == 0)
+			SetState(EUIState.VIPofficersScreen);
 	}
 
 	// One scroll item for each room of the four store categories, under its category's grid.
@@ -1028,6 +1051,15 @@ public partial class UIController : IEventListener
 					SetState(EUIState.RecruitScreen);
 				return;
 			}
+
+			// The transporter's tile (and the starbase's exit back to it, as "TELEPORTING") opens the VIP officers screen.
+			case EventId.EVENT_STATICROOM_CLICK:
+				if (data is Hashtable && ((Hashtable)data)["roomName"] != null && ((Hashtable)data)["roomName"].ToString().ToUpperInvariant() == "TELEPORTING")
+				{
+					ShowVIPOfficers();
+					return;
+				}
+				break;
 
 			// The room store opens: each room's item shows its lock state (level, limits, required rooms) and cost.
 			case EventId.EVENT_EMPTYROOMCLICK:

@@ -998,7 +998,7 @@ public class VIPRoomAction : MonoBehaviour,IEventListener
 				
 				if(CharacterControl.SharedInstance().m_pszOwnedVIPList.Find(x=> x.GetOfficerInfo() == m_SelectedOfficerInfo)==null)
 				{
-					if(CharacterControl.SharedInstance().m_VIPStoryDict[m_SelectedOfficerInfo.code] == "Completed")
+					if(CharacterControl.SharedInstance().m_VIPStoryDict.ContainsKey(m_SelectedOfficerInfo.code) && CharacterControl.SharedInstance().m_VIPStoryDict[m_SelectedOfficerInfo.code] == "Completed")
 					{
 						HUDdisplay.GetSharedInstance().displayHudCostDetails(m_SelectedOfficerInfo.cheat,  m_ptrInfoPanel.transform.FindChild("CharacterVIPInfoScreen_Bottom/CIBCost_Panel").transform,0f);
 					}
