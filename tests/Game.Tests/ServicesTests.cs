@@ -196,4 +196,28 @@ public class ServicesTests
             Assert.Contains("already synced", game.Do("tap GameUI/MenuSettings(Clone)/Menu_Center/Btn_MultipleDevices", "wait 1", "show " + Popup));
         }
     }
+
+    const string Store = "GameUI/Camera/Anchor/EmptyRoomClickMenu/Anchor - Bottom";
+    const string Holodeck = Store + "/ScrollPanel/ScrollViewForScience/Grid/Holodeck";
+
+    // The holodeck (oc119) is locked in the room store until the game's Facebook page is liked: its popup's Like signs the
+    // player in, opens the page (printed) and keeps the like, and the store then offers the holodeck.
+    [Fact]
+    public void TheHolodeckPopupsLikeOpensTheGamesPageAndUnlocksTheHolodeck()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1", "tap " + Store + "/Panel/btn_science", "wait 1");
+            Assert.Contains("'LIKE' TREXELS FACEBOOK PAGE", game.Do("show " + Holodeck));
+            string popup = game.Do("tap " + Holodeck, "wait 1", "show GameUI/Camera/Anchor/PopUpPanel");
+            Assert.Contains("Liking the \"Star Trek Trexels\" page", popup);
+            string like = game.Do("tap GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupTypeHolodeck(Clone)/InsufficientFund_Center/Btn_Like", "wait 1");
+            Assert.Contains("[Facebook] local player signed in", like);
+            Assert.Contains("OpenURL https://www.facebook.com/", like);
+            Assert.True(SessionManager.SharedInstance().GetFaceboolLikeStatus());
+            game.Do("tap " + Store + "/Panel/btn_exit", "wait 1", "tap MapRootObject/Tiles/TileR28C4", "wait 1", "tap " + Store + "/Panel/btn_science", "wait 1");
+            Assert.Contains("UIenable [spriteName: o1925]", game.Do("show " + Holodeck));
+            Assert.True(SessionManager.SharedInstance().GetHolodeckunlockStatus());
+        }
+    }
 }

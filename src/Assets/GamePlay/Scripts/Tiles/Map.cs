@@ -738,8 +738,13 @@ public class Map : IEventListener
 			if (values != null && values["roomId"] != null && s_ptrTileforRoomPlace != null
 			    && s_ptrTileforRoomPlace.getTileType() == Tile.ETileType.Empty)
 			{
-				// The item's lock state as the store shows it: a room over its limit, or of a level not reached, is refused.
-				if ("True".Equals(values["maxlimitenable"]))
+				// The item's lock state as the store shows it: the holodeck, locked until the game's Facebook page is liked
+				// or it is unlocked with dilithium, asks with its popup; a room over its limit, or of a level not reached, is refused.
+				if ("o1925".Equals(values["roomId"]) && RoomScreenInfo.g_bisdisplayLike)
+				{
+					UIController.GetSharedInstance().GetPopupSharedInstance().CreateHolodeckPopup();
+				}
+				else if ("True".Equals(values["maxlimitenable"]))
 				{
 					UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(11);
 				}
