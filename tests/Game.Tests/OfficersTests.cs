@@ -106,4 +106,36 @@ public class OfficersTests
             Assert.False(SessionManager.SharedInstance().GetIsOfficerPurchased("o1003"));
         }
     }
+
+    const string Anchor = "GameUI/Camera/Anchor";
+    const string VipBottom = Anchor + "/CharacterInfoPanel/CharacterVIPInfoScreen_Bottom";
+
+    // A VIP beamed aboard in the starbase's embassy has its introductory story (s902): from the VIP room, START STORY
+    // opens it; engaged, it is paid, the VIP beams aboard and visits the crew quarters, and its reward is paid on its time.
+    [Fact]
+    public void AVipsStoryFromTheVipRoomRunsToItsReward()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            BuildFromStore(game, "TileR28C3", "Personnel", "Crew Quarters");
+            HUDdisplay.ChangeCostValues(true, 0, 0, 0, 20);
+            game.Do("tap MapRootObject/Tiles/TileR31C3", "wait 1", "tap " + Anchor + "/VIPOfficers/BottomAnchor/Bottom Panel08", "wait 1");
+            game.Do("tap " + Anchor + "/StarBase/o2001", "wait 1", "tap " + Anchor + "/FederationRoom/Sprites/o1100_Locked", "wait 1");
+            game.Do("tap " + VipBottom + "/CIBAssign_Pannel", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Equal("902", CharacterControl.SharedInstance().m_VIPStoryDict["o1100"]);
+            Assert.Contains("Text_Assign [text: START\\nSTORY]", game.Do("tap " + Anchor + "/FederationRoom/Sprites/o1100", "wait 1", "show " + VipBottom));
+            string story = game.Do("tap " + VipBottom + "/CIBAssign_Pannel", "wait 1", "show " + Anchor + "/OfficerStory");
+            Assert.Contains("Text_Title [text: The Ambassador's Tour]", story);
+            Assert.Contains("Text_OfficerName [text: Ambassador Velan]", story);
+            int command = HUDdisplay.g_iCommand;
+            game.Do("tap " + Anchor + "/OfficerStory/BottomAnchor/BottomPanel02", "wait 120");
+            Assert.Equal(command - 20, HUDdisplay.g_iCommand);
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_ShipView", "wait 2");
+            string reward = game.Do("tap MapRootObject/Avatars/Ambassador Velan", "wait 2", "show " + Anchor + "/OfficerStory");
+            Assert.Contains("Text_Item_Description [text: STORY REWARD]", reward);
+            game.Do("tap " + Anchor + "/OfficerStory/BottomAnchor/BottomPanel02", "wait 5");
+            Assert.Equal(command + 80, HUDdisplay.g_iCommand);
+            Assert.Equal("Completed", CharacterControl.SharedInstance().m_VIPStoryDict["o1100"]);
+        }
+    }
 }

@@ -348,8 +348,10 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		foreach (Hashtable entity in EntitiesOf(Const.DILITHIUM_PURCHASE_CATEGORY_CODE))
 			g_dilithiumPurchaseInfo.Add(new DilithiumPurchaseInfo(entity));
 		g_shipPackPurchaseInfo.Clear();
+		// oc100 holds the series packs and the aliens' avatars (OfficerInfo's AvatarAlienInfo): the packs are the ones with a name.
 		foreach (Hashtable entity in EntitiesOf(Const.SERIES_PACKS_CATEGORY_CODE))
-			g_shipPackPurchaseInfo.Add(new ShipPackPurchasesStructsInfo(entity));
+			if (entity.ContainsKey("packName"))
+				g_shipPackPurchaseInfo.Add(new ShipPackPurchasesStructsInfo(entity));
 		g_generationPurchaseInfo.Clear();
 		foreach (Hashtable entity in EntitiesOf(Const.GENERATION_UNIFORM_PACKS_CATEGORY_CODE))
 			g_generationPurchaseInfo.Add(new GenerationInfo(entity));
