@@ -374,4 +374,17 @@ public class RoomsAndCrewTests
             Assert.False(CharacterControl.SharedInstance().m_VIPStoryDict.ContainsKey("o1100"));
         }
     }
+
+    // The bridge's tile opens the static rooms menu, whose close button goes back to the ship view.
+    [Fact]
+    public void TheBridgesMenuClosesBackToTheShipView()
+    {
+        using (var game = Start())
+        {
+            Assert.Contains("btn_Close", game.Do("tap MapRootObject/Tiles/TileR29C1", "wait 1", "show " + Anchor + "/StaticRoomsMenu"));
+            Assert.Equal(UIController.EUIState.StaticRoomsMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            game.Do("tap " + Anchor + "/StaticRoomsMenu/btn_Close", "wait 1");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+        }
+    }
 }
