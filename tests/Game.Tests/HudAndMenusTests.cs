@@ -109,7 +109,7 @@ public class HudAndMenusTests
     const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
 
     [Fact]
-    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGallery()
+    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGalleryEachFullSizeByATap()
     {
         using (var game = GameSession.PastTheTutorial())
         {
@@ -128,6 +128,12 @@ public class HudAndMenusTests
             string gallery = game.Do("show " + Gallery + "/CenterAnchor/DraggablePanel");
             Assert.Contains("SavedScreen1", gallery);
             Assert.Contains("SavedScreen2", gallery);
+            // A tap on the second picture shows it full size (the second of two); Back goes back to the pictures.
+            string full = game.Do("tap " + Gallery + "/CenterAnchor/DraggablePanel/SavedScreen2", "wait 2", "show " + Gallery);
+            Assert.Contains("TextGallery [text: 2/2]", full);
+            Assert.Contains("DraggablePanel_Horizontal", full);
+            Assert.Equal(UIController.EUIState.Gallery_ImageClick, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("TextGallery [text: GALLERY]", game.Do("tap " + Gallery + "/TopAnchor/TopPanel07", "wait 1", "show " + Gallery));
             game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
             Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
         }

@@ -332,6 +332,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
         EventHandler.SharedInstance().AddListener(EventId.EVENT_SCREENSHOT_DELETE_YES, this);
         EventHandler.SharedInstance().AddListener(EventId.EVENT_SCREENSHOT_DELETE_NO, this);
         EventHandler.SharedInstance().AddListener(EventId.EVENT_NO_IMAGES_AVAILABLE, this);
+        EventHandler.SharedInstance().AddListener(EventId.EVENT_FIRST, this);
     }
 
     public void UnRegisterEvents() {
@@ -340,6 +341,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
         EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SCREENSHOT_DELETE_YES, this);
         EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SCREENSHOT_DELETE_NO, this);
         EventHandler.SharedInstance().RemoveListener(EventId.EVENT_NO_IMAGES_AVAILABLE, this);
+        EventHandler.SharedInstance().RemoveListener(EventId.EVENT_FIRST, this);
     }
 
     public void Event_Handler_Callback(EventId type, object data) {
@@ -354,6 +356,20 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
             case EventId.EVENT_SCREENSHOT_CLICKED:
                 OnSmallImageClicked();
                  break;
+
+            // A tap on a small picture (found by a raycast at the touch) opens it full size, as Back closes it.
+            case EventId.EVENT_FIRST:
+                RaycastHit hit;
+                if (smallImages.activeInHierarchy && Physics.Raycast(UIController.camera_nui.ScreenPointToRay((Vector2)data), out hit, Mathf.Infinity)
+                    && hit.collider.transform.parent == smallImages.transform) {
+                    SocialConnect.m_currentImageId = int.Parse(hit.collider.name.Substring("SavedScreen".Length));
+                    smallImages.SetActive(false);
+                    largeImages.transform.parent.gameObject.SetActive(true);
+                    largeImages.GetComponent<UIGrid>().Reposition();
+                    EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_SCREENSHOT_CLICKED);
+                    EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_GALLERY_FULL_IMAGE_SCREEN);
+                }
+                break;
 
             case EventId.EVENT_SCREENSHOT_DELETE_YES:
                 DeleteGalleryImageProcess(m_strTempScreenShotName);

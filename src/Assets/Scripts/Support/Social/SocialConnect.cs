@@ -219,6 +219,7 @@ public class SocialConnect : IEventListener
 				GameObject image = new GameObject(texture.name);
 				image.transform.parent = gallery.FindChild(grid);
 				image.AddComponent<UITexture>().mainTexture = texture;
+				image.AddComponent<BoxCollider>();
 			}
 			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ADD_GALLERY_IMAGE, int.Parse(texture.name.Substring("SavedScreen".Length)));
 		}
