@@ -85,7 +85,7 @@ public class PvPTests
             // The bot's tutorial fleet has two ships; the tutorial lets the first be fired at.
             Assert.Equal(2, PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo.Count);
             game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/*/*", "wait 1");
-            Assert.Contains("Tap an enemy ship to fire at it.", game.Do(battleTip));
+            Assert.Contains("Tap the enemy ship the arrow points at to fire.", game.Do(battleTip));
             Assert.DoesNotContain("Exception", game.Output);
         }
         // Back in the arena on the next start: the game info comes again, the art of the same image versions does not;
@@ -321,6 +321,40 @@ public class PvPTests
             Assert.Equal(0, SessionManager.SharedInstance().GetBattleWinCount());
             Assert.True(SessionManager.SharedInstance().GetRank() < rank);
             Assert.Equal("0", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["hitPoints"].ToString());
+        }
+    }
+
+    [Fact]
+    public void ANewPlayerGetsTheDefaultFleetAndPlaysThePvPTutorialToItsVictoryByTaps()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            // No ship of their own: the arena gives a new player the master values' default ship and cards.
+            EnterArena(game);
+            Assert.Equal(1, SessionManager.SharedInstance().GetAllShips().Count);
+            string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+            game.Do("wait 2", "tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1",
+                "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipSelectionScreen/UIGrid/1", "wait 1",
+                "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1",
+                "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1",
+                "tap " + PvPUI + "/OfficerSelectionPanel/OfficersTab", "wait 1", "tap " + PvPUI + "/OfficerSelectionPanel/BoxPanel/OfficersScrollView/UIGrid/o1001", "wait 1",
+                "tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            string card = "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/*/*", tip = "show GameUI/Camera/Anchor/PopUpPanel/Anchor - Center";
+            // The first turn's three weapon cards at the first enemy ship, which the third shot destroys.
+            for (int shot = 0; shot < 3; shot++)
+                game.Do(card, "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3");
+            Assert.Equal(0, PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo[0].hitPoints);
+            // The enemy's turn, then the defence card on the player's ship and the two weapon cards at the other enemy ship.
+            Assert.Contains("Tap the defence card", game.Do("wait 20", tip));
+            game.Do(card, "wait 1", "tap " + PvPUI + "/BattleRoot/o3001", "wait 3",
+                card, "wait 1", "tap " + PvPUI + "/BattleRoot/o3002#2", "wait 3", card, "wait 1");
+            Assert.Equal(21, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            // Its hits burn on at the turn's end: the last enemy ship goes, the battle is won and the tutorial completed.
+            game.Do("tap " + PvPUI + "/BattleRoot/o3002#2", "wait 10");
+            Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted());
+            Assert.False(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 }

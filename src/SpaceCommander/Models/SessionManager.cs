@@ -218,7 +218,13 @@ public partial class SessionManager {
     }
 
 
+	// A new player's fleet before the arena's first entry: the ships and cards that the master values name.
 	public void SaveDefaultShipsToSession(){
-
+		if (IsUserEnteredIntoArena() || GetAllShips().Count > 0 || GetCurrentPVPTutorialStatus() == -1)
+			return;
+		foreach (string code in Utility.GetString(MainDriver.GetSharedInstance().g_hashMasterValue, "Default ships").Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries))
+			AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode(code.Trim())));
+		foreach (string code in Utility.GetString(MainDriver.GetSharedInstance().g_hashMasterValue, "Default cards").Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries))
+			AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode(code.Trim())));
 	}
 }

@@ -303,6 +303,11 @@ public class MainMenuAction : MonoBehaviour, IEventListener
         }
         else
         {
+            if (!UIController.GetSharedInstance().isDefaultShipsAddedToSession)
+            {
+                SessionManager.SharedInstance().SaveDefaultShipsToSession();
+                UIController.GetSharedInstance().isDefaultShipsAddedToSession = UIController.GetSharedInstance().isDefaultCardsAddedToSession = true;
+            }
             //check whether player can eligible to enter Arena
             if (SessionManager.SharedInstance().GetAllShips().Count <= 0 && !PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted())
             {
