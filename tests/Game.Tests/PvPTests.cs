@@ -138,31 +138,49 @@ public class PvPTests
     const string StoreShips = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForShips/Grid/";
     const string PopUp = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)";
 
-    // The store's PvP tab (opened from the store hub), then its ships: the player taps a ship's info and buys it there.
-    static string BuyShipInTheStore(GameSession game, string ship)
+    // The HUD's store, its Fleet (the PvP store), then its ships' tab.
+    static void OpenThePvPStoresShips(GameSession game)
     {
-        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
-        game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
-            "wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
-        // The info screen's purchase (the room store's info panel, not wired here)
-        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase(ship);
-        game.Do("wait 1");
+        game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Store", "wait 2", "tap GameUI/Camera/Anchor/Store/StoreScreen_Center/btn_Fleet", "wait 2",
+            "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships", "wait 2");
+    }
+
+    // A ship ticket of the store's ships tapped, and its screen's purchase.
+    static string BuyShipTicketInTheStore(GameSession game, string ticket)
+    {
+        game.Do("tap " + StoreShips + ticket, "wait 2", "tap GameUI/Camera/Anchor/PvPStoreShipsScreen/LabBottom/BottomPannel_03", "wait 2");
         return game.Do("show " + PopUp);
     }
 
     [Fact]
-    public void AShipIsBoughtInThePvPStoreWithFleetBadgesAndJoinsTheFleet()
+    public void AShipTicketIsBoughtInThePvPStoreByTapsAndItsShipJoinsTheFleet()
     {
         using (var game = PastTheShipTutorial())
         {
-            EnterArena(game);
+            OpenThePvPStoresShips(game);
             int badges = HUDdisplay.g_iFleetBadges;
-            Assert.Contains("purchase USS Reliant for 200 badges?", BuyShipInTheStore(game, "USS Reliant"));
-            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
-            Assert.Contains("USS Reliant has been added to your fleet.", game.Do("show " + PopUp));
+            // Each Cadet ticket gives a ship of the battle group not yet owned: both of its ships in two purchases.
+            for (int purchase = 1; purchase <= 2; purchase++)
+            {
+                Assert.Contains("purchase Cadet Ticket for 100 badges?", BuyShipTicketInTheStore(game, "Cadet Ticket"));
+                game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 5", "tap GameUI/Camera/Anchor/PvPStoreShipsScreen/LabBottom/BottomPannel_04", "wait 2");
+                Assert.Equal(purchase, SessionManager.SharedInstance().GetAllShips().Count);
+            }
             Assert.Equal(badges - 200, HUDdisplay.g_iFleetBadges);
             Assert.True(SessionManager.SharedInstance().CheckIsShipPurchasedBasedShipCode("o3001"));
-            Assert.Contains(ShipSelection.m_AllShips, x => x.code == "o3001" && x.hitPoints == 100);
+            Assert.True(SessionManager.SharedInstance().CheckIsShipPurchasedBasedShipCode("o3002"));
+            // The Veteran ticket costs more badges than the player has.
+            Assert.Contains("purchase Veteran Ticket for 5000 badges?", BuyShipTicketInTheStore(game, "Veteran Ticket"));
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2");
+            Assert.Contains("Please acquire more Badges to purchase this Veteran Ticket ticket.", game.Do("show " + PopUp));
+            Assert.Equal(badges - 200, HUDdisplay.g_iFleetBadges);
+            Assert.Equal(2, SessionManager.SharedInstance().GetAllShips().Count);
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2", "tap GameUI/Camera/Anchor/PvPStoreShipsScreen/LabBottom/BottomPannel_04", "wait 2");
+            // A ship's own info: the item's info button shows it, its back the ship's details.
+            game.Do("tap " + StoreShips + "IKS Bortas/Exclamation", "wait 2");
+            Assert.Contains("Text_Name [text: IKS Bortas]", game.Do("show GameUI/Camera/Anchor/RoomScreenInfo"));
+            game.Do("tap GameUI/Camera/Anchor/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 2");
+            Assert.Contains("value [text: 90]", game.Do("show GameUI/Camera/Anchor/PvPStoreShipInfo"));
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
@@ -172,12 +190,16 @@ public class PvPTests
     {
         using (var game = PastTheShipTutorial())
         {
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
             EnterArena(game);
-            BuyShipInTheStore(game, "USS Reliant");
-            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
-            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
             int badges = HUDdisplay.g_iFleetBadges;
-            Assert.Contains("You have purchased already.", BuyShipInTheStore(game, "USS Reliant"));
+            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
+            game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
+                "wait 1", "tap " + StoreShips + "USS Reliant/Exclamation", "wait 1");
+            // The ship's info screens keep their purchase off (RoomScreenInfo's and PvPStoreShipInfo's EnableUnUsed(false)):
+            // the store's own purchase of a ship is called here as their button would.
+            UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase("USS Reliant");
+            Assert.Contains("You have purchased already.", game.Do("wait 1", "show " + PopUp));
             Assert.Equal(badges, HUDdisplay.g_iFleetBadges);
             Assert.Single(ShipSelection.m_AllShips, x => x.code == "o3001");
         }

@@ -905,6 +905,17 @@ public partial class UIController : IEventListener
 				SetState(EUIState.NextGenerationShipInfoScreen);
 				return;
 
+			// A PvP store item's info (a ship, a cards pack or a ship ticket) on the room store's info screen; its back as RoomScreenInfoMenuAction says.
+			case EventId.EVENT_SHOW_PVP_STORE_INFO:
+			case EventId.EVENT_SHOW_PVP_STORE_SHIPS_TICKET_INFO:
+			{
+				bool ticket = type == EventId.EVENT_SHOW_PVP_STORE_SHIPS_TICKET_INFO;
+				m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, null, false, false, false, false, 0, false, default(RoomCost), ticket ? null : EntityFor(data as Hashtable),
+					new EventDelegate(m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>(), "OnClickPvPStoreInfoBack"), ticket ? EntityFor(data as Hashtable) : null);
+				SetState(EUIState.PVPStoreInfo);
+				return;
+			}
+
 			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
 				m_ptrIPvPShipInfo = new PvPStoreShipInfo(m_ptrPvPStoreShipInfo, EntityFor(data as Hashtable));
 				SetState(EUIState.PVPStoreShipInfo);

@@ -10,20 +10,22 @@ public partial class UIController
 		return m_pszStoreItemsDict;
 	}
 
-	// The PvP store's items: one for each ship (under the ships' grid) and each cards pack (under the cards' grid)
+	// The PvP store's items: one for each ship and ship ticket (under the ships' grid) and each cards pack (under the cards' grid)
 	// that the data sells (that has a cost), in the order of their codes.
 	void BuildPvPStoreItems()
 	{
 		if (m_pszStoreItemsDict.Count > 0)
 			return;
 		Object prefab = Resources.Load("UI/Prefabs/PVPStoreItem");
-		string[] categories = { Const.PVP_SHIPS_CATEGORY_CODE, Const.PVP_CARDSPACK_CATEGORY_CODE };
-		GameObject[] grids = { m_ptrGridShips, m_ptrGridCards };
+		string[] categories = { Const.PVP_SHIPS_CATEGORY_CODE, Const.PVP_SHIP_TICKET_CATEGORY_CODE, Const.PVP_CARDSPACK_CATEGORY_CODE };
+		GameObject[] grids = { m_ptrGridShips, m_ptrGridShips, m_ptrGridCards };
+		int index = 0;
 		for (int i = 0; i < categories.Length; i++)
 		{
 			if (grids[i] == null || prefab == null)
 				continue;
-			int index = 0;
+			if (i > 0 && grids[i] != grids[i - 1])
+				index = 0;
 			foreach (Hashtable entity in MainDriver.EntitiesOf(categories[i]))
 			{
 				if (!entity.ContainsKey("cost"))
