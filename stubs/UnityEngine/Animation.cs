@@ -172,17 +172,27 @@ namespace UnityEngine
 
         // The clips' animation events, as a view's "animationEvents" give them by the bool parameter that plays the clip:
         // when that parameter turns on, the clip plays and, at its end, calls that method of the object's scripts.
-        readonly List<KeyValuePair<string, AnimationEvent>> m_events = new List<KeyValuePair<string, AnimationEvent>>();
-        internal void AddEvent(string parameter, AnimationEvent evt) { m_events.Add(new KeyValuePair<string, AnimationEvent>(parameter, evt)); }
+        List<KeyValuePair<string, AnimationEvent>> m_events = new List<KeyValuePair<string, AnimationEvent>>();
+        // Events under "" are the entry state's clip: it plays whenever the Animator comes on.
+        internal void AddEvent(string parameter, AnimationEvent evt)
+        {
+            m_events.Add(new KeyValuePair<string, AnimationEvent>(parameter, evt));
+            if (parameter.Length == 0 && isActiveAndEnabled) PlayEvents(parameter);
+        }
+        internal override void OnEnabled() { PlayEvents(""); }
+        void PlayEvents(string parameter)
+        {
+            foreach (KeyValuePair<string, AnimationEvent> e in m_events.Where(e => e.Key == parameter))
+                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                    EngineLoop.AddInvoke(script, e.Value.functionName, e.Value.time, 0f);
+        }
 
         public void SetBool(string name, bool value)
         {
             bool was = GetBool(name);
             m_bools[name] = value;
             if (!value || was) return;
-            foreach (KeyValuePair<string, AnimationEvent> e in m_events.Where(e => e.Key == name))
-                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
-                    EngineLoop.AddInvoke(script, e.Value.functionName, e.Value.time, 0f);
+            PlayEvents(name);
         }
         public bool GetBool(string name) { return (m_bools.TryGetValue(name, out bool v) && v) || m_triggers.Contains(name); }
         public void SetInteger(string name, int value) { m_ints[name] = value; }

@@ -16,7 +16,7 @@ namespace UnityEngine
 /// form... }, ...}, "absent": ["Name", ...], "tag": "Tag", "active": false, "onClick": "Class.Method",
 /// "fields": {"Class.field": value}, "animationEvents": {"Clip": "Method"}}.
 /// "animationEvents" are the animation events of the node's clips: at the end of that clip, the method of
-/// that name on the node's scripts is called (on an Animator, the clip is named by the bool parameter that plays it).
+/// that name on the node's scripts is called (on an Animator, the clip is named by the bool parameter that plays it, or "" for the entry state's clip).
 /// "absent" names the children that the prefab does not hold, such as those the game's own code creates
 /// there later (PvPBattle's "BattleRoot" under the PvP root's GameUI): Find and FindChild on that blank
 /// object give null for them until the game makes them, as in Unity.

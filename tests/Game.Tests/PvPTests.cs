@@ -379,4 +379,36 @@ public class PvPTests
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
+
+    [Fact]
+    public void ACardsPackIsBoughtAndOpenedByTapsAndItsCardsJoinThePlayersOnesButADearOneIsRefused()
+    {
+        using (var game = PastTheShipTutorial())
+        {
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Store", "wait 2", "tap GameUI/Camera/Anchor/Store/StoreScreen_Center/btn_Fleet", "wait 2",
+                "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_cards", "wait 2");
+            string packs = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForCards/Grid/";
+            int badges = HUDdisplay.g_iFleetBadges;
+            Assert.Contains("purchase Cadet Pack for 50 badges?", game.Do("tap " + packs + "Cadet Pack", "wait 2", "show " + PopUp));
+            Assert.Contains("Cadet Pack has been added to your deck.", game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2", "show " + PopUp));
+            Assert.Equal(badges - 50, HUDdisplay.g_iFleetBadges);
+            // Its four cards: two weapons, a repair and a defence card, each of level 1.
+            Assert.Equal(4, PVP_SessionManager.instance.GetAllcards().Count);
+            // OK opens the pack: once its animation is over, its cards show, and its close button closes them.
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 5");
+            string cards = game.Do("show GameUI/Camera/Anchor/ShowCardsInCardPack/Anchor - Center/Panel/CardsPanel");
+            Assert.Contains("Deflector Screen", cards);
+            Assert.Contains("Shield Boost", cards);
+            game.Do("tap GameUI/Camera/Anchor/ShowCardsInCardPack/Anchor - Center/Panel/CloseButton", "wait 2");
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Anchor/ShowCardsInCardPack"));
+            // The Admiral pack costs more badges than the player has.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Store", "wait 2", "tap GameUI/Camera/Anchor/Store/StoreScreen_Center/btn_Fleet", "wait 2",
+                "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_cards", "wait 2",
+                "tap " + packs + "Admiral Pack", "wait 2", "tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2");
+            Assert.Contains("Please acquire more Badges to purchase this cards pack.", game.Do("show " + PopUp));
+            Assert.Equal(badges - 50, HUDdisplay.g_iFleetBadges);
+            Assert.Equal(4, PVP_SessionManager.instance.GetAllcards().Count);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }
