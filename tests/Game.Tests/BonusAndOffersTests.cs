@@ -8,13 +8,15 @@ using Xunit;
 public class BonusAndOffersTests
 {
     [Fact]
-    public void ANewPlayerWithNoShipIsNotLetIntoTheArena()
+    public void APlayerWhoEnteredTheArenaAndHasNoShipLeftBeforeThePvPTutorialsEndIsNotLetIn()
     {
         using (var game = GameSession.PastTheTutorial())
         {
+            // A new player is given the default fleet on the first entry (PvPTests); one who came in before is not.
+            SessionManager.SharedInstance().SetIsUserEnteredIntoArena(1);
             Assert.Contains("You have to own atleast one ship to enter into Arena.", game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Arena", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
-            Assert.False(SessionManager.SharedInstance().IsUserEnteredIntoArena());
+            Assert.Empty(SessionManager.SharedInstance().GetAllShips());
             Assert.False(MainDriver.m_bisPVP);
         }
     }
