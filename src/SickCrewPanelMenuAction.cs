@@ -280,6 +280,7 @@ public class SickCrewPanelMenuAction : MonoBehaviour {
 				Analytics.Instance.onLogEvent(Analytics.ANALYTICS_TYPE.SK_ANALYTICS,"Officer_Heal_Speed_Up",KeyValuesForAnalytics);
 				lst_SickOfficers[0].m_ptrOfficerHealtimer.SetRemainingTimetoCurrent(null);
 			}
+			lst_SickOfficers[0].SetAvatarAsSick(false);
 		}
 	}
 	public void OnClickIndividualCrewHealSpeedUp()

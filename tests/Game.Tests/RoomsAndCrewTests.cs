@@ -321,4 +321,44 @@ public class RoomsAndCrewTests
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
         }
     }
+
+    // An officer hurt on a failed mission lies in the sick bay (a tap on its tile opens it) and shows on the officers'
+    // sick screen with what healing him now costs; the heal is refused while the player lacks that dilithium, and paid
+    // once the time left makes it cheap enough.
+    [Fact]
+    public void AnOfficerHurtOnAMissionIsHealedFromTheSickScreenForDilithiumAndRefusedWithoutIt()
+    {
+        using (var game = new GameSession())
+        {
+            const string A = "GameUI/Camera/Anchor";
+            // The ship tutorial by taps: its Crew Quarters placed.
+            game.Do("wait 5", "tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
+                "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 3");
+            const string Sector = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Trexel Prime";
+            const string Sick = A + "/SickOfficersScreen";
+            game.Do("tap MapRootObject/Tiles/TileR31C5", "wait 1");
+            Assert.IsType<MedicalRoomInfo>(Tile.getTilePtr(31, 5).m_RoomData);
+            Assert.Equal(UIController.EUIState.StaticRoomsMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector,
+                "tap " + A + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 125", "tap " + Sector, "wait 1",
+                "tap " + A + "/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1", "tap " + Sector, "wait 1",
+                "tap " + A + "/StartMission/Anchor - Right/btn_Accept", "wait 1", "tap " + A + "/MissionInfo/OfficersGrid/o1001", "wait 1",
+                "tap " + A + "/MissionInfo/BottomAnchor/Menu/Engage", "wait 125", "tap " + A + "/MissionFailure/Anchor - Right/btn_Accept", "wait 1");
+            string screen = game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_ShipView", "wait 1", "tap " + A + "/MainMenu/Anchor - Bottom/btn_Officers", "wait 1",
+                "tap " + A + "/OfficersScreen/BottomPanel/btn_Sick", "wait 1", "show " + Sick);
+            Assert.Contains("Code [text: o1001]", screen);
+            Assert.Contains("Text_Dilithium [text: 60 DILITHIUM]", screen);
+            int dilithium = HUDdisplay.g_iDilithium;
+            Assert.Contains("Insufficient Dilithium", game.Do("tap " + Sick + "/MiddlePannel/DilithiumPannel", "wait 1", "show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 360");
+            string heal = game.Do("tap " + Sick + "/MiddlePannel/DilithiumPannel", "wait 1", "show " + Popup);
+            Assert.Contains("Heal the injured officers now?", heal);
+            int cost = int.Parse(System.Text.RegularExpressions.Regex.Match(heal, @"text: (\d+) dilithium").Groups[1].Value);
+            Assert.InRange(cost, 1, dilithium);
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Empty(Avatar.GetAllSickOfficers());
+            Assert.Equal(dilithium - cost, HUDdisplay.g_iDilithium);
+            Assert.Contains("Text_NoOfficers", game.Do("show " + Sick));
+        }
+    }
 }

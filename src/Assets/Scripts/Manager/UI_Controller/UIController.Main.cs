@@ -940,8 +940,16 @@ public partial class UIController : IEventListener
 				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
 					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
 						table["dil"] + " dilithium", null, null, 3);
+				// The sick officers screen's heal (id 13) asks here too, for the dilithium their remaining time costs.
+				else if (table != null && table["id"] is int && (int)table["id"] == 13)
+					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Heal the injured officers now?", table["dil"] + " dilithium", null, null, 13);
 				return;
 			}
+
+			// Its yes heals them all, for that dilithium.
+			case EventId.EVENT_INSTANTHEAL_OFFICERS_CLICKYES:
+				m_ptrSickOfficersPanel.GetComponent<SickCrewPanelMenuAction>().HealAllOfficers();
+				break;
 
 			case EventId.EVENT_DILITHIUM_ROLL_BACK:
 			{
