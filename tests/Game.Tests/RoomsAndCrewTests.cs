@@ -361,4 +361,22 @@ public class RoomsAndCrewTests
             Assert.Contains("Text_NoOfficers", game.Do("show " + Sick));
         }
     }
+
+    // A Command Boost, bought in the store's Operations and built beside a Command Center, adds a tenth to the
+    // command collected there.
+    [Fact]
+    public void ACommandBoostBuiltBesideACommandCenterAddsATenthToTheCommandCollected()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Tile boost = Tile.getTilePtr(28, 4);
+            Assert.Contains("50 command", BuildFromStore(game, boost, "Operations", "Command Boost"));
+            game.Do("wait 65");
+            Assert.IsType<BoostRoom>(boost.m_ptrICurrentRoom);
+            Assert.Contains("Text_CommandNo [text: 300]", game.Do("show " + Top));
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Assign", "wait 1", "tap " + Anchor + "/MoveMenu/btn_Close", "wait 65");
+            Assert.Contains("Text_CommandNo [text: 355]", game.Do("tap " + TileAt(room), "wait 1", "show " + Top));
+        }
+    }
 }
