@@ -85,7 +85,7 @@ public class PvPTests
             // The bot's tutorial fleet has two ships; the tutorial lets the first be fired at.
             Assert.Equal(2, PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo.Count);
             game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/*/*", "wait 1");
-            Assert.Contains("Tap an enemy ship to fire at it.", game.Do(battleTip));
+            Assert.Contains("Tap the enemy ship the arrow points at to fire.", game.Do(battleTip));
             Assert.DoesNotContain("Exception", game.Output);
         }
         // Back in the arena on the next start: the game info comes again, the art of the same image versions does not;
@@ -138,31 +138,49 @@ public class PvPTests
     const string StoreShips = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForShips/Grid/";
     const string PopUp = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/PopupType1(Clone)";
 
-    // The store's PvP tab (opened from the store hub), then its ships: the player taps a ship's info and buys it there.
-    static string BuyShipInTheStore(GameSession game, string ship)
+    // The HUD's store, its Fleet (the PvP store), then its ships' tab.
+    static void OpenThePvPStoresShips(GameSession game)
     {
-        EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
-        game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
-            "wait 1", "tap " + StoreShips + ship + "/Exclamation", "wait 1");
-        // The info screen's purchase (the room store's info panel, not wired here)
-        UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase(ship);
-        game.Do("wait 1");
+        game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Store", "wait 2", "tap GameUI/Camera/Anchor/Store/StoreScreen_Center/btn_Fleet", "wait 2",
+            "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships", "wait 2");
+    }
+
+    // A ship ticket of the store's ships tapped, and its screen's purchase.
+    static string BuyShipTicketInTheStore(GameSession game, string ticket)
+    {
+        game.Do("tap " + StoreShips + ticket, "wait 2", "tap GameUI/Camera/Anchor/PvPStoreShipsScreen/LabBottom/BottomPannel_03", "wait 2");
         return game.Do("show " + PopUp);
     }
 
     [Fact]
-    public void AShipIsBoughtInThePvPStoreWithFleetBadgesAndJoinsTheFleet()
+    public void AShipTicketIsBoughtInThePvPStoreByTapsAndItsShipJoinsTheFleet()
     {
         using (var game = PastTheShipTutorial())
         {
-            EnterArena(game);
+            OpenThePvPStoresShips(game);
             int badges = HUDdisplay.g_iFleetBadges;
-            Assert.Contains("purchase USS Reliant for 200 badges?", BuyShipInTheStore(game, "USS Reliant"));
-            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
-            Assert.Contains("USS Reliant has been added to your fleet.", game.Do("show " + PopUp));
+            // Each Cadet ticket gives a ship of the battle group not yet owned: both of its ships in two purchases.
+            for (int purchase = 1; purchase <= 2; purchase++)
+            {
+                Assert.Contains("purchase Cadet Ticket for 100 badges?", BuyShipTicketInTheStore(game, "Cadet Ticket"));
+                game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 5", "tap GameUI/Camera/Anchor/PvPStoreShipsScreen/LabBottom/BottomPannel_04", "wait 2");
+                Assert.Equal(purchase, SessionManager.SharedInstance().GetAllShips().Count);
+            }
             Assert.Equal(badges - 200, HUDdisplay.g_iFleetBadges);
             Assert.True(SessionManager.SharedInstance().CheckIsShipPurchasedBasedShipCode("o3001"));
-            Assert.Contains(ShipSelection.m_AllShips, x => x.code == "o3001" && x.hitPoints == 100);
+            Assert.True(SessionManager.SharedInstance().CheckIsShipPurchasedBasedShipCode("o3002"));
+            // The Veteran ticket costs more badges than the player has.
+            Assert.Contains("purchase Veteran Ticket for 5000 badges?", BuyShipTicketInTheStore(game, "Veteran Ticket"));
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2");
+            Assert.Contains("Please acquire more Badges to purchase this Veteran Ticket ticket.", game.Do("show " + PopUp));
+            Assert.Equal(badges - 200, HUDdisplay.g_iFleetBadges);
+            Assert.Equal(2, SessionManager.SharedInstance().GetAllShips().Count);
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2", "tap GameUI/Camera/Anchor/PvPStoreShipsScreen/LabBottom/BottomPannel_04", "wait 2");
+            // A ship's own info: the item's info button shows it, its back the ship's details.
+            game.Do("tap " + StoreShips + "IKS Bortas/Exclamation", "wait 2");
+            Assert.Contains("Text_Name [text: IKS Bortas]", game.Do("show GameUI/Camera/Anchor/RoomScreenInfo"));
+            game.Do("tap GameUI/Camera/Anchor/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 2");
+            Assert.Contains("value [text: 90]", game.Do("show GameUI/Camera/Anchor/PvPStoreShipInfo"));
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
@@ -172,12 +190,16 @@ public class PvPTests
     {
         using (var game = PastTheShipTutorial())
         {
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
             EnterArena(game);
-            BuyShipInTheStore(game, "USS Reliant");
-            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
-            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
             int badges = HUDdisplay.g_iFleetBadges;
-            Assert.Contains("You have purchased already.", BuyShipInTheStore(game, "USS Reliant"));
+            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
+            game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
+                "wait 1", "tap " + StoreShips + "USS Reliant/Exclamation", "wait 1");
+            // The ship's info screens keep their purchase off (RoomScreenInfo's and PvPStoreShipInfo's EnableUnUsed(false)):
+            // the store's own purchase of a ship is called here as their button would.
+            UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase("USS Reliant");
+            Assert.Contains("You have purchased already.", game.Do("wait 1", "show " + PopUp));
             Assert.Equal(badges, HUDdisplay.g_iFleetBadges);
             Assert.Single(ShipSelection.m_AllShips, x => x.code == "o3001");
         }
@@ -321,6 +343,72 @@ public class PvPTests
             Assert.Equal(0, SessionManager.SharedInstance().GetBattleWinCount());
             Assert.True(SessionManager.SharedInstance().GetRank() < rank);
             Assert.Equal("0", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["hitPoints"].ToString());
+        }
+    }
+
+    [Fact]
+    public void ANewPlayerGetsTheDefaultFleetAndPlaysThePvPTutorialToItsVictoryByTaps()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            // No ship of their own: the arena gives a new player the master values' default ship and cards.
+            EnterArena(game);
+            Assert.Equal(1, SessionManager.SharedInstance().GetAllShips().Count);
+            string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+            game.Do("wait 2", "tap PvPIntroPopUp", "wait 4", "tap PvPIntroPopUp", "wait 1",
+                "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipSelectionScreen/UIGrid/1", "wait 1",
+                "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1",
+                "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1", "tap " + cards + "*", "wait 1",
+                "tap " + PvPUI + "/OfficerSelectionPanel/OfficersTab", "wait 1", "tap " + PvPUI + "/OfficerSelectionPanel/BoxPanel/OfficersScrollView/UIGrid/o1001", "wait 1",
+                "tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            string card = "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/*/*", tip = "show GameUI/Camera/Anchor/PopUpPanel/Anchor - Center";
+            // The first turn's three weapon cards at the first enemy ship, which the third shot destroys.
+            for (int shot = 0; shot < 3; shot++)
+                game.Do(card, "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3");
+            Assert.Equal(0, PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo[0].hitPoints);
+            // The enemy's turn, then the defence card on the player's ship and the two weapon cards at the other enemy ship.
+            Assert.Contains("Tap the defence card", game.Do("wait 20", tip));
+            game.Do(card, "wait 1", "tap " + PvPUI + "/BattleRoot/o3001", "wait 3",
+                card, "wait 1", "tap " + PvPUI + "/BattleRoot/o3002#2", "wait 3", card, "wait 1");
+            Assert.Equal(21, SessionManager.SharedInstance().GetCurrentPVPTutorialStatus());
+            // Its hits burn on at the turn's end: the last enemy ship goes, the battle is won and the tutorial completed.
+            game.Do("tap " + PvPUI + "/BattleRoot/o3002#2", "wait 10");
+            Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted());
+            Assert.False(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void ACardsPackIsBoughtAndOpenedByTapsAndItsCardsJoinThePlayersOnesButADearOneIsRefused()
+    {
+        using (var game = PastTheShipTutorial())
+        {
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Store", "wait 2", "tap GameUI/Camera/Anchor/Store/StoreScreen_Center/btn_Fleet", "wait 2",
+                "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_cards", "wait 2");
+            string packs = "GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/ScrollPanel/ScrollViewForCards/Grid/";
+            int badges = HUDdisplay.g_iFleetBadges;
+            Assert.Contains("purchase Cadet Pack for 50 badges?", game.Do("tap " + packs + "Cadet Pack", "wait 2", "show " + PopUp));
+            Assert.Contains("Cadet Pack has been added to your deck.", game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2", "show " + PopUp));
+            Assert.Equal(badges - 50, HUDdisplay.g_iFleetBadges);
+            // Its four cards: two weapons, a repair and a defence card, each of level 1.
+            Assert.Equal(4, PVP_SessionManager.instance.GetAllcards().Count);
+            // OK opens the pack: once its animation is over, its cards show, and its close button closes them.
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 5");
+            string cards = game.Do("show GameUI/Camera/Anchor/ShowCardsInCardPack/Anchor - Center/Panel/CardsPanel");
+            Assert.Contains("Deflector Screen", cards);
+            Assert.Contains("Shield Boost", cards);
+            game.Do("tap GameUI/Camera/Anchor/ShowCardsInCardPack/Anchor - Center/Panel/CloseButton", "wait 2");
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Anchor/ShowCardsInCardPack"));
+            // The Admiral pack costs more badges than the player has.
+            game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Store", "wait 2", "tap GameUI/Camera/Anchor/Store/StoreScreen_Center/btn_Fleet", "wait 2",
+                "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_cards", "wait 2",
+                "tap " + packs + "Admiral Pack", "wait 2", "tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 2");
+            Assert.Contains("Please acquire more Badges to purchase this cards pack.", game.Do("show " + PopUp));
+            Assert.Equal(badges - 50, HUDdisplay.g_iFleetBadges);
+            Assert.Equal(4, PVP_SessionManager.instance.GetAllcards().Count);
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 }

@@ -928,6 +928,17 @@ public partial class UIController : IEventListener
 				SetState(EUIState.NextGenerationShipInfoScreen);
 				return;
 
+			// A PvP store item's info (a ship, a cards pack or a ship ticket) on the room store's info screen; its back as RoomScreenInfoMenuAction says.
+			case EventId.EVENT_SHOW_PVP_STORE_INFO:
+			case EventId.EVENT_SHOW_PVP_STORE_SHIPS_TICKET_INFO:
+			{
+				bool ticket = type == EventId.EVENT_SHOW_PVP_STORE_SHIPS_TICKET_INFO;
+				m_ptrIScreenInfo = new RoomScreenInfo(m_ptrRoomScreenInfo, null, false, false, false, false, 0, false, default(RoomCost), ticket ? null : EntityFor(data as Hashtable),
+					new EventDelegate(m_ptrRoomScreenInfo.GetComponent<RoomScreenInfoMenuAction>(), "OnClickPvPStoreInfoBack"), ticket ? EntityFor(data as Hashtable) : null);
+				SetState(EUIState.PVPStoreInfo);
+				return;
+			}
+
 			case EventId.EVENT_SHOW_PVP_STORE_SHIP_INFO:
 				m_ptrIPvPShipInfo = new PvPStoreShipInfo(m_ptrPvPStoreShipInfo, EntityFor(data as Hashtable));
 				SetState(EUIState.PVPStoreShipInfo);
@@ -963,8 +974,16 @@ public partial class UIController : IEventListener
 				if (table != null && table["id"] is int && (int)table["id"] == 3 && planet != null)
 					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Finish exploring " + planet.GetQuadrantSystemInfo().label + " now?",
 						table["dil"] + " dilithium", null, null, 3);
+				// The sick officers screen's heal (id 13) asks here too, for the dilithium their remaining time costs.
+				else if (table != null && table["id"] is int && (int)table["id"] == 13)
+					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Heal the injured officers now?", table["dil"] + " dilithium", null, null, 13);
 				return;
 			}
+
+			// Its yes heals them all, for that dilithium.
+			case EventId.EVENT_INSTANTHEAL_OFFICERS_CLICKYES:
+				m_ptrSickOfficersPanel.GetComponent<SickCrewPanelMenuAction>().HealAllOfficers();
+				break;
 
 			case EventId.EVENT_DILITHIUM_ROLL_BACK:
 			{
