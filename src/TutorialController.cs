@@ -403,11 +403,8 @@ public class TutorialController : IEventListener {
 	
 				if ( shipTutorialStepsCount >= totalNumberOfSteps)
 				{
-					// The data's last step is done: the whole tutorial ends, and the HUD comes back. The captain, off the
-					// bridge during the tutorial (resetCaptain), takes it as on a next run (the default officers).
+					// The data's last step is done: the whole tutorial ends, and the HUD comes back.
 					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ENTIRE_TUTORIAL_FINISHED);
-					if (Avatar.GetAssignedOfficerAtRank(EOfficerRank.captain) == null)
-						MainDriver.GetSharedInstance().StartExternalCoroutine(CharacterControl.SharedInstance().LoadOfficers());
 					return;
 				}
 				if(shipTutorialStepsCount == 1 && shipTutorialStepsIndex == 0)

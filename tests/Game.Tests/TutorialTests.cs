@@ -10,8 +10,7 @@ public class TutorialTests
 
     // A new player first sees the intro narration (the blast sequence's end starts it); each tap shows its next message,
     // and the last starts the ship tutorial. The player builds the room the ship tutorial points at; its placement ends
-    // the tutorial's last step: the captain takes the bridge, and the HUD and the other tiles, untouchable during it,
-    // answer taps after it.
+    // the tutorial's last step, and the HUD and the other tiles, untouchable during it, answer taps after it.
     [Fact]
     public void ANewPlayerGoesThroughTheNarrationAndTheShipTutorialByTapsAndThenHasTheHudAndTiles()
     {
@@ -36,8 +35,6 @@ public class TutorialTests
             Assert.False(MainDriver.g_bIsShipTutorialRunning);
             Assert.Equal(-1, SessionManager.SharedInstance().getCurrentTutorialStatus());
             Assert.DoesNotContain("Tutorial_PopUp", game.Do("show " + Anchor + "/PopUpPanel"));
-            // The captain, off the bridge during the tutorial, takes it at its end.
-            Assert.Equal("Captain Tarik", Avatar.GetAssignedOfficerAtRank(EOfficerRank.captain).GetOfficerInfo().label);
             Assert.Contains("Btn_25Dilithium", game.Do(Dilithium, "wait 1", "show " + Anchor + "/DilithiumPanel"));
             game.Do("tap " + Anchor + "/DilithiumPanel/Purachase_Right/Rightpannel_04", "wait 1");
             Assert.Contains("Row: 28 Col: 4", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1"));
