@@ -331,8 +331,9 @@ public class RoomsAndCrewTests
         using (var game = new GameSession())
         {
             const string A = "GameUI/Camera/Anchor";
-            // The ship tutorial by taps: its Crew Quarters placed.
-            game.Do("wait 5", "tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
+            // The intro narration and the ship tutorial by taps: its Crew Quarters placed.
+            game.ThroughTheNarration();
+            game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
                 "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 3");
             const string Sector = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Trexel Prime";
             const string Sick = A + "/SickOfficersScreen";
