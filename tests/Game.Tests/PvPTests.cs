@@ -323,4 +323,29 @@ public class PvPTests
             Assert.Equal("0", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["hitPoints"].ToString());
         }
     }
+
+    [Fact]
+    public void RandomCardsSetsUpTheDeckAutomaticallyFromTheFleetAndTheCardsAndSaysWhenNothingIsLeftToAdd()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3002")));
+            EnterArena(game);
+            ShipsInfo reliant = ShipSelection.m_AllShips.Single(x => x.code == "o3001");
+            // The first ship by hand into the first slot; from its details, Random Cards does the rest.
+            TapShipInTheFleetList(game, reliant);
+            string randomCards = "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Randomcards";
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", randomCards, "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1");
+            Assert.Equal(new[] { "o3001", "o3002" }, DeckCreationMenuAction.m_ShipsList.Select(x => x.code).OrderBy(x => x));
+            // Each ship takes one of the two weapon cards, the best level first.
+            Assert.All(DeckCreationMenuAction.m_ShipsList, x => Assert.Single(x.selectedcards));
+            Assert.Contains("lable [text: 1/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot2"));
+            Assert.True(SessionManager.SharedInstance().GetAllShipsInArena().ContainsKey(reliant.uniqueID));
+            // Asked again, with every ship and card in the deck: nothing to add.
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", randomCards, "wait 1");
+            Assert.Contains("You don't have enough ships/cards to fill all the slots.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
+            Assert.Equal(2, DeckCreationMenuAction.m_ShipsList.Count);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

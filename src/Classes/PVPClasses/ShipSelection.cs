@@ -1116,6 +1116,8 @@ public class ShipSelection : IEventListener
 	{
 		if (DeckCreationMenuAction.CurrentSelectedShip.hitPoints > 0)
 		{
+			DeckCreationMenuAction.m_currentSelectedSlot = null;
+			AISelectMenuAction.GetSharedInstance().InstantDeckSetup();
 			ShowShipDetails(DeckCreationMenuAction.CurrentSelectedShip);
 			PVP_MainDriver.GetSharedInstance().m_pvpsoundmanger.PlayAudioClip("Misc_CardTap2");
 		}
