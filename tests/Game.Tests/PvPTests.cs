@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -345,6 +346,28 @@ public class PvPTests
             game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", randomCards, "wait 1");
             Assert.Contains("You don't have enough ships/cards to fill all the slots.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
             Assert.Equal(2, DeckCreationMenuAction.m_ShipsList.Count);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void AnOfficersAbilityIsUsedInABattleByTapsAndTheBattleLogShowsBothSidesMoves()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            // The deck set up by Random Cards puts the captain, a rare officer, on the ship with both cards.
+            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+            TapShipInTheFleetList(game, ship);
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Randomcards",
+                "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            // The officer's card, then the player's ship: its ability raises the shields by 30% (40 to 52).
+            game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o1001/o1001", "wait 1", "tap " + PvPUI + "/BattleRoot/o3001", "wait 2");
+            Assert.Contains("Shield_n [text: 52]", game.Do("show " + PvPUI + "/BattleRoot/o3001"));
+            Assert.Contains("Name [text: Officer]", game.Do("show " + PvPUI + "/Battle_Logs/PlayerTab"));
+            // The turn runs out; the bot's two shots stand in the enemy's log.
+            game.Do("wait 30", "tap " + PvPUI + "/Battle_Logs/Tabs/EnemyLog", "wait 1");
+            Assert.Equal(2, Regex.Matches(game.Do("show " + PvPUI + "/Battle_Logs/EnemyTab"), "BattleCard\\(Clone\\)").Count);
             Assert.DoesNotContain("Exception", game.Output);
         }
     }

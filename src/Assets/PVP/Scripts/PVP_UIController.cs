@@ -278,6 +278,7 @@ public class PVP_UIController : MonoBehaviour
 			break;
 		case EUIState.BattleScreen:
 			panels.Add(m_BattleScreenPanel);
+			panels.Add(Battle_Logs);
 			break;
 		case EUIState.BackGroundAnimations:
 			panels.Add(Radar);
