@@ -135,7 +135,7 @@ public class AssignmentManager : IEventListener
 			{
 				unlockLevel = 0;
 			}
-			if (unlockLevel <= level && !data.isCompleted && !m_pszCompletedAssignments.Contains(data.code))
+			if (unlockLevel <= level && !data.isCompleted && !m_pszCompletedAssignments.Contains(data.code) && !data.isPvPAssignment)
 			{
 				result.Add(data);
 			}

@@ -371,4 +371,48 @@ public class PvPTests
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
+
+    [Fact]
+    public void TheStatisticsFromThePvPMenuCountTheBattlesFoughtAndLost()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            BuildTheDeckByHand(game);
+            // A battle lost: the player plays no card.
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 95", "tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3");
+            game.Do("tap " + PvPUI + "/MainMenuPanel/Statistics", "wait 1");
+            string statistics = Regex.Replace(game.Do("show GameUI/Camera/Root/Statistics(Clone)"), "\\s+", " ");
+            Assert.Contains("Battles Fought: ] TextNumber [text: 1]", statistics);
+            Assert.Contains("Battles Won: ] TextNumber [text: 0]", statistics);
+            Assert.Contains("Battles Lost: ] TextNumber [text: 1]", statistics);
+            game.Do("tap GameUI/Camera/Root/Statistics(Clone)/Menu_Center/Btn_Exit", "wait 1");
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Root/Statistics(Clone)"));
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void APvPAssignmentIsAcceptedFromThePvPMenuAndCompletedByAssigningACard()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            // Listed in the PvP menu's assignments, not among the ship's.
+            Assert.DoesNotContain(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(1), x => x.code == "o3901");
+            string initiate = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
+            game.Do("tap " + PvPUI + "/MainMenuPanel/Assignments", "wait 1", "tap GameUI/Camera/Root/PvPAssignmentsScreen(Clone)/o3901", "wait 1");
+            Assert.Contains("Text_Title [text: ASSIGN A CARD]", game.Do("show " + initiate));
+            game.Do("tap " + initiate + "/Right/btn_Accept", "wait 1");
+            Assert.Null(Object.FindObjectOfType<PVPAssignmentsAction>());
+            int command = HUDdisplay.g_iCommand;
+            BuildTheDeckByHand(game);
+            Assert.Contains("ASSIGNMENT COMPLETE", game.Do("show " + initiate));
+            game.Do("tap " + initiate + "/Right/btn_Accept", "wait 8");
+            Assert.Equal(command + 150, HUDdisplay.g_iCommand);
+            Assert.True(SessionManager.SharedInstance().IsPvPAssignmentComplete("o3901"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

@@ -233,6 +233,27 @@ public class PVP_MainDriver : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The PvP menu's assignments: the screen (PVPAssignmentsAction) on the PvP root, the menu's buttons off until its exit.
+	/// </summary>
+	public void ShowPvPAssignments()
+	{
+		PVP_UIController.GetSharedInstance().SetMenuColliders(false);
+		PVP_UIController.GetSharedInstance().EnableShipSlots(false);
+		PVP_UIController.GetSharedInstance().EnableFindMatch(false);
+		GameObject screen = Instantiate(Resources.Load<GameObject>(ResourcePath + "Prefabs/PvPAssignmentsScreen")) as GameObject;
+		screen.transform.parent = transform;
+	}
+
+	/// <summary>
+	/// The PvP menu's statistics: the screen (Statistics) on the PvP root, until its exit.
+	/// </summary>
+	public void ShowStatistics()
+	{
+		GameObject screen = Instantiate(Resources.Load<GameObject>(ResourcePath + "Prefabs/Statistics")) as GameObject;
+		screen.transform.parent = transform;
+	}
+
+	/// <summary>
 	/// The resources on the PvP menu: dilithium, fleet badges, rank.
 	/// </summary>
 	public void UpdateUserDetails()
