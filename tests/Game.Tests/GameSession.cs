@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,9 @@ public sealed class GameSession : IDisposable
         {
             var schedule = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File)).AsObject();
             schedule["announcements"] = new System.Text.Json.Nodes.JsonArray();
+            // ... and without its power hours, which run or not by the clock.
+            foreach (var hour in schedule["tournaments"].AsArray().Where(t => (string)t["fields"]["eventType"] == "2").ToList())
+                schedule["tournaments"].AsArray().Remove(hour);
             m_schedule = Path.Combine(Path.GetTempPath(), "game-test-schedule-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(m_schedule, schedule.ToJsonString());
             Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", m_schedule);

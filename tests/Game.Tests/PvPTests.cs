@@ -415,4 +415,47 @@ public class PvPTests
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
+
+    [Fact]
+    public void ThePowerHourOfTheServersScheduleRunsFromTheTutorialsEndAndCountsTheBattlesWonInIt()
+    {
+        // A schedule whose power hour (every two hours, for one) began ten minutes ago.
+        string schedule = System.IO.Path.GetTempFileName();
+        long start = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 600;
+        System.IO.File.WriteAllText(schedule, "{\"announcements\": [], \"tournaments\": [{\"fields\": {\"code\": \"ph\", \"eventType\": \"2\", \"startDate\": \""
+            + start + "\", \"endDate\": \"" + (start + 86400) + "\", \"interval\": \"7200\", \"duration\": \"3600\", \"rewards\": \"50\"}}]}");
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
+        {
+            using (var game = PlayerWithAShipAndTwoCards())
+            {
+                EnterArena(game);
+                Assert.Null(PowerhourPVP.GetSharedInstance().powerhourobj);
+                // The PvP tutorial's end starts its timer, on the deck screen.
+                PVPTutorialController.GetSharedInstance().StopPVPTutorial();
+                game.Do("wait 1");
+                string hour = PvPUI + "/DeckCreationScreen/Powerhour(Clone)";
+                string shown = game.Do("show " + hour);
+                Assert.Contains("Status [text: ENDS IN]", shown);
+                Assert.Contains("Time [text: 49:", shown);
+                Assert.Contains("lbl_Expansion [text: POWER HOUR]", game.Do("tap " + hour + "/Center", "wait 1", "show " + PopUp));
+                game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+                BuildTheDeckByHand(game);
+                game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+                for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
+                    game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
+                        "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
+                game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3");
+                // The battle is counted among the power hour's.
+                Assert.Equal(1, SessionManager.SharedInstance().GettotalbattlesForpowerhour());
+                Assert.Equal(1, SessionManager.SharedInstance().GettotalBattlewinForpowerhour());
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            System.IO.File.Delete(schedule);
+        }
+    }
 }
