@@ -30,4 +30,47 @@ public class MiniGameTests
             Assert.Null(GameHost.FindActive("Asteroids"));
         }
     }
+
+    // A comet (oc103-o1536/o1537/o1676, three hits) spawns under Comets and stands there; a laser hit leaves it whole,
+    // the third tap's laser blasts it and leaves its reward, 10 research, credited when held.
+    [Fact]
+    public void ACometTakesItsThreeHitsThenLeavesItsReward()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Hud + "/btn_MiniGamePlay", "wait 1");
+            for (int i = 0; i < 200 && GameHost.FindActive("Comets/*/*") == null; i++) game.Do("wait 1");
+            GameObject comet = GameHost.FindActive("Comets/*/*");
+            Assert.Equal("Comet", comet.tag);
+            game.Do("tap Comets/*/*", "wait 10");
+            Assert.True(comet.collider.enabled);
+            Assert.DoesNotContain("CometBlast(Clone)", game.Do("show Asteroids"));
+            game.Do("tap Comets/*/*", "tap Comets/*/*", "wait 10");
+            Assert.True(comet == null);
+            Assert.Contains("CometBlast(Clone)", game.Do("show Asteroids"));
+            int research = HUDdisplay.g_iResearch;
+            game.Do("hold MinigameRewards/Research(Clone) 15", "wait 1");
+            Assert.Equal(research + 10, HUDdisplay.g_iResearch);
+        }
+    }
+
+    // A shot self-asteroid (oc103-o1652) is not blasted: it flies to the ship, and there leaves its reward, 5 power.
+    [Fact]
+    public void AShotSelfAsteroidFliesToTheShipAndPays()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            game.Do("tap " + Hud + "/btn_MiniGamePlay", "wait 1");
+            for (int i = 0; i < 200 && GameHost.FindActive("Asteroids/o1652") == null; i++) game.Do("wait 1");
+            GameObject rock = GameHost.FindActive("Asteroids/o1652");
+            game.Do("tap Asteroids/o1652");
+            for (int i = 0; i < 300 && rock != null; i++) game.Do("wait 0.1");
+            GameObject reward = GameHost.FindActive("MinigameRewards/Power(Clone)");
+            Assert.True(Vector3.Distance(reward.transform.position, Const.g_ptrSpaceShipTrigger.transform.position) < 50f);
+            Assert.DoesNotContain("AsteroidBlast(Clone)", game.Do("show Asteroids"));
+            int power = HUDdisplay.g_iPower;
+            game.Do("hold MinigameRewards/Power(Clone) 15", "wait 1");
+            Assert.Equal(power + 5, HUDdisplay.g_iPower);
+        }
+    }
 }
