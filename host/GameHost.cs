@@ -90,7 +90,8 @@ public class GameHost
                 Touch(rest.Substring(0, cut), Vector2.zero, float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
                 break;
             case "type":
-                GUI.Type(rest);
+                if (UIInput.selection != null && UIInput.selection.gameObject.activeInHierarchy) UIInput.selection.Type(rest);
+                else GUI.Type(rest);
                 EngineLoop.Tick();
                 break;
             case "press":

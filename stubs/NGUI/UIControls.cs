@@ -8,6 +8,8 @@ public class UIInput : MonoBehaviour
 {
     /// <summary>The input whose onChange or onSubmit delegates are running.</summary>
     public static UIInput current;
+    /// <summary>The input that a tap selected: the keyboard types into it.</summary>
+    public static UIInput selection;
 
     public UILabel label;
     public Color activeTextColor = Color.white;
@@ -27,6 +29,17 @@ public class UIInput : MonoBehaviour
             if (label != null) label.text = v;
             Run(onChange);
         }
+    }
+
+    void OnClick()
+    {
+        if (enabled) selection = this;
+    }
+
+    /// <summary>Types at the end of the text, as the keyboard does.</summary>
+    public void Type(string text)
+    {
+        value = m_value + text;
     }
 
     /// <summary>Submits the text, as the keyboard's return key does.</summary>

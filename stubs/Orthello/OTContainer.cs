@@ -1,4 +1,5 @@
-// Stand-in for Orthello's OTContainer: a sprite container keeping its frames by index and name (the atlas is blank).
+// Stand-in for Orthello's OTContainer: a sprite container keeping its frames by index and name (the atlas is blank;
+// its data file, where it has one, names its frames).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,7 +28,29 @@ public class OTContainer : MonoBehaviour
 
     public int frameCount
     {
-        get { return m_frames.Count; }
+        get { ReadAtlasData(); return m_frames.Count; }
+    }
+
+    // An atlas data file (a Cocos2D plist) names the atlas's frames: the keys of its "frames" dictionary, in order.
+    bool m_atlasDataRead;
+    void ReadAtlasData()
+    {
+        if (m_atlasDataRead || atlasDataFile == null)
+        {
+            return;
+        }
+        m_atlasDataRead = true;
+        var plist = System.Xml.Linq.XDocument.Parse(atlasDataFile.text).Root.Element("dict");
+        foreach (var key in plist.Elements("key"))
+        {
+            if (key.Value == "frames" && key.NextNode is System.Xml.Linq.XElement frames)
+            {
+                foreach (var name in frames.Elements("key"))
+                {
+                    FrameByName(name.Value);
+                }
+            }
+        }
     }
 
     internal Texture Art
@@ -59,6 +82,7 @@ public class OTContainer : MonoBehaviour
     /// <summary>The frame at that index; frames beyond the named ones are blank frames made on demand.</summary>
     public Frame GetFrame(int index)
     {
+        ReadAtlasData();
         if (index < 0)
         {
             index = 0;
@@ -73,6 +97,7 @@ public class OTContainer : MonoBehaviour
     /// <summary>The index of the frame of that name, or -1 when the container knows no such frame.</summary>
     public int GetFrameIndex(string frameName)
     {
+        ReadAtlasData();
         if (string.IsNullOrEmpty(frameName))
         {
             return -1;

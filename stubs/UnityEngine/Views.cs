@@ -24,7 +24,7 @@ namespace UnityEngine
 /// onClick calls that method of the component of that class on the node or its nearest parent that has
 /// it, else the first one in the whole view; "Class.Method(argument)" gives the method its argument.
 /// "fields" sets the inspector values of the node's components: a number, text or true/false, or for a
-/// reference to an object, the path of an object in the view (from its root) or else of a prefab. A scene's
+/// reference to an object, the path of an object in the view (from its root) or else of a prefab or asset. A scene's
 /// root may have its panels in files of their own (Scenes/UI/GameUI/Camera/Anchor/Store.view), whose root,
 /// for lookups, is the scene's root object.</summary>
 public static class Views
@@ -183,6 +183,7 @@ public static class Views
             return go == null || type == typeof(GameObject) ? go : (object)go.GetComponent(type);
         }
         if (type.IsEnum) return Enum.Parse(type, text);
+        if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(text, type);
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 }

@@ -18,6 +18,8 @@ public class PvPTests
         GameSession game = GameSession.PastTheTutorial();
         // ... and past the PvP tutorial, as its last step leaves it (-1: completed).
         PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+        // ... with the PvP profile that its screen's OK saves.
+        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
         game.Do("wait 1");
         return game;
     }
@@ -221,11 +223,10 @@ public class PvPTests
         System.IO.Directory.Delete(saveDir, true);
     }
 
-    // The player's PvP profile (the profile screen's OK), a ship and two weapon cards bought.
+    // A ship and two weapon cards bought.
     static GameSession PlayerWithAShipAndTwoCards()
     {
         GameSession game = PastTheShipTutorial();
-        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
         SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
         SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
         SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
@@ -321,6 +322,61 @@ public class PvPTests
             Assert.Equal(0, SessionManager.SharedInstance().GetBattleWinCount());
             Assert.True(SessionManager.SharedInstance().GetRank() < rank);
             Assert.Equal("0", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["hitPoints"].ToString());
+        }
+    }
+
+    const string Profile = PvPUI + "/ProfileScreen";
+
+    [Fact]
+    public void APlayerPastThePvPTutorialMakesItsProfileOnEnteringTheArena()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+            EnterArena(game);
+            Assert.Equal(PVP_UIController.EUIState.Hide, PVP_UIController.GetSharedInstance().GetState());
+            // The heads atlas's four pictures to choose from.
+            Assert.Equal(4, GameHost.FindActive(Profile + "/Menu_Center/BG_InputProfilePic/UIScrollView/UIGrid").transform.childCount);
+            // No name: refused.
+            game.Do("tap " + Profile + "/Menu_Right/MenuRightPannel_03", "wait 1");
+            Assert.Contains("Player name is mandatory.", game.Do("show " + PopUp));
+            Assert.Null(SessionManager.SharedInstance().GetPlayerDetails());
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+            game.Do("tap " + Profile + "/Menu_Center/BG_InputName", "type Kirk",
+                "tap " + Profile + "/Menu_Center/BG_InputProfilePic/UIScrollView/UIGrid/2", "wait 1",
+                "tap " + Profile + "/Menu_Right/MenuRightPannel_03", "wait 2");
+            Assert.Equal("Kirk", SessionManager.SharedInstance().GetPlayerName());
+            Assert.Equal("2", SessionManager.SharedInstance().GetPlayerDpName());
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Null(GameHost.FindActive(Profile));
+            // From the PvP menu the profile is changed: the name as it was, typed on at its end.
+            game.Do("tap " + PvPUI + "/MainMenuPanel/Profile", "wait 1");
+            Assert.Contains("Label [text: Kirk]", game.Do("show " + Profile + "/Menu_Center/BG_InputName"));
+            game.Do("tap " + Profile + "/Menu_Center/BG_InputName", "type son", "tap " + Profile + "/Menu_Right/MenuRightPannel_03", "wait 2");
+            Assert.Equal("Kirkson", SessionManager.SharedInstance().GetPlayerName());
+            Assert.Equal(1, SessionManager.SharedInstance().GetPlayerDetails()["isNameModified"]);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void AnEmoteIsSentFromThePlayersListInABattle()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            BuildTheDeckByHand(game);
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            string profiles = PvPUI + "/BattleScreenPanel/PlayerProfile/";
+            // The profile's name, and the emotes of oc138 in the player's list; a tap sends one and slides the list away.
+            Assert.Contains("Name [text: Admiral]", game.Do("show " + profiles + "Player"));
+            Assert.Contains("Label [text: Our ship is lost.]", game.Do("show " + profiles + "Player/Clip"));
+            UITweener list = GameHost.FindActive(profiles + "Player/Clip/Panel").GetComponent<TweenPosition>();
+            int slid = 0;
+            list.onFinished.Add(new EventDelegate(() => slid++));
+            game.Do("tap " + profiles + "Player/Clip/Panel/Scrollview/Grid/o3801", "wait 1");
+            Assert.Equal(1, slid);
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 }

@@ -177,6 +177,11 @@ public class PVP_MainDriver : MonoBehaviour
 		{
 			PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.DeckSelectionScreen);
 		}
+		// a player past the PvP tutorial with no profile makes one first (its OK goes on to the deck or the events)
+		if (PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted() && SessionManager.SharedInstance().GetPlayerDetails() == null)
+		{
+			Profile_Manger.CreateProfileScreen();
+		}
 		UpdateUserDetails();
 	}
 
@@ -335,6 +340,12 @@ public class PVP_MainDriver : MonoBehaviour
 			Destroy(_object);
 		}
 		PVP_UIController.GetSharedInstance().Resetbackevent();
+	}
+
+	// the PvP menu's profile: the player's name and picture changed
+	public void OnClickProfile()
+	{
+		Profile_Manger.CreateProfileScreen(SessionManager.SharedInstance().GetPlayerDpName(), SessionManager.SharedInstance().GetPlayerName(), true);
 	}
 	#endregion
 
