@@ -251,4 +251,70 @@ public class ChallengesTests
             Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
         }
     }
+
+    const string PvPUI = "GameUI/Camera/Root/GameUI";
+
+    // A player past the PvP tutorial, with its profile and a ship with two cards, presses the HUD's events button.
+    static GameSession EnterTheEvents()
+    {
+        GameSession game = GameSession.PastTheTutorial();
+        PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
+        SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
+        game.Do("wait 1", "tap " + Popups + "/MainMenu/Anchor - Bottom/btn_Challenge", "wait 2");
+        return game;
+    }
+
+    const string Systems = PvPUI + "/Challengesystems";
+    const string Lives = Systems + "/Anchor - Bottom/PanelStaticRooms/nextlife_button";
+    const string SystemStory = "GameUI/Camera/MissionSuccessPopUp(Clone)";
+
+    // The event of the server's schedule: its story accepted, the ship and its two cards put into the event's deck.
+    static void AcceptTheEventAndBuildItsDeck(GameSession game)
+    {
+        game.Do("tap " + PvPUI + "/ChallengeTab/Scrollview/Grid/ChallengeCell(Clone)", "wait 1", "tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 1");
+        string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+        game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipSelectionScreen/UIGrid/" + ShipSelection.m_AllShips[0].GuildNumber, "wait 1",
+            "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1",
+            "tap " + cards + "Attack", "wait 1", "tap " + cards + "Attack#2", "wait 1",
+            "tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1");
+    }
+
+    [Fact]
+    public void APvPEventIsEnteredALostBattleSpendsALifeAndTheLifeComesBackOnItsTimer()
+    {
+        using (var game = EnterTheEvents())
+        {
+            // The server's event, with its systems from the event's data.
+            Assert.Contains("Name [text: Klingon Border Patrol]", game.Do("show " + PvPUI + "/ChallengeTab"));
+            AcceptTheEventAndBuildItsDeck(game);
+            string systems = game.Do("show " + Systems + "/Subsystems");
+            Assert.Contains("Name [text: Kessik]", systems);
+            Assert.Contains("Name [text: Gamma Hromi]", systems);
+            Lives lives = ChallengeManger.GetSharedInstance().LivesManger;
+            Assert.Equal(3, lives.numberoflifes);
+            Assert.Contains("LIVES ARE FULL", game.Do("show " + Lives));
+            // Kessik's story, then its battle against the system's bot deck, lost by playing no card.
+            game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2");
+            Assert.Contains("A Klingon scout guards the Kessik system.", game.Do("show " + SystemStory));
+            game.Do("tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 92");
+            Assert.Contains("Result [text: DEFEAT!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            Assert.Equal(2, lives.numberoflifes);
+            game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Equal(PVP_UIController.EUIState.ChallengeTaskSelection, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("NEXT LIFE IN", game.Do("show " + Lives));
+            Assert.Equal(2, SessionManager.SharedInstance().GetchallengeLifes());
+            // The master values' two minutes after the loss the life is back.
+            int left = lives.timer.totalsecounds;
+            Assert.InRange(left, 30, 120);
+            game.Do("wait " + (left - 5));
+            Assert.Equal(2, lives.numberoflifes);
+            game.Do("wait 10");
+            Assert.Equal(3, lives.numberoflifes);
+            Assert.Contains("LIVES ARE FULL", game.Do("show " + Lives));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

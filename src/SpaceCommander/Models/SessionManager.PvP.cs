@@ -172,9 +172,17 @@ public partial class SessionManager
 	}
 
 	// The event's deck: its ships by unique id, each with its slot.
+	// An event's deck: its ships, each with its hit points as the fleet has them now.
 	public Hashtable GetChallengdeckships(string id)
 	{
-		return SubTable(ChallengeTable(id), "Deck");
+		Hashtable deck = SubTable(ChallengeTable(id), "Deck");
+		foreach (Hashtable entry in deck.Values)
+		{
+			Hashtable ship = GetAllShips()[entry["uniqueID"]] as Hashtable;
+			if (ship != null)
+				entry["hitPoints"] = ship["hitPoints"];
+		}
+		return deck;
 	}
 
 	public void AddshiptoChallengeDeck(string id, ShipsInfo ship, int slot)

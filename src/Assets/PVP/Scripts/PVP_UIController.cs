@@ -248,6 +248,11 @@ public class PVP_UIController : MonoBehaviour
 		case EUIState.DeckSelectionScreen:
 			panels.Add(m_MainMenuPanel);
 			panels.Add(m_DeckCreationScreen);
+			// in an event, its systems stand over the event's deck
+			if (PVP_MainDriver.ChallengeMode && ChallengeManger.GetSharedInstance().selectedchallenge != null)
+			{
+				panels.Add(Challengesystems);
+			}
 			break;
 		case EUIState.ShipSelectionScreen:
 			panels.Add(m_MainMenuPanel);
@@ -289,6 +294,7 @@ public class PVP_UIController : MonoBehaviour
 			break;
 		case EUIState.ChallengeTaskSelection:
 			panels.Add(m_MainMenuPanel);
+			panels.Add(m_DeckCreationScreen);
 			panels.Add(Challengesystems);
 			break;
 		}

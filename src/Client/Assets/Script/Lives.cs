@@ -30,6 +30,7 @@ public class Lives : MonoBehaviour {
 	}
     void AddLifetime()
     {
+        if (timer != null) timer.Stop();
         timer = new CountDownTimer(TimerforEachLife);
         EventDelegate event_ = new EventDelegate(this, "Timecomplted");
         timer.Timercomplted.Add(event_);

@@ -84,7 +84,10 @@ public class Challenge
 				Hashtable system = HashTableRetrieval.GetHashTableFromStringCode(systemCodes[i]);
 				if (system != null)
 				{
-					Systems.Add(new QuadrantSystemInfo(system));
+					// each system with the bot decks to beat there (its challengeDecks)
+					QuadrantSystemInfo info = new QuadrantSystemInfo(system);
+					info.LoadPVPDeck();
+					Systems.Add(info);
 				}
 			}
 		}
