@@ -255,9 +255,10 @@ public class ChallengesTests
     const string PvPUI = "GameUI/Camera/Root/GameUI";
 
     // A player past the PvP tutorial, with its profile and a ship with two cards, presses the HUD's events button.
-    static GameSession EnterTheEvents()
+    static GameSession EnterTheEvents(System.Action before = null)
     {
         GameSession game = GameSession.PastTheTutorial();
+        before?.Invoke();
         PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
         SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
         SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
@@ -315,6 +316,54 @@ public class ChallengesTests
             Assert.Equal(3, lives.numberoflifes);
             Assert.Contains("LIVES ARE FULL", game.Do("show " + Lives));
             Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    const string OutOfLives = PvPUI + "/PopupTypeExpansion(Clone)/InsufficientFund_Center";
+
+    // A player whose event lives were all spent just now (by the spent dilithium given) taps the event's first system.
+    static GameSession OutOfLivesAtTheFirstSystem(int dilithiumSpent)
+    {
+        GameSession game = EnterTheEvents(() =>
+        {
+            SessionManager.SharedInstance().AddTimestampforchallengelifes((int)GameServer.Backend.Now, 0, true);
+            HUDdisplay.ChangeCostValues(false, 0, 0, 0, dilithiumSpent, 0, 0);
+        });
+        AcceptTheEventAndBuildItsDeck(game);
+        Assert.Equal(0, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+        game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2");
+        Assert.Contains("Please wait for lives to regenerate or instantly refill with  Dilithium", game.Do("show " + OutOfLives));
+        Assert.Contains("lbl_cost [text: 10]", game.Do("show " + OutOfLives));
+        return game;
+    }
+
+    [Fact]
+    public void WithNoLivesLeftAnEventsBattleIsRefusedUntilTheLivesAreBoughtForDilithium()
+    {
+        using (var game = OutOfLivesAtTheFirstSystem(0))
+        {
+            Assert.Null(GameHost.FindActive(SystemStory));
+            int dilithium = HUDdisplay.g_iDilithium;
+            game.Do("tap " + OutOfLives + "/Btn_Ok", "wait 1");
+            Assert.Equal(3, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+            Assert.Equal(dilithium - 10, HUDdisplay.g_iDilithium);
+            Assert.Equal(3, SessionManager.SharedInstance().GetchallengeLifes());
+            // Now the system's story and its battle.
+            game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2");
+            Assert.Contains("A Klingon scout guards the Kessik system.", game.Do("show " + SystemStory));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void LivesAreNotBoughtWithoutTheDilithiumTheyCost()
+    {
+        using (var game = OutOfLivesAtTheFirstSystem(20))
+        {
+            game.Do("tap " + OutOfLives + "/Btn_Ok", "wait 1");
+            Assert.Contains("You do not have the required amount of dilithium to speed up.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
+            Assert.Equal(0, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
         }
     }
 }
