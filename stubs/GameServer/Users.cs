@@ -113,6 +113,13 @@ namespace GameServer
             return ServerResponse.Success();
         }
 
+        /// <summary>A player with these scores, as another device sends them (for tests).</summary>
+        public static void AddPlayer(string username, IDictionary<string, string> scores)
+        {
+            if (!s_users.TryGetValue(username, out User u)) s_users[username] = u = new User { username = username };
+            foreach (var pair in scores) u.scores[pair.Key] = pair.Value;
+        }
+
         /// <summary>Puts a player in the online-match queue, as another device would (for tests).</summary>
         public static void AddWaitingPlayer(string username, string ipaddress, int rankpoints)
         {

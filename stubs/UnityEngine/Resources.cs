@@ -21,7 +21,9 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
-            return FindDataFile("Resources", path, s_textExtensions) != null ? Load(path, typeof(TextAsset)) : Load(path, typeof(GameObject));
+            if (FindDataFile("Resources", path, s_textExtensions) != null) return Load(path, typeof(TextAsset));
+            // an asset of a Fonts folder is a font; other art with no file stands as a prefab
+            return Load(path, path.Contains("/Fonts/") ? typeof(Font) : typeof(GameObject));
         }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)

@@ -254,8 +254,13 @@ public class ChallengesTests
 
     const string PvPUI = "GameUI/Camera/Root/GameUI";
 
-    // A player past the PvP tutorial, with its profile and a ship with two cards, presses the HUD's events button.
+    // A player past the PvP tutorial, with its profile and a ship with two cards, presses the HUD's events (or arena) button.
     static GameSession EnterTheEvents(System.Action before = null)
+    {
+        return EnterThePvP("btn_Challenge", before);
+    }
+
+    static GameSession EnterThePvP(string button, System.Action before = null)
     {
         GameSession game = GameSession.PastTheTutorial();
         before?.Invoke();
@@ -264,7 +269,7 @@ public class ChallengesTests
         SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
         SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
         SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
-        game.Do("wait 1", "tap " + Popups + "/MainMenu/Anchor - Bottom/btn_Challenge", "wait 2");
+        game.Do("wait 1", "tap " + Popups + "/MainMenu/Anchor - Bottom/" + button, "wait 2");
         return game;
     }
 
@@ -364,6 +369,36 @@ public class ChallengesTests
             Assert.Contains("You do not have the required amount of dilithium to speed up.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
             Assert.Equal(0, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
             Assert.Equal(5, HUDdisplay.g_iDilithium);
+        }
+    }
+
+    [Fact]
+    public void TheLeaderBoardOpensFromThePvPMenuWithThePlayersTheServerRanks()
+    {
+        using (var game = EnterThePvP("btn_Arena"))
+        {
+            // Another player's scores, as its device sent them; the player's own were sent on entering the arena.
+            GameServer.Users.AddPlayer("kor", new System.Collections.Generic.Dictionary<string, string>
+                { ["shipname"] = "Kor", ["level"] = "9", ["guild"] = "o3402", ["guildrankpoints"] = "250", ["imageindex"] = "3" });
+            string board = PvPUI + "/LeaderBoard";
+            game.Do("tap " + PvPUI + "/MainMenuPanel/LeaderBoard", "wait 2");
+            string ranks = game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid");
+            Assert.Contains("NameText [text: Kor]", ranks);
+            Assert.Contains("RankPoints [text: 250]", ranks);
+            Assert.Contains("NameText [text: Admiral]", ranks);
+            Assert.True(ranks.IndexOf("Kor") < ranks.IndexOf("Admiral"));
+            // The events' tab: the server's event, none has finished it yet.
+            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_15", "wait 2");
+            string events = game.Do("show " + board);
+            Assert.Contains("Name [text: Klingon Border Patrol]", events);
+            Assert.Contains("Event in Progress...", events);
+            Assert.DoesNotContain("NameText [text: Kor]", events);
+            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_12", "wait 2");
+            Assert.Contains("NameText [text: Kor]", game.Do("show " + board));
+            game.Do("tap " + board + "/Menu_Right/Back", "wait 1");
+            Assert.Null(GameHost.FindActive(board));
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 }

@@ -247,6 +247,8 @@ public partial class SessionManager
 		details["isNameModified"] = isNameModified;
 		GetPvPUserData()["playerDetails"] = details;
 		SavePvPFleet();
+		if (PVP_MainDriver.GetSharedInstance() != null)
+			PVP_MainDriver.GetSharedInstance().SendScores();
 	}
 
 	public string GetPlayerName()

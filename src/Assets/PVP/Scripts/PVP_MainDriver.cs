@@ -182,6 +182,7 @@ public class PVP_MainDriver : MonoBehaviour
 		{
 			Profile_Manger.CreateProfileScreen();
 		}
+		SendScores();
 		UpdateUserDetails();
 	}
 
@@ -235,6 +236,25 @@ public class PVP_MainDriver : MonoBehaviour
 	{
 		GetRankDetails();
 		PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.Guild);
+	}
+
+	/// <summary>
+	/// The player's standing for the server's leader board: the profile's name and picture, level, guild and rank points.
+	/// </summary>
+	public void SendScores()
+	{
+		Hashtable details = SessionManager.SharedInstance().GetPlayerDetails();
+		if (details == null || MainDriver.GetSharedInstance().Guild.Count == 0)
+		{
+			return;
+		}
+		Hashtable scores = new Hashtable();
+		scores["shipname"] = details["name"];
+		scores["imageindex"] = details["dpName"];
+		scores["level"] = HUDdisplay.g_icurrentLevel;
+		scores["guild"] = MainDriver.GetSharedInstance().Guild[GetCurrentGuildIndex()].code;
+		scores["guildrankpoints"] = SessionManager.SharedInstance().GetRank();
+		SocialConnect.SharedInstance().updateScores(scores);
 	}
 
 	/// <summary>
@@ -340,6 +360,16 @@ public class PVP_MainDriver : MonoBehaviour
 			Destroy(_object);
 		}
 		PVP_UIController.GetSharedInstance().Resetbackevent();
+	}
+
+	// the PvP menu's leader board: the players ranked by the server (its back button destroys it)
+	public void OnClickLeaderBoard()
+	{
+		GameObject board = Instantiate(Resources.Load<GameObject>(ResourcePath + "Prefabs/LeaderBoard")) as GameObject;
+		board.name = "LeaderBoard";
+		board.transform.parent = PVP_UIController.GetSharedInstance().m_ptrGameUI.transform;
+		board.transform.localScale = Vector3.one;
+		PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.Hide);
 	}
 
 	// the PvP menu's profile: the player's name and picture changed
@@ -647,6 +677,7 @@ public class PVP_MainDriver : MonoBehaviour
 		}
 		DeckCreationMenuAction.UpdateDeckShipDetails();
 		UpdateUserDetails();
+		SendScores();
 	}
 
 	void CloseVictoryScreen()

@@ -170,6 +170,24 @@ public class SocialConnect : IEventListener
 			callback(reached);
 	}
 
+	// Sends the player's scores (the server's leader board ranks the players by them).
+	public void updateScores(Hashtable scores)
+	{
+		StartRoutine(UpdateScores(scores));
+	}
+
+	IEnumerator UpdateScores(Hashtable scores)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("username", DownloadContentManager.getInstance().getSKUserID());
+		foreach (DictionaryEntry score in scores)
+			form.AddField(score.Key.ToString(), score.Value.ToString());
+		WWW www = new WWW(DownloadContentManager.getInstance().getSKServer() + "/users/updateScores.json", form);
+		yield return www;
+		if (www.error != null || !IsSuccess(JSONResult.Parse(www.text)))
+			Debug.Log("updateScores failed: " + (www.error ?? www.text));
+	}
+
 	public void initTournaments()
 	{
 		StartRoutine(ReadTournaments());
