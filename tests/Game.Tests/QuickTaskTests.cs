@@ -19,37 +19,47 @@ public class QuickTaskTests
         return game;
     }
 
-    // Waits until a crew member's speech bubble says that text; answers the crew member's path ("Crewman#2").
-    static string CrewmanSaying(GameSession game, string speech)
+    // Waits until a crew member under that object says that text in its speech bubble; answers the crew member's path
+    // ("Crewman#2").
+    static string CrewmanSaying(GameSession game, string speech, string root = Avatars)
     {
-        for (int second = 0; second < 300; second++)
+        for (int second = 0; second < 500; second++)
         {
-            string[] crew = Regex.Split(game.Do("wait 1", "show " + Avatars), "\n  (?=Crewman)");
+            string[] crew = Regex.Split(game.Do("wait 1", "show " + root), "\n  (?=Crewman)");
             for (int i = 1; i < crew.Length; i++)
                 if (Regex.IsMatch(crew[i], "QuickTaskNotification\\(Clone\\)[\\s\\S]*SpeechBubble[\\s\\S]*Message \\[text: " + speech))
-                    return Avatars + "/Crewman#" + i;
+                    return root + "/Crewman#" + i;
         }
         return null;
     }
 
-    // The idle crew of the Crew Quarters say the group's quick tasks over their room; a tap on the bubble of the
-    // one whose room the ship has starts it with its loader ring, and its end credits its reward.
+    // With a Science Lab built, the idle crew of the Crew Quarters say its quick task; a tap on the bubble sends the
+    // crew member to the lab, where the task runs with its loader ring, and its end credits its reward.
     [Fact]
-    public void AnIdleCrewMembersQuickTaskStartsByATapOnItsBubbleAndPaysItsReward()
+    public void AnIdleCrewMembersQuickTaskSendsItToItsRoomByATapOnItsBubbleAndPaysItsReward()
     {
         using (var game = WithCrewQuarters())
         {
-            string crewman = CrewmanSaying(game, "(The bunks|Time to tidy)");
+            Tile lab = Tile.getTilePtr(28, 5);
+            game.Do("tap MapRootObject/Tiles/TileR28C5", "wait 1", "tap " + Store + "/Panel/btn_science", "wait 1",
+                "tap " + Store + "/ScrollPanel/ScrollViewForScience/Grid/Science Lab", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 125");
+            Assert.Equal(Tile.ETileState.Occupied, lab.getTileState());
+            // The crew member who built the lab is back in the Crew Quarters.
+            string crewman = CrewmanSaying(game, "The lab sensors", "MapRootObject/Tiles/TileR28C3/Room");
             Assert.NotNull(crewman);
-            Assert.Contains("[text: 450]", game.Do("show " + Top));
-            string tapped = game.Do("tap " + crewman + "/QuickTaskNotification(Clone)", "wait 1", "show " + crewman);
-            Assert.Contains("QuickTaskLoader", tapped);
-            Assert.Contains("[text: 1/2]", game.Do("show " + CrewCount));
-            Assert.DoesNotContain("QuickTaskNotification", tapped);
-            Assert.Contains("[text: 450]", game.Do("wait 50", "show " + Top));
-            Assert.Contains("[text: 480]", game.Do("wait 15", "show " + Top));
-            Assert.DoesNotContain("QuickTaskLoader", game.Do("show MapRootObject"));
-            Assert.Contains("[text: 2/2]", game.Do("show " + CrewCount));
+            Avatar avatar = CharacterControl.SharedInstance().m_pszAvatarList.Find(a => a.GetSpeechBubble() != null && a.GetQuickTask().code == "o2102");
+            Assert.NotSame(lab, avatar.GetCurrentOccupiedTile());
+            int research = HUDdisplay.g_iResearch;
+            string tapped = game.Do("tap " + crewman + "/QuickTaskNotification(Clone)", "wait 1", "show MapRootObject");
+            Assert.Equal(1, Regex.Matches(tapped, "QuickTaskNotification").Count);
+            Assert.DoesNotContain("QuickTaskLoader", tapped);
+            Assert.Contains("QuickTaskLoader", game.Do("wait 20", "show MapRootObject"));
+            Assert.Same(lab, avatar.GetCurrentOccupiedTile());
+            Assert.Equal(research, HUDdisplay.g_iResearch);
+            Assert.DoesNotContain("QuickTaskLoader", game.Do("wait 120", "show MapRootObject"));
+            Assert.Equal(research + 20, HUDdisplay.g_iResearch);
+            game.Do("wait 20");
+            Assert.Same(avatar.GetOriginTile(), avatar.GetCurrentOccupiedTile());
         }
     }
 

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 // Finds the ship's rooms by their codes for quick tasks and officer stories ("oc114-o1921" or "o1921"); and runs the
 // quick tasks: a crew member whose idle time is up (EVENT_ADD_AVATAR_TO_QUICKTASK) says the next task of the quick-task
-// group (oc122) in a speech bubble; a tap on the bubble starts it in its required room, and its reward comes at its end.
+// group (oc122) in a speech bubble; a tap on the bubble sends it to the task's required room, where the task runs, and
+// its reward comes at its end.
 public class QuickTask : IEventListener
 {
 	public const string GROUP = "oc122";
@@ -22,6 +23,7 @@ public class QuickTask : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_REMOVE_AVATAR_FROM_QUICKTASK, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_FIRST, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TIMER_DESTROYED, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_CREW_REACHED_DESTINATION, this);
 	}
 
 	public static QuickTask SharedInstance()
@@ -96,7 +98,7 @@ public class QuickTask : IEventListener
 		}
 	}
 
-	// A tap on the bubble: the task starts in its required room, else the room-unavailable popup says why not.
+	// A tap on the bubble: the crew member walks to the task's required room, else the room-unavailable popup says why not.
 	private void StartTask(Avatar avatar)
 	{
 		QuickTasksInfo task = avatar.GetQuickTask();
@@ -109,8 +111,23 @@ public class QuickTask : IEventListener
 		}
 		RemoveBubble(avatar);
 		avatar.SetQuickTaskTile(room);
-		avatar.SetAvatarQuickTaskState(EAvatarMoveState.DOING_TASK);
+		avatar.SetAvatarQuickTaskState(EAvatarMoveState.MOVING_TO_TASK);
 		CharacterControl.SharedInstance().AssignAvatarToQuickTask(avatar);
+		if (avatar.GetCurrentOccupiedTile() == room)
+		{
+			DoTask(avatar);
+		}
+		else
+		{
+			avatar.SetTargetTile(room);
+		}
+	}
+
+	// In the task's room: the task's timer runs with its loader ring over the crew member.
+	private void DoTask(Avatar avatar)
+	{
+		QuickTasksInfo task = avatar.GetQuickTask();
+		avatar.SetAvatarQuickTaskState(EAvatarMoveState.DOING_TASK);
 		Timer timer = TimerController.SharedInstance().AddTimer(task.cost.time, Const.NOTIFICATION_TYPE.NONE, null);
 		avatar.SetQuickTaskRingTimer(timer);
 		m_hashRunning[timer] = avatar;
@@ -134,6 +151,11 @@ public class QuickTask : IEventListener
 		avatar.SetQuickTask(null);
 		avatar.SetQuickTaskTile(null);
 		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_CREW_UNASSIGNED, avatar);
+		if (avatar.GetCurrentOccupiedTile() != avatar.GetOriginTile())
+		{
+			avatar.SetAvatarQuickTaskState(EAvatarMoveState.RETURNING);
+			avatar.SetTargetTile(avatar.GetOriginTile());
+		}
 	}
 
 	public void Event_Handler_Callback(EventId type, object data)
@@ -168,6 +190,16 @@ public class QuickTask : IEventListener
 							StartTask(avatar);
 							break;
 						}
+					}
+				}
+				break;
+			case EventId.EVENT_CREW_REACHED_DESTINATION:
+				foreach (Avatar avatar in CharacterControl.SharedInstance().m_pszAvatarList.ToArray())
+				{
+					if (avatar != null && avatar.GetAvatarQuickTaskState() == EAvatarMoveState.MOVING_TO_TASK
+					    && avatar.GetQuickTaskTile() == data as Tile && avatar.GetCurrentOccupiedTile() == avatar.GetQuickTaskTile())
+					{
+						DoTask(avatar);
 					}
 				}
 				break;
