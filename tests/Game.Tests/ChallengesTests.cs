@@ -251,4 +251,154 @@ public class ChallengesTests
             Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
         }
     }
+
+    const string PvPUI = "GameUI/Camera/Root/GameUI";
+
+    // A player past the PvP tutorial, with its profile and a ship with two cards, presses the HUD's events (or arena) button.
+    static GameSession EnterTheEvents(System.Action before = null)
+    {
+        return EnterThePvP("btn_Challenge", before);
+    }
+
+    static GameSession EnterThePvP(string button, System.Action before = null)
+    {
+        GameSession game = GameSession.PastTheTutorial();
+        before?.Invoke();
+        PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
+        SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
+        SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
+        game.Do("wait 1", "tap " + Popups + "/MainMenu/Anchor - Bottom/" + button, "wait 2");
+        return game;
+    }
+
+    const string Systems = PvPUI + "/Challengesystems";
+    const string Lives = Systems + "/Anchor - Bottom/PanelStaticRooms/nextlife_button";
+    const string SystemStory = "GameUI/Camera/MissionSuccessPopUp(Clone)";
+
+    // The event of the server's schedule: its story accepted, the ship and its two cards put into the event's deck.
+    static void AcceptTheEventAndBuildItsDeck(GameSession game)
+    {
+        game.Do("tap " + PvPUI + "/ChallengeTab/Scrollview/Grid/ChallengeCell(Clone)", "wait 1", "tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 1");
+        string cards = PvPUI + "/OfficerSelectionPanel/BoxPanel/CardsScrollView/UIGrid/";
+        game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipSelectionScreen/UIGrid/" + ShipSelection.m_AllShips[0].GuildNumber, "wait 1",
+            "tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Assigncards", "wait 1",
+            "tap " + cards + "Attack", "wait 1", "tap " + cards + "Attack#2", "wait 1",
+            "tap " + PvPUI + "/OfficerSelectionPanel/Done", "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1");
+    }
+
+    [Fact]
+    public void APvPEventIsEnteredALostBattleSpendsALifeAndTheLifeComesBackOnItsTimer()
+    {
+        using (var game = EnterTheEvents())
+        {
+            // The server's event, with its systems from the event's data.
+            Assert.Contains("Name [text: Klingon Border Patrol]", game.Do("show " + PvPUI + "/ChallengeTab"));
+            AcceptTheEventAndBuildItsDeck(game);
+            string systems = game.Do("show " + Systems + "/Subsystems");
+            Assert.Contains("Name [text: Kessik]", systems);
+            Assert.Contains("Name [text: Gamma Hromi]", systems);
+            Lives lives = ChallengeManger.GetSharedInstance().LivesManger;
+            Assert.Equal(3, lives.numberoflifes);
+            Assert.Contains("LIVES ARE FULL", game.Do("show " + Lives));
+            // Kessik's story, then its battle against the system's bot deck, lost by playing no card.
+            game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2");
+            Assert.Contains("A Klingon scout guards the Kessik system.", game.Do("show " + SystemStory));
+            game.Do("tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 92");
+            Assert.Contains("Result [text: DEFEAT!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            Assert.Equal(2, lives.numberoflifes);
+            game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 1");
+            Assert.Equal(PVP_UIController.EUIState.ChallengeTaskSelection, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("NEXT LIFE IN", game.Do("show " + Lives));
+            Assert.Equal(2, SessionManager.SharedInstance().GetchallengeLifes());
+            // The master values' two minutes after the loss the life is back.
+            int left = lives.timer.totalsecounds;
+            Assert.InRange(left, 30, 120);
+            game.Do("wait " + (left - 5));
+            Assert.Equal(2, lives.numberoflifes);
+            game.Do("wait 10");
+            Assert.Equal(3, lives.numberoflifes);
+            Assert.Contains("LIVES ARE FULL", game.Do("show " + Lives));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    const string OutOfLives = PvPUI + "/PopupTypeExpansion(Clone)/InsufficientFund_Center";
+
+    // A player whose event lives were all spent just now (by the spent dilithium given) taps the event's first system.
+    static GameSession OutOfLivesAtTheFirstSystem(int dilithiumSpent)
+    {
+        GameSession game = EnterTheEvents(() =>
+        {
+            SessionManager.SharedInstance().AddTimestampforchallengelifes((int)GameServer.Backend.Now, 0, true);
+            HUDdisplay.ChangeCostValues(false, 0, 0, 0, dilithiumSpent, 0, 0);
+        });
+        AcceptTheEventAndBuildItsDeck(game);
+        Assert.Equal(0, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+        game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2");
+        Assert.Contains("Please wait for lives to regenerate or instantly refill with  Dilithium", game.Do("show " + OutOfLives));
+        Assert.Contains("lbl_cost [text: 10]", game.Do("show " + OutOfLives));
+        return game;
+    }
+
+    [Fact]
+    public void WithNoLivesLeftAnEventsBattleIsRefusedUntilTheLivesAreBoughtForDilithium()
+    {
+        using (var game = OutOfLivesAtTheFirstSystem(0))
+        {
+            Assert.Null(GameHost.FindActive(SystemStory));
+            int dilithium = HUDdisplay.g_iDilithium;
+            game.Do("tap " + OutOfLives + "/Btn_Ok", "wait 1");
+            Assert.Equal(3, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+            Assert.Equal(dilithium - 10, HUDdisplay.g_iDilithium);
+            Assert.Equal(3, SessionManager.SharedInstance().GetchallengeLifes());
+            // Now the system's story and its battle.
+            game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2");
+            Assert.Contains("A Klingon scout guards the Kessik system.", game.Do("show " + SystemStory));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void LivesAreNotBoughtWithoutTheDilithiumTheyCost()
+    {
+        using (var game = OutOfLivesAtTheFirstSystem(20))
+        {
+            game.Do("tap " + OutOfLives + "/Btn_Ok", "wait 1");
+            Assert.Contains("You do not have the required amount of dilithium to speed up.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
+            Assert.Equal(0, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+        }
+    }
+
+    [Fact]
+    public void TheLeaderBoardOpensFromThePvPMenuWithThePlayersTheServerRanks()
+    {
+        using (var game = EnterThePvP("btn_Arena"))
+        {
+            // Another player's scores, as its device sent them; the player's own were sent on entering the arena.
+            GameServer.Users.AddPlayer("kor", new System.Collections.Generic.Dictionary<string, string>
+                { ["shipname"] = "Kor", ["level"] = "9", ["guild"] = "o3402", ["guildrankpoints"] = "250", ["imageindex"] = "3" });
+            string board = PvPUI + "/LeaderBoard";
+            game.Do("tap " + PvPUI + "/MainMenuPanel/LeaderBoard", "wait 2");
+            string ranks = game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid");
+            Assert.Contains("NameText [text: Kor]", ranks);
+            Assert.Contains("RankPoints [text: 250]", ranks);
+            Assert.Contains("NameText [text: Admiral]", ranks);
+            Assert.True(ranks.IndexOf("Kor") < ranks.IndexOf("Admiral"));
+            // The events' tab: the server's event, none has finished it yet.
+            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_15", "wait 2");
+            string events = game.Do("show " + board);
+            Assert.Contains("Name [text: Klingon Border Patrol]", events);
+            Assert.Contains("Event in Progress...", events);
+            Assert.DoesNotContain("NameText [text: Kor]", events);
+            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_12", "wait 2");
+            Assert.Contains("NameText [text: Kor]", game.Do("show " + board));
+            game.Do("tap " + board + "/Menu_Right/Back", "wait 1");
+            Assert.Null(GameHost.FindActive(board));
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,8 @@ public class PvPTests
         GameSession game = GameSession.PastTheTutorial();
         // ... and past the PvP tutorial, as its last step leaves it (-1: completed).
         PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+        // ... with the PvP profile that its screen's OK saves.
+        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
         game.Do("wait 1");
         return game;
     }
@@ -243,11 +246,10 @@ public class PvPTests
         System.IO.Directory.Delete(saveDir, true);
     }
 
-    // The player's PvP profile (the profile screen's OK), a ship and two weapon cards bought.
+    // A ship and two weapon cards bought.
     static GameSession PlayerWithAShipAndTwoCards()
     {
         GameSession game = PastTheShipTutorial();
-        SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
         SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
         SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3201")));
         SessionManager.SharedInstance().AddCardToDeck(new CardsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc132-o3202")));
@@ -409,6 +411,195 @@ public class PvPTests
             Assert.Equal(badges - 50, HUDdisplay.g_iFleetBadges);
             Assert.Equal(4, PVP_SessionManager.instance.GetAllcards().Count);
             Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    const string Profile = PvPUI + "/ProfileScreen";
+
+    [Fact]
+    public void APlayerPastThePvPTutorialMakesItsProfileOnEnteringTheArena()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+            EnterArena(game);
+            Assert.Equal(PVP_UIController.EUIState.Hide, PVP_UIController.GetSharedInstance().GetState());
+            // The heads atlas's four pictures to choose from.
+            Assert.Equal(4, GameHost.FindActive(Profile + "/Menu_Center/BG_InputProfilePic/UIScrollView/UIGrid").transform.childCount);
+            // No name: refused.
+            game.Do("tap " + Profile + "/Menu_Right/MenuRightPannel_03", "wait 1");
+            Assert.Contains("Player name is mandatory.", game.Do("show " + PopUp));
+            Assert.Null(SessionManager.SharedInstance().GetPlayerDetails());
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+            game.Do("tap " + Profile + "/Menu_Center/BG_InputName", "type Kirk",
+                "tap " + Profile + "/Menu_Center/BG_InputProfilePic/UIScrollView/UIGrid/2", "wait 1",
+                "tap " + Profile + "/Menu_Right/MenuRightPannel_03", "wait 2");
+            Assert.Equal("Kirk", SessionManager.SharedInstance().GetPlayerName());
+            Assert.Equal("2", SessionManager.SharedInstance().GetPlayerDpName());
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Null(GameHost.FindActive(Profile));
+            // From the PvP menu the profile is changed: the name as it was, typed on at its end.
+            game.Do("tap " + PvPUI + "/MainMenuPanel/Profile", "wait 1");
+            Assert.Contains("Label [text: Kirk]", game.Do("show " + Profile + "/Menu_Center/BG_InputName"));
+            game.Do("tap " + Profile + "/Menu_Center/BG_InputName", "type son", "tap " + Profile + "/Menu_Right/MenuRightPannel_03", "wait 2");
+            Assert.Equal("Kirkson", SessionManager.SharedInstance().GetPlayerName());
+            Assert.Equal(1, SessionManager.SharedInstance().GetPlayerDetails()["isNameModified"]);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void AnEmoteIsSentFromThePlayersListInABattle()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            BuildTheDeckByHand(game);
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            string profiles = PvPUI + "/BattleScreenPanel/PlayerProfile/";
+            // The profile's name, and the emotes of oc138 in the player's list; a tap sends one and slides the list away.
+            Assert.Contains("Name [text: Admiral]", game.Do("show " + profiles + "Player"));
+            Assert.Contains("Label [text: Our ship is lost.]", game.Do("show " + profiles + "Player/Clip"));
+            UITweener list = GameHost.FindActive(profiles + "Player/Clip/Panel").GetComponent<TweenPosition>();
+            int slid = 0;
+            list.onFinished.Add(new EventDelegate(() => slid++));
+            game.Do("tap " + profiles + "Player/Clip/Panel/Scrollview/Grid/o3801", "wait 1");
+            Assert.Equal(1, slid);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void RandomCardsSetsUpTheDeckAutomaticallyFromTheFleetAndTheCardsAndSaysWhenNothingIsLeftToAdd()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3002")));
+            EnterArena(game);
+            ShipsInfo reliant = ShipSelection.m_AllShips.Single(x => x.code == "o3001");
+            // The first ship by hand into the first slot; from its details, Random Cards does the rest.
+            TapShipInTheFleetList(game, reliant);
+            string randomCards = "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Randomcards";
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", randomCards, "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1");
+            Assert.Equal(new[] { "o3001", "o3002" }, DeckCreationMenuAction.m_ShipsList.Select(x => x.code).OrderBy(x => x));
+            // Each ship takes one of the two weapon cards, the best level first.
+            Assert.All(DeckCreationMenuAction.m_ShipsList, x => Assert.Single(x.selectedcards));
+            Assert.Contains("lable [text: 1/4]", game.Do("show " + PvPUI + "/DeckCreationScreen/Slots/Slot2"));
+            Assert.True(SessionManager.SharedInstance().GetAllShipsInArena().ContainsKey(reliant.uniqueID));
+            // Asked again, with every ship and card in the deck: nothing to add.
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", randomCards, "wait 1");
+            Assert.Contains("You don't have enough ships/cards to fill all the slots.", game.Do("show " + PvPUI + "/PopupType1(Clone)"));
+            Assert.Equal(2, DeckCreationMenuAction.m_ShipsList.Count);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void AnOfficersAbilityIsUsedInABattleByTapsAndTheBattleLogShowsBothSidesMoves()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            // The deck set up by Random Cards puts the captain, a rare officer, on the ship with both cards.
+            ShipsInfo ship = Assert.Single(ShipSelection.m_AllShips);
+            TapShipInTheFleetList(game, ship);
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipDetails/Anchor - Bottom/PanelStaticRooms/Randomcards",
+                "wait 1", "tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+            // The officer's card, then the player's ship: its ability raises the shields by 30% (40 to 52).
+            game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o1001/o1001", "wait 1", "tap " + PvPUI + "/BattleRoot/o3001", "wait 2");
+            Assert.Contains("Shield_n [text: 52]", game.Do("show " + PvPUI + "/BattleRoot/o3001"));
+            Assert.Contains("Name [text: Officer]", game.Do("show " + PvPUI + "/Battle_Logs/PlayerTab"));
+            // The turn runs out; the bot's two shots stand in the enemy's log.
+            game.Do("wait 30", "tap " + PvPUI + "/Battle_Logs/Tabs/EnemyLog", "wait 1");
+            Assert.Equal(2, Regex.Matches(game.Do("show " + PvPUI + "/Battle_Logs/EnemyTab"), "BattleCard\\(Clone\\)").Count);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void TheStatisticsFromThePvPMenuCountTheBattlesFoughtAndLost()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            BuildTheDeckByHand(game);
+            // A battle lost: the player plays no card.
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 95", "tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3");
+            game.Do("tap " + PvPUI + "/MainMenuPanel/Statistics", "wait 1");
+            string statistics = Regex.Replace(game.Do("show GameUI/Camera/Root/Statistics(Clone)"), "\\s+", " ");
+            Assert.Contains("Battles Fought: ] TextNumber [text: 1]", statistics);
+            Assert.Contains("Battles Won: ] TextNumber [text: 0]", statistics);
+            Assert.Contains("Battles Lost: ] TextNumber [text: 1]", statistics);
+            game.Do("tap GameUI/Camera/Root/Statistics(Clone)/Menu_Center/Btn_Exit", "wait 1");
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Root/Statistics(Clone)"));
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void APvPAssignmentIsAcceptedFromThePvPMenuAndCompletedByAssigningACard()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            EnterArena(game);
+            // Listed in the PvP menu's assignments, not among the ship's.
+            Assert.DoesNotContain(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(1), x => x.code == "o3901");
+            string initiate = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/AssignmentInitiatePopup(Clone)";
+            game.Do("tap " + PvPUI + "/MainMenuPanel/Assignments", "wait 1", "tap GameUI/Camera/Root/PvPAssignmentsScreen(Clone)/o3901", "wait 1");
+            Assert.Contains("Text_Title [text: ASSIGN A CARD]", game.Do("show " + initiate));
+            game.Do("tap " + initiate + "/Right/btn_Accept", "wait 1");
+            Assert.Null(Object.FindObjectOfType<PVPAssignmentsAction>());
+            int command = HUDdisplay.g_iCommand;
+            BuildTheDeckByHand(game);
+            Assert.Contains("ASSIGNMENT COMPLETE", game.Do("show " + initiate));
+            game.Do("tap " + initiate + "/Right/btn_Accept", "wait 8");
+            Assert.Equal(command + 150, HUDdisplay.g_iCommand);
+            Assert.True(SessionManager.SharedInstance().IsPvPAssignmentComplete("o3901"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void ThePowerHourOfTheServersScheduleRunsFromTheTutorialsEndAndCountsTheBattlesWonInIt()
+    {
+        // A schedule whose power hour (every two hours, for one) began ten and a half minutes ago.
+        string schedule = System.IO.Path.GetTempFileName();
+        long start = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 630;
+        System.IO.File.WriteAllText(schedule, "{\"announcements\": [], \"tournaments\": [{\"fields\": {\"code\": \"ph\", \"eventType\": \"2\", \"startDate\": \""
+            + start + "\", \"endDate\": \"" + (start + 86400) + "\", \"interval\": \"7200\", \"duration\": \"3600\", \"rewards\": \"50\"}}]}");
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
+        {
+            using (var game = PlayerWithAShipAndTwoCards())
+            {
+                EnterArena(game);
+                Assert.Null(PowerhourPVP.GetSharedInstance().powerhourobj);
+                // The PvP tutorial's end starts its timer, on the deck screen.
+                PVPTutorialController.GetSharedInstance().StopPVPTutorial();
+                game.Do("wait 1");
+                string hour = PvPUI + "/DeckCreationScreen/Powerhour(Clone)";
+                string shown = game.Do("show " + hour);
+                Assert.Contains("Status [text: ENDS IN]", shown);
+                Assert.Contains("Time [text: 49:", shown);
+                Assert.Contains("lbl_Expansion [text: POWER HOUR]", game.Do("tap " + hour + "/Center", "wait 1", "show " + PopUp));
+                game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
+                BuildTheDeckByHand(game);
+                game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
+                for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
+                    game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
+                        "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
+                game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3");
+                // The battle is counted among the power hour's.
+                Assert.Equal(1, SessionManager.SharedInstance().GettotalbattlesForpowerhour());
+                Assert.Equal(1, SessionManager.SharedInstance().GettotalBattlewinForpowerhour());
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            System.IO.File.Delete(schedule);
         }
     }
 }

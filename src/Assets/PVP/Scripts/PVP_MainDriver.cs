@@ -177,6 +177,12 @@ public class PVP_MainDriver : MonoBehaviour
 		{
 			PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.DeckSelectionScreen);
 		}
+		// a player past the PvP tutorial with no profile makes one first (its OK goes on to the deck or the events)
+		if (PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted() && SessionManager.SharedInstance().GetPlayerDetails() == null)
+		{
+			Profile_Manger.CreateProfileScreen();
+		}
+		SendScores();
 		UpdateUserDetails();
 	}
 
@@ -230,6 +236,46 @@ public class PVP_MainDriver : MonoBehaviour
 	{
 		GetRankDetails();
 		PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.Guild);
+	}
+
+	/// <summary>
+	/// The PvP menu's assignments: the screen (PVPAssignmentsAction) on the PvP root, the menu's buttons off until its exit.
+	/// </summary>
+	public void ShowPvPAssignments()
+	{
+		PVP_UIController.GetSharedInstance().SetMenuColliders(false);
+		PVP_UIController.GetSharedInstance().EnableShipSlots(false);
+		PVP_UIController.GetSharedInstance().EnableFindMatch(false);
+		GameObject screen = Instantiate(Resources.Load<GameObject>(ResourcePath + "Prefabs/PvPAssignmentsScreen")) as GameObject;
+		screen.transform.parent = transform;
+	}
+
+	/// <summary>
+	/// The PvP menu's statistics: the screen (Statistics) on the PvP root, until its exit.
+	/// </summary>
+	public void ShowStatistics()
+	{
+		GameObject screen = Instantiate(Resources.Load<GameObject>(ResourcePath + "Prefabs/Statistics")) as GameObject;
+		screen.transform.parent = transform;
+	}
+
+	/// <summary>
+	/// The player's standing for the server's leader board: the profile's name and picture, level, guild and rank points.
+	/// </summary>
+	public void SendScores()
+	{
+		Hashtable details = SessionManager.SharedInstance().GetPlayerDetails();
+		if (details == null || MainDriver.GetSharedInstance().Guild.Count == 0)
+		{
+			return;
+		}
+		Hashtable scores = new Hashtable();
+		scores["shipname"] = details["name"];
+		scores["imageindex"] = details["dpName"];
+		scores["level"] = HUDdisplay.g_icurrentLevel;
+		scores["guild"] = MainDriver.GetSharedInstance().Guild[GetCurrentGuildIndex()].code;
+		scores["guildrankpoints"] = SessionManager.SharedInstance().GetRank();
+		SocialConnect.SharedInstance().updateScores(scores);
 	}
 
 	/// <summary>
@@ -335,6 +381,22 @@ public class PVP_MainDriver : MonoBehaviour
 			Destroy(_object);
 		}
 		PVP_UIController.GetSharedInstance().Resetbackevent();
+	}
+
+	// the PvP menu's leader board: the players ranked by the server (its back button destroys it)
+	public void OnClickLeaderBoard()
+	{
+		GameObject board = Instantiate(Resources.Load<GameObject>(ResourcePath + "Prefabs/LeaderBoard")) as GameObject;
+		board.name = "LeaderBoard";
+		board.transform.parent = PVP_UIController.GetSharedInstance().m_ptrGameUI.transform;
+		board.transform.localScale = Vector3.one;
+		PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.Hide);
+	}
+
+	// the PvP menu's profile: the player's name and picture changed
+	public void OnClickProfile()
+	{
+		Profile_Manger.CreateProfileScreen(SessionManager.SharedInstance().GetPlayerDpName(), SessionManager.SharedInstance().GetPlayerName(), true);
 	}
 	#endregion
 
@@ -636,6 +698,7 @@ public class PVP_MainDriver : MonoBehaviour
 		}
 		DeckCreationMenuAction.UpdateDeckShipDetails();
 		UpdateUserDetails();
+		SendScores();
 	}
 
 	void CloseVictoryScreen()

@@ -248,6 +248,11 @@ public class PVP_UIController : MonoBehaviour
 		case EUIState.DeckSelectionScreen:
 			panels.Add(m_MainMenuPanel);
 			panels.Add(m_DeckCreationScreen);
+			// in an event, its systems stand over the event's deck
+			if (PVP_MainDriver.ChallengeMode && ChallengeManger.GetSharedInstance().selectedchallenge != null)
+			{
+				panels.Add(Challengesystems);
+			}
 			break;
 		case EUIState.ShipSelectionScreen:
 			panels.Add(m_MainMenuPanel);
@@ -278,6 +283,7 @@ public class PVP_UIController : MonoBehaviour
 			break;
 		case EUIState.BattleScreen:
 			panels.Add(m_BattleScreenPanel);
+			panels.Add(Battle_Logs);
 			break;
 		case EUIState.BackGroundAnimations:
 			panels.Add(Radar);
@@ -289,6 +295,7 @@ public class PVP_UIController : MonoBehaviour
 			break;
 		case EUIState.ChallengeTaskSelection:
 			panels.Add(m_MainMenuPanel);
+			panels.Add(m_DeckCreationScreen);
 			panels.Add(Challengesystems);
 			break;
 		}
