@@ -31,6 +31,14 @@ public class MiniGameTests
         }
     }
 
+    // The HUD's play button starts the asteroid field; spawning is random, so up to 200 s of it for that object to come.
+    static GameObject PlayUntilItSpawns(GameSession game, string path)
+    {
+        game.Do("tap " + Hud + "/btn_MiniGamePlay", "wait 1");
+        for (int i = 0; i < 200 && GameHost.FindActive(path) == null; i++) game.Do("wait 1");
+        return GameHost.FindActive(path);
+    }
+
     // A comet (oc103-o1536/o1537/o1676, three hits) spawns under Comets and stands there; a laser hit leaves it whole,
     // the third tap's laser blasts it and leaves its reward, 10 research, credited when held.
     [Fact]
@@ -38,9 +46,7 @@ public class MiniGameTests
     {
         using (var game = GameSession.PastTheTutorial())
         {
-            game.Do("tap " + Hud + "/btn_MiniGamePlay", "wait 1");
-            for (int i = 0; i < 200 && GameHost.FindActive("Comets/*/*") == null; i++) game.Do("wait 1");
-            GameObject comet = GameHost.FindActive("Comets/*/*");
+            GameObject comet = PlayUntilItSpawns(game, "Comets/*/*");
             Assert.Equal("Comet", comet.tag);
             game.Do("tap Comets/*/*", "wait 10");
             Assert.True(comet.collider.enabled);
@@ -60,9 +66,7 @@ public class MiniGameTests
     {
         using (var game = GameSession.PastTheTutorial())
         {
-            game.Do("tap " + Hud + "/btn_MiniGamePlay", "wait 1");
-            for (int i = 0; i < 200 && GameHost.FindActive("Asteroids/o1652") == null; i++) game.Do("wait 1");
-            GameObject rock = GameHost.FindActive("Asteroids/o1652");
+            GameObject rock = PlayUntilItSpawns(game, "Asteroids/o1652");
             game.Do("tap Asteroids/o1652");
             for (int i = 0; i < 300 && rock != null; i++) game.Do("wait 0.1");
             GameObject reward = GameHost.FindActive("MinigameRewards/Power(Clone)");

@@ -171,8 +171,7 @@ public partial class SessionManager
 		return Utility.BoolOf(ChallengeTable(id)["Uploaded"]);
 	}
 
-	// The event's deck: its ships by unique id, each with its slot.
-	// An event's deck: its ships, each with its hit points as the fleet has them now.
+	// The event's deck: its ships by unique id, each with its slot and its hit points as the fleet has them now.
 	public Hashtable GetChallengdeckships(string id)
 	{
 		Hashtable deck = SubTable(ChallengeTable(id), "Deck");
