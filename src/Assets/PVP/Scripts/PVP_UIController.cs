@@ -408,8 +408,23 @@ public class PVP_UIController : MonoBehaviour
 	#endregion
 
 	#region sorting
+	float m_SortingPanelOpenedAt = -1f;
+
+	// The sort button's tap opens the panel. The game's own raycast handlers (ShipSelection, CardsSelection) read the
+	// same tap again and close the panel on any tap outside it: for a tenth of a second that close is let pass, as
+	// DeckCreationMenuAction.OnClickShip's click timer lets the same tap pass.
+	public void OnClickSortButton()
+	{
+		m_SortingPanelOpenedAt = Time.time;
+		EnableSortingPanel(true);
+	}
+
 	public void EnableSortingPanel(bool _status)
 	{
+		if (!_status && m_SortingPanelOpenedAt >= 0f && Time.time - m_SortingPanelOpenedAt < 0.1f)
+		{
+			return;
+		}
 		if (m_SortingPanel != null)
 		{
 			m_SortingPanel.SetActive(_status);
