@@ -189,22 +189,17 @@ public class PvPTests
     }
 
     [Fact]
-    public void AShipOwnedAlreadyIsNotSoldTwice()
+    public void AShipIsNotSoldOnItsOwnInTheStoreOnlyByTickets()
     {
         using (var game = PastTheShipTutorial())
         {
-            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3001")));
-            EnterArena(game);
+            OpenThePvPStoresShips(game);
             int badges = HUDdisplay.g_iFleetBadges;
-            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP, null);
-            game.Do("wait 1", "tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_ships",
-                "wait 1", "tap " + StoreShips + "USS Reliant/Exclamation", "wait 1");
-            // The ship's info screens keep their purchase off (RoomScreenInfo's and PvPStoreShipInfo's EnableUnUsed(false)):
-            // the store's own purchase of a ship is called here as their button would.
-            UIController.GetSharedInstance().m_ptrEmptyRoomClickMenu_PVP.GetComponent<PVPStoreAction>().OnClickPurchase("USS Reliant");
-            Assert.Contains("You have purchased already.", game.Do("wait 1", "show " + PopUp));
+            // The ship's info screen keeps its purchase off (RoomScreenInfo's EnableUnUsed(false) for ships): its tap sells nothing.
+            game.Do("tap " + StoreShips + "USS Reliant/Exclamation", "wait 1", "tap GameUI/Camera/Anchor/RoomScreenInfo/Pannel/LabBottom/BottomPannel_06", "wait 1");
+            Assert.Contains("No active object", game.Do("show " + PopUp));
             Assert.Equal(badges, HUDdisplay.g_iFleetBadges);
-            Assert.Single(ShipSelection.m_AllShips, x => x.code == "o3001");
+            Assert.False(SessionManager.SharedInstance().CheckIsShipPurchasedBasedShipCode("o3001"));
         }
     }
 
@@ -600,6 +595,45 @@ public class PvPTests
         {
             System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
             System.IO.File.Delete(schedule);
+        }
+    }
+
+    [Fact]
+    public void TheFleetsSortPanelOpensFromItsButtonAndItsFavouritesShowOnlyTheFavouriteShips()
+    {
+        using (var game = PlayerWithAShipAndTwoCards())
+        {
+            SessionManager.SharedInstance().AddSelectedship(new ShipsInfo(HashTableRetrieval.GetHashTableFromStringCode("oc130-o3002")));
+            EnterArena(game);
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1", "tap " + PvPUI + "/ShipSelectionScreen/UIGrid/1/favourite", "wait 1",
+                "tap " + PvPUI + "/MainMenuPanel/SortButton", "wait 1");
+            Assert.Contains("Favourites", game.Do("show " + PvPUI + "/SortingPanel"));
+            game.Do("tap " + PvPUI + "/SortingPanel/Favourites", "wait 1");
+            Assert.Contains("No active object", game.Do("show " + PvPUI + "/SortingPanel"));
+            Assert.Equal(new[] { true, false }, ShipSelection.GetsharedInstance().m_ship.OrderByDescending(x => x.Value.isFavourite).Select(x => x.Key.activeSelf));
+            Assert.Contains("Label [text: FAVOURITES]", game.Do("show " + PvPUI + "/MainMenuPanel/SortButton"));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    [Fact]
+    public void ATicketsScreenListsItsShipsWithTheirInfoAndTakesNoTapWhileItsPurchaseIsAsked()
+    {
+        using (var game = PastTheShipTutorial())
+        {
+            OpenThePvPStoresShips(game);
+            const string Screen = "GameUI/Camera/Anchor/PvPStoreShipsScreen";
+            game.Do("tap " + StoreShips + "Cadet Ticket", "wait 2", "tap " + Screen + "/ShipsScrollView/UIGrid/IKS Bortas/Exclamation", "wait 2");
+            Assert.Contains("value [text: 90]", game.Do("show GameUI/Camera/Anchor/PvPStoreShipInfo"));
+            game.Do("tap GameUI/Camera/Anchor/PvPStoreShipInfo/LabBottom/BottomPannel_04", "wait 2");
+            Assert.Contains("itemName [text: USS Reliant]", game.Do("show " + Screen + "/ShipsScrollView"));
+            // While the purchase is asked its buttons are off: its back does nothing; after the ship's congratulation they answer again.
+            game.Do("tap " + Screen + "/LabBottom/BottomPannel_03", "wait 1", "tap " + Screen + "/LabBottom/BottomPannel_04", "wait 1");
+            Assert.Contains("ShipName [text: Cadet Ticket]", game.Do("show " + Screen));
+            game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 6", "tap " + Screen + "/LabBottom/BottomPannel_04", "wait 2");
+            Assert.Contains("No active object", game.Do("show " + Screen));
+            Assert.Equal(1, SessionManager.SharedInstance().GetAllShips().Count);
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 }

@@ -947,6 +947,8 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_SHOW_PVP_STORE_SHIPS_SCREEN_DETAILS:
 				m_ptrIPvPShipsScreen = new PvPStoreShipsScreenDetails(m_ptrPvPStoreShipsScreen, EntityFor(data as Hashtable));
 				SetState(EUIState.PVPStoreShipsScreen);
+				// The ticket's ships, listed on its screen (its back stops the listing and clears them).
+				m_ptrPvPStoreShipsScreen.GetComponent<PvPShipScreenMenuAction>().StartCoroutine("CreateShipItems");
 				return;
 
 			case EventId.EVENT_ASSIGNMENT_INITIATE_PANEL_ENABLE:
