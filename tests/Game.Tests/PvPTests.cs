@@ -617,7 +617,7 @@ public class PvPTests
     }
 
     [Fact]
-    public void ATicketsScreenListsItsShipsWithTheirInfoAndTakesNoTapWhileItsPurchaseIsAsked()
+    public void ATicketsScreenListsItsShipsTakesNoTapWhileItsPurchaseIsAskedAndTheArenaOpensAfterItsReward()
     {
         using (var game = PastTheShipTutorial())
         {
@@ -633,6 +633,10 @@ public class PvPTests
             game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 6", "tap " + Screen + "/LabBottom/BottomPannel_04", "wait 2");
             Assert.Contains("No active object", game.Do("show " + Screen));
             Assert.Equal(1, SessionManager.SharedInstance().GetAllShips().Count);
+            // The reward screen over, the HUD's Arena opens again.
+            game.Do("tap GameUI/Camera/Anchor/EmptyRoomClickMenu_PVP/Anchor - Bottom/Panel/btn_exit", "wait 2");
+            EnterArena(game);
+            Assert.True(MainDriver.m_bisPVP);
             Assert.DoesNotContain("Exception", game.Output);
         }
     }

@@ -606,6 +606,8 @@ public class LevelManager : IEventListener
                     try
                     {
                         SetPopupState(EPopUpState.NONE);
+                        // The reward screen is over: the HUD's Arena (MainMenuAction.LoadPVP) and the offers may open again.
+                        m_bIsCongratulationScreen = false;
                         if (LevelUpObjects() != null)
                         {
                             Object.Destroy(LevelUpObjects());
