@@ -29,15 +29,40 @@ public class TutorialTests
             // During the tutorial the HUD's buttons and the other tiles do nothing.
             Assert.Contains("No active object", game.Do(Dilithium, "wait 1", "show " + Anchor + "/DilithiumPanel"));
             Assert.Contains("No active object", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1", "show " + Anchor + "/EmptyRoomClickMenu"));
-            game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
-                "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1",
-                "tap " + Anchor + "/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 2");
+            BuildTheTutorialsRoom(game);
             Assert.False(MainDriver.g_bIsShipTutorialRunning);
             Assert.Equal(-1, SessionManager.SharedInstance().getCurrentTutorialStatus());
             Assert.DoesNotContain("Tutorial_PopUp", game.Do("show " + Anchor + "/PopUpPanel"));
             Assert.Contains("Btn_25Dilithium", game.Do(Dilithium, "wait 1", "show " + Anchor + "/DilithiumPanel"));
             game.Do("tap " + Anchor + "/DilithiumPanel/Purachase_Right/Rightpannel_04", "wait 1");
             Assert.Contains("Row: 28 Col: 4", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1"));
+        }
+    }
+    // The room the ship tutorial points at, built by taps: its placement ends the tutorial.
+    static void BuildTheTutorialsRoom(GameSession game)
+    {
+        game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
+            "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1",
+            "tap " + Anchor + "/PopUpPanel/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 2");
+    }
+
+    // In the tutorial's run the captain waits in the reserve, off the bridge; Dorra's episode, probed and engaged, takes
+    // him to the bridge for its captain's log.
+    [Fact]
+    public void AnEpisodeEngagedInTheShipTutorialsRunOpensItsCaptainsLogWithTheCaptain()
+    {
+        using (var game = new GameSession())
+        {
+            game.ThroughTheNarration();
+            BuildTheTutorialsRoom(game);
+            Assert.Null(Avatar.GetAssignedOfficerAtRank(EOfficerRank.captain));
+            const string Dorra = Anchor + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Dorra";
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Dorra,
+                "tap " + Anchor + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 125", "tap " + Dorra, "wait 1",
+                "tap " + Anchor + "/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1", "tap " + Dorra, "wait 1",
+                "tap " + Anchor + "/StartEpisode/Anchor - Right/btn_Accept", "wait 6");
+            Assert.Contains("Text_Log [text: Captain's log: we approach the silent relay at Dorra.]", game.Do("show " + Anchor + "/CaptainsLog"));
+            Assert.Equal("Captain Tarik", Avatar.GetAssignedOfficerAtRank(EOfficerRank.captain).GetOfficerInfo().label);
         }
     }
 }

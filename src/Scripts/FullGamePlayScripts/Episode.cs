@@ -42,6 +42,11 @@ public class Episode : IEventListener
 		m_pszEpisodeBehaviourList = new List<BaseEpisodeBehaviour>(_EpisodeInfo.behaviour);
 		m_RemainingBehaviours = new List<BaseEpisodeBehaviour>(_EpisodeInfo.behaviour);
 		m_CurrentBehaviour = _EpisodeInfo.behaviour[m_CurrentBehaviourIndex];
+		// In the ship tutorial's run the captain waits in the reserve, off the bridge (resetCaptain's rule), and stays free
+		// for missions; the episode's log is the captain's, so he takes the bridge for it, as the officers panel's Assign does.
+		ArrayList reserve = ((Hashtable)SessionManager.SharedInstance().GetOfficerDetailsSession()["ReserveOfficers"])[_EpisodeInfo.captainsLogCharacterClass] as ArrayList;
+		if (Avatar.GetAssignedOfficerAtRank(_EpisodeInfo.captainsLogCharacterClass) == null && reserve != null && reserve.Count > 0)
+			Avatar.SetAssignedOfficerAtRank(CharacterControl.SharedInstance().InitAvatar("oc110-" + reserve[0]), true);
 		
 		m_pszOfficers = _EpisodeInfo.UpdateOfficers();
 		m_PopupType = PopupType.NONE;
