@@ -1,4 +1,5 @@
-// Stand-in for Orthello's OTObject: an object's position, size, depth and rotation, kept on its transform, and its collider.
+// Stand-in for Orthello's OTObject: an object's position, size, depth and rotation, kept on its transform, its collider,
+// and its drag: a draggable object that a touch presses on follows the pointer until the touch lifts.
 using UnityEngine;
 
 public class OTObject : MonoBehaviour
@@ -9,16 +10,37 @@ public class OTObject : MonoBehaviour
         Trigger
     }
 
+    public delegate void ObjectDelegate(OTObject owner);
+
+    /// <summary>Called when a touch picks the draggable object up, and when it lets go of it.</summary>
+    public ObjectDelegate onDragStart;
+    public ObjectDelegate onDragEnd;
+
     public Vector2 _size = Vector2.one;
     [SerializeField] bool m_collidable;
     public Physics physics = Physics.None;
-    public bool draggable;
+    [SerializeField] bool m_draggable;
     public float collisionDepth;
 
     [SerializeField] int m_depth;
     [SerializeField] bool m_depthSet;
     [SerializeField] bool m_passive;
     Vector2 m_appliedSize;
+    bool m_dragging;
+    Vector3 m_dragFrom;
+    Vector3 m_dragPointerFrom;
+
+    /// <summary>Whether a touch that presses on the object drags it; a draggable object is collidable.</summary>
+    public bool draggable
+    {
+        get { return m_draggable; }
+        set
+        {
+            m_draggable = value;
+            if (value) collidable = true;
+            else m_dragging = false;
+        }
+    }
 
     /// <summary>Whether touches and raycasts hit the object: a collidable object has a box collider
     /// (over its size), enabled while it is collidable.</summary>
@@ -111,6 +133,37 @@ public class OTObject : MonoBehaviour
         if (!m_passive)
         {
             SyncSize();
+        }
+        Drag();
+    }
+
+    // A press on the draggable object picks it up; it follows the pointer, and is let go where the touch lifts.
+    void Drag()
+    {
+        Camera camera = Camera.main;
+        if (!m_draggable || camera == null)
+        {
+            return;
+        }
+        RaycastHit hit;
+        if (!m_dragging && Input.GetMouseButtonDown(0) && UnityEngine.Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit)
+            && hit.collider.gameObject == gameObject)
+        {
+            m_dragging = true;
+            m_dragFrom = transform.position;
+            m_dragPointerFrom = camera.ScreenToWorldPoint(Input.mousePosition);
+            if (onDragStart != null) onDragStart(this);
+        }
+        if (!m_dragging)
+        {
+            return;
+        }
+        Vector3 moved = camera.ScreenToWorldPoint(Input.mousePosition) - m_dragPointerFrom;
+        transform.position = new Vector3(m_dragFrom.x + moved.x, m_dragFrom.y + moved.y, m_dragFrom.z);
+        if (!Input.GetMouseButton(0))
+        {
+            m_dragging = false;
+            if (onDragEnd != null) onDragEnd(this);
         }
     }
 
