@@ -99,6 +99,14 @@ public class GameHost
                 EngineLoop.Tick();
                 break;
             case "drag":
+                int onto = rest.IndexOf(" onto ", StringComparison.Ordinal);
+                if (onto > 0)
+                {
+                    GameObject over = FindActive(rest.Substring(onto + 6));
+                    if (over == null) m_output.WriteLine("No active object at " + rest.Substring(onto + 6));
+                    else Touch(rest.Substring(0, onto), Vector2.zero, 0f, over);
+                    break;
+                }
                 string[] parts = rest.Split(' ');
                 float dx = float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture);
                 float dy = float.Parse(parts[parts.Length - 1], CultureInfo.InvariantCulture);
@@ -132,12 +140,14 @@ public class GameHost
     // A touch on the object: NGUI's UICamera sends it OnPress first (so that a tapped button keeps the
     // touch from the game's own input), then the touch goes down, moves by delta and lifts, aimed at the
     // object for the game's raycasts; a touch that did not move is a click. A held touch stays down, still,
-    // for that many seconds of game time before it lifts.
-    void Touch(string path, Vector2 delta, float hold = 0f)
+    // for that many seconds of game time before it lifts. A touch dragged onto another object moves to it and
+    // from then on aims at it.
+    void Touch(string path, Vector2 delta, float hold = 0f, GameObject onto = null)
     {
         GameObject target = FindActive(path);
         if (target == null) { m_output.WriteLine("No active object at " + path); return; }
         Vector2 at = ScreenPoint(target);
+        if (onto != null) delta = ScreenPoint(onto) - at;
         Input.SetTouchTarget(target);
         UICamera.Notify(target, "OnPress", true);
         Input.SetTouch(at, TouchPhase.Began);
@@ -148,6 +158,7 @@ public class GameHost
         {
             Input.SetTouch(at + delta, TouchPhase.Moved);
             UICamera.Notify(target, "OnDrag", delta);
+            if (onto != null) Input.SetTouchTarget(onto);
             EngineLoop.Tick();
         }
         Input.SetTouch(at + delta, TouchPhase.Ended);
