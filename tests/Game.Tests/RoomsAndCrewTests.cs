@@ -240,6 +240,24 @@ public class RoomsAndCrewTests
         }
     }
 
+    // The lifted room dragged onto a room's tile stays where it was; dragged onto an empty tile, it stands there. The view stays still.
+    [Fact]
+    public void ALiftedRoomIsDraggedOntoAnEmptyTileButNotOntoARoom()
+    {
+        using (var game = Start())
+        {
+            Tile room = BuildCommandCenter(game);
+            Tile to = Tile.getTilePtr(29, 3);
+            Vector3 view = Camera.main.transform.position;
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Move", "wait 1", "drag " + TileAt(room) + "/Room onto " + TileAt(Tile.getTilePtr(28, 3)), "wait 1");
+            Assert.Equal("o1601", room.m_RoomData.roomCode);
+            game.Do("drag " + TileAt(room) + "/Room onto " + TileAt(to), "wait 2");
+            Assert.Equal("o1601", to.m_RoomData.roomCode);
+            Assert.Equal(Tile.ETileType.Empty, room.getTileType());
+            Assert.Equal(view, Camera.main.transform.position);
+        }
+    }
+
     // The level screen's room info, its deconstruct button and the deconstruction screen's yes: the room goes and its tile takes a new one.
     [Fact]
     public void ADeconstructedRoomLeavesItsTileFree()

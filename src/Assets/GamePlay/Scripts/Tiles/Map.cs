@@ -464,7 +464,22 @@ public class Map : IEventListener
 		tile.SetRoomGameObject(room);
 		room.transform.localPosition = new Vector3(0f, 0f, -0.1f);
 		room.transform.localScale = Vector3.one;
+		// A lifted room (draggable) is dragged by the touch: the ship view stays still meanwhile.
+		sprite.onDragStart = delegate { EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_DISABLE_DRAGANDZOOM); };
+		sprite.onDragEnd = DropRoom;
 		return room;
+	}
+
+	// The dragged room let go: an empty tile under the touch takes it as a tap would; else it goes back onto its tile.
+	private static void DropRoom(OTObject room)
+	{
+		Tile tile = GetTilePtrForTouch(Input.mousePosition);
+		if (tile != null && tile.getTileState() == Tile.ETileState.Walkable && tile.getTileType() == Tile.ETileType.Empty)
+		{
+			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_SWAPTILE_AFTER_EMPTYTILE_CLICK, tile);
+		}
+		room.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ENABLE_DRAGANDZOOM);
 	}
 
 	// Places a room of that code on the tile and starts building it (or, restoring a saved room, puts it in the saved state).
@@ -504,6 +519,7 @@ public class Map : IEventListener
 		if (room != null)
 		{
 			to.SetRoomGameObject(room);
+			to.SetTileasDrag(false);
 			room.transform.localPosition = new Vector3(0f, 0f, -0.1f);
 			from.m_ptrRoomPlaced = null;
 		}
@@ -844,7 +860,7 @@ public class Map : IEventListener
 			}
 			break;
 		case EventId.EVENT_ROOMMOVE_START:
-			// The room lifts off its tile; the next empty tile tapped takes it.
+			// The room lifts off its tile; the next empty tile tapped, or that it is dragged onto, takes it.
 			if (data is Tile && ((Tile)data).getTileState() != Tile.ETileState.Moving)
 			{
 				s_ptrTiletoMove = (Tile)data;
@@ -867,6 +883,7 @@ public class Map : IEventListener
 			if (s_ptrTiletoMove != null && s_ptrTiletoMove.getTileState() == Tile.ETileState.Moving)
 			{
 				s_ptrTiletoMove.m_bIsMovable = false;
+				s_ptrTiletoMove.SetTileasDrag(false);
 				s_ptrTiletoMove.setTileStateafterMove(m_eStateBeforeMove);
 				ChangeDoorStripCode(s_ptrTiletoMove.getTileGameObject().transform.FindChild("Door1(Clone)"), s_ptrTiletoMove, true);
 				SetSortingLayer(false);
