@@ -328,18 +328,15 @@ public class RoomsAndCrewTests
     [Fact]
     public void AnOfficerHurtOnAMissionIsHealedFromTheSickScreenForDilithiumAndRefusedWithoutIt()
     {
-        using (var game = new GameSession())
+        using (var game = ThroughTheTutorial())
         {
             const string A = "GameUI/Camera/Anchor";
-            // The intro narration and the ship tutorial by taps: its Crew Quarters placed.
-            game.ThroughTheNarration();
-            game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
-                "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 3");
             const string Sector = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Trexel Prime";
             const string Sick = A + "/SickOfficersScreen";
             game.Do("tap MapRootObject/Tiles/TileR31C5", "wait 1");
             Assert.IsType<MedicalRoomInfo>(Tile.getTilePtr(31, 5).m_RoomData);
-            Assert.Equal(UIController.EUIState.StaticRoomsMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Equal(UIController.EUIState.SickCrewScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            game.Do("tap " + A + "/SickCrew/btn_Exit", "wait 1");
             game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector,
                 "tap " + A + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04", "wait 125", "tap " + Sector, "wait 1",
                 "tap " + A + "/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1", "tap " + Sector, "wait 1",
@@ -360,6 +357,45 @@ public class RoomsAndCrewTests
             Assert.Empty(Avatar.GetAllSickOfficers());
             Assert.Equal(dilithium - cost, HUDdisplay.g_iDilithium);
             Assert.Contains("Text_NoOfficers", game.Do("show " + Sick));
+        }
+    }
+
+    // A new player from a fresh save: the intro narration and the ship tutorial by taps, its Crew Quarters placed.
+    static GameSession ThroughTheTutorial()
+    {
+        var game = new GameSession();
+        game.ThroughTheNarration();
+        game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
+            "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 3");
+        return game;
+    }
+
+    // A red alert lost makes a free crew member sick (one, as Vorn's raiders say); the sick bay's tile opens the sick
+    // crew panel, whose heal puts it on its five-minute heal timer. Its speed-up is refused to a player whose dilithium
+    // went on the exploration's speed-up and the challenge; the timer's end makes the crew member well.
+    [Fact]
+    public void ACrewMemberMadeSickByALostRedAlertIsHealedFromTheSickBayAndItsSpeedUpRefusedWithoutDilithium()
+    {
+        using (var game = ThroughTheTutorial())
+        {
+            const string A = "GameUI/Camera/Anchor", Vorn = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Vorn";
+            const string Challenge = A + "/Challenge_1_4_1_Panel(Clone)", Panel = A + "/SickCrew";
+            game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Vorn, "tap " + A + "/ExplorationMapPanel/PanelUnexplored/BottomPannel_04",
+                "wait 11", "tap " + Vorn, "wait 1", "tap " + A + "/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 1",
+                "tap " + Vorn, "wait 1", "tap " + A + "/ExplorationMapPanel/PanelProbing/BottomPannel_04", "wait 1", "tap " + Vorn, "wait 1",
+                "tap " + A + "/RedAlert/Rightpannel/btn_Engage", "wait 10", "tap " + Challenge + "/Anchor - Center/Panel/btn_Accept", "wait 1");
+            for (int i = 0; i < 7; i++) game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium", "wait 0.5");
+            Assert.Equal(0, HUDdisplay.g_iDilithium);
+            Assert.Contains("[text: 1 Crew Sick]", game.Do("wait 70", "show " + A + "/RedAlertFailure"));
+            game.Do("tap " + A + "/RedAlertFailure/RightPanel/btn_Exit", "wait 1", "tap " + A + "/MainMenu/Anchor - Bottom/btn_ShipView", "wait 1");
+            Assert.Contains("Text_SickCount [text: 01]", game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount));
+            Assert.Contains("Text_Count [text: 1/1]", game.Do("tap MapRootObject/Tiles/TileR31C5", "wait 1", "show " + Panel));
+            Assert.Contains("Text_Time [text: 00:04:5", game.Do("tap " + Panel + "/btn_Heal", "wait 5", "show " + Panel));
+            Assert.Contains("INSUFFICIENT DILITHIUM", game.Do("tap " + Panel + "/btn_SpeedUp", "wait 1", "show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 300");
+            Assert.Empty(Avatar.GetSickCrewList());
+            Assert.Contains("Text_NoCrew", game.Do("show " + Panel));
+            Assert.Equal(2, CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count);
         }
     }
 

@@ -397,6 +397,7 @@ public partial class UIController : IEventListener {
         ShipsScreen,
         SickOfficerInfoScreen,
         SickOfficersScreen,
+        SickCrewScreen,
         SpecialRoomScreenInfo,
         StaticRoomsMenu,
         Story,

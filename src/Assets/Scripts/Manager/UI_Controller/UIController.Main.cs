@@ -977,6 +977,9 @@ public partial class UIController : IEventListener
 				// The sick officers screen's heal (id 13) asks here too, for the dilithium their remaining time costs.
 				else if (table != null && table["id"] is int && (int)table["id"] == 13)
 					GetPopupSharedInstance().CreateRoomConstructionSpeedUpPopup("Heal the injured officers now?", table["dil"] + " dilithium", null, null, 13);
+				// The sick crew panel's speed-up (id 17) of the shown crew member's heal.
+				else if (table != null && table["id"] is int && (int)table["id"] == 17)
+					SickCrewManager.GetSharedInstance().AskToSpeedUp(table["dil"].ToString());
 				return;
 			}
 
@@ -1076,6 +1079,12 @@ public partial class UIController : IEventListener
 				if (data is Hashtable && ((Hashtable)data)["roomName"] != null && ((Hashtable)data)["roomName"].ToString().ToUpperInvariant() == "TELEPORTING")
 				{
 					ShowVIPOfficers();
+					return;
+				}
+				// The sick bay's tile opens the sick crew panel.
+				if (data is Hashtable && ((Hashtable)data)["roomName"] != null && ((Hashtable)data)["roomName"].ToString() == Tile.ETileType.SickBay.ToString())
+				{
+					SetState(EUIState.SickCrewScreen);
 					return;
 				}
 				break;

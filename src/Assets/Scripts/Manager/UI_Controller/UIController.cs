@@ -747,6 +747,11 @@ public partial class UIController : IEventListener {
             }
             break;
 
+        case EUIState.SickCrewScreen:
+            UpdatePanels(new GameObject[] { m_ptrSickCrewPanel }, null, true);
+            SickCrewManager.GetSharedInstance().ShowPanel();
+            break;
+
         case EUIState.NoOfficersScreen:
             Debug.Log("O_o");
             UpdatePanels(new GameObject[] { m_ptrNoOfficersPanel }, null, true);
