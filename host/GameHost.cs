@@ -167,7 +167,7 @@ public class GameHost
     }
 
     /// <summary>The screen as text: the active objects below the path (or the whole scene), one a line,
-    /// with the text and the sprite that their components show.</summary>
+    /// with the text and the sprite that their components show, and the clip that an Animator plays.</summary>
     public static string Show(string path)
     {
         var text = new StringBuilder();
@@ -188,6 +188,8 @@ public class GameHost
         foreach (Component c in go.GetComponents<Component>())
             foreach (string member in new[] { "text", "spriteName" })
                 if (Shown(c, member) is string value && value.Length > 0) text.Append(" [").Append(member).Append(": ").Append(value.Replace("\n", "\\n")).Append(']');
+        foreach (Animator animator in go.GetComponents<Animator>())
+            foreach (AnimationInfo playing in animator.GetCurrentAnimationClipState(0)) text.Append(" [animation: ").Append(playing.clip.name).Append(']');
         text.AppendLine();
         foreach (Transform child in go.transform)
             if (child.gameObject.activeSelf) Show(child.gameObject, depth + 1, text);

@@ -157,8 +157,10 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
-    /// <summary>Keeps the controller's parameters and the state last played; a trigger stays set until
-    /// the next Play.</summary>
+    public struct AnimationInfo { public AnimationClip clip { get; set; } }
+
+    /// <summary>Keeps the controller's parameters and the state last played; a trigger that names one of the
+    /// view's clips plays it and is consumed, else it stays set until the next Play.</summary>
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
@@ -166,6 +168,7 @@ namespace UnityEngine
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         readonly HashSet<string> m_triggers = new HashSet<string>();
         string m_state = "";
+        float m_stateEnd;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -183,8 +186,20 @@ namespace UnityEngine
         void PlayEvents(string parameter)
         {
             foreach (KeyValuePair<string, AnimationEvent> e in m_events.Where(e => e.Key == parameter))
-                foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
-                    EngineLoop.AddInvoke(script, e.Value.functionName, e.Value.time, 0f);
+            {
+                string[] call = e.Value.functionName.Split('.');
+                foreach (MonoBehaviour script in Receivers(call))
+                    EngineLoop.AddInvoke(script, call[call.Length - 1], e.Value.time, 0f);
+            }
+        }
+        // A bare method is called on the object's scripts; "Class.Method" on the script of that class on the
+        // object or its nearest parent, as a view's onClick.
+        IEnumerable<MonoBehaviour> Receivers(string[] call)
+        {
+            if (call.Length == 1) return GetComponents<MonoBehaviour>();
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (Component c in t.gameObject.GetComponents(EngineLoop.FindType(call[0]))) return new[] { (MonoBehaviour)c };
+            return new MonoBehaviour[0];
         }
 
         public void SetBool(string name, bool value)
@@ -197,13 +212,28 @@ namespace UnityEngine
         public bool GetBool(string name) { return (m_bools.TryGetValue(name, out bool v) && v) || m_triggers.Contains(name); }
         public void SetInteger(string name, int value) { m_ints[name] = value; }
         public void SetFloat(string name, float value) { m_floats[name] = value; }
-        public void SetTrigger(string name) { m_triggers.Add(name); }
+        public void SetTrigger(string name)
+        {
+            if (!m_events.Any(e => e.Key == name)) { m_triggers.Add(name); return; }
+            // The transition that the trigger starts consumes it; at its clip's end the machine goes back to its entry state.
+            m_state = name;
+            m_stateEnd = Time.time + new AnimationClip().length;
+            PlayEvents(name);
+        }
+
+        /// <summary>The clip that the current state plays: none in the entry state.</summary>
+        public AnimationInfo[] GetCurrentAnimationClipState(int layerIndex)
+        {
+            if (m_stateEnd > 0f && Time.time >= m_stateEnd) { m_state = ""; m_stateEnd = 0f; }
+            return m_state.Length == 0 ? new AnimationInfo[0] : new[] { new AnimationInfo { clip = new AnimationClip { name = m_state } } };
+        }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             m_state = stateName ?? "";
+            m_stateEnd = 0f;
             m_triggers.Clear();
         }
     }

@@ -16,7 +16,8 @@ namespace UnityEngine
 /// form... }, ...}, "absent": ["Name", ...], "tag": "Tag", "active": false, "onClick": "Class.Method",
 /// "fields": {"Class.field": value}, "animationEvents": {"Clip": "Method"}}.
 /// "animationEvents" are the animation events of the node's clips: at the end of that clip, the method of
-/// that name on the node's scripts is called (on an Animator, the clip is named by the bool parameter that plays it, or "" for the entry state's clip).
+/// that name on the node's scripts is called (on an Animator, the clip is named by the bool parameter or the trigger that plays it,
+/// or "" for the entry state's clip; there "Class.Method" calls it on the script of that class on the node or its nearest parent).
 /// "absent" names the children that the prefab does not hold, such as those the game's own code creates
 /// there later (PvPBattle's "BattleRoot" under the PvP root's GameUI): Find and FindChild on that blank
 /// object give null for them until the game makes them, as in Unity.
@@ -100,7 +101,7 @@ public static class Views
         if (view["animationEvents"] is JsonObject clipEvents)
             foreach (KeyValuePair<string, JsonNode> clipEvent in clipEvents)
             {
-                // On an Animator, the clip is named by the bool parameter that plays it.
+                // On an Animator, the clip is named by the bool parameter or the trigger that plays it.
                 Animator animator = go.GetComponents<Animator>().FirstOrDefault();
                 if (animator != null) { animator.AddEvent(clipEvent.Key, new AnimationEvent { functionName = (string)clipEvent.Value, time = new AnimationClip().length }); continue; }
                 Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();

@@ -14,25 +14,33 @@ public class OfficersTests
         game.Do("tap " + Store + "/ScrollPanel/ScrollViewFor" + category + "/Grid/" + roomName, "wait 1", "tap " + Popup + "/Btn_Ok", "wait 2");
     }
 
-    static bool Opened(string tile)
+    static string Door(GameSession game, string tile) { return game.Do("show MapRootObject/Tiles/" + tile + "/Door1(Clone)"); }
+
+    // Waits, a quarter of a second at a time, up to 15 s for both of the tile's doors to be seen opening.
+    static bool Opens(GameSession game, string tile)
     {
-        Transform door = GameObject.Find("MapRootObject/Tiles/" + tile + "/Door1(Clone)").transform;
-        return door.FindChild("L Door").GetComponent<Animator>().GetBool("Open") && door.FindChild("R Door").GetComponent<Animator>().GetBool("Open");
+        for (int i = 0; i < 60; i++)
+        {
+            game.Do("wait 0.25");
+            if (Door(game, tile).Split("[animation: Open]").Length == 3) return true;
+        }
+        return false;
     }
 
     [Fact]
-    public void ACrewMemberWalkingToARoomOpensTheDoorsOnTheWay()
+    public void ACrewMemberWalkingToARoomOpensTheDoorsOnTheWayAndTheyCloseAfterwards()
     {
         using (var game = GameSession.PastTheTutorial())
         {
             BuildFromStore(game, "TileR28C3", "Personnel", "Crew Quarters");
-            Assert.False(Opened("TileR28C4"));
+            Assert.DoesNotContain("[animation", Door(game, "TileR28C4"));
             // The builder walks from the crew quarters (column 3) through column 4's door to column 5's.
             BuildFromStore(game, "TileR28C5", "Operations", "Command Center");
-            game.Do("wait 20");
-            Assert.True(Opened("TileR28C4"));
-            Assert.True(Opened("TileR28C5"));
-            Assert.False(Opened("TileR28C7"));
+            Assert.True(Opens(game, "TileR28C4"));
+            Assert.True(Opens(game, "TileR28C5"));
+            game.Do("wait 2");
+            Assert.DoesNotContain("[animation", Door(game, "TileR28C4") + Door(game, "TileR28C5"));
+            Assert.False(Opens(game, "TileR28C7"));
         }
     }
 
