@@ -311,10 +311,13 @@ public class PvPTests
                 game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
                     "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
             Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
-            // The guild's 20 badges, give or take the master values' offset of 5.
-            string rewards = game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3", "show " + PvPUI + "/PopupType1(Clone)");
-            Assert.Contains("You have earned", rewards);
-            Assert.InRange(HUDdisplay.g_iFleetBadges - badges, 15, 25);
+            // The guild's 20 badges, give or take the master values' offset of 5, on the reward screen; no power hour runs, no bonus.
+            string rewards = game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 1", "show " + RewardScreen);
+            Assert.InRange(BadgesOnTheRewardScreen(rewards, ""), 15, 25);
+            Assert.DoesNotContain("Power Hour Bonus", rewards);
+            game.Do("wait 8");
+            Assert.Equal(BadgesOnTheRewardScreen(rewards, ""), HUDdisplay.g_iFleetBadges - badges);
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
             Assert.Equal(1, SessionManager.SharedInstance().GetBattleWinCount());
             Assert.DoesNotContain("Exception", game.Output);
             Assert.DoesNotContain("LineRenderer", game.Output);
@@ -585,11 +588,17 @@ public class PvPTests
                 Assert.Contains("lbl_Expansion [text: POWER HOUR]", game.Do("tap " + hour + "/Center", "wait 1", "show " + PopUp));
                 game.Do("tap " + PopUp + "/InsufficientFund_Center/Btn_Ok", "wait 1");
                 BuildTheDeckByHand(game);
+                int badges = HUDdisplay.g_iFleetBadges;
                 game.Do("tap " + PvPUI + "/DeckCreationScreen/FindMatch", "wait 32");
                 for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
                     game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
                         "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
-                game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 3");
+                // The reward screen adds the power hour's bonus: its rewards (50) percent of the battle's badges.
+                string rewards = game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 1", "show " + RewardScreen);
+                int won = BadgesOnTheRewardScreen(rewards, "");
+                Assert.Equal(won * 50 / 100, BadgesOnTheRewardScreen(rewards, "PowerHour"));
+                game.Do("wait 8");
+                Assert.Equal(won + won * 50 / 100, HUDdisplay.g_iFleetBadges - badges);
                 // The battle is counted among the power hour's.
                 Assert.Equal(1, SessionManager.SharedInstance().GettotalbattlesForpowerhour());
                 Assert.Equal(1, SessionManager.SharedInstance().GettotalBattlewinForpowerhour());
@@ -601,5 +610,13 @@ public class PvPTests
             System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
             System.IO.File.Delete(schedule);
         }
+    }
+
+    const string RewardScreen = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/CongratulationScreen(Clone)";
+
+    // The badges that a panel of the reward screen shows ("" the battle's, "PowerHour" the power hour's bonus).
+    static int BadgesOnTheRewardScreen(string shown, string panel)
+    {
+        return int.Parse(Regex.Match(shown, "FleetBadgesPanel" + panel + "\\s+Text_Count \\[text: \\+(\\d+) Badges").Groups[1].Value);
     }
 }

@@ -723,21 +723,24 @@ public class PVP_MainDriver : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After a victory: the badges won, then back to the deck.
+	/// After a victory: the badges won (paid already) on the reward screen, which adds the power hour's bonus
+	/// while one runs; its end (OnRewardsClosed) goes back to the deck.
 	/// </summary>
 	public void ShowRewards()
 	{
 		CloseVictoryScreen();
 		isFromBattleRewars = true;
 		isFromPvPVictory = true;
-		CreatePopUp("PopupType1", "REWARDS", string.Empty, "You have earned [FF9900]" + badgeRewardToShow + "[-] badges.", string.Empty, "OK",
-			new EventDelegate(OnRewardsClosed), null);
+		Cost rewards = Cost.zero;
+		rewards.fleetBadges = badgeRewardToShow;
+		LevelManager.SharedInstance().PlayCongratulations(rewards, null, null, null, string.Empty, false);
 	}
 
-	void OnRewardsClosed()
+	public void OnRewardsClosed()
 	{
-		DestroyPopUp();
+		UIController.GetSharedInstance().PVPROOT.SetActive(true);
 		isFromBattleRewars = false;
+		isFromPvPVictory = false;
 		badgeRewardToShow = 0;
 		ExitGame();
 	}

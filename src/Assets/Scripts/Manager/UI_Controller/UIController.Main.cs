@@ -1160,6 +1160,9 @@ public partial class UIController : IEventListener
 				// The reward's or level's congratulation turned the HUD's buttons off; once it is over they answer again.
 				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && !MainDriver.g_bIsShipTutorialRunning)
 					SetHudColliders(true);
+				// A PvP victory's rewards (or its battle group's) hid the PvP part: it comes back, on the deck.
+				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && MainDriver.m_bisPVP && PVP_MainDriver.isFromPvPVictory)
+					PVP_MainDriver.GetSharedInstance().OnRewardsClosed();
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
 			case EventId.EVENT_FIRST:
