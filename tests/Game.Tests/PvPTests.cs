@@ -317,7 +317,9 @@ public class PvPTests
             Assert.DoesNotContain("Power Hour Bonus", rewards);
             game.Do("wait 8");
             Assert.Equal(BadgesOnTheRewardScreen(rewards, ""), HUDdisplay.g_iFleetBadges - badges);
+            // Back on the deck, whose Find Match seeks the next match.
             Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.NotNull(GameHost.FindActive(PvPUI + "/DeckCreationScreen/FindMatch"));
             Assert.Equal(1, SessionManager.SharedInstance().GetBattleWinCount());
             Assert.DoesNotContain("Exception", game.Output);
             Assert.DoesNotContain("LineRenderer", game.Output);

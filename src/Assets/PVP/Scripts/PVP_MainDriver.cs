@@ -719,6 +719,15 @@ public class PVP_MainDriver : MonoBehaviour
 			ResetBattle();
 		}
 		PVP_UIController.GetSharedInstance().SetState(ChallengeMode ? PVP_UIController.EUIState.ChallengeTaskSelection : PVP_UIController.EUIState.DeckSelectionScreen);
+		// Find Match and the power hour, hidden when the match was sought (NetworkManager.FindMatch), come back on the arena's deck.
+		if (!ChallengeMode)
+		{
+			PVP_UIController.GetSharedInstance().m_DeckCreationScreen.transform.FindChild("FindMatch").gameObject.SetActive(true);
+			if (PowerhourPVP.GetSharedInstance().powerhourobj != null)
+			{
+				PowerhourPVP.GetSharedInstance().powerhourobj.SetActive(true);
+			}
+		}
 		UpdateDeck();
 	}
 
