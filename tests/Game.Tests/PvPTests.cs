@@ -350,6 +350,7 @@ public class PvPTests
             Assert.Equal(0, SessionManager.SharedInstance().GetBattleWinCount());
             Assert.True(SessionManager.SharedInstance().GetRank() < rank);
             Assert.Equal("0", SessionManager.SharedInstance().GetShipInfoFromSession(ship.uniqueID)["hitPoints"].ToString());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 
@@ -383,6 +384,9 @@ public class PvPTests
             Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
             Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted());
             Assert.False(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
+            // Past its rewards, back on the deck, the player makes the profile that a match shows.
+            game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 10");
+            Assert.NotNull(GameHost.FindActive(Profile));
             Assert.DoesNotContain("Exception", game.Output);
         }
     }

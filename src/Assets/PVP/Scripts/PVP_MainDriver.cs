@@ -177,13 +177,19 @@ public class PVP_MainDriver : MonoBehaviour
 		{
 			PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.DeckSelectionScreen);
 		}
-		// a player past the PvP tutorial with no profile makes one first (its OK goes on to the deck or the events)
+		CreateProfileIfNone();
+		SendScores();
+		UpdateUserDetails();
+	}
+
+	// a player past the PvP tutorial with no profile makes one first (its OK goes on to the deck or the events):
+	// on entering the arena, or back on the deck from the tutorial's battle
+	void CreateProfileIfNone()
+	{
 		if (PVPTutorialController.GetSharedInstance().IsPVPTutorialCompleted() && SessionManager.SharedInstance().GetPlayerDetails() == null)
 		{
 			Profile_Manger.CreateProfileScreen();
 		}
-		SendScores();
-		UpdateUserDetails();
 	}
 
 	void Update()
@@ -729,6 +735,7 @@ public class PVP_MainDriver : MonoBehaviour
 			}
 		}
 		UpdateDeck();
+		CreateProfileIfNone();
 	}
 
 	/// <summary>

@@ -497,6 +497,8 @@ public class AISelectMenuAction  {
 			}
 			for(int i=0;i<currentcardsForAI.Count;++i)
 			{
+				if(PvPBattle.GetSharedInstance().m_gameover)
+					yield break;
 				int currentEnemyship = 0;
 				currentPlayership = PvPBattle.GetSharedInstance().GetWeakPlayerShip();
 				
