@@ -548,18 +548,42 @@ public partial class UIController : IEventListener
 
 	// The ship tutorial's step (of the tutorial data's ShipTutorial) lets the player touch only what it points
 	// at: the HUD's colliders go off and the step's trigger object, found by name under the UI, comes on.
+	// Called as a group's steps run out (stepIndex past its last), it readies the next group's first step.
 	public void SetMainCollidersforTutorial(int stepIndex, int stepCount)
 	{
 		if (stepCount < 0 || stepCount >= MainDriver.g_pszShipTutorialInfo.Count)
 			return;
 		Hashtable table = MainDriver.g_pszShipTutorialInfo[stepCount] as Hashtable;
 		ArrayList steps = table != null ? table["Steps"] as ArrayList : null;
+		if (steps != null && stepIndex == steps.Count)
+		{
+			SetMainCollidersforTutorial(0, stepCount + 1);
+			return;
+		}
 		if (steps == null || stepIndex < 0 || stepIndex >= steps.Count)
 			return;
 		TutorialStepInfo step = new TutorialStepInfo(table, stepIndex);
 		SetHudColliders(false);
 		if (m_ptrGameObject != null && !string.IsNullOrEmpty(step.triggerObjectName))
 			SetCollider(FindDescendant(m_ptrGameObject.transform, step.triggerObjectName), true);
+		// A step whose object is a grid cell ("grid 58,5") lets that tile be touched too.
+		Hashtable cell = step.objectCode.StartsWith("grid ") ? HashTableRetrieval.GetHashTableFromStringCode(step.objectCode) : null;
+		if (cell != null)
+		{
+			GridInfo grid = new GridInfo(cell);
+			EnableColliderforTiles(grid.row, grid.col, true);
+		}
+	}
+
+	void ShowTutorialStepAgain(TutorialController tutorial)
+	{
+		int count = tutorial.shipTutorialStepsCount, index = tutorial.shipTutorialStepsIndex;
+		if (count < 0 || count >= MainDriver.g_pszShipTutorialInfo.Count || index < 0 || index >= ((ArrayList)((Hashtable)MainDriver.g_pszShipTutorialInfo[count])["Steps"]).Count)
+			return;
+		SetMainCollidersforTutorial(index, count);
+		TutorialStepInfo step = new TutorialStepInfo((Hashtable)MainDriver.g_pszShipTutorialInfo[count], index);
+		if (tutorial.g_ptrArrowGameObject == null && step.popupDescription == tutorial.m_shipTutorialinfo.popupDescription)
+			tutorial.showArrowToPointInShip();
 	}
 
 	static GameObject FindDescendant(Transform root, string name)
@@ -1167,8 +1191,11 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_ASSIGNMENT_CONGRATULATION_PLAY:
 				SetAssignmentcount(AssignmentManager.GetSharedInstance().GetCurrentLevelAssignments(HUDdisplay.GetCurrentLevel()).Count);
 				// The reward's or level's congratulation turned the HUD's buttons off; once it is over they answer again.
+				// In the ship tutorial, the step's own button answers again, and the step, hidden for the level-up, shows again.
 				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && !MainDriver.g_bIsShipTutorialRunning)
 					SetHudColliders(true);
+				else if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && TutorialController.b_IsShipTutorial)
+					ShowTutorialStepAgain(TutorialController.getSharedInstance());
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
 			case EventId.EVENT_FIRST:

@@ -22,6 +22,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_YES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TIMER_DESTROYED, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_AWAY_MISSION_COMPLETED, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_EPISODE_COMPLETED, this);
 	}
 
 	void OnDestroy()
@@ -30,6 +31,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_EXPLORATIONSPEEDUP_POPUPCLICK_YES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TIMER_DESTROYED, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_AWAY_MISSION_COMPLETED, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_EPISODE_COMPLETED, this);
 		if (g_ptrClickedPlanet == this)
 		{
 			g_ptrClickedPlanet = null;
@@ -68,15 +70,21 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 			}
 			break;
 		case EventId.EVENT_AWAY_MISSION_COMPLETED:
-			// The away mission started here is won: the task is done, its officers learn from it and its
-			// reward (with what its planet map's nodes added) is paid.
+		case EventId.EVENT_EPISODE_COMPLETED:
+			// The away mission or episode started here is won: the task is done, an away mission's officers learn
+			// from it, and its reward (with what its planet map's nodes or behaviours added) is paid.
 			Hashtable result = data as Hashtable;
-			if (result != null && m_CurrentTask != null && result["AwayMission"] == m_CurrentTask && (bool)result["Success"])
+			if (result != null && m_CurrentTask != null && (result["AwayMission"] ?? result["Episode"]) == m_CurrentTask && (bool)result["Success"])
 			{
-				AwayMissionInfo info = (AwayMissionInfo)m_CurrentTask;
 				m_pszRemainingTasks.Remove(m_CurrentTask);
 				SetSystemStatus(m_pszRemainingTasks.Count > 0 ? ESystemStatus.MISSION_READY : ESystemStatus.COLLECT_REWARDS);
 				SessionManager.SharedInstance().SaveQuadrantSystemStatus(this, "statusExplored");
+				if (m_CurrentTask is EpisodesInfo)
+				{
+					LevelManager.SharedInstance().PlayCongratulations(((EpisodesInfo)m_CurrentTask).income, result["Reward"] as Avatar);
+					break;
+				}
+				AwayMissionInfo info = (AwayMissionInfo)m_CurrentTask;
 				List<Avatar> officers = result["Officers"] as List<Avatar>;
 				if (officers != null)
 				{
