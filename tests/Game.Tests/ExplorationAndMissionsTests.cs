@@ -128,11 +128,11 @@ public class ExplorationAndMissionsTests
             game.Do("tap " + Popups + "/MissionSuccess/Anchor - Right/btn_Accept", "wait 1");
             Assert.Empty(kelvar.GetRemainingTasks());
             Assert.Equal(science + 5, OfficerScience("o1001"));
-            // The mission is over and its officer back: the same captain goes on Trexel Prime's mission next.
+            // The mission is over and its officer back: the same captain goes on Orvane's mission next.
             Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
-            ExplorationMapMenuAction trexel = ExploreSystem(game, "Trexel Prime");
-            EngageWithTheCaptain(game, "Trexel Prime");
-            Assert.Equal(ESystemStatus.MISSION_ACTIVE, trexel.GetSystemStatus());
+            ExplorationMapMenuAction orvane = ExploreSystem(game, "Orvane");
+            EngageWithTheCaptain(game, "Orvane");
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, orvane.GetSystemStatus());
         }
     }
 
@@ -170,9 +170,9 @@ public class ExplorationAndMissionsTests
         {
             PastTheTutorial(game);
             // The distress call asks for combat skill beyond any officer's: its chance of success is nil.
-            ExplorationMapMenuAction trexel = ExploreSystem(game, "Trexel Prime");
-            EngageWithTheCaptain(game, "Trexel Prime");
-            Assert.Equal(ESystemStatus.MISSION_ACTIVE, trexel.GetSystemStatus());
+            ExplorationMapMenuAction orvane = ExploreSystem(game, "Orvane");
+            EngageWithTheCaptain(game, "Orvane");
+            Assert.Equal(ESystemStatus.MISSION_ACTIVE, orvane.GetSystemStatus());
             game.Do("wait 125");
             Assert.DoesNotContain("MissionSuccess", game.Do("show " + Popups));
             string popup = game.Do("show " + Popups + "/MissionFailure");
@@ -180,8 +180,8 @@ public class ExplorationAndMissionsTests
             game.Do("tap " + Popups + "/MissionFailure/Anchor - Right/btn_Accept", "wait 1");
             // The mission is still to do; the officer it injured heals in the sick bay.
             Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
-            Assert.Equal(ESystemStatus.MISSION_READY, trexel.GetSystemStatus());
-            Assert.Single(trexel.GetRemainingTasks());
+            Assert.Equal(ESystemStatus.MISSION_READY, orvane.GetSystemStatus());
+            Assert.Single(orvane.GetRemainingTasks());
             Assert.Contains(Avatar.GetAvatarByOfficerCode("o1001"), Avatar.GetAllSickOfficers());
         }
     }

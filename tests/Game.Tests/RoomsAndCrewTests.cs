@@ -346,10 +346,10 @@ public class RoomsAndCrewTests
     [Fact]
     public void AnOfficerHurtOnAMissionIsHealedFromTheSickScreenForDilithiumAndRefusedWithoutIt()
     {
-        using (var game = ThroughTheTutorial())
+        using (var game = WithCrewQuarters())
         {
             const string A = "GameUI/Camera/Anchor";
-            const string Sector = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Trexel Prime";
+            const string Sector = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Orvane";
             const string Sick = A + "/SickOfficersScreen";
             game.Do("tap MapRootObject/Tiles/TileR31C5", "wait 1");
             Assert.IsType<MedicalRoomInfo>(Tile.getTilePtr(31, 5).m_RoomData);
@@ -378,11 +378,13 @@ public class RoomsAndCrewTests
         }
     }
 
-    // A new player from a fresh save: the intro narration and the ship tutorial by taps, its Crew Quarters placed.
-    static GameSession ThroughTheTutorial()
+    // A new player from a fresh save in the run of the intro narration, past the ship tutorial (not the job here), with
+    // Crew Quarters placed by taps.
+    static GameSession WithCrewQuarters()
     {
         var game = new GameSession();
         game.ThroughTheNarration();
+        TutorialController.getSharedInstance().shipTutorialCompleted();
         game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Store + "/Panel/btn_personnel", "wait 1",
             "tap " + Store + "/ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 3");
         return game;
@@ -394,7 +396,7 @@ public class RoomsAndCrewTests
     [Fact]
     public void ACrewMemberMadeSickByALostRedAlertIsHealedFromTheSickBayAndItsSpeedUpRefusedWithoutDilithium()
     {
-        using (var game = ThroughTheTutorial())
+        using (var game = WithCrewQuarters())
         {
             const string A = "GameUI/Camera/Anchor", Vorn = A + "/ExplorationMapPanel/Anchor - BottomLeft/DraggablePanel/GridView/Trexelian Sector 001/Vorn";
             const string Challenge = A + "/Challenge_1_4_1_Panel(Clone)", Panel = A + "/SickCrew";
