@@ -1196,6 +1196,9 @@ public partial class UIController : IEventListener
 					SetHudColliders(true);
 				else if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && TutorialController.b_IsShipTutorial)
 					ShowTutorialStepAgain(TutorialController.getSharedInstance());
+				// A PvP victory's rewards (or its battle group's) hid the PvP part: it comes back, on the deck.
+				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && MainDriver.m_bisPVP && PVP_MainDriver.isFromPvPVictory)
+					PVP_MainDriver.GetSharedInstance().OnRewardsClosed();
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
 			case EventId.EVENT_FIRST:
