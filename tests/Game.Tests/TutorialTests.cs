@@ -16,8 +16,10 @@ public class TutorialTests
     [Fact]
     public void ANewPlayerGoesThroughTheNarrationAndTheShipTutorialByTapsAndThenHasTheHudAndTiles()
     {
+        string saveDir;
         using (var game = new GameSession())
         {
+            saveDir = game.SaveDir;
             string first = game.Do("wait 5", "show " + Narration);
             Assert.Contains("lbl_Title [text: INCOMING MESSAGE]", first);
             Assert.Contains("lbl_Info [text: Greetings, Admiral.", first);
@@ -45,5 +47,8 @@ public class TutorialTests
             game.Do("tap " + Anchor + "/DilithiumPanel/Purachase_Right/Rightpannel_04", "wait 1");
             Assert.Contains("Row: 28 Col: 4", game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1"));
         }
+        // The next start reads the tutorial's finished episode among its system's completed tasks.
+        using (var next = new GameSession(saveDir))
+            Assert.DoesNotContain("Exception", next.Do("wait 5"));
     }
 }
