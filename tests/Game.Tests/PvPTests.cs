@@ -663,4 +663,20 @@ public class PvPTests
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
+
+    [Fact]
+    public void AShipsInfoFromTheStoresListGoesBackThroughTheShipsDetailsToTheList()
+    {
+        using (var game = PastTheShipTutorial())
+        {
+            // No ticket screen opened: the ship's info, its back (the ship's details), and their back to the store's list.
+            OpenThePvPStoresShips(game);
+            game.Do("tap " + StoreShips + "IKS Bortas/Exclamation", "wait 2", "tap GameUI/Camera/Anchor/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 2");
+            Assert.Contains("ShipName [text: IKS Bortas]", game.Do("show GameUI/Camera/Anchor/PvPStoreShipInfo"));
+            game.Do("tap GameUI/Camera/Anchor/PvPStoreShipInfo/LabBottom/BottomPannel_04", "wait 2");
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Anchor/PvPStoreShipInfo"));
+            Assert.Contains("itemName [text: IKS Bortas]", game.Do("show " + StoreShips));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

@@ -30,6 +30,12 @@ public class PvPShipInfoMenuAction : MonoBehaviour
         string code = UIController.GetSharedInstance().m_ptrPvPStoreShipsScreen.transform.FindChild("Details/code").GetComponent<UILabel>().text;
         char[] separators = new char[] { '-' };
         string[] subcodes = code.Split(separators, System.StringSplitOptions.RemoveEmptyEntries);
+        // Reached from the store's list (a ship's info, then its back), with no ticket screen behind it: back to the list.
+        if (subcodes.Length < 2)
+        {
+            EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_EMPTYROOMCLICK_PVP);
+            return;
+        }
 
         Hashtable param = new Hashtable();
         param.Add("code", subcodes[1]);
