@@ -51,8 +51,16 @@ namespace UnityEngine
             return orthographic ? orthographicSize : Mathf.Abs(distance) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         }
 
-        // Viewport (0..1 across the camera's rect, z the distance in front) to world.
+        // Viewport (0..1 across the camera's rect, z the distance in front) to world. The game makes such a point
+        // from a place on the screen of its own choosing, not from the touch: a ray from it does not hit the
+        // touched object (see Physics).
         public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            Vector3 world = ViewportToWorld(v);
+            Physics.AwayFromTheTouch(world);
+            return world;
+        }
+        Vector3 ViewportToWorld(Vector3 v)
         {
             float halfH = HalfHeightAt(v.z);
             float halfW = halfH * aspect;
@@ -77,12 +85,12 @@ namespace UnityEngine
             Rect r = pixelRect;
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
+        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorld(ScreenToViewportPoint(s)); }
         public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 
         public Ray ViewportPointToRay(Vector3 v)
         {
-            Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+            Vector3 near = ViewportToWorld(new Vector3(v.x, v.y, nearClipPlane));
             if (orthographic) return new Ray(near, transform.forward);
             return new Ray(transform.position, near - transform.position);
         }

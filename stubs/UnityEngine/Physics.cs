@@ -126,11 +126,21 @@ namespace UnityEngine
             return new RaycastHit { m_Collider = c, point = origin + d * along };
         }
 
+        // Points (across the screen) made during a touch from places on the screen that the game chose itself (see Camera).
+        static readonly HashSet<Vector2> s_awayFromTheTouch = new HashSet<Vector2>();
+
+        internal static void AwayFromTheTouch(Vector3 world)
+        {
+            if (Input.touchTarget == null) return;
+            if (s_awayFromTheTouch.Count > 256) s_awayFromTheTouch.Clear();
+            s_awayFromTheTouch.Add((Vector2)world);
+        }
+
         static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
             Collider c = TargetCollider();
-            if (c == null) return false;
+            if (c == null || s_awayFromTheTouch.Contains((Vector2)origin)) return false;
             // A blank object's layer is unknown content, so it takes any mask; others must match.
             GameObject go = c.gameObject;
             bool layerKnown = !go.m_blank || go.layer != 0;
