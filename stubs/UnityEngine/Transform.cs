@@ -77,7 +77,8 @@ namespace UnityEngine
         }
 
         // A path of child names separated by '/'. On a blank object a missing child is made, as the
-        // unwritten scene or prefab would have held it, unless its view file names it absent.
+        // unwritten scene or prefab would have held it, unless its view file names it absent or it is a clone
+        // (made only by Instantiate, never scene content).
         public Transform Find(string name)
         {
             Transform t = this;
@@ -87,7 +88,7 @@ namespace UnityEngine
                 Transform next = t.m_children.FirstOrDefault(c => c.gameObject.name == part && IsAlive(c));
                 if (next == null)
                 {
-                    if (!t.gameObject.m_blank || (t.gameObject.m_absent != null && t.gameObject.m_absent.Contains(part))) return null;
+                    if (!t.gameObject.m_blank || (t.gameObject.m_absent != null && t.gameObject.m_absent.Contains(part)) || part.EndsWith("(Clone)")) return null;
                     GameObject child = new GameObject(part, true) { m_blank = true };
                     child.transform.AttachTo(t);
                     next = child.transform;
