@@ -52,8 +52,8 @@ namespace UnityEngine
         }
 
         // Viewport (0..1 across the camera's rect, z the distance in front) to world. The game makes such a point
-        // from a place on the screen of its own choosing, not from the touch: a ray from it does not hit the
-        // touched object (see Physics).
+        // from a place on the screen of its own choosing, not from the touch: a ray from it hits what lies there,
+        // not the touched object (see Physics).
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
             Vector3 world = ViewportToWorld(v);
@@ -85,7 +85,13 @@ namespace UnityEngine
             Rect r = pixelRect;
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorld(ScreenToViewportPoint(s)); }
+        // A screen point other than the touch's is one of the game's own choosing too.
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            Vector3 world = ViewportToWorld(ScreenToViewportPoint(s));
+            if ((Vector2)s != (Vector2)Input.mousePosition) Physics.AwayFromTheTouch(world);
+            return world;
+        }
         public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 
         public Ray ViewportPointToRay(Vector3 v)

@@ -76,7 +76,7 @@ namespace UnityEngine
         }
 
         /// <summary>Host: the object that the touch targets, or null for none (at once).</summary>
-        public static void SetTouchTarget(GameObject target) { touchTarget = target; }
+        public static void SetTouchTarget(GameObject target) { touchTarget = target; Physics.ForgetPointsAwayFromTheTouch(); }
 
         /// <summary>Host: forgets every touch, button and the target.</summary>
         public static void Clear()
@@ -88,7 +88,7 @@ namespace UnityEngine
             s_keysDown.Clear();
             s_touches = new Touch[0];
             for (int i = 0; i < 3; i++) s_held[i] = s_down[i] = s_up[i] = false;
-            touchTarget = null;
+            SetTouchTarget(null);
         }
 
         // Called by the frame loop at the start of each frame.

@@ -126,27 +126,72 @@ namespace UnityEngine
             return new RaycastHit { m_Collider = c, point = origin + d * along };
         }
 
-        // Points (across the screen) made during a touch from places on the screen that the game chose itself (see Camera).
+        // Points (across the screen) made during a touch from places on the screen that the game chose itself (see
+        // Camera): a ray from one of them hits what lies there, by the colliders' world bounds, not the touched object.
+        // They are forgotten when the touch's target changes (see Input.SetTouchTarget).
         static readonly HashSet<Vector2> s_awayFromTheTouch = new HashSet<Vector2>();
 
         internal static void AwayFromTheTouch(Vector3 world)
         {
             if (Input.touchTarget == null) return;
-            if (s_awayFromTheTouch.Count > 256) s_awayFromTheTouch.Clear();
             s_awayFromTheTouch.Add((Vector2)world);
+        }
+
+        internal static void ForgetPointsAwayFromTheTouch() { s_awayFromTheTouch.Clear(); }
+
+        // A blank object's layer is unknown content, so it takes any mask; others must match.
+        static bool InMask(GameObject go, int layerMask)
+        {
+            bool layerKnown = !go.m_blank || go.layer != 0;
+            return !layerKnown || (layerMask & (1 << go.layer)) != 0;
         }
 
         static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
+            if (s_awayFromTheTouch.Contains((Vector2)origin)) return CastByBounds(origin, direction, out hitInfo, maxDistance, layerMask);
             Collider c = TargetCollider();
-            if (c == null || s_awayFromTheTouch.Contains((Vector2)origin)) return false;
-            // A blank object's layer is unknown content, so it takes any mask; others must match.
-            GameObject go = c.gameObject;
-            bool layerKnown = !go.m_blank || go.layer != 0;
-            if (layerKnown && (layerMask & (1 << go.layer)) == 0) return false;
+            if (c == null || !InMask(c.gameObject, layerMask)) return false;
             hitInfo = MakeHit(c, origin, direction);
             return true;
+        }
+
+        // The nearest live collider whose world bounds the ray enters within its distance.
+        static bool CastByBounds(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            Vector3 d = direction.normalized;
+            float nearest = maxDistance;
+            bool found = false;
+            foreach (Collider c in Collider.s_all)
+            {
+                float along;
+                if (!Live(c) || !InMask(c.gameObject, layerMask) || !Enters(c.bounds, origin, d, out along) || along > nearest) continue;
+                nearest = along;
+                hitInfo = new RaycastHit { m_Collider = c, point = origin + d * along };
+                found = true;
+            }
+            return found;
+        }
+
+        // Where a ray enters a box, by the distance along it (0 when it starts inside).
+        static bool Enters(Bounds b, Vector3 origin, Vector3 d, out float along)
+        {
+            float from = 0f, to = float.PositiveInfinity;
+            Vector3 min = b.center - b.extents, max = b.center + b.extents;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-6f)
+                {
+                    if (origin[i] < min[i] || origin[i] > max[i]) { along = 0f; return false; }
+                    continue;
+                }
+                float t1 = (min[i] - origin[i]) / d[i], t2 = (max[i] - origin[i]) / d[i];
+                from = Mathf.Max(from, Mathf.Min(t1, t2));
+                to = Mathf.Min(to, Mathf.Max(t1, t2));
+            }
+            along = from;
+            return from <= to;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction)
