@@ -308,6 +308,7 @@ public partial class PopUp : IEventListener
 	{
 		UnRegisterEvents();
         g_PopupExists = false;
+		if (UIController.GetSharedInstance().m_ptrIpopUp == this) UIController.GetSharedInstance().m_ptrIpopUp = null;
 	}
 	
 
