@@ -126,7 +126,7 @@ public partial class UIController : IEventListener
 		m_ptrOfficersBottomPanel = FindPanel(A + "OfficersScreen/BottomPanel");
 		m_ptrOfficersInfoPanel = FindPanel(A + "OfficersInfo");
 		m_ptrOfficerInfoCenterPanel = FindPanel(A + "OfficersInfo/CenterPanel");
-		m_ptrOfficerInfoLeftPanel = FindPanel(A + "OfficersInfo/LeftPanel");
+		m_ptrOfficerInfoLeftPanel = FindPanel(A + "OfficersInfo/CharacterInfoScreen_Left");
 		m_ptrNoOfficersPanel = FindPanel(A + "NoOfficers");
 		m_ptrDilithiumPanel = FindPanel(A + "DilithiumPanel");
 		m_ptrAssignmentsPanel = FindPanel(A + "Assignments");
