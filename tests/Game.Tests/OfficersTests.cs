@@ -67,15 +67,30 @@ public class OfficersTests
             game.Do("tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_ShipView", "wait 1", "tap " + Officers, "wait 2");
             game.Do("tap GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Reserve", "wait 2");
             Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            // Its button leaves it for the HUD.
+            Assert.Contains("Text_NoOfficers [text: No officers available.]", game.Do("show GameUI/Camera/Anchor/NoOfficers"));
+            game.Do("tap GameUI/Camera/Anchor/NoOfficers/btn_Exit", "wait 2");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("btn_Officers", game.Do("show GameUI/Camera/Anchor/MainMenu/Anchor - Bottom"));
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
 
+    const string RecruitButton = "GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Recruit";
+    const string Buy = "GameUI/Camera/Anchor/CharacterInfo/Recruit/CIBDilithium_Pannel";
+    const string ForHire = Info + "/CharacterInfoScreen_Left/Text_CharacterName";
+
     // From the officers screen, the recruit screen's first officer for hire, bought for dilithium.
     static string Recruit(GameSession game)
     {
-        game.Do("tap " + Officers, "wait 2", "tap GameUI/Camera/Anchor/OfficersScreen/BottomPanel/btn_Recruit", "wait 2");
-        string popup = game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Recruit/CIBDilithium_Pannel", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel");
+        game.Do("tap " + Officers, "wait 2", "tap " + RecruitButton, "wait 2");
+        return Purchase(game);
+    }
+
+    // The recruit screen's officer bought: the confirmation shown, and its YES.
+    static string Purchase(GameSession game)
+    {
+        string popup = game.Do("tap " + Buy, "wait 1", "show GameUI/Camera/Anchor/PopUpPanel");
         game.Do("tap " + Popup + "/Btn_Ok", "wait 2");
         return popup;
     }
@@ -85,7 +100,17 @@ public class OfficersTests
     {
         using (var game = GameSession.PastTheTutorial())
         {
-            string popups = Recruit(game) + Recruit(game);
+            // The recruit screen's arrow goes from one officer for hire to the other.
+            game.Do("tap " + Officers, "wait 2", "tap " + RecruitButton, "wait 2");
+            string first = game.Do("show " + ForHire);
+            game.Do("tap " + Info + "/CharacterInfoScreen_Left/RecruitArrows/OfficerInfoShape_05", "wait 1");
+            Assert.NotEqual(first, game.Do("show " + ForHire));
+            string popups = Purchase(game);
+            // Past that purchase the popups still answer: the next confirmation's NO closes it, and so does its YES.
+            game.Do("tap " + Officers, "wait 2", "tap " + RecruitButton, "wait 2", "tap " + Buy, "wait 1", "tap " + Popup + "/Btn_Empty", "wait 1");
+            Assert.DoesNotContain("PopupType1", game.Do("show GameUI/Camera/Anchor/PopUpPanel"));
+            popups += Purchase(game);
+            Assert.DoesNotContain("PopupType1", game.Do("show GameUI/Camera/Anchor/PopUpPanel"));
             Assert.Contains("Do you want to purchase officer LIEUTENANT VARIS for 10 Dilithium?", popups);
             Assert.Contains("Do you want to purchase officer ENSIGN SOREN for 10 Dilithium?", popups);
             Assert.Contains("Text_DilithiumNo [text: 5]", game.Do("show GameUI/Camera/Anchor/MainMenu/Anchor - Top/Panel/HudTopShape_04"));
@@ -98,6 +123,9 @@ public class OfficersTests
             game.Do("tap " + Info + "/CharacterInfoScreen_Bottom/CIBAssign_Pannel", "wait 2");
             Assert.Equal(varis ? "o1002" : "o1003", Avatar.GetAssignedOfficerAtRank(varis ? EOfficerRank.firstofficer : EOfficerRank.comm).GetOfficerInfo().code);
             Assert.Contains(varis ? "Label [text: L.Varis]" : "Label [text: E.Soren]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + (varis ? "/Avatar_02" : "/Avatar_07")));
+            // None is left for hire (the embassy's VIP is not among them): Recruit shows the no-officers screen.
+            game.Do("tap " + RecruitButton, "wait 2");
+            Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
         }
     }
 
