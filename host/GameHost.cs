@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>Does Unity's part for the game: loads the first scene, runs frames and passes the player's
-/// typed commands (tap, hold, drag, wait, show, quit) to the game.</summary>
+/// typed commands (tap, hold, drag, back, wait, show, quit) to the game.</summary>
 public class GameHost
 {
     readonly TextWriter m_output;
@@ -89,6 +89,13 @@ public class GameHost
                 int cut = rest.LastIndexOf(' ');
                 Touch(rest.Substring(0, cut), Vector2.zero, float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
                 break;
+            case "back":
+                // The device's back key (Escape, as Unity reads Android's), down for a frame.
+                Input.SetKey(KeyCode.Escape, true);
+                EngineLoop.Tick();
+                Input.SetKey(KeyCode.Escape, false);
+                EngineLoop.Tick();
+                break;
             case "type":
                 if (UIInput.selection != null && UIInput.selection.gameObject.activeInHierarchy) UIInput.selection.Type(rest);
                 else GUI.Type(rest);
@@ -113,7 +120,7 @@ public class GameHost
                 Touch(string.Join(" ", parts.Take(parts.Length - 2)), new Vector2(dx, dy));
                 break;
             default:
-                m_output.WriteLine("Unknown command: " + words[0] + " (tap, hold, drag, type, press, wait, show, quit)");
+                m_output.WriteLine("Unknown command: " + words[0] + " (tap, hold, drag, back, type, press, wait, show, quit)");
                 break;
         }
         return !EngineLoop.QuitRequested;

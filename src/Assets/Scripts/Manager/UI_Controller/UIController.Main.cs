@@ -5,11 +5,10 @@ using System.Collections.Generic;
 /*
  * The main part of the UI state machine: the shared instance, the panels it finds under "GameUI",
  * the events it answers (each leading to SetState or to the screen it names), the Android back
- * button's stack of handlers, and the small helpers the other parts call.
+ * button's event (its DeviceBackButton's onClick), and the small helpers the other parts call.
  */
 public partial class UIController : IEventListener
 {
-	private List<EventDelegate> m_pszBackButtonDelegates = new List<EventDelegate>();
 	private bool m_bPanelsFound = false;
 	private GameObject m_ptrCurrentRoomScroll;
 
@@ -428,14 +427,14 @@ public partial class UIController : IEventListener
 	{
 		if (del == null)
 			return;
-		m_pszBackButtonDelegates.Remove(del);
-		m_pszBackButtonDelegates.Add(del);
+		ClearAlldelegates();
+		m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick.Add(del);
 		m_pszEventdelegateSave[m_eState] = del;
 	}
 
 	public void ClearAlldelegates()
 	{
-		m_pszBackButtonDelegates.Clear();
+		m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick.Clear();
 	}
 
 	public EventDelegate GetCurrentDelegateState(EUIState state)
@@ -444,7 +443,7 @@ public partial class UIController : IEventListener
 		return m_pszEventdelegateSave.TryGetValue(state, out del) ? del : null;
 	}
 
-	// The Android back key (Escape) calls the newest handler.
+	// The Android back key (Escape) calls the back button's event, which it uses up.
 	public void PollDeviceBackButton()
 	{
 		if (!Input.GetKeyDown(KeyCode.Escape))
@@ -454,13 +453,14 @@ public partial class UIController : IEventListener
 
 	public void OnDeviceBackButton()
 	{
-		if (m_pszBackButtonDelegates.Count == 0)
+		List<EventDelegate> onClick = m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick;
+		if (onClick.Count == 0)
 		{
 			GetPopupSharedInstance().quitGameNativePopup("Quit", "Do you want to quit " + Const.GAME_NAME + "?", "Yes", "No");
 			return;
 		}
-		EventDelegate del = m_pszBackButtonDelegates[m_pszBackButtonDelegates.Count - 1];
-		m_pszBackButtonDelegates.RemoveAt(m_pszBackButtonDelegates.Count - 1);
+		EventDelegate del = onClick[0];
+		onClick.Clear();
 		del.Execute();
 	}
 
