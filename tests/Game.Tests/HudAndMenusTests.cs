@@ -182,4 +182,44 @@ public class HudAndMenusTests
             Assert.True(MainDriver.GetSharedInstance().IsGameRatedAlredy());
         }
     }
+
+    [Fact]
+    public void TheBackKeyClosesAScreenAndAPopupAsksToQuitOnTheShipViewAndLeavesTheArena()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string bottom = Anchor + "/MainMenu/Anchor - Bottom";
+            game.Do("tap " + bottom + "/btn_Officers", "wait 2");
+            Assert.Equal(UIController.EUIState.OfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            game.Do("back", "wait 2");
+            Assert.Contains("No active object", game.Do("show " + Anchor + "/OfficersScreen"));
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            // A popup over the HUD's power panel: the back key closes it, the panel stays.
+            game.Do("tap " + Top + "/btn_Power", "wait 1", "tap " + Packs + "/Purachase_Center/Btn_Four", "wait 1");
+            Assert.Contains("INSUFFICIENT DILITHIUM", game.Do("show " + Popups));
+            game.Do("back", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            game.Do("tap " + Packs + "/Purachase_Right/Rightpannel_04", "wait 1");
+            // On the ship view it asks to quit; No keeps the game.
+            Assert.Contains("Do you want to quit Star Trek Trexels?", game.Do("back", "wait 1", "show " + Popups));
+            game.Do("tap " + Popup + "/Btn_Empty", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            Assert.False(EngineLoop.QuitRequested);
+            // In the arena (past its tutorial, with a profile) the back key on the deck goes back to the ship view, whose Arena opens it again.
+            PVPTutorialController.GetSharedInstance().UpdateTutorialStatus(-1);
+            SessionManager.SharedInstance().SavePlayerDetails("Admiral", "", "1", 0);
+            game.Do("tap " + bottom + "/btn_Arena", "wait 2");
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            game.Do("back", "wait 1");
+            Assert.False(MainDriver.m_bisPVP);
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Root"));
+            Assert.Contains("btn_Arena", game.Do("show " + bottom));
+            game.Do("tap " + bottom + "/btn_Officers", "wait 2", "back", "wait 2");
+            game.Do("tap " + bottom + "/btn_Arena", "wait 2");
+            Assert.True(MainDriver.m_bisPVP);
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
 }

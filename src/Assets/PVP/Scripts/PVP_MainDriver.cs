@@ -176,6 +176,8 @@ public class PVP_MainDriver : MonoBehaviour
 		else
 		{
 			PVP_UIController.GetSharedInstance().SetState(PVP_UIController.EUIState.DeckSelectionScreen);
+			Backevent = new EventDelegate(new EventDelegate.Callback(ReturnToMainGame));
+			UIController.GetSharedInstance().AddDeviceBackbuttondelegate(Backevent);
 		}
 		CreateProfileIfNone();
 		SendScores();
@@ -853,8 +855,13 @@ public class PVP_MainDriver : MonoBehaviour
 		DestroyPopUp();
 		ChallengeMode = false;
 		ChallengeManger.GetSharedInstance()._Destroy();
+		// the fleet's, cards' and officers' parts stop listening to the game's events
+		m_ShipSelection.Destory();
+		m_cardSelection.Destroy();
+		m_OfficerSelection.Destroy();
 		MainDriver.m_bisPVP = false;
 		SetCameraPropertiesWhileGoingMainGameFromPvP();
+		UIController.GetSharedInstance().SetState(UIController.EUIState.MainMenu);
 		UIController.GetSharedInstance().ClearAlldelegates();
 		Destroy(gameObject);
 	}
