@@ -560,6 +560,13 @@ public class PvPTests
             game.Do("tap " + initiate + "/Right/btn_Accept", "wait 8");
             Assert.Equal(command + 150, HUDdisplay.g_iCommand);
             Assert.True(SessionManager.SharedInstance().IsPvPAssignmentComplete("o3901"));
+            // After the reward the player is on the deck, with no ship's HUD over it, and its taps answer.
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("No active object", game.Do("show GameUI/Camera/Anchor/MainMenu"));
+            game.Do("tap " + PvPUI + "/DeckCreationScreen/Slots/Slot1", "wait 1");
+            Assert.Contains("ShipName [text: USS Reliant]", game.Do("show " + PvPUI + "/ShipDetails"));
+            game.Do("tap " + PvPUI + "/ShipDetails/Btn_close", "wait 1", "tap " + PvPUI + "/DeckCreationScreen/FindMatch");
+            Assert.Equal(PVP_UIController.EUIState.BackGroundAnimations, PVP_UIController.GetSharedInstance().GetState());
             Assert.DoesNotContain("Exception", game.Output);
         }
     }

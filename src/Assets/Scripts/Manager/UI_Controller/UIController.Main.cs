@@ -1198,8 +1198,8 @@ public partial class UIController : IEventListener
 					SetHudColliders(true);
 				else if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && TutorialController.b_IsShipTutorial)
 					ShowTutorialStepAgain(TutorialController.getSharedInstance());
-				// A PvP victory's rewards (or its battle group's) hid the PvP part: it comes back, on the deck.
-				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && MainDriver.m_bisPVP && PVP_MainDriver.isFromPvPVictory)
+				// A PvP victory's rewards (or its battle group's, or a PvP assignment's) hid the PvP part: it comes back, on the deck.
+				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && MainDriver.m_bisPVP)
 					PVP_MainDriver.GetSharedInstance().OnRewardsClosed();
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
@@ -1243,6 +1243,10 @@ public partial class UIController : IEventListener
 				SetState(GetPreviousState());
 			return;
 		}
+
+		// In the arena an assignment's accept goes back to its deck (PVPAssignmentsAction), not to the ship view.
+		if (type == EventId.EVENT_INITIATE_ASSIGNMENT_ACCEPTCLICK && MainDriver.m_bisPVP)
+			return;
 
 		EUIState state;
 		if (s_eventStates.TryGetValue(type, out state))
