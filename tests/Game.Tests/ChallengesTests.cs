@@ -65,8 +65,10 @@ public class ChallengesTests
     [Fact]
     public void ARedAlertsChallengeWonWithItsEnergyCubesCompletesTheAcceptedAssignmentAndPaysItsReward()
     {
+        string saveDir;
         using (var game = PastTheTutorialWithAssignment("o3002"))
         {
+            saveDir = game.SaveDir;
             ExploreAndTap(game, "Vorn");
             Assert.Contains("Text_Title [text: RED ALERT: RAIDERS]", game.Do("show " + Popups + "/RedAlert"));
             game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
@@ -78,12 +80,20 @@ public class ChallengesTests
             int command = HUDdisplay.g_iCommand;
             game.Do("tap " + Popups + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
             Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
-            // Winning the red alert was what the assignment asked: its rewards pay the data's 200 command.
+            // Winning the red alert was what the assignment asked: its rewards pay the data's 200 command, and the
+            // red alert's own income its 100.
             Assert.Contains("Text_Title [text: ASSIGNMENT COMPLETE]", game.Do("show " + Initiate));
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
             Assert.Contains("o3002", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
-            Assert.Equal(command + 200, HUDdisplay.g_iCommand);
+            Assert.Equal(command + 200 + 100, HUDdisplay.g_iCommand);
         }
+        // On the next run Vorn's red alert is done: a tap on Vorn offers it no more.
+        using (var again = new GameSession(saveDir))
+        {
+            again.Do("wait 5", "tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Vorn", "wait 1");
+            Assert.Null(GameHost.FindActive(Popups + "/RedAlert"));
+        }
+        Directory.Delete(saveDir, true);
     }
 
     // Each tap on SpendDilithium pays 2 dilithium for 10 energy cubes, recorded against the challenge's mission;

@@ -23,6 +23,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_TIMER_DESTROYED, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_AWAY_MISSION_COMPLETED, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_EPISODE_COMPLETED, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_REDALERT_COMPLETED, this);
 	}
 
 	void OnDestroy()
@@ -32,6 +33,7 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_TIMER_DESTROYED, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_AWAY_MISSION_COMPLETED, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_EPISODE_COMPLETED, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_REDALERT_COMPLETED, this);
 		if (g_ptrClickedPlanet == this)
 		{
 			g_ptrClickedPlanet = null;
@@ -71,10 +73,11 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 			break;
 		case EventId.EVENT_AWAY_MISSION_COMPLETED:
 		case EventId.EVENT_EPISODE_COMPLETED:
-			// The away mission or episode started here is won: the task is done, an away mission's officers learn
+		case EventId.EVENT_REDALERT_COMPLETED:
+			// The away mission, episode or red alert started here is won: the task is done, an away mission's officers learn
 			// from it, and its reward (with what its planet map's nodes or behaviours added) is paid.
 			Hashtable result = data as Hashtable;
-			if (result != null && m_CurrentTask != null && (result["AwayMission"] ?? result["Episode"]) == m_CurrentTask && (bool)result["Success"])
+			if (result != null && m_CurrentTask != null && (result["AwayMission"] ?? result["Episode"] ?? result["RedAlert"]) == m_CurrentTask && (bool)result["Success"])
 			{
 				m_pszRemainingTasks.Remove(m_CurrentTask);
 				SetSystemStatus(m_pszRemainingTasks.Count > 0 ? ESystemStatus.MISSION_READY : ESystemStatus.COLLECT_REWARDS);
@@ -82,6 +85,11 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 				if (m_CurrentTask is EpisodesInfo)
 				{
 					LevelManager.SharedInstance().PlayCongratulations(((EpisodesInfo)m_CurrentTask).income, result["Reward"] as Avatar);
+					break;
+				}
+				if (m_CurrentTask is RedAlertInfo)
+				{
+					LevelManager.SharedInstance().PlayCongratulations(((RedAlertInfo)m_CurrentTask).income, result["Reward"] as Avatar);
 					break;
 				}
 				AwayMissionInfo info = (AwayMissionInfo)m_CurrentTask;
