@@ -385,30 +385,47 @@ public class ChallengesTests
     [Fact]
     public void TheLeaderBoardOpensFromThePvPMenuWithThePlayersTheServerRanks()
     {
-        using (var game = EnterThePvP("btn_Arena"))
+        // The shipped schedule, its power hour too (less its launch announcement, which would greet the player first).
+        var shipped = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File));
+        shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
+        string schedule = Path.GetTempFileName();
+        File.WriteAllText(schedule, shipped.ToJsonString());
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
         {
-            // Another player's scores, as its device sent them; the player's own were sent on entering the arena.
-            GameServer.Users.AddPlayer("kor", new System.Collections.Generic.Dictionary<string, string>
-                { ["shipname"] = "Kor", ["level"] = "9", ["guild"] = "o3402", ["guildrankpoints"] = "250", ["imageindex"] = "3" });
-            string board = PvPUI + "/LeaderBoard";
-            game.Do("tap " + PvPUI + "/MainMenuPanel/LeaderBoard", "wait 2");
-            string ranks = game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid");
-            Assert.Contains("NameText [text: Kor]", ranks);
-            Assert.Contains("RankPoints [text: 250]", ranks);
-            Assert.Contains("NameText [text: Admiral]", ranks);
-            Assert.True(ranks.IndexOf("Kor") < ranks.IndexOf("Admiral"));
-            // The events' tab: the server's event, none has finished it yet.
-            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_15", "wait 2");
-            string events = game.Do("show " + board);
-            Assert.Contains("Name [text: Klingon Border Patrol]", events);
-            Assert.Contains("Event in Progress...", events);
-            Assert.DoesNotContain("NameText [text: Kor]", events);
-            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_12", "wait 2");
-            Assert.Contains("NameText [text: Kor]", game.Do("show " + board));
-            game.Do("tap " + board + "/Menu_Right/Back", "wait 1");
-            Assert.Null(GameHost.FindActive(board));
-            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
-            Assert.DoesNotContain("Exception", game.Output);
+            using (var game = EnterThePvP("btn_Arena"))
+            {
+                // Another player's scores, as its device sent them; the player's own were sent on entering the arena.
+                GameServer.Users.AddPlayer("kor", new System.Collections.Generic.Dictionary<string, string>
+                    { ["shipname"] = "Kor", ["level"] = "9", ["guild"] = "o3402", ["guildrankpoints"] = "250", ["imageindex"] = "3" });
+                string board = PvPUI + "/LeaderBoard";
+                game.Do("tap " + PvPUI + "/MainMenuPanel/LeaderBoard", "wait 2");
+                string ranks = game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid");
+                Assert.Contains("NameText [text: Kor]", ranks);
+                Assert.Contains("RankPoints [text: 250]", ranks);
+                Assert.Contains("NameText [text: Admiral]", ranks);
+                Assert.True(ranks.IndexOf("Kor") < ranks.IndexOf("Admiral"));
+                // My rank: the players near the player's own rank, the player among them.
+                game.Do("tap " + board + "/Menu_Top/MenuTopPannel_13", "wait 2");
+                Assert.Contains("NameText [text: Admiral]", game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid"));
+                // The events' tab: the server's event, none has finished it yet.
+                game.Do("tap " + board + "/Menu_Top/MenuTopPannel_15", "wait 2");
+                string events = game.Do("show " + board);
+                Assert.Contains("Name [text: Klingon Border Patrol]", events);
+                Assert.Contains("Event in Progress...", events);
+                Assert.DoesNotContain("NameText [text: Kor]", events);
+                game.Do("tap " + board + "/Menu_Top/MenuTopPannel_12", "wait 2");
+                Assert.Contains("NameText [text: Kor]", game.Do("show " + board));
+                game.Do("tap " + board + "/Menu_Right/Back", "wait 1");
+                Assert.Null(GameHost.FindActive(board));
+                Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            File.Delete(schedule);
         }
     }
 }
