@@ -108,6 +108,9 @@ public class ChallengesTests
             game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
             Assert.Equal(dilithium - 2, HUDdisplay.g_iDilithium);
             Assert.Equal(before + 10, cubes.childCount);
+            // The cubes bought, all made during that tap, are collected by taps.
+            for (int i = 0; i < 10; i++) game.Do("tap ChallengeRoot/CubeRoot/NeutralCubes/YellowCubes");
+            Assert.Equal(10, ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager().GetNeutralCubesCount());
             foreach (Hashtable mission in SessionManager.SharedInstance().getDilithiumUsedForMissions().Values) Assert.Equal("2", mission["badges"]);
             while (HUDdisplay.g_iDilithium >= 2) game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
             int left = HUDdisplay.g_iDilithium;
@@ -232,7 +235,14 @@ public class ChallengesTests
             STChallenge combat = ChallengeControl.SharedInstance().GetCurrentChallenge();
             game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 0.5");
             Assert.Equal(20, combat.GetAllEnemiesHealthList()[0]);
+            // A cube held down while more come: those made during that touch are collected by later taps too.
+            var before = new System.Collections.Generic.List<ChallengeCube>(combat.GetCubeManager().GetChallengeAttackCubesList());
+            game.Do("wait 2", "hold ChallengeRoot/CubeRoot/AttackCubes/RedCubes 6");
+            var made = new System.Collections.Generic.List<ChallengeCube>(combat.GetCubeManager().GetChallengeAttackCubesList());
+            made.RemoveAll(before.Contains);
+            Assert.NotEmpty(made);
             for (int i = 0; i < 30 && combat.GetCubeManager().GetAttackCubesCount() < 10; i++) game.Do("tap ChallengeRoot/CubeRoot/AttackCubes/RedCubes", "wait 0.5");
+            Assert.Contains(made, cube => cube.m_IsCollected);
             game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 2");
             Assert.Equal(10, combat.GetAllEnemiesHealthList()[0]);
             Assert.Equal(5, combat.GetCubeManager().GetAttackCubesCount());
