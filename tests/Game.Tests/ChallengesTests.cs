@@ -344,6 +344,25 @@ public class ChallengesTests
         }
     }
 
+    // Kessik's battle won with the deck's two weapons: the system is done, and no life is spent.
+    [Fact]
+    public void AnEventsBattleWonWithTheDecksWeaponsCountsItsSystemDone()
+    {
+        using (var game = EnterTheEvents())
+        {
+            AcceptTheEventAndBuildItsDeck(game);
+            game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2", "tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 8");
+            for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
+                game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
+                    "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
+            Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 10");
+            Assert.Contains("Count [text: 1/1]", game.Do("show " + Systems + "/Subsystems/1/o4001"));
+            Assert.Equal(3, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
     const string OutOfLives = PvPUI + "/PopupTypeExpansion(Clone)/InsufficientFund_Center";
 
     // A player whose event lives were all spent just now (by the spent dilithium given) taps the event's first system.
