@@ -65,8 +65,10 @@ public class ChallengesTests
     [Fact]
     public void ARedAlertsChallengeWonWithItsEnergyCubesCompletesTheAcceptedAssignmentAndPaysItsReward()
     {
+        string saveDir;
         using (var game = PastTheTutorialWithAssignment("o3002"))
         {
+            saveDir = game.SaveDir;
             ExploreAndTap(game, "Vorn");
             Assert.Contains("Text_Title [text: RED ALERT: RAIDERS]", game.Do("show " + Popups + "/RedAlert"));
             game.Do("tap " + Popups + "/RedAlert/Rightpannel/btn_Engage");
@@ -78,12 +80,20 @@ public class ChallengesTests
             int command = HUDdisplay.g_iCommand;
             game.Do("tap " + Popups + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
             Assert.Null(RedAlertControl.SharedInstance().GetCurrentRedAlert());
-            // Winning the red alert was what the assignment asked: its rewards pay the data's 200 command.
+            // Winning the red alert was what the assignment asked: its rewards pay the data's 200 command, and the
+            // red alert's own income its 100.
             Assert.Contains("Text_Title [text: ASSIGNMENT COMPLETE]", game.Do("show " + Initiate));
             game.Do("tap " + Initiate + "/Right/btn_Accept", "wait 20");
             Assert.Contains("o3002", AssignmentManager.GetSharedInstance().m_pszCompletedAssignments);
-            Assert.Equal(command + 200, HUDdisplay.g_iCommand);
+            Assert.Equal(command + 200 + 100, HUDdisplay.g_iCommand);
         }
+        // On the next run Vorn's red alert is done: a tap on Vorn offers it no more.
+        using (var again = new GameSession(saveDir))
+        {
+            again.Do("wait 5", "tap GameUI/Camera/Anchor/MainMenu/Anchor - Bottom/btn_Exploration", "wait 1", "tap " + Sector1 + "/Vorn", "wait 1");
+            Assert.Null(GameHost.FindActive(Popups + "/RedAlert"));
+        }
+        Directory.Delete(saveDir, true);
     }
 
     // Each tap on SpendDilithium pays 2 dilithium for 10 energy cubes, recorded against the challenge's mission;
@@ -98,6 +108,9 @@ public class ChallengesTests
             game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
             Assert.Equal(dilithium - 2, HUDdisplay.g_iDilithium);
             Assert.Equal(before + 10, cubes.childCount);
+            // The cubes bought, all made during that tap, are collected by taps.
+            for (int i = 0; i < 10; i++) game.Do("tap ChallengeRoot/CubeRoot/NeutralCubes/YellowCubes");
+            Assert.Equal(10, ChallengeControl.SharedInstance().GetCurrentChallenge().GetCubeManager().GetNeutralCubesCount());
             foreach (Hashtable mission in SessionManager.SharedInstance().getDilithiumUsedForMissions().Values) Assert.Equal("2", mission["badges"]);
             while (HUDdisplay.g_iDilithium >= 2) game.Do("tap " + Challenge + "/Anchor - Top/Panel/SpendDilithium");
             int left = HUDdisplay.g_iDilithium;
@@ -222,7 +235,14 @@ public class ChallengesTests
             STChallenge combat = ChallengeControl.SharedInstance().GetCurrentChallenge();
             game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 0.5");
             Assert.Equal(20, combat.GetAllEnemiesHealthList()[0]);
+            // A cube held down while more come: those made during that touch are collected by later taps too.
+            var before = new System.Collections.Generic.List<ChallengeCube>(combat.GetCubeManager().GetChallengeAttackCubesList());
+            game.Do("wait 2", "hold ChallengeRoot/CubeRoot/AttackCubes/RedCubes 6");
+            var made = new System.Collections.Generic.List<ChallengeCube>(combat.GetCubeManager().GetChallengeAttackCubesList());
+            made.RemoveAll(before.Contains);
+            Assert.NotEmpty(made);
             for (int i = 0; i < 30 && combat.GetCubeManager().GetAttackCubesCount() < 10; i++) game.Do("tap ChallengeRoot/CubeRoot/AttackCubes/RedCubes", "wait 0.5");
+            Assert.Contains(made, cube => cube.m_IsCollected);
             game.Do("tap " + Combat + "/RightAnchor/CrossHair", "wait 2");
             Assert.Equal(10, combat.GetAllEnemiesHealthList()[0]);
             Assert.Equal(5, combat.GetCubeManager().GetAttackCubesCount());
@@ -324,6 +344,25 @@ public class ChallengesTests
         }
     }
 
+    // Kessik's battle won with the deck's two weapons: the system is done, and no life is spent.
+    [Fact]
+    public void AnEventsBattleWonWithTheDecksWeaponsCountsItsSystemDone()
+    {
+        using (var game = EnterTheEvents())
+        {
+            AcceptTheEventAndBuildItsDeck(game);
+            game.Do("tap " + Systems + "/Subsystems/1/o4001", "wait 2", "tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 8");
+            for (int turn = 0; turn < 8 && !PvPBattle.GetSharedInstance().m_gameover; turn++)
+                game.Do("tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3201/o3201", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 3",
+                    "tap " + PvPUI + "/BattleScreenPanel/UIGrid2/o3202/o3202", "wait 1", "tap " + PvPUI + "/BattleRoot/o3002", "wait 15");
+            Assert.Contains("Result [text: VICTORY!]", game.Do("show " + PvPUI + "/VictoryScreen"));
+            game.Do("tap " + PvPUI + "/VictoryScreen/Anchor - Right/btn_Accept", "wait 10");
+            Assert.Contains("Count [text: 1/1]", game.Do("show " + Systems + "/Subsystems/1/o4001"));
+            Assert.Equal(3, ChallengeManger.GetSharedInstance().LivesManger.numberoflifes);
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
     const string OutOfLives = PvPUI + "/PopupTypeExpansion(Clone)/InsufficientFund_Center";
 
     // A player whose event lives were all spent just now (by the spent dilithium given) taps the event's first system.
@@ -375,30 +414,47 @@ public class ChallengesTests
     [Fact]
     public void TheLeaderBoardOpensFromThePvPMenuWithThePlayersTheServerRanks()
     {
-        using (var game = EnterThePvP("btn_Arena"))
+        // The shipped schedule, its power hour too (less its launch announcement, which would greet the player first).
+        var shipped = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File));
+        shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
+        string schedule = Path.GetTempFileName();
+        File.WriteAllText(schedule, shipped.ToJsonString());
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
         {
-            // Another player's scores, as its device sent them; the player's own were sent on entering the arena.
-            GameServer.Users.AddPlayer("kor", new System.Collections.Generic.Dictionary<string, string>
-                { ["shipname"] = "Kor", ["level"] = "9", ["guild"] = "o3402", ["guildrankpoints"] = "250", ["imageindex"] = "3" });
-            string board = PvPUI + "/LeaderBoard";
-            game.Do("tap " + PvPUI + "/MainMenuPanel/LeaderBoard", "wait 2");
-            string ranks = game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid");
-            Assert.Contains("NameText [text: Kor]", ranks);
-            Assert.Contains("RankPoints [text: 250]", ranks);
-            Assert.Contains("NameText [text: Admiral]", ranks);
-            Assert.True(ranks.IndexOf("Kor") < ranks.IndexOf("Admiral"));
-            // The events' tab: the server's event, none has finished it yet.
-            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_15", "wait 2");
-            string events = game.Do("show " + board);
-            Assert.Contains("Name [text: Klingon Border Patrol]", events);
-            Assert.Contains("Event in Progress...", events);
-            Assert.DoesNotContain("NameText [text: Kor]", events);
-            game.Do("tap " + board + "/Menu_Top/MenuTopPannel_12", "wait 2");
-            Assert.Contains("NameText [text: Kor]", game.Do("show " + board));
-            game.Do("tap " + board + "/Menu_Right/Back", "wait 1");
-            Assert.Null(GameHost.FindActive(board));
-            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
-            Assert.DoesNotContain("Exception", game.Output);
+            using (var game = EnterThePvP("btn_Arena"))
+            {
+                // Another player's scores, as its device sent them; the player's own were sent on entering the arena.
+                GameServer.Users.AddPlayer("kor", new System.Collections.Generic.Dictionary<string, string>
+                    { ["shipname"] = "Kor", ["level"] = "9", ["guild"] = "o3402", ["guildrankpoints"] = "250", ["imageindex"] = "3" });
+                string board = PvPUI + "/LeaderBoard";
+                game.Do("tap " + PvPUI + "/MainMenuPanel/LeaderBoard", "wait 2");
+                string ranks = game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid");
+                Assert.Contains("NameText [text: Kor]", ranks);
+                Assert.Contains("RankPoints [text: 250]", ranks);
+                Assert.Contains("NameText [text: Admiral]", ranks);
+                Assert.True(ranks.IndexOf("Kor") < ranks.IndexOf("Admiral"));
+                // My rank: the players near the player's own rank, the player among them.
+                game.Do("tap " + board + "/Menu_Top/MenuTopPannel_13", "wait 2");
+                Assert.Contains("NameText [text: Admiral]", game.Do("show " + board + "/Menu_Center/DraggablePanel/Grid"));
+                // The events' tab: the server's event, none has finished it yet.
+                game.Do("tap " + board + "/Menu_Top/MenuTopPannel_15", "wait 2");
+                string events = game.Do("show " + board);
+                Assert.Contains("Name [text: Klingon Border Patrol]", events);
+                Assert.Contains("Event in Progress...", events);
+                Assert.DoesNotContain("NameText [text: Kor]", events);
+                game.Do("tap " + board + "/Menu_Top/MenuTopPannel_12", "wait 2");
+                Assert.Contains("NameText [text: Kor]", game.Do("show " + board));
+                game.Do("tap " + board + "/Menu_Right/Back", "wait 1");
+                Assert.Null(GameHost.FindActive(board));
+                Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            File.Delete(schedule);
         }
     }
 }
