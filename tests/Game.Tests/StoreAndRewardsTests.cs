@@ -1,5 +1,6 @@
 using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -103,12 +104,26 @@ public class StoreAndRewardsTests
             Assert.DoesNotContain("Exception", game.Output);
         }
     }
-    [Fact]
-    public void UniformAndSeriesPacksAreAnsweredUnpaidCreditingNothingAndAnApprovedUniformPackIsEquipped()
+    // The uniform container that each crew member's body on the ship view is drawn from.
+    static string[] CrewUniforms()
     {
+        return GameObject.Find("MapRootObject/Avatars").transform.Cast<Transform>().Where(a => a.name == "Crewman")
+            .Select(a => a.FindChild("Body/BodySprite").GetComponent<OTAnimatingSprite>().spriteContainer?.name ?? "").ToArray();
+    }
+
+    [Fact]
+    public void UniformAndSeriesPacksAreAnsweredUnpaidCreditingNothingAndAnApprovedUniformPackIsWornByTheCrew()
+    {
+        const string Build = Screens + "EmptyRoomClickMenu/Anchor - Bottom/";
+        string saveDir;
         using (var game = StartPastTheTutorial())
         {
+            saveDir = game.SaveDir;
             Hashtable hud = SessionManager.SharedInstance().RetrieveHUDDetailsValue();
+            // Crew Quarters bring two crew members aboard.
+            game.Do("tap MapRootObject/Tiles/TileR28C3", "wait 1", "tap " + Build + "Panel/btn_personnel", "wait 1", "tap " + Build + "ScrollPanel/ScrollViewForPersonnel/Grid/Crew Quarters",
+                "wait 1", "tap " + Popups + "/Anchor - Center/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 3");
+            Assert.Equal(2, CrewUniforms().Length);
             game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
             Assert.Contains("[text: ACTIVE]", game.Do("show " + Screens + "SpecialUniformScreen" + Tabs + "FirstTab/Centerpannel_09"));
             string tng = Screens + "SpecialUniformScreen" + Tabs + "ThirdTab/Centerpannel_011";
@@ -120,6 +135,8 @@ public class StoreAndRewardsTests
             // The series packs, one's info, and its purchase: unpaid, nothing credited.
             game.Do("tap " + Screens + "SpecialUniformScreen/Pannel/btn_SeriesPack", "wait 1");
             string pack = Screens + "ShipsSeriesScreen" + Tabs + "FirstTab/Centerpannel_09";
+            // Two packs fill two tabs; the third is not shown.
+            Assert.Contains("No active object", game.Do("show " + Screens + "ShipsSeriesScreen" + Tabs + "ThirdTab"));
             game.Do("tap " + pack.Substring(0, pack.LastIndexOf('/')) + "/Info", "wait 1");
             string info = game.Do("show " + Screens + "NextGenerationPackScreen");
             Assert.Contains("Text_Next Generation Pack [text: The Next Generation Pack]", info);
@@ -135,8 +152,18 @@ public class StoreAndRewardsTests
             Assert.True(((ArrayList)hud["GenerationCodes"]).Contains("o932"));
             Assert.Equal("o932", hud["officersDressCode"]);
             Assert.Contains("[text: ACTIVE]", game.Do("show " + tng));
+            Assert.All(CrewUniforms(), body => Assert.StartsWith("TNG_", body));
             Assert.DoesNotContain("Exception", game.Output);
         }
+        // On the next run the crew are aboard in it.
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Assert.Equal(2, CrewUniforms().Length);
+            Assert.All(CrewUniforms(), body => Assert.StartsWith("TNG_", body));
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+        Directory.Delete(saveDir, true);
     }
     [Fact]
     public void TheNextDaysBonusCompletesAnAchievementWhoseBannerShowsAndGoesAndTheAchievementsScreenListsIt()
