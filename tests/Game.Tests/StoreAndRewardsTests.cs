@@ -77,8 +77,13 @@ public class StoreAndRewardsTests
     [Fact]
     public void TheStoreSellsASecondHullForDilithiumWhichIsFlownAndRefusesOneTooDear()
     {
+        const string Hull = "show MapRootObject/CompleteShip_New";
+        string saveDir;
         using (var game = StartPastTheTutorial())
         {
+            saveDir = game.SaveDir;
+            // The hull flown is on the ship view from the start.
+            Assert.Contains("Ship_TOS_EXT(Clone)", game.Do(Hull));
             game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
             game.Do("tap " + Screens + "SpecialUniformScreen/Pannel/btn_Ships", "wait 1");
             string tng = Screens + "ShipsScreen" + Tabs + "SecondTab/Centerpannel_010";
@@ -103,6 +108,10 @@ public class StoreAndRewardsTests
             Assert.False(((ArrayList)SessionManager.SharedInstance().RetrieveHUDDetailsValue()["PurchasedShipCodes"]).Contains("USS"));
             Assert.DoesNotContain("Exception", game.Output);
         }
+        // On the next run the hull flown is there from the start.
+        using (var game = new GameSession(saveDir))
+            Assert.Contains("Ship_TNG_EXT(Clone)", game.Do("wait 5", Hull));
+        Directory.Delete(saveDir, true);
     }
     // The uniform container that each crew member's body on the ship view is drawn from.
     static string[] CrewUniforms()

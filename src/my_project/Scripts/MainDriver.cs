@@ -224,6 +224,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		if (m_ptrLoaderUiRoot != null)
 			m_ptrLoaderUiRoot.SetActive(false);
 		_gameLoadedCompletely = true;
+		ShipSelectionManager.GetSharedInstance().LoadShipHull();
 		Debug.Log("Game started: level " + HUDdisplay.g_icurrentLevel + ", " + Map.m_pszTileArray.Count + " tiles, tutorial step " + SessionManager.SharedInstance().getCurrentTutorialStatus());
 	}
 
