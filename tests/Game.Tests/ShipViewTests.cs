@@ -25,6 +25,7 @@ public class ShipViewTests
             Assert.Contains("Text_DilithiumNo [text: 25]", hud);
             Assert.Contains("Text_LevelNo [text: 01]", hud);
             Assert.Contains("TileR28C3", game.Do("show MapRootObject"));
+            Assert.Contains("Ship_TOS_EXT(Clone)", game.Do("show MapRootObject/CompleteShip_New"));
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
             // The ship tutorial's first step, from the data.
             Assert.Contains("Welcome aboard, Admiral.", game.Do("show GameUI"));

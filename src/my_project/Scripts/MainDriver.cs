@@ -224,7 +224,9 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		if (m_ptrLoaderUiRoot != null)
 			m_ptrLoaderUiRoot.SetActive(false);
 		_gameLoadedCompletely = true;
-		ShipSelectionManager.GetSharedInstance().LoadShipHull();
+		// The game loaded, the hull flown is on the ship view (a new player's map is made later, by CreateMap).
+		if (Map.g_sMapRootObject != null)
+			ShipSelectionManager.GetSharedInstance().LoadShipHull();
 		Debug.Log("Game started: level " + HUDdisplay.g_icurrentLevel + ", " + Map.m_pszTileArray.Count + " tiles, tutorial step " + SessionManager.SharedInstance().getCurrentTutorialStatus());
 	}
 
@@ -456,6 +458,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		g_bHasAvatarLoadingStarted = true;
 		float started = Time.realtimeSinceStartup;
 		Map.GetSharedInstance().Init();
+		ShipSelectionManager.GetSharedInstance().LoadShipHull();
 		Debug.Log("Map created: " + Map.m_pszTileArray.Count + " tiles in " + (Time.realtimeSinceStartup - started).ToString("0.000") + "s (asked at a frame of " + frameTime.ToString("0.000") + "s)");
 		// The map is in: the loading screen (shown again after the intro narration) goes.
 		if (m_ptrLoaderUiRoot != null)
