@@ -144,6 +144,14 @@ public class RoomsAndCrewTests
             game.Do("wait 2");
             Tile room = Tile.getTilePtr(28, 5);
             BuildFromStore(game, room, "Operations", "Command Center");
+            // With 5 dilithium the 6-dilithium speed-up is refused and nothing is taken.
+            HUDdisplay.ChangeCostValues(false, 0, 0, 0, 20);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
+            Assert.Contains("INSUFFICIENT DILITHIUM", game.Do("wait 1", "show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.Equal(Tile.ETileState.Constructing, room.getTileState());
+            HUDdisplay.ChangeCostValues(true, 0, 0, 0, 20);
             // A tap on the room under construction shows the construction panel; its speed-up button asks the price.
             game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
             // A minute left at ten minutes a dilithium (boostMinperDC_Build): 6 dilithium.

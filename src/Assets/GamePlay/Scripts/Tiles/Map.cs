@@ -592,12 +592,17 @@ public class Map : IEventListener
 	public static string g_sQuotedSpeedUpPrice = "0";
 
 	// A room's speed-up button (id 0: its construction, 2: its upgrade): the popup asks whether to finish it now for the dilithium
-	// its remaining time costs; YES calls the speed-up answer of that id.
+	// its remaining time costs; YES calls the speed-up answer of that id. A player without that dilithium is refused.
 	private void AskToSpeedUpRoom(Hashtable values)
 	{
 		int id = int.Parse(values["id"].ToString());
 		if (id != 0 && id != 2)
 		{
+			return;
+		}
+		if (int.Parse(values["dil"].ToString()) > HUDdisplay.g_iDilithium)
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().LaunchInsufficientDilithiumPopup("Please purchase more Dilithium to proceed further.");
 			return;
 		}
 		string roomCode = values["roomId"] != null ? values["roomId"].ToString() : GetRoomCodefromOTFrameName((Tile)values["tile"]);
