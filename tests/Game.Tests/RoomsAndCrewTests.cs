@@ -321,6 +321,12 @@ public class RoomsAndCrewTests
             game.Do("tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_04", "wait 1");
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Contains("Row: 28 Col: 5", game.Do("tap " + TileAt(room), "wait 1"));
+            // The crew quarters' info button opens their info screen (oc113's upgradec1 gives its upgrade cost), which closes to the ship view.
+            game.Do("tap " + Anchor + "/MoveMenu/btn_Close", "wait 1", "tap " + TileAt(Tile.getTilePtr(28, 3)), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1");
+            Assert.Contains("Text_Premium [text: Each crew quarters houses two crew members.]", game.Do("show " + Anchor + "/RoomScreenInfo"));
+            game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 1");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 
