@@ -422,7 +422,10 @@ public class RoomsAndCrewTests
             Assert.Equal(0, HUDdisplay.g_iDilithium);
             Assert.Contains("[text: 1 Crew Sick]", game.Do("wait 70", "show " + A + "/RedAlertFailure"));
             game.Do("tap " + A + "/RedAlertFailure/RightPanel/btn_Exit", "wait 1", "tap " + A + "/MainMenu/Anchor - Bottom/btn_ShipView", "wait 1");
-            Assert.Contains("Text_SickCount [text: 01]", game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount));
+            string count = game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount);
+            Assert.Contains("Text_SickCount [text: 01]", count);
+            Assert.Contains("Text_FreeCount [text: 01]", count);
+            Assert.Contains("Text_BusyCount [text: 00]", count);
             Assert.Contains("Text_Count [text: 1/1]", game.Do("tap MapRootObject/Tiles/TileR31C5", "wait 1", "show " + Panel));
             Assert.Contains("Text_Time [text: 00:04:5", game.Do("tap " + Panel + "/btn_Heal", "wait 5", "show " + Panel));
             Assert.Contains("INSUFFICIENT DILITHIUM", game.Do("tap " + Panel + "/btn_SpeedUp", "wait 1", "show " + Popup));
@@ -430,6 +433,9 @@ public class RoomsAndCrewTests
             Assert.Empty(Avatar.GetSickCrewList());
             Assert.Contains("Text_NoCrew", game.Do("show " + Panel));
             Assert.Equal(2, CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count);
+            count = game.Do("tap " + Panel + "/btn_Exit", "wait 1", "tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount);
+            Assert.Contains("Text_FreeCount [text: 02]", count);
+            Assert.Contains("Text_SickCount [text: 00]", count);
         }
     }
 

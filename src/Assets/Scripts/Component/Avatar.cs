@@ -454,12 +454,16 @@ public partial class Avatar : IEventListener
 				if(CharacterControl.SharedInstance().m_pszSickAvatarList.Contains(this) == false)
 				{
 					CharacterControl.SharedInstance().m_pszSickAvatarList.Add(this);
-					CharacterControl.SharedInstance().m_pszFreeCrewAvatarList.Remove(this);
+					// A free crew member made sick is no longer free on the HUD's crew count.
+					if(CharacterControl.SharedInstance().m_pszFreeCrewAvatarList.Remove(this))
+						EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_CREW_ASSIGNED);
 				}
 			}
 			else
 			{
-				CharacterControl.SharedInstance().m_pszSickAvatarList.Remove(this);
+				// A sick crew member made well is free again on the HUD's crew count.
+				if(CharacterControl.SharedInstance().m_pszSickAvatarList.Remove(this))
+					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_CREW_UNASSIGNED, null);
 				CharacterControl.SharedInstance().m_pszFreeCrewAvatarList.Add(this);
 
 				if(GetSickCrewList().Count == 0)
