@@ -165,6 +165,41 @@ public class RoomsAndCrewTests
         }
     }
 
+    // Two rooms under construction when the game closes, started again 40 seconds after they were begun (the save's times set
+    // back): each gets a free crew member as its builder and goes on for its time left; the lab sped up finishes at once.
+    [Fact]
+    public void RoomsUnderConstructionWhenTheGameClosedFinishOnTheirTimeLeftAfterARestart()
+    {
+        string saveDir;
+        using (var game = Start())
+        {
+            saveDir = game.SaveDir;
+            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Crew Quarters");
+            game.Do("wait 2");
+            BuildFromStore(game, Tile.getTilePtr(28, 4), "Science", "Science Lab");
+            BuildFromStore(game, Tile.getTilePtr(28, 5), "Operations", "Command Center");
+        }
+        string file = System.IO.Path.Combine(saveDir, "Session", "SessionDetails.plist");
+        long begun = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 40;
+        System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), @"(<key>timeStamp</key>\s*<string>)\d+", "${1}" + begun));
+        using (var game = new GameSession(saveDir))
+        {
+            Assert.Contains("Text_ActiveCrewReq [text: 0/2]", game.Do("wait 3", "show " + CrewCount));
+            Tile lab = Tile.getTilePtr(28, 4), center = Tile.getTilePtr(28, 5);
+            Assert.NotNull(lab.getAssignedAvatar());
+            Assert.NotNull(center.getAssignedAvatar());
+            game.Do("tap " + TileAt(lab), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
+            Assert.Contains("Finish building Science Lab now?", game.Do("wait 1", "show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 2");
+            Assert.Equal(Tile.ETileState.Occupied, lab.getTileState());
+            // The Command Center's minute, begun 40 seconds before the restart, ends well before a new minute would.
+            Assert.Equal(Tile.ETileState.Constructing, center.getTileState());
+            game.Do("wait 20");
+            Assert.Equal(Tile.ETileState.Occupied, center.getTileState());
+            Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
+        }
+    }
+
     [Fact]
     public void AnUpgradeIsPaidAndTakesTheRoomUpALevelWhenItsTimerEnds()
     {

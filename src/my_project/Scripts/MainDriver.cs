@@ -392,7 +392,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 	}
 
 	// The rooms the player placed go back on their tiles from the session (PlacedObjects); a room whose
-	// building had ended by now is built at once, one still being built starts its building again.
+	// building had ended by now is built at once, one still being built goes on for its time left.
 	void RestorePlacedRooms()
 	{
 		Hashtable placed = SessionManager.SharedInstance().GetPlacedObjects();
@@ -401,6 +401,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 			keys.Add(key.ToString());
 		keys.Sort(StringComparer.Ordinal);
 		int now = TimerController.SharedInstance().GetTimeStamp();
+		List<Tile> unfinished = new List<Tile>();
 		foreach (string key in keys)
 		{
 			PlacedObjectsInfo info = new PlacedObjectsInfo((Hashtable)placed[key]);
@@ -420,9 +421,30 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 				if (info.code != "o1922")
 					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOMCONSTRUCTION_COMPLETE, new Hashtable { { "tile", tile } });
 			}
+			else if (!built && tile.timeToconstruct != null)
+			{
+				tile.timeToconstruct.SetStartTime(info.timeStamp);
+				if (info.code != "o1922")
+					unfinished.Add(tile);
+			}
 		}
 		if (keys.Count > 0)
 			Debug.Log("MainDriver: " + keys.Count + " placed rooms restored");
+		if (unfinished.Count > 0)
+			StartCoroutine(SendBuilders(unfinished));
+	}
+
+	// A room restored under construction gets its builder as Map.BuildRoom gives one: a free crew member walks there.
+	// The crew come aboard with their quarters, on the next frame.
+	IEnumerator SendBuilders(List<Tile> tiles)
+	{
+		yield return null;
+		foreach (Tile tile in tiles)
+		{
+			Avatar builder = CharacterControl.SharedInstance().SetClosestFreeCrewMemberOnPath(tile);
+			if (builder != null)
+				tile.setAssignedCrew(builder);
+		}
 	}
 
 	// A new player's officers and crew wear the first uniform generation (oc89, by its order).

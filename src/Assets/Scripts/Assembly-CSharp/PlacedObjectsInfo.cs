@@ -64,7 +64,7 @@ public class PlacedObjectsInfo
 		specialRoomType = loadData["specialRoomType"] != null ? loadData["specialRoomType"].ToString() : null;
 		
 
-		timeStamp = (int) float.Parse(loadData["timeStamp"].ToString());
+		timeStamp = (int) double.Parse(loadData["timeStamp"].ToString());
 		
 	}
 }

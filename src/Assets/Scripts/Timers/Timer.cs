@@ -105,6 +105,12 @@ public class Timer
 		m_dStartTime = TimerController.SharedInstance().GetPreciseTimeStamp() - m_fDuration;
 	}
 
+	// Counts from an earlier start (epoch seconds): a saved timer going on in a new run.
+	public void SetStartTime(double startTime)
+	{
+		m_dStartTime = startTime;
+	}
+
 	// Starts the same duration again from now.
 	public void Reset()
 	{
