@@ -100,11 +100,13 @@ public class OfficersTests
     {
         using (var game = GameSession.PastTheTutorial())
         {
-            // The recruit screen's arrow goes from one officer for hire to the other.
+            // The recruit screen's arrow goes from one officer for hire to the next, round the three.
             game.Do("tap " + Officers, "wait 2", "tap " + RecruitButton, "wait 2");
             string first = game.Do("show " + ForHire);
             game.Do("tap " + Info + "/CharacterInfoScreen_Left/RecruitArrows/OfficerInfoShape_05", "wait 1");
             Assert.NotEqual(first, game.Do("show " + ForHire));
+            Assert.Contains("Lieutenant Ressa", game.Do("tap " + Info + "/CharacterInfoScreen_Left/RecruitArrows/OfficerInfoShape_05", "wait 1", "show " + ForHire));
+            game.Do("tap " + Info + "/CharacterInfoScreen_Left/RecruitArrows/OfficerInfoShape_06", "wait 1");
             string popups = Purchase(game);
             // Past that purchase the popups still answer: the next confirmation's NO closes it, and so does its YES.
             game.Do("tap " + Officers, "wait 2", "tap " + RecruitButton, "wait 2", "tap " + Buy, "wait 1", "tap " + Popup + "/Btn_Empty", "wait 1");
@@ -123,9 +125,13 @@ public class OfficersTests
             game.Do("tap " + Info + "/CharacterInfoScreen_Bottom/CIBAssign_Pannel", "wait 2");
             Assert.Equal(varis ? "o1002" : "o1003", Avatar.GetAssignedOfficerAtRank(varis ? EOfficerRank.firstofficer : EOfficerRank.comm).GetOfficerInfo().code);
             Assert.Contains(varis ? "Label [text: L.Varis]" : "Label [text: E.Soren]", game.Do("tap " + Officers, "wait 2", "show " + Avatars + (varis ? "/Avatar_02" : "/Avatar_07")));
-            // None is left for hire (the embassy's VIP is not among them): Recruit shows the no-officers screen.
-            game.Do("tap " + RecruitButton, "wait 2");
-            Assert.Equal(UIController.EUIState.NoOfficersScreen, UIController.GetSharedInstance().GetCurrentUIState());
+            // The third, alone for hire (the embassy's VIP is not among them), is refused for want of dilithium; its OK closes it.
+            Assert.Contains("Text_CharacterName [text: Lieutenant Ressa]", game.Do("tap " + RecruitButton, "wait 2", "show " + Info));
+            Assert.Contains("lbl_Expansion [text: Insufficient Dilithium]", game.Do("tap " + Buy, "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            Assert.DoesNotContain("PopupType1", game.Do("tap " + Popup + "/Btn_Ok", "wait 1", "show GameUI/Camera/Anchor/PopUpPanel"));
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Recruit/CIBBack_Pannel", "wait 2");
+            Assert.Contains("btn_Officers", game.Do("show GameUI/Camera/Anchor/MainMenu/Anchor - Bottom"));
         }
     }
 
