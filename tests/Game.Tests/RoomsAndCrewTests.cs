@@ -205,17 +205,26 @@ public class RoomsAndCrewTests
     {
         using (var game = Start())
         {
-            Tile room = BuildCommandCenter(game);
+            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Crew Quarters");
+            game.Do("wait 2");
+            Tile room = Tile.getTilePtr(28, 5);
+            BuildFromStore(game, room, "Science", "Science Lab");
+            game.Do("wait 125");
             Assert.Equal(1, room.getUpgradeLevel());
             // The room's move menu, its info button, and the info screen's upgrade button: upgradec1 costs 200 command and two minutes.
             Upgrade(game, room);
-            Assert.Contains("Text_CommandNo [text: 150]", game.Do("show " + Top));
+            Assert.Contains("Text_CommandNo [text: 100]", game.Do("show " + Top));
             Assert.Equal(Tile.ETileState.Upgrading, room.getTileState());
             game.Do("wait 110");
             Assert.Equal(1, room.getUpgradeLevel());
             game.Do("wait 15");
             Assert.Equal(2, room.getUpgradeLevel());
             Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
+            // At its last level its info screen (upgradec2) says so and closes; crew assigned there bring its level-2 income (upgrade1).
+            Assert.Contains("Text_Upgrade [text: FULLY UPGRADED]", game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1", "show " + LevelScreen));
+            game.Do("tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_04", "wait 1", "tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Assign", "wait 65", "tap " + TileAt(room), "wait 1");
+            Assert.Contains("Lbl_AddedReward [text: +80]", game.Do("show " + Top));
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 
