@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -159,26 +160,37 @@ public class HudAndMenusTests
     }
 
     // Defending Vorn (assignment o3002) pays 80 XP besides its command, and each level asks 20 more (Levels in the data):
-    // its rewards take the player up level by level to 5, where the game asks to be rated (levelLimitForAppRating).
+    // on the tutorial's 20 XP its rewards take the player up level by level, through 5, where the game asks to be rated
+    // (levelLimitForAppRating), to 6, past the threshold of level 5 and short of the last level's: each level-up shows once.
     [Fact]
     public void AJobsXpTakesThePlayerUpTheLevelsToWhereTheGameAsksToBeRatedAndFiveStarsOpenTheStore()
     {
         using (var game = ChallengesTests.StartVornsChallenge())
         {
+            // The tutorial's episode paid 20 XP, which its level-up turned into level 2 (PastTheTutorial skips them).
+            HUDdisplay.g_iXP = 20;
+            HUDdisplay.g_icurrentLevel = 2;
             ChallengesTests.WinTheChallenge(game);
             game.Do("tap " + Anchor + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
-            string screens = game.Do("tap " + Popups + "/AssignmentInitiatePopup(Clone)/Right/btn_Accept", "wait 10", "show " + Popups);
-            string rate = "";
-            for (int shown = 0; shown < 10 && !rate.Contains("Btn_5Stars"); shown++)
+            string screens = game.Do("tap " + Popups + "/AssignmentInitiatePopup(Clone)/Right/btn_Accept"), rate = "";
+            int ratedAt = 0;
+            for (int i = 0; i < 60; i++)
             {
-                screens += game.Do("wait 10", "show " + Popups);
-                rate = game.Do("tap " + Anchor + "/PopUpPanel", "wait 10", "show " + Anchor + "/RateTheApp");
+                screens += game.Do("wait 2", "show " + Popups + "/Level Up(Clone)/Text-Level27");
+                if (rate == "" && game.Do("show " + Anchor + "/RateTheApp").Contains("Btn_5Stars"))
+                {
+                    ratedAt = HUDdisplay.GetCurrentLevel();
+                    rate = game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1");
+                }
             }
-            Assert.Contains("Text-Level27 [text: Level 2]", screens);
-            Assert.Equal(80, HUDdisplay.g_iXP);
-            Assert.Equal(5, HUDdisplay.GetCurrentLevel());
-            Assert.Contains("Btn_5Stars", rate);
-            Assert.Contains("OpenURL https://play.google.com/store/apps/details", game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1"));
+            var levels = System.Text.RegularExpressions.Regex.Matches(screens, @"\[text: Level (\d+)\]");
+            Assert.Equal("3456", string.Concat(levels.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value)
+                .Where((level, i) => i == 0 || level != levels[i - 1].Groups[1].Value)));
+            Assert.Equal(100, HUDdisplay.g_iXP);
+            Assert.Equal(6, HUDdisplay.GetCurrentLevel());
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.Equal(5, ratedAt);
+            Assert.Contains("OpenURL https://play.google.com/store/apps/details", rate);
             Assert.True(MainDriver.GetSharedInstance().IsGameRatedAlredy());
         }
     }
