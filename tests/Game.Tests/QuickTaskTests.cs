@@ -63,11 +63,14 @@ public class QuickTaskTests
         }
     }
 
-    // A quick task whose room the ship has not built is refused with the room-unavailable popup, and pays nothing.
+    // A quick task whose room the ship has not built is refused with the room-unavailable popup, and pays nothing, also
+    // as the first popup of a run.
     [Fact]
     public void AQuickTaskWhoseRoomTheShipLacksIsRefused()
     {
-        using (var game = WithCrewQuarters())
+        string saveDir;
+        using (var built = WithCrewQuarters()) saveDir = built.SaveDir;
+        using (var game = new GameSession(saveDir))
         {
             string crewman = CrewmanSaying(game, "The lab sensors");
             Assert.NotNull(crewman);

@@ -106,7 +106,7 @@ public class QuickTask : IEventListener
 		if (room == null || room.getTileState() == Tile.ETileState.Constructing || room.getTileState() == Tile.ETileState.Moving)
 		{
 			Hashtable roomData = HashTableRetrieval.GetHashTableFromStringCode(task.requiredroom);
-			UIController.GetSharedInstance().m_ptrIpopUp.LaunchQuickTaskRoomUnavailablePopup(roomData != null ? roomData["label"].ToString() : task.requiredroom);
+			UIController.GetSharedInstance().GetPopupSharedInstance().LaunchQuickTaskRoomUnavailablePopup(roomData != null ? roomData["label"].ToString() : task.requiredroom);
 			return;
 		}
 		RemoveBubble(avatar);
