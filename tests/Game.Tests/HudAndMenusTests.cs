@@ -106,6 +106,27 @@ public class HudAndMenusTests
         }
     }
 
+    // The menu's credits list their entries (name, designation, organization) and scroll them; Back goes back to the menu.
+    [Fact]
+    public void TheMenusCreditsListTheirEntriesAndBackGoesBackToTheMenu()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            const string Credits = Anchor + "/CreditsPanel(Clone)";
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Credits", "wait 2");
+            string credits = game.Do("show " + Credits + "/Credits_Draggable");
+            Assert.Contains("Designation [text: ENGINEERING]", credits);
+            Assert.Contains("Name [text: The Trexels engineering team]", credits);
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(credits, "Organization \\[text: Star Trek Trexels\\]").Count);
+            float y = GameHost.FindActive(Credits + "/Credits_Draggable").transform.localPosition.y;
+            game.Do("wait 2");
+            Assert.True(GameHost.FindActive(Credits + "/Credits_Draggable").transform.localPosition.y > y);
+            game.Do("tap " + Credits + "/Menu_Right/Btn_Back", "wait 1");
+            Assert.Contains("Btn_Credits", game.Do("show " + Menu));
+            Assert.Contains("No active object", game.Do("show " + Credits));
+        }
+    }
+
     const string Gallery = Anchor + "/Gallery";
     const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
 
