@@ -156,6 +156,10 @@ public class HudAndMenusTests
             Assert.Contains("DraggablePanel_Horizontal", full);
             Assert.Equal(UIController.EUIState.Gallery_ImageClick, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Contains("TextGallery [text: GALLERY]", game.Do("tap " + Gallery + "/TopAnchor/TopPanel07", "wait 1", "show " + Gallery));
+            // Then the first: the large view moves to it.
+            Assert.Contains("TextGallery [text: 1/2]", game.Do("tap " + Gallery + "/CenterAnchor/DraggablePanel/SavedScreen1", "wait 2", "show " + Gallery));
+            Assert.Equal("SavedScreen1", GalleryScreenAction.GetCurrentImageName());
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel07", "wait 1");
             game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
             Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
         }

@@ -48,6 +48,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
         _pos.x = -_GwText.localPosition.x;
         if (largeImages.transform.parent.GetComponent<SpringPanel>() != null){
             largeImages.transform.parent.GetComponent<SpringPanel>().target = _pos;
+            largeImages.transform.parent.GetComponent<SpringPanel>().enabled = true;
         }
     }
 
