@@ -127,6 +127,24 @@ public class HudAndMenusTests
         }
     }
 
+    // The HUD's free dilithium asks to connect to Facebook and invite friends (not the paid store); Later closes it, and
+    // the next Facebook popup, the social screen's, asks in its own words.
+    [Fact]
+    public void TheHudsFreeDilithiumAsksToInviteFriendsThroughFacebook()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string popup = game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_FreeDilithium", "wait 1", "show " + Anchor);
+            Assert.Contains("lbl_toReachLevel [text: Connect to Facebook and invite friends to join your Fleet.]", popup);
+            Assert.Contains("lbl_OK [text: Later]", popup);
+            Assert.DoesNotContain("DilithiumPanel", popup);
+            game.Do("tap " + Popup + "/Btn_Empty", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Social", "wait 1");
+            Assert.Contains("[text: Would you like to connect to Facebook?]", game.Do("tap GameUI/MenuSocial(Clone)/Menu_Center/Btn_Facebook", "wait 1", "show " + Popups));
+        }
+    }
+
     const string Gallery = Anchor + "/Gallery";
     const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
 

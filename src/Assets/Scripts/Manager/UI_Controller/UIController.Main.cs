@@ -813,7 +813,6 @@ public partial class UIController : IEventListener
 		{ EventId.EVENT_MENUPOWER_CLICK, EUIState.PowerMenu },
 		{ EventId.EVENT_MENUFLEETBADGE_CLICK, EUIState.FleetBadgeMenu },
 		{ EventId.EVENT_MENUDILITHIUM_CLICK, EUIState.DilithiumMenu },
-		{ EventId.EVENT_FREE_DILITHIUM_CLICK, EUIState.DilithiumMenu },
 		{ EventId.EVENT_MENU_CLICK, EUIState.Menu },
 		{ EventId.EVENT_MENUSOCIAL_CLICK, EUIState.MenuSocial },
 		{ EventId.EVENT_GALLERY_CLICK, EUIState.Gallery },
@@ -1204,6 +1203,14 @@ public partial class UIController : IEventListener
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
 			case EventId.EVENT_FIRST:
+				return;
+
+			// The HUD's free dilithium: Facebook's popup, which the button's flag words as the invitation to connect and
+			// invite friends to the fleet.
+			case EventId.EVENT_FREE_DILITHIUM_CLICK:
+				GetPopupSharedInstance().m_ptrGameObject = m_ptrGameObject;
+				GetPopupSharedInstance().Init();
+				GetPopupSharedInstance().faceboockNativePopup(Const.FB_LOGIN_ALERT_TITLE, Const.FB_LOGIN_ALERT_MESSAGE, "Yes", "No");
 				return;
 
 			// The social screen's fleet button: Facebook's friend selector, to invite friends; the social screen stays.
