@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -218,6 +219,34 @@ public class ServicesTests
             game.Do("tap " + Store + "/Panel/btn_exit", "wait 1", "tap MapRootObject/Tiles/TileR28C4", "wait 1", "tap " + Store + "/Panel/btn_science", "wait 1");
             Assert.Contains("UIenable [spriteName: o1925]", game.Do("show " + Holodeck));
             Assert.True(SessionManager.SharedInstance().GetHolodeckunlockStatus());
+        }
+    }
+
+    // Its 50 dilithium button asks to confirm the unlock at that cost; YES refuses (popup 31) while the player holds less,
+    // and with enough it unlocks the holodeck and charges the 50.
+    [Fact]
+    public void TheHolodeckUnlockedWithDilithiumIsRefusedWhenShortAndChargedWhenHeld()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            const string Popups = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center";
+            const string Confirm = Popups + "/PopupTypeUnlockHolodeck(Clone)/InsufficientFund_Center";
+            string[] unlock = { "tap " + Holodeck, "wait 1", "tap " + Popups + "/PopupTypeHolodeck(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1" };
+            game.Do("tap MapRootObject/Tiles/TileR28C4", "wait 1", "tap " + Store + "/Panel/btn_science", "wait 1");
+            string confirm = game.Do(unlock.Concat(new[] { "show " + Popups }).ToArray());
+            Assert.Contains("lbl_Expansion [text: UNLOCK HOLODECK]", confirm);
+            Assert.Contains("lbl_Commd [text: 50]", confirm);
+            Assert.DoesNotContain("PopupTypeHolodeck(Clone)", confirm);
+            Assert.Contains("[text: Please acquire more Dilithium from Store to unlock the Holodeck.]", game.Do("tap " + Confirm + "/Btn_Ok", "wait 1", "show " + Popups));
+            game.Do("tap " + Popups + "/PopupType1(Clone)/InsufficientFund_Center/Btn_Ok", "wait 1");
+            Assert.Equal(25, HUDdisplay.g_iDilithium);
+            Assert.False(SessionManager.SharedInstance().GetHolodeckunlockStatus());
+            HUDdisplay.ChangeCostValues(true, 0, 0, 0, 25);
+            game.Do("tap " + Store + "/Panel/btn_science", "wait 1");
+            game.Do(unlock.Concat(new[] { "tap " + Confirm + "/Btn_Ok", "wait 1", "tap " + Store + "/Panel/btn_science", "wait 1" }).ToArray());
+            Assert.Equal(0, HUDdisplay.g_iDilithium);
+            Assert.True(SessionManager.SharedInstance().GetHolodeckunlockStatus());
+            Assert.Contains("UIenable [spriteName: o1925]", game.Do("show " + Holodeck));
         }
     }
 }

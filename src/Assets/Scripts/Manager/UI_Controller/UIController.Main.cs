@@ -898,7 +898,7 @@ public partial class UIController : IEventListener
 		EventId.EVENT_DEFAULT_POPUP_OK, EventId.EVENT_TWITTER_POP_NO, EventId.EVENT_TWITTER_POPUP_YES,
 		EventId.EVENT_NO_NETWORK, EventId.EVENT_QUIT_GAME_POPUP_NO, EventId.EVENT_HOLODECK_CHALLENGE_INSUFFICIENT_RESOURCEPOPUP_OK,
 		EventId.EVENT_CREATE_RESOURCE_CONVERSION_SUCCESS_POPUP, EventId.EVENT_HOLODECK_UNLOCK_WITHOUT_FB_LIKE,
-		EventId.EVENT_UNLOCKHOLODECK_WITHDILITHIUM, EventId.EVENT_UNLOCKHOLODECK_CLICKYES, EventId.EVENT_UNLOCKHOLODECK_AFTERCOSTCHECK,
+		EventId.EVENT_UNLOCKHOLODECK_CLICKYES, EventId.EVENT_UNLOCKHOLODECK_AFTERCOSTCHECK,
 		EventId.EVENT_DILITHIUM_ROLL_BACK, EventId.EVENT_FB_LIKE
 	};
 
@@ -1012,6 +1012,14 @@ public partial class UIController : IEventListener
 			case EventId.EVENT_INSTANTHEAL_OFFICERS_CLICKYES:
 				m_ptrSickOfficersPanel.GetComponent<SickCrewPanelMenuAction>().HealAllOfficers();
 				break;
+
+			// The holodeck popup's dilithium button: the unlock's confirmation at its cost, whose YES checks the dilithium held.
+			case EventId.EVENT_UNLOCKHOLODECK_WITHDILITHIUM:
+			{
+				string cost = RoomCostHelper.GetSharedInstance().GetHolodeckUnlockCost().ToString();
+				GetPopupSharedInstance().CreateHolodeckUnlockDilPopUp("UNLOCK HOLODECK", "Unlock the Holodeck for " + cost + " Dilithium?", cost);
+				return;
+			}
 
 			case EventId.EVENT_DILITHIUM_ROLL_BACK:
 			{
