@@ -8,12 +8,14 @@ public class MiniGameTests
 
     // The HUD's play button starts the asteroid field; a tapped asteroid (oc103-o1601, one hit) is shot by the
     // ship's laser and leaves its reward, 5 command. A tap on the reward does not bring it in; held, it is drawn to
-    // the ship and credited to the HUD. The exit button ends the game.
+    // the ship and credited to the HUD. The exit button ends the game. (The play button is there also after the
+    // Assignments screen, which hides it, is left.)
     [Fact]
     public void AnAsteroidShotInTheMiniGameLeavesARewardThatIsCreditedOnlyWhenHeld()
     {
         using (var game = GameSession.PastTheTutorial())
         {
+            game.Do("tap " + Hud + "/btn_Assignment", "wait 1", "tap GameUI/Camera/Anchor/Assignments/Center Anchor/ExitBG", "wait 1");
             game.Do("tap " + Hud + "/btn_MiniGamePlay", "wait 1");
             Assert.True(MainDriver.m_bisMiniGame);
             for (int i = 0; i < 60 && GameHost.FindActive("Asteroids/o1601") == null; i++) game.Do("wait 1");

@@ -130,6 +130,8 @@ public partial class UIController : IEventListener {
                 MainMenuShow_ObjList.Add(m_ptrBtnCamera);
                 MainMenuShow_ObjList.Add(m_ptrChallengeButton);
             }
+            else // the mini-game's button, which the Assignments screen hid, is back too
+                MainMenuShow_ObjList.Add(m_ptrMiniGamePlaybtn);
 
             SetHudColliders(true);
             // Back on the ship view, its rooms take touches again (the room screens turned them off); the tutorial picks its own.
