@@ -144,6 +144,14 @@ public class RoomsAndCrewTests
             game.Do("wait 2");
             Tile room = Tile.getTilePtr(28, 5);
             BuildFromStore(game, room, "Operations", "Command Center");
+            // With 5 dilithium the 6-dilithium speed-up is refused and nothing is taken.
+            HUDdisplay.ChangeCostValues(false, 0, 0, 0, 20);
+            game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
+            Assert.Contains("INSUFFICIENT DILITHIUM", game.Do("wait 1", "show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1");
+            Assert.Equal(5, HUDdisplay.g_iDilithium);
+            Assert.Equal(Tile.ETileState.Constructing, room.getTileState());
+            HUDdisplay.ChangeCostValues(true, 0, 0, 0, 20);
             // A tap on the room under construction shows the construction panel; its speed-up button asks the price.
             game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
             // A minute left at ten minutes a dilithium (boostMinperDC_Build): 6 dilithium.
@@ -154,6 +162,41 @@ public class RoomsAndCrewTests
             Assert.Contains("Text_DilithiumNo [text: 19]", game.Do("show " + Top));
             game.Do("wait 5");
             Assert.Equal(Tile.ETileState.Occupied, room.getTileState());
+        }
+    }
+
+    // Two rooms under construction when the game closes, started again 40 seconds after they were begun (the save's times set
+    // back): each gets a free crew member as its builder and goes on for its time left; the lab sped up finishes at once.
+    [Fact]
+    public void RoomsUnderConstructionWhenTheGameClosedFinishOnTheirTimeLeftAfterARestart()
+    {
+        string saveDir;
+        using (var game = Start())
+        {
+            saveDir = game.SaveDir;
+            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Crew Quarters");
+            game.Do("wait 2");
+            BuildFromStore(game, Tile.getTilePtr(28, 4), "Science", "Science Lab");
+            BuildFromStore(game, Tile.getTilePtr(28, 5), "Operations", "Command Center");
+        }
+        string file = System.IO.Path.Combine(saveDir, "Session", "SessionDetails.plist");
+        long begun = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 40;
+        System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), @"(<key>timeStamp</key>\s*<string>)\d+", "${1}" + begun));
+        using (var game = new GameSession(saveDir))
+        {
+            Assert.Contains("Text_ActiveCrewReq [text: 0/2]", game.Do("wait 3", "show " + CrewCount));
+            Tile lab = Tile.getTilePtr(28, 4), center = Tile.getTilePtr(28, 5);
+            Assert.NotNull(lab.getAssignedAvatar());
+            Assert.NotNull(center.getAssignedAvatar());
+            game.Do("tap " + TileAt(lab), "wait 1", "tap " + Anchor + "/ConstructRoomsMenu/btn_SpeedUp");
+            Assert.Contains("Finish building Science Lab now?", game.Do("wait 1", "show " + Popup));
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 2");
+            Assert.Equal(Tile.ETileState.Occupied, lab.getTileState());
+            // The Command Center's minute, begun 40 seconds before the restart, ends well before a new minute would.
+            Assert.Equal(Tile.ETileState.Constructing, center.getTileState());
+            game.Do("wait 20");
+            Assert.Equal(Tile.ETileState.Occupied, center.getTileState());
+            Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
         }
     }
 
@@ -313,6 +356,12 @@ public class RoomsAndCrewTests
             game.Do("tap " + LevelScreen + "/UpgradeDetail_Bottom/BottomPannel_04", "wait 1");
             Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Contains("Row: 28 Col: 5", game.Do("tap " + TileAt(room), "wait 1"));
+            // The crew quarters' info button opens their info screen (oc113's upgradec1 gives its upgrade cost), which closes to the ship view.
+            game.Do("tap " + Anchor + "/MoveMenu/btn_Close", "wait 1", "tap " + TileAt(Tile.getTilePtr(28, 3)), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Info", "wait 1");
+            Assert.Contains("Text_Premium [text: Each crew quarters houses two crew members.]", game.Do("show " + Anchor + "/RoomScreenInfo"));
+            game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabBottom/BottomPannel_04", "wait 1");
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            Assert.DoesNotContain("Exception", game.Output);
         }
     }
 
@@ -408,7 +457,10 @@ public class RoomsAndCrewTests
             Assert.Equal(0, HUDdisplay.g_iDilithium);
             Assert.Contains("[text: 1 Crew Sick]", game.Do("wait 70", "show " + A + "/RedAlertFailure"));
             game.Do("tap " + A + "/RedAlertFailure/RightPanel/btn_Exit", "wait 1", "tap " + A + "/MainMenu/Anchor - Bottom/btn_ShipView", "wait 1");
-            Assert.Contains("Text_SickCount [text: 01]", game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount));
+            string count = game.Do("tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount);
+            Assert.Contains("Text_SickCount [text: 01]", count);
+            Assert.Contains("Text_FreeCount [text: 01]", count);
+            Assert.Contains("Text_BusyCount [text: 00]", count);
             Assert.Contains("Text_Count [text: 1/1]", game.Do("tap MapRootObject/Tiles/TileR31C5", "wait 1", "show " + Panel));
             Assert.Contains("Text_Time [text: 00:04:5", game.Do("tap " + Panel + "/btn_Heal", "wait 5", "show " + Panel));
             Assert.Contains("INSUFFICIENT DILITHIUM", game.Do("tap " + Panel + "/btn_SpeedUp", "wait 1", "show " + Popup));
@@ -416,6 +468,9 @@ public class RoomsAndCrewTests
             Assert.Empty(Avatar.GetSickCrewList());
             Assert.Contains("Text_NoCrew", game.Do("show " + Panel));
             Assert.Equal(2, CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count);
+            count = game.Do("tap " + Panel + "/btn_Exit", "wait 1", "tap " + A + "/MainMenu/Anchor - Bottom/btn_ActiveCrew", "wait 1", "show " + CrewCount);
+            Assert.Contains("Text_FreeCount [text: 02]", count);
+            Assert.Contains("Text_SickCount [text: 00]", count);
         }
     }
 

@@ -5,11 +5,10 @@ using System.Collections.Generic;
 /*
  * The main part of the UI state machine: the shared instance, the panels it finds under "GameUI",
  * the events it answers (each leading to SetState or to the screen it names), the Android back
- * button's stack of handlers, and the small helpers the other parts call.
+ * button's event (its DeviceBackButton's onClick), and the small helpers the other parts call.
  */
 public partial class UIController : IEventListener
 {
-	private List<EventDelegate> m_pszBackButtonDelegates = new List<EventDelegate>();
 	private bool m_bPanelsFound = false;
 	private GameObject m_ptrCurrentRoomScroll;
 
@@ -126,7 +125,7 @@ public partial class UIController : IEventListener
 		m_ptrOfficersBottomPanel = FindPanel(A + "OfficersScreen/BottomPanel");
 		m_ptrOfficersInfoPanel = FindPanel(A + "OfficersInfo");
 		m_ptrOfficerInfoCenterPanel = FindPanel(A + "OfficersInfo/CenterPanel");
-		m_ptrOfficerInfoLeftPanel = FindPanel(A + "OfficersInfo/LeftPanel");
+		m_ptrOfficerInfoLeftPanel = FindPanel(A + "OfficersInfo/CharacterInfoScreen_Left");
 		m_ptrNoOfficersPanel = FindPanel(A + "NoOfficers");
 		m_ptrDilithiumPanel = FindPanel(A + "DilithiumPanel");
 		m_ptrAssignmentsPanel = FindPanel(A + "Assignments");
@@ -428,14 +427,14 @@ public partial class UIController : IEventListener
 	{
 		if (del == null)
 			return;
-		m_pszBackButtonDelegates.Remove(del);
-		m_pszBackButtonDelegates.Add(del);
+		ClearAlldelegates();
+		m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick.Add(del);
 		m_pszEventdelegateSave[m_eState] = del;
 	}
 
 	public void ClearAlldelegates()
 	{
-		m_pszBackButtonDelegates.Clear();
+		m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick.Clear();
 	}
 
 	public EventDelegate GetCurrentDelegateState(EUIState state)
@@ -444,7 +443,7 @@ public partial class UIController : IEventListener
 		return m_pszEventdelegateSave.TryGetValue(state, out del) ? del : null;
 	}
 
-	// The Android back key (Escape) calls the newest handler.
+	// The Android back key (Escape) calls the back button's event, which it uses up.
 	public void PollDeviceBackButton()
 	{
 		if (!Input.GetKeyDown(KeyCode.Escape))
@@ -454,13 +453,14 @@ public partial class UIController : IEventListener
 
 	public void OnDeviceBackButton()
 	{
-		if (m_pszBackButtonDelegates.Count == 0)
+		List<EventDelegate> onClick = m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick;
+		if (onClick.Count == 0)
 		{
 			GetPopupSharedInstance().quitGameNativePopup("Quit", "Do you want to quit " + Const.GAME_NAME + "?", "Yes", "No");
 			return;
 		}
-		EventDelegate del = m_pszBackButtonDelegates[m_pszBackButtonDelegates.Count - 1];
-		m_pszBackButtonDelegates.RemoveAt(m_pszBackButtonDelegates.Count - 1);
+		EventDelegate del = onClick[0];
+		onClick.Clear();
 		del.Execute();
 	}
 
@@ -1205,8 +1205,8 @@ public partial class UIController : IEventListener
 					SetHudColliders(true);
 				else if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && TutorialController.b_IsShipTutorial)
 					ShowTutorialStepAgain(TutorialController.getSharedInstance());
-				// A PvP victory's rewards (or its battle group's) hid the PvP part: it comes back, on the deck.
-				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && MainDriver.m_bisPVP && PVP_MainDriver.isFromPvPVictory)
+				// A PvP victory's rewards (or its battle group's, or a PvP assignment's) hid the PvP part: it comes back, on the deck.
+				if (type == EventId.EVENT_CONGRATULATION_ANIMATION_COMPLETED && MainDriver.m_bisPVP)
 					PVP_MainDriver.GetSharedInstance().OnRewardsClosed();
 				return;
 			case EventId.EVENT_ENABLE_CHEATSCREEN:
@@ -1258,6 +1258,10 @@ public partial class UIController : IEventListener
 				SetState(GetPreviousState());
 			return;
 		}
+
+		// In the arena an assignment's accept goes back to its deck (PVPAssignmentsAction), not to the ship view.
+		if (type == EventId.EVENT_INITIATE_ASSIGNMENT_ACCEPTCLICK && MainDriver.m_bisPVP)
+			return;
 
 		EUIState state;
 		if (s_eventStates.TryGetValue(type, out state))
