@@ -81,6 +81,7 @@ namespace UnityEngine
         // (made only by Instantiate, never scene content).
         public Transform Find(string name)
         {
+            if (name == null) return null; // Unity 4 finds no child for a null name (it does not throw)
             Transform t = this;
             foreach (string part in name.Split('/'))
             {

@@ -149,7 +149,7 @@ public class HudAndMenusTests
     const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
 
     [Fact]
-    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGalleryEachFullSizeByATap()
+    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGalleryEachFullSizeByATapAndOneIsDeleted()
     {
         using (var game = GameSession.PastTheTutorial())
         {
@@ -177,6 +177,14 @@ public class HudAndMenusTests
             // Then the first: the large view moves to it.
             Assert.Contains("TextGallery [text: 1/2]", game.Do("tap " + Gallery + "/CenterAnchor/DraggablePanel/SavedScreen1", "wait 2", "show " + Gallery));
             Assert.Equal("SavedScreen1", GalleryScreenAction.GetCurrentImageName());
+            // Its Delete asks; no keeps it, yes deletes it (its file too) and the gallery numbers the one left.
+            const string Delete = Popups + "/PopupType1(Clone)/InsufficientFund_Center";
+            Assert.Contains("Do you want to delete this image?", game.Do("tap " + Gallery + "/BottomAnchor/BottomPanel07", "wait 1", "show " + Popups));
+            Assert.Contains("SavedScreen1", game.Do("tap " + Delete + "/Btn_Empty", "wait 1", "show " + Gallery + "/CenterAnchor"));
+            string left = game.Do("tap " + Gallery + "/BottomAnchor/BottomPanel07", "wait 1", "tap " + Delete + "/Btn_Ok", "wait 2", "show " + Gallery);
+            Assert.Contains("TextGallery [text: 1/1]", left);
+            Assert.DoesNotContain("SavedScreen1", left);
+            Assert.False(System.IO.File.Exists(System.IO.Path.Combine(game.SaveDir, "ScreenShots", "SavedScreen1.png")));
             game.Do("tap " + Gallery + "/TopAnchor/TopPanel07", "wait 1");
             game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
             Assert.Contains("Btn_Gallery", game.Do("show " + Menu));

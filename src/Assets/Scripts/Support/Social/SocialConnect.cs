@@ -43,6 +43,7 @@ public class SocialConnect : IEventListener
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SEND_EMAIL, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SCREENSHOT_SAVE_YES, this);
 		EventHandler.SharedInstance().AddListener(EventId.EVENT_SCREENSHOT_SAVE_NO, this);
+		EventHandler.SharedInstance().AddListener(EventId.EVENT_DELETE_GALLERY_IMAGE, this);
 	}
 
 	public void UnRegisterEvents()
@@ -52,6 +53,7 @@ public class SocialConnect : IEventListener
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SEND_EMAIL, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SCREENSHOT_SAVE_YES, this);
 		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_SCREENSHOT_SAVE_NO, this);
+		EventHandler.SharedInstance().RemoveListener(EventId.EVENT_DELETE_GALLERY_IMAGE, this);
 	}
 
 	#region Connections
@@ -236,8 +238,10 @@ public class SocialConnect : IEventListener
 			{
 				GameObject image = new GameObject(texture.name);
 				image.transform.parent = gallery.FindChild(grid);
-				image.AddComponent<UITexture>().mainTexture = texture;
-				image.AddComponent<BoxCollider>();
+				UITexture picture = image.AddComponent<UITexture>();
+				picture.mainTexture = texture;
+				// The picture's collider covers it, so the one centred in the large view is the one a ray from the centre meets.
+				image.AddComponent<BoxCollider>().size = new Vector3(picture.width, picture.height, 1f);
 			}
 			EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ADD_GALLERY_IMAGE, int.Parse(texture.name.Substring("SavedScreen".Length)));
 		}
@@ -310,6 +314,10 @@ public class SocialConnect : IEventListener
 				MainMenuAction.g_bscreenshotPopupenable = false;
 				m_bScreenshotTaken = false;
 				m_ptrScreenShot = null;
+				break;
+			// A picture deleted in the gallery is deleted from the saved screenshots.
+			case EventId.EVENT_DELETE_GALLERY_IMAGE:
+				File.Delete(Utility.getDataPath() + "/ScreenShots/SavedScreen" + (int)data + ".png");
 				break;
 			case EventId.EVENT_SEND_EMAIL:
 				Application.OpenURL("mailto:?subject=" + WWW.EscapeURL(Const.GAME_NAME) + "&body=" + WWW.EscapeURL("Join me in " + Const.GAME_NAME + ": " + Const.PLAY_STORE_LINK));
