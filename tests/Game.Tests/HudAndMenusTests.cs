@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -105,11 +106,50 @@ public class HudAndMenusTests
         }
     }
 
+    // The menu's credits list their entries (name, designation, organization) and scroll them; Back goes back to the menu.
+    [Fact]
+    public void TheMenusCreditsListTheirEntriesAndBackGoesBackToTheMenu()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            const string Credits = Anchor + "/CreditsPanel(Clone)";
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Credits", "wait 2");
+            string credits = game.Do("show " + Credits + "/Credits_Draggable");
+            Assert.Contains("Designation [text: ENGINEERING]", credits);
+            Assert.Contains("Name [text: The Trexels engineering team]", credits);
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(credits, "Organization \\[text: Star Trek Trexels\\]").Count);
+            float y = GameHost.FindActive(Credits + "/Credits_Draggable").transform.localPosition.y;
+            game.Do("wait 2");
+            Assert.True(GameHost.FindActive(Credits + "/Credits_Draggable").transform.localPosition.y > y);
+            game.Do("tap " + Credits + "/Menu_Right/Btn_Back", "wait 1");
+            Assert.Contains("Btn_Credits", game.Do("show " + Menu));
+            Assert.Contains("No active object", game.Do("show " + Credits));
+        }
+    }
+
+    // The HUD's free dilithium asks to connect to Facebook and invite friends (not the paid store); Later closes it, and
+    // the next Facebook popup, the social screen's, asks in its own words.
+    [Fact]
+    public void TheHudsFreeDilithiumAsksToInviteFriendsThroughFacebook()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            string popup = game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_FreeDilithium", "wait 1", "show " + Anchor);
+            Assert.Contains("lbl_toReachLevel [text: Connect to Facebook and invite friends to join your Fleet.]", popup);
+            Assert.Contains("lbl_OK [text: Later]", popup);
+            Assert.DoesNotContain("DilithiumPanel", popup);
+            game.Do("tap " + Popup + "/Btn_Empty", "wait 1");
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_Social", "wait 1");
+            Assert.Contains("[text: Would you like to connect to Facebook?]", game.Do("tap GameUI/MenuSocial(Clone)/Menu_Center/Btn_Facebook", "wait 1", "show " + Popups));
+        }
+    }
+
     const string Gallery = Anchor + "/Gallery";
     const string Captured = Popups + "/Confirmation PopUp/InsufficientFund_Center";
 
     [Fact]
-    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGalleryEachFullSizeByATap()
+    public void TwoScreenshotsKeptFromTheHudAreSavedAndShownInTheMenusGalleryEachFullSizeByATapAndOneIsDeleted()
     {
         using (var game = GameSession.PastTheTutorial())
         {
@@ -134,6 +174,18 @@ public class HudAndMenusTests
             Assert.Contains("DraggablePanel_Horizontal", full);
             Assert.Equal(UIController.EUIState.Gallery_ImageClick, UIController.GetSharedInstance().GetCurrentUIState());
             Assert.Contains("TextGallery [text: GALLERY]", game.Do("tap " + Gallery + "/TopAnchor/TopPanel07", "wait 1", "show " + Gallery));
+            // Then the first: the large view moves to it.
+            Assert.Contains("TextGallery [text: 1/2]", game.Do("tap " + Gallery + "/CenterAnchor/DraggablePanel/SavedScreen1", "wait 2", "show " + Gallery));
+            Assert.Equal("SavedScreen1", GalleryScreenAction.GetCurrentImageName());
+            // Its Delete asks; no keeps it, yes deletes it (its file too) and the gallery numbers the one left.
+            const string Delete = Popups + "/PopupType1(Clone)/InsufficientFund_Center";
+            Assert.Contains("Do you want to delete this image?", game.Do("tap " + Gallery + "/BottomAnchor/BottomPanel07", "wait 1", "show " + Popups));
+            Assert.Contains("SavedScreen1", game.Do("tap " + Delete + "/Btn_Empty", "wait 1", "show " + Gallery + "/CenterAnchor"));
+            string left = game.Do("tap " + Gallery + "/BottomAnchor/BottomPanel07", "wait 1", "tap " + Delete + "/Btn_Ok", "wait 2", "show " + Gallery);
+            Assert.Contains("TextGallery [text: 1/1]", left);
+            Assert.DoesNotContain("SavedScreen1", left);
+            Assert.False(System.IO.File.Exists(System.IO.Path.Combine(game.SaveDir, "ScreenShots", "SavedScreen1.png")));
+            game.Do("tap " + Gallery + "/TopAnchor/TopPanel07", "wait 1");
             game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");
             Assert.Contains("Btn_Gallery", game.Do("show " + Menu));
         }
@@ -159,26 +211,37 @@ public class HudAndMenusTests
     }
 
     // Defending Vorn (assignment o3002) pays 80 XP besides its command, and each level asks 20 more (Levels in the data):
-    // its rewards take the player up level by level to 5, where the game asks to be rated (levelLimitForAppRating).
+    // on the tutorial's 20 XP its rewards take the player up level by level, through 5, where the game asks to be rated
+    // (levelLimitForAppRating), to 6, past the threshold of level 5 and short of the last level's: each level-up shows once.
     [Fact]
     public void AJobsXpTakesThePlayerUpTheLevelsToWhereTheGameAsksToBeRatedAndFiveStarsOpenTheStore()
     {
         using (var game = ChallengesTests.StartVornsChallenge())
         {
+            // The tutorial's episode paid 20 XP, which its level-up turned into level 2 (PastTheTutorial skips them).
+            HUDdisplay.g_iXP = 20;
+            HUDdisplay.g_icurrentLevel = 2;
             ChallengesTests.WinTheChallenge(game);
             game.Do("tap " + Anchor + "/RedAlertSuccess/Anchor - Right/btn_Accept", "wait 1");
-            string screens = game.Do("tap " + Popups + "/AssignmentInitiatePopup(Clone)/Right/btn_Accept", "wait 10", "show " + Popups);
-            string rate = "";
-            for (int shown = 0; shown < 10 && !rate.Contains("Btn_5Stars"); shown++)
+            string screens = game.Do("tap " + Popups + "/AssignmentInitiatePopup(Clone)/Right/btn_Accept"), rate = "";
+            int ratedAt = 0;
+            for (int i = 0; i < 60; i++)
             {
-                screens += game.Do("wait 10", "show " + Popups);
-                rate = game.Do("tap " + Anchor + "/PopUpPanel", "wait 10", "show " + Anchor + "/RateTheApp");
+                screens += game.Do("wait 2", "show " + Popups + "/Level Up(Clone)/Text-Level27");
+                if (rate == "" && game.Do("show " + Anchor + "/RateTheApp").Contains("Btn_5Stars"))
+                {
+                    ratedAt = HUDdisplay.GetCurrentLevel();
+                    rate = game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1");
+                }
             }
-            Assert.Contains("Text-Level27 [text: Level 2]", screens);
-            Assert.Equal(80, HUDdisplay.g_iXP);
-            Assert.Equal(5, HUDdisplay.GetCurrentLevel());
-            Assert.Contains("Btn_5Stars", rate);
-            Assert.Contains("OpenURL https://play.google.com/store/apps/details", game.Do("tap " + Anchor + "/RateTheApp/Screen_1/Btn_5Stars", "wait 1"));
+            var levels = System.Text.RegularExpressions.Regex.Matches(screens, @"\[text: Level (\d+)\]");
+            Assert.Equal("3456", string.Concat(levels.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value)
+                .Where((level, i) => i == 0 || level != levels[i - 1].Groups[1].Value)));
+            Assert.Equal(100, HUDdisplay.g_iXP);
+            Assert.Equal(6, HUDdisplay.GetCurrentLevel());
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.Equal(5, ratedAt);
+            Assert.Contains("OpenURL https://play.google.com/store/apps/details", rate);
             Assert.True(MainDriver.GetSharedInstance().IsGameRatedAlredy());
         }
     }
