@@ -153,7 +153,9 @@ public class HudAndMenusTests
     {
         using (var game = GameSession.PastTheTutorial())
         {
-            // The HUD's camera captures the frame; the player keeps it and the gallery shows it.
+            // The HUD's camera captures the frame (also after the Assignments screen, which turns it off, is left); the
+            // player keeps it and the gallery shows it.
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Assignment", "wait 1", "tap " + Anchor + "/Assignments/Center Anchor/ExitBG", "wait 1");
             Assert.Contains("Captured Photo", game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Camera", "wait 2", "show " + Popups));
             Assert.Contains("SavedScreen1", game.Do("tap " + Captured + "/Btn_Ok", "wait 1", "show " + Gallery + "/CenterAnchor/DraggablePanel"));
             game.Do("tap " + Gallery + "/TopAnchor/TopPanel06", "wait 1");

@@ -198,7 +198,7 @@ public partial class UIController : IEventListener
 		m_ptrBtnActiveCrew = FindPanel(T + "btn_ActiveCrew");
 		m_ptrBtnXpCount = FindPanel(T + "btn_XpCount");
 		m_ptrBtnXpCount1 = FindPanel(T + "btn_XpCount1");
-		m_ptrScreenShotCam = FindPanel(T + "btn_ScreenShot/Camera");
+		m_ptrScreenShotCam = FindPanel(H + "btn_Camera/Camera");
 		m_ptrassign = FindPanel(A + "MoveMenu/btn_Assign");
 		m_ptrReassign = FindPanel(A + "MoveMenu/btn_Reassign");
 		m_ptrBoostbtn = FindPanel(A + "MoveMenu/btn_Boost");
