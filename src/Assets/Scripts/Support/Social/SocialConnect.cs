@@ -218,10 +218,9 @@ public class SocialConnect : IEventListener
 	public void InitializeGallery()
 	{
 		removeGalleryTextures();
-		string folder = Utility.getDataPath() + "/ScreenShots";
 		for (int id = 1; id <= m_iScreenShot_Id; id++)
 		{
-			Texture2D texture = Utility.LoadPNG(folder + "/SavedScreen" + id + ".png");
+			Texture2D texture = Utility.LoadPNG(SavedScreenPath(id));
 			if (texture != null)
 			{
 				texture.name = "SavedScreen" + id;
@@ -250,6 +249,12 @@ public class SocialConnect : IEventListener
 
 	private Texture2D m_ptrScreenShot;
 
+	// Where the screenshot of that number is saved.
+	static string SavedScreenPath(int id)
+	{
+		return Utility.getDataPath() + "/ScreenShots/SavedScreen" + id + ".png";
+	}
+
 	// The frame of the screenshot, read once it is drawn; the player is asked whether to keep it.
 	public IEnumerator CaptureScreenShot()
 	{
@@ -266,7 +271,7 @@ public class SocialConnect : IEventListener
 	{
 		m_iScreenShot_Id++;
 		Utility.checkDirectory(Utility.getDataPath() + "/ScreenShots");
-		File.WriteAllBytes(Utility.getDataPath() + "/ScreenShots/SavedScreen" + m_iScreenShot_Id + ".png", m_ptrScreenShot.EncodeToPNG());
+		File.WriteAllBytes(SavedScreenPath(m_iScreenShot_Id), m_ptrScreenShot.EncodeToPNG());
 		PlayerPrefs.SetInt("ScreenShotId", m_iScreenShot_Id);
 		m_ptrScreenShot = null;
 		EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_GALLERY_CLICK);
@@ -317,7 +322,7 @@ public class SocialConnect : IEventListener
 				break;
 			// A picture deleted in the gallery is deleted from the saved screenshots.
 			case EventId.EVENT_DELETE_GALLERY_IMAGE:
-				File.Delete(Utility.getDataPath() + "/ScreenShots/SavedScreen" + (int)data + ".png");
+				File.Delete(SavedScreenPath((int)data));
 				break;
 			case EventId.EVENT_SEND_EMAIL:
 				Application.OpenURL("mailto:?subject=" + WWW.EscapeURL(Const.GAME_NAME) + "&body=" + WWW.EscapeURL("Join me in " + Const.GAME_NAME + ": " + Const.PLAY_STORE_LINK));
