@@ -141,6 +141,7 @@ public partial class PopUp : IEventListener
             case  EventId.EVENT_QUIT_GAME_POPUP_YES:
             case EventId.EVENT_FB_LIKE_POPUP_OK:
                 {
+                    UIController.GetSharedInstance().AddDeviceBackbuttondelegate(UIController.GetSharedInstance().GetCurrentDelegateState(UIController.GetSharedInstance().GetCurrentUIState()));
                     DestroyPopup();
                     EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ENABLE_DRAGANDZOOM);
                 }

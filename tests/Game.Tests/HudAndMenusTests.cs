@@ -12,12 +12,12 @@ public class HudAndMenusTests
     const string Packs = "GameUI/ResourcePurchasePanel(Clone)";
     const string Popup = Popups + "/PopupType1(Clone)/InsufficientFund_Center";
 
-    // A HUD top button's conversion panel: the pack tapped, its conversion confirmed and congratulated.
-    static void Convert(GameSession game, string hudButton, string pack)
+    // A HUD top button's conversion panel: the pack tapped, its conversion confirmed and congratulated, the panel left.
+    static void Convert(GameSession game, string hudButton, string pack, string leave = "tap " + Packs + "/Purachase_Right/Rightpannel_04")
     {
         game.Do("tap " + Top + "/" + hudButton, "wait 1", "tap " + Packs + "/Purachase_Center/" + pack, "wait 1");
         game.Do("tap " + Popup + "/Btn_Ok", "wait 1", "tap " + Popup + "/Btn_Ok", "wait 1");
-        game.Do("tap " + Packs + "/Purachase_Right/Rightpannel_04", "wait 1");
+        game.Do(leave, "wait 1");
     }
 
     [Fact]
@@ -35,6 +35,19 @@ public class HudAndMenusTests
             Assert.Contains("Text_CommandNo [text: 2500]", hud);
             Assert.Contains("Text_ResearchNo [text: 2300]", hud);
             Assert.DoesNotContain("ResourcePurchasePanel", game.Do("show GameUI"));
+        }
+    }
+
+    [Fact]
+    public void TheBackKeyClosesTheCommandPanelAfterItsConversionIsCongratulated()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            Convert(game, "btn_Command", "Btn_One", "back");
+            Assert.Equal(2500, HUDdisplay.g_iCommand);
+            Assert.DoesNotContain("ResourcePurchasePanel", game.Do("show GameUI"));
+            Assert.Equal("Anchor - Center", game.Do("show " + Popups).Trim());
+            Assert.Contains("Do you want to quit Star Trek Trexels?", game.Do("back", "wait 1", "show " + Popups));
         }
     }
 

@@ -429,7 +429,9 @@ public partial class UIController : IEventListener
 			return;
 		ClearAlldelegates();
 		m_ptrdeviceBackbutton.GetComponent<UIButton>().onClick.Add(del);
-		m_pszEventdelegateSave[m_eState] = del;
+		// kept for the state is a screen's event, not a popup's shown over it
+		if (!PopUp.g_PopupExists)
+			m_pszEventdelegateSave[m_eState] = del;
 	}
 
 	public void ClearAlldelegates()
