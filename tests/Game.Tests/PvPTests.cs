@@ -442,6 +442,12 @@ public class PvPTests
             Assert.Equal("2", SessionManager.SharedInstance().GetPlayerDpName());
             Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
             Assert.Null(GameHost.FindActive(Profile));
+            // The back key on the deck goes back to the ship view, whose Arena opens the deck again.
+            game.Do("back", "wait 1");
+            Assert.False(MainDriver.m_bisPVP);
+            Assert.Equal(UIController.EUIState.MainMenu, UIController.GetSharedInstance().GetCurrentUIState());
+            EnterArena(game);
+            Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
             // From the PvP menu the profile is changed: the name as it was, typed on at its end.
             game.Do("tap " + PvPUI + "/MainMenuPanel/Profile", "wait 1");
             Assert.Contains("Label [text: Kirk]", game.Do("show " + Profile + "/Menu_Center/BG_InputName"));

@@ -276,6 +276,7 @@ public class ProfileManager : MonoBehaviour, IEventListener {
 			MainDriver.GetSharedInstance().StartExternalCoroutine(EnableAllButtonCollidersAfterOkClickWithDelay());
 			
 			PVP_UIController.GetSharedInstance().SetState (PVP_UIController.EUIState.DeckSelectionScreen);
+			PVP_UIController.GetSharedInstance().Resetbackevent();
 			
 			PVP_MainDriver.GetSharedInstance().Profile_Manger.DestroyProfileScreen();
 		}		
