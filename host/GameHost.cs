@@ -206,6 +206,8 @@ public class GameHost
         foreach (Component c in go.GetComponents<Component>())
             foreach (string member in new[] { "text", "spriteName" })
                 if (Shown(c, member) is string value && value.Length > 0) text.Append(" [").Append(member).Append(": ").Append(value.Replace("\n", "\\n")).Append(']');
+        foreach (OTSprite sprite in go.GetComponents<OTSprite>())
+            if (sprite.spriteContainer != null) text.Append(" [container: ").Append(sprite.spriteContainer.name).Append(']');
         foreach (Animator animator in go.GetComponents<Animator>())
             foreach (AnimationInfo playing in animator.GetCurrentAnimationClipState(0)) text.Append(" [animation: ").Append(playing.clip.name).Append(']');
         text.AppendLine();

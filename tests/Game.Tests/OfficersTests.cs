@@ -59,6 +59,7 @@ public class OfficersTests
             string info = game.Do("tap " + Avatars + "/Avatar_01/Text_Name", "wait 2", "show " + Info);
             Assert.Contains("Text_CharacterName [text: Captain Tarik]", info);
             Assert.Contains("Text_Captain [text: CAPTAIN]", info);
+            Assert.Contains("Text_HumanMale [text: Human Male (TOS)]", info);
             // Back, and an engineer's category: the reserve holds none.
             game.Do("tap GameUI/Camera/Anchor/CharacterInfo/Bottom/CIBBack_Pannel", "wait 2", "tap " + Officers, "wait 2");
             game.Do("tap " + Avatars + "/Avatar_04/Text_Rank", "wait 2");

@@ -170,6 +170,10 @@ public class StoreAndRewardsTests
             game.Do("wait 5");
             Assert.Equal(2, CrewUniforms().Length);
             Assert.All(CrewUniforms(), body => Assert.StartsWith("TNG_", body));
+            // The Original Series, owned from the start, is worn again at once.
+            game.Do("tap " + Screens + "MainMenu/Anchor - Bottom/btn_Store", "wait 1", "tap " + Screens + "Store/StoreScreen_Center/btn_Special", "wait 1");
+            game.Do("tap " + Screens + "SpecialUniformScreen" + Tabs + "FirstTab/Centerpannel_09", "wait 1");
+            Assert.All(CrewUniforms(), body => Assert.EndsWith("officer_body", body));
             Assert.DoesNotContain("Exception", game.Output);
         }
         Directory.Delete(saveDir, true);

@@ -143,7 +143,7 @@ public partial class SessionManager
 		m_hashHUDDetails["FleetBadgeNumber"] = 0;
 		m_hashHUDDetails["ExperiencePoints"] = 0;
 		// The uniform generation that the store's first tab shows as owned (the Original Series) is a new player's.
-		m_hashHUDDetails["GenerationCodes"] = new ArrayList { "o1" };
+		m_hashHUDDetails["GenerationCodes"] = new ArrayList { "o882" };
 		m_hashHUDDetails["PurchasedPacks"] = new ArrayList();
 		// A new player's ship is the one the ship code's default names (the Original Series), owned from the start.
 		m_hashHUDDetails["PurchasedShipCodes"] = new ArrayList { Const.SHIP_TOS_CODE };
