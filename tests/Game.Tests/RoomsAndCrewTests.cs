@@ -288,7 +288,7 @@ public class RoomsAndCrewTests
             game.Do("tap " + TileAt(room), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Move", "wait 1", "tap " + TileAt(to), "wait 2");
             Assert.Equal("o1601", to.m_RoomData.roomCode);
             Assert.Equal(Tile.ETileType.Empty, room.getTileType());
-            Assert.Contains("Room", game.Do("show " + TileAt(to)));
+            Assert.Contains("\n  Room", game.Do("show " + TileAt(to)));
         }
     }
 
@@ -321,7 +321,7 @@ public class RoomsAndCrewTests
             game.Do("tap " + Anchor + "/RoomScreenInfo/Pannel/LabRight", "wait 1");
             game.Do("tap " + Anchor + "/RoomDestruction/BottomAnchor/BottomPanel09", "wait 1");
             Assert.Equal(Tile.ETileType.Empty, room.getTileType());
-            Assert.DoesNotContain("Room", game.Do("show " + TileAt(room)));
+            Assert.DoesNotContain("\n  Room", game.Do("show " + TileAt(room)));
             Assert.False(Map.m_pszRoomcount.ContainsKey("o1601"));
             Assert.Contains("btn_operations", game.Do("tap " + TileAt(room), "wait 1", "show " + Store));
         }
