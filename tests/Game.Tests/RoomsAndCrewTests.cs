@@ -72,12 +72,14 @@ public class RoomsAndCrewTests
     {
         using (var game = Start())
         {
-            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Starfleet Academy");
+            BuildFromStore(game, Tile.getTilePtr(28, 3), "Personnel", "Crew Quarters");
+            game.Do("wait 2");
+            BuildFromStore(game, Tile.getTilePtr(28, 5), "Personnel", "Starfleet Academy");
             game.Do("wait 2");
             string popup = BuildFromStore(game, Tile.getTilePtr(28, 4), "Personnel", "Starfleet Academy");
             Assert.Contains("lbl_Expansion [text: MAX LIMIT REACHED]", popup);
             Assert.Equal(Tile.ETileType.Empty, Tile.getTilePtr(28, 4).getTileType());
-            Assert.Equal(400, HUDdisplay.g_iCommand);
+            Assert.Equal(350, HUDdisplay.g_iCommand);
         }
     }
 
@@ -110,16 +112,18 @@ public class RoomsAndCrewTests
         }
     }
 
+    // With no crew aboard a room is refused with FREE CREW REQUIRED and nothing is taken; crew quarters build
+    // themselves, and their crew then build it.
     [Fact]
-    public void WithNoFreeCrewARoomStaysUnderConstruction()
+    public void ARoomOrderedWithNoFreeCrewIsRefusedUntilACrewMemberIsFree()
     {
         using (var game = Start())
         {
-            Tile lab = Tile.getTilePtr(28, 5);
-            BuildFromStore(game, lab, "Operations", "Command Center");
-            Assert.Null(lab.getAssignedAvatar());
-            game.Do("wait 70");
-            Assert.Equal(Tile.ETileState.Constructing, lab.getTileState());
+            Tile room = Tile.getTilePtr(28, 5);
+            Assert.Contains("lbl_Expansion [text: FREE CREW REQUIRED]", BuildFromStore(game, room, "Operations", "Command Center"));
+            Assert.Equal(Tile.ETileType.Empty, room.getTileType());
+            Assert.Contains("Text_CommandNo [text: 500]", game.Do("tap " + Store + "/Panel/btn_exit", "wait 1", "show " + Top));
+            BuildCommandCenter(game);
         }
     }
 

@@ -580,6 +580,12 @@ public class Map : IEventListener
 			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(30);
 			return;
 		}
+		// A room but crew quarters (which build themselves) needs a free crew member to build it.
+		if (roomCode != "o1922" && CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count == 0)
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(10);
+			return;
+		}
 		string price = string.Empty;
 		if (cost.command > 0) price += cost.command + " command ";
 		if (cost.research > 0) price += cost.research + " research ";
