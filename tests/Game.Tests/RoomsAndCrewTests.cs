@@ -183,9 +183,7 @@ public class RoomsAndCrewTests
             BuildFromStore(game, Tile.getTilePtr(28, 4), "Science", "Science Lab");
             BuildFromStore(game, Tile.getTilePtr(28, 5), "Operations", "Command Center");
         }
-        string file = System.IO.Path.Combine(saveDir, "Session", "SessionDetails.plist");
-        long begun = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 40;
-        System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), @"(<key>timeStamp</key>\s*<string>)\d+", "${1}" + begun));
+        SetSavedStartsBack(saveDir, 40);
         using (var game = new GameSession(saveDir))
         {
             Assert.Contains("Text_ActiveCrewReq [text: 0/2]", game.Do("wait 3", "show " + CrewCount));
@@ -200,6 +198,62 @@ public class RoomsAndCrewTests
             Assert.Equal(Tile.ETileState.Constructing, center.getTileState());
             game.Do("wait 20");
             Assert.Equal(Tile.ETileState.Occupied, center.getTileState());
+            Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
+        }
+    }
+
+    // The save's timers set back: they were begun that many seconds before the game starts again.
+    static void SetSavedStartsBack(string saveDir, int seconds)
+    {
+        string file = System.IO.Path.Combine(saveDir, "Session", "SessionDetails.plist");
+        long begun = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - seconds;
+        System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), @"(<key>timeStamp</key>\s*<string>)\d+", "${1}" + begun));
+    }
+
+    // A Command Center upgrading when the game closes, started again 100 seconds into its two minutes: the upgrade goes on
+    // for its time left and takes the room to level 2; the rooms built long ago have no "room has been built" notification to come.
+    [Fact]
+    public void AnUpgradeUnderWayWhenTheGameClosedEndsOnItsTimeLeftAfterARestart()
+    {
+        string saveDir;
+        using (var game = Start())
+        {
+            saveDir = game.SaveDir;
+            Upgrade(game, BuildCommandCenter(game));
+        }
+        SetSavedStartsBack(saveDir, 100);
+        using (var game = new GameSession(saveDir))
+        {
+            game.Do("wait 5");
+            Tile room = Tile.getTilePtr(28, 5);
+            Assert.Equal(Tile.ETileState.Upgrading, room.getTileState());
+            game.Do("wait 20");
+            Assert.Equal(2, room.getUpgradeLevel());
+            var built = System.Text.RegularExpressions.Regex.Matches(game.Output, @"Notification (\S+) \(ROOM_CONSTRUCTION\) scheduled");
+            Assert.Equal(2, built.Count);
+            Assert.All(built, m => Assert.Contains("Notification " + m.Groups[1].Value + " cancelled", game.Output));
+        }
+    }
+
+    // A crew member working the Command Center when the game closes, started again 40 seconds into its minute: the room
+    // keeps a crew member at work, and its income is collected when its time is up.
+    [Fact]
+    public void ACrewAssignmentUnderWayWhenTheGameClosedIsCollectedOnItsTimeLeftAfterARestart()
+    {
+        string saveDir;
+        using (var game = Start())
+        {
+            saveDir = game.SaveDir;
+            game.Do("tap " + TileAt(BuildCommandCenter(game)), "wait 1", "tap " + Anchor + "/MoveMenu/btn_Assign", "wait 1");
+        }
+        SetSavedStartsBack(saveDir, 40);
+        using (var game = new GameSession(saveDir))
+        {
+            Assert.Contains("Text_ActiveCrewReq [text: 1/2]", game.Do("wait 5", "show " + CrewCount));
+            Tile room = Tile.getTilePtr(28, 5);
+            Assert.Equal(Tile.ETileState.ResourceAssign, room.getTileState());
+            game.Do("wait 20", "tap " + TileAt(room), "wait 1");
+            Assert.Contains("Text_CommandNo [text: 400]", game.Do("show " + Top));
             Assert.Contains("Text_ActiveCrewReq [text: 2/2]", game.Do("show " + CrewCount));
         }
     }

@@ -825,7 +825,9 @@ public partial class SessionManager
 			SaveAchievementDetailsDic();
 			return;
 		}
-		Timer timer = tile.timeToconstruct ?? tile.timeToupgrade ?? tile.timeTorepair ?? tile.timeTotrain;
+		// A resource room's crew assignment runs on the room's own timer.
+		Timer timer = tile.getTileState() == Tile.ETileState.ResourceAssign ? tile.m_ptrICurrentRoom.GetTileTimer()
+			: tile.timeToconstruct ?? tile.timeToupgrade ?? tile.timeTorepair ?? tile.timeTotrain;
 		int now = TimerController.SharedInstance().GetTimeStamp();
 		int elapsed = timer != null ? (int)(timer.GetCurrentTime() / 1000f) : 0;
 		Avatar crew = tile.getAssignedAvatar();

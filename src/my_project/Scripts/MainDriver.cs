@@ -395,7 +395,8 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 	}
 
 	// The rooms the player placed go back on their tiles from the session (PlacedObjects); a room whose
-	// building had ended by now is built at once, one still being built goes on for its time left.
+	// building had ended by now is built at once (nothing left to announce), one still being built goes on for
+	// its time left, and so do an upgrade and a crew assignment under way.
 	void RestorePlacedRooms()
 	{
 		Hashtable placed = SessionManager.SharedInstance().GetPlacedObjects();
@@ -405,6 +406,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		keys.Sort(StringComparer.Ordinal);
 		int now = TimerController.SharedInstance().GetTimeStamp();
 		List<Tile> unfinished = new List<Tile>();
+		Dictionary<Tile, PlacedObjectsInfo> working = new Dictionary<Tile, PlacedObjectsInfo>();
 		foreach (string key in keys)
 		{
 			PlacedObjectsInfo info = new PlacedObjectsInfo((Hashtable)placed[key]);
@@ -420,26 +422,34 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 			if (built && tile.timeToconstruct != null)
 			{
 				tile.timeToconstruct.SetRemainingTimetoCurrent(null);
+				TimerController.SharedInstance().Reschedule(tile.timeToconstruct);
 				// Only crew quarters finish on their timer with no builder: another built room is finished here.
 				if (info.code != "o1922")
+				{
 					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_ROOMCONSTRUCTION_COMPLETE, new Hashtable { { "tile", tile } });
+					tile.timeToconstruct = null;
+				}
 			}
 			else if (!built && tile.timeToconstruct != null)
 			{
 				tile.timeToconstruct.SetStartTime(info.timeStamp);
+				TimerController.SharedInstance().Reschedule(tile.timeToconstruct);
 				if (info.code != "o1922")
 					unfinished.Add(tile);
 			}
+			if (info.WorkSchedule == Tile.ETileState.Upgrading.ToString() || info.WorkSchedule == Tile.ETileState.ResourceAssign.ToString())
+				working[tile] = info;
 		}
 		if (keys.Count > 0)
 			Debug.Log("MainDriver: " + keys.Count + " placed rooms restored");
-		if (unfinished.Count > 0)
-			StartCoroutine(SendBuilders(unfinished));
+		if (unfinished.Count > 0 || working.Count > 0)
+			StartCoroutine(SendBuilders(unfinished, working));
 	}
 
 	// A room restored under construction gets its builder as Map.BuildRoom gives one: a free crew member walks there.
-	// The crew come aboard with their quarters, on the next frame.
-	IEnumerator SendBuilders(List<Tile> tiles)
+	// An upgrade under way starts again as its button starts it, a crew assignment as the room's Assign does, each
+	// counting from its saved start. The crew come aboard with their quarters, on the next frame.
+	IEnumerator SendBuilders(List<Tile> tiles, Dictionary<Tile, PlacedObjectsInfo> working)
 	{
 		yield return null;
 		foreach (Tile tile in tiles)
@@ -447,6 +457,18 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 			Avatar builder = CharacterControl.SharedInstance().SetClosestFreeCrewMemberOnPath(tile);
 			if (builder != null)
 				tile.setAssignedCrew(builder);
+		}
+		foreach (KeyValuePair<Tile, PlacedObjectsInfo> work in working)
+		{
+			if (work.Value.WorkSchedule == Tile.ETileState.ResourceAssign.ToString())
+			{
+				((ResourceRoom)work.Key.m_ptrICurrentRoom).ResourceRoomAssignment(null, work.Value.timeStamp);
+				continue;
+			}
+			Map.GetSharedInstance().StartRoomUpgrade(work.Key);
+			work.Key.timeToupgrade.SetStartTime(work.Value.timeStamp);
+			TimerController.SharedInstance().Reschedule(work.Key.timeToupgrade);
+			SessionManager.SharedInstance().AddPlacedObject(work.Key);
 		}
 	}
 

@@ -91,6 +91,15 @@ public class TimerController : MonoBehaviour
 		Utility.scheduleNotification(type, seconds, NotificationText(type), NotificationId(timer));
 	}
 
+	// A timer whose start was moved (one restored from the session, or ended now): its notification is for the
+	// time it has left, and none once it has ended.
+	public void Reschedule(Timer timer)
+	{
+		Utility.cancleNotification(NotificationId(timer));
+		if (!timer.IsFinished())
+			ScheduleNotification(timer, timer.GetNotificationType(), timer.GetTimeRemaining() / 1000f);
+	}
+
 	// The settings' switches: officers healed (the "allNotification" switch), exploration, and tasks for the rest.
 	private static bool NotificationSwitchOn(Const.NOTIFICATION_TYPE type)
 	{

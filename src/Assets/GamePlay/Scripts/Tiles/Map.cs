@@ -665,7 +665,7 @@ public class Map : IEventListener
 	}
 
 	// The upgrade button was paid: the room's upgrade timer of its next level starts and a free crew member walks there.
-	private void StartRoomUpgrade(Tile tile)
+	public void StartRoomUpgrade(Tile tile)
 	{
 		if (tile.m_ptrICurrentRoom == null)
 		{
