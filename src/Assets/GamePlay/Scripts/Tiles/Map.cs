@@ -580,6 +580,12 @@ public class Map : IEventListener
 			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(30);
 			return;
 		}
+		// A room but crew quarters (which build themselves) needs a free crew member to build it.
+		if (roomCode != "o1922" && CharacterControl.SharedInstance().GetFreeCrewAvatarList().Count == 0)
+		{
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(10);
+			return;
+		}
 		string price = string.Empty;
 		if (cost.command > 0) price += cost.command + " command ";
 		if (cost.research > 0) price += cost.research + " research ";
@@ -659,7 +665,7 @@ public class Map : IEventListener
 	}
 
 	// The upgrade button was paid: the room's upgrade timer of its next level starts and a free crew member walks there.
-	private void StartRoomUpgrade(Tile tile)
+	public void StartRoomUpgrade(Tile tile)
 	{
 		if (tile.m_ptrICurrentRoom == null)
 		{
