@@ -211,7 +211,7 @@ public class RoomsAndCrewTests
     }
 
     // A Command Center upgrading when the game closes, started again 100 seconds into its two minutes: the upgrade goes on
-    // for its time left and takes the room to level 2; the rooms built long ago have no "room has been built" notification to come.
+    // for its time left and takes the room to level 2; the rooms built long ago schedule no "room has been built" notification.
     [Fact]
     public void AnUpgradeUnderWayWhenTheGameClosedEndsOnItsTimeLeftAfterARestart()
     {
@@ -229,9 +229,7 @@ public class RoomsAndCrewTests
             Assert.Equal(Tile.ETileState.Upgrading, room.getTileState());
             game.Do("wait 20");
             Assert.Equal(2, room.getUpgradeLevel());
-            var built = System.Text.RegularExpressions.Regex.Matches(game.Output, @"Notification (\S+) \(ROOM_CONSTRUCTION\) scheduled");
-            Assert.Equal(2, built.Count);
-            Assert.All(built, m => Assert.Contains("Notification " + m.Groups[1].Value + " cancelled", game.Output));
+            Assert.DoesNotContain("(ROOM_CONSTRUCTION) scheduled", game.Output);
         }
     }
 

@@ -407,6 +407,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		int now = TimerController.SharedInstance().GetTimeStamp();
 		List<Tile> unfinished = new List<Tile>();
 		Dictionary<Tile, PlacedObjectsInfo> working = new Dictionary<Tile, PlacedObjectsInfo>();
+		TimerController.SharedInstance().m_bHoldNotifications = true;
 		foreach (string key in keys)
 		{
 			PlacedObjectsInfo info = new PlacedObjectsInfo((Hashtable)placed[key]);
@@ -422,7 +423,6 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 			if (built && tile.timeToconstruct != null)
 			{
 				tile.timeToconstruct.SetRemainingTimetoCurrent(null);
-				TimerController.SharedInstance().Reschedule(tile.timeToconstruct);
 				// Only crew quarters finish on their timer with no builder: another built room is finished here.
 				if (info.code != "o1922")
 				{
@@ -440,6 +440,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 			if (info.WorkSchedule == Tile.ETileState.Upgrading.ToString() || info.WorkSchedule == Tile.ETileState.ResourceAssign.ToString())
 				working[tile] = info;
 		}
+		TimerController.SharedInstance().m_bHoldNotifications = false;
 		if (keys.Count > 0)
 			Debug.Log("MainDriver: " + keys.Count + " placed rooms restored");
 		if (unfinished.Count > 0 || working.Count > 0)

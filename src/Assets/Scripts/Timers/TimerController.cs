@@ -9,6 +9,8 @@ public class TimerController : MonoBehaviour
 
 	private List<Timer> m_lstTimers = new List<Timer>();
 	private List<CountDownTimer> m_lstCountDownTimers = new List<CountDownTimer>();
+	// While the saved rooms are placed again, their timers announce nothing: what is left to come is scheduled after.
+	public bool m_bHoldNotifications;
 
 	public static TimerController SharedInstance()
 	{
@@ -86,7 +88,7 @@ public class TimerController : MonoBehaviour
 	// cancelled when the timer goes first.
 	private void ScheduleNotification(Timer timer, Const.NOTIFICATION_TYPE type, float seconds)
 	{
-		if (type == Const.NOTIFICATION_TYPE.NONE || !NotificationSwitchOn(type))
+		if (type == Const.NOTIFICATION_TYPE.NONE || m_bHoldNotifications || !NotificationSwitchOn(type))
 			return;
 		Utility.scheduleNotification(type, seconds, NotificationText(type), NotificationId(timer));
 	}
