@@ -466,7 +466,9 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 				((ResourceRoom)work.Key.m_ptrICurrentRoom).ResourceRoomAssignment(null, work.Value.timeStamp);
 				continue;
 			}
+			TimerController.SharedInstance().m_bHoldNotifications = true;
 			Map.GetSharedInstance().StartRoomUpgrade(work.Key);
+			TimerController.SharedInstance().m_bHoldNotifications = false;
 			work.Key.timeToupgrade.SetStartTime(work.Value.timeStamp);
 			TimerController.SharedInstance().Reschedule(work.Key.timeToupgrade);
 			SessionManager.SharedInstance().AddPlacedObject(work.Key);

@@ -9,7 +9,7 @@ public class TimerController : MonoBehaviour
 
 	private List<Timer> m_lstTimers = new List<Timer>();
 	private List<CountDownTimer> m_lstCountDownTimers = new List<CountDownTimer>();
-	// While the saved rooms are placed again, their timers announce nothing: what is left to come is scheduled after.
+	// While the saved rooms and their upgrades are set up again, their timers announce nothing: what is left to come is scheduled after.
 	public bool m_bHoldNotifications;
 
 	public static TimerController SharedInstance()
