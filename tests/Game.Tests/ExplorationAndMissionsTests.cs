@@ -128,6 +128,9 @@ public class ExplorationAndMissionsTests
             game.Do("tap " + Popups + "/MissionSuccess/Anchor - Right/btn_Accept", "wait 1");
             Assert.Empty(kelvar.GetRemainingTasks());
             Assert.Equal(science + 5, OfficerScience("o1001"));
+            // With no task left, Kelvar tapped again shows the system completed.
+            Assert.Contains("Text_Completed", game.Do("tap " + Sector1 + "/Kelvar", "wait 1", "show " + Probing));
+            game.Do("tap " + Probing + "/BottomPannel_05", "wait 1");
             // The mission is over and its officer back: the same captain goes on Orvane's mission next.
             Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
             ExplorationMapMenuAction orvane = ExploreSystem(game, "Orvane");
@@ -182,6 +185,7 @@ public class ExplorationAndMissionsTests
             Assert.Empty(MissionControl.SharedInstance().m_pszMissionList);
             Assert.Equal(ESystemStatus.MISSION_READY, orvane.GetSystemStatus());
             Assert.Single(orvane.GetRemainingTasks());
+            Assert.Contains("Text_Title [text: DISTRESS CALL]", game.Do("tap " + Sector1 + "/Orvane", "wait 1", "show " + Popups + "/StartMission"));
             Assert.Contains(Avatar.GetAvatarByOfficerCode("o1001"), Avatar.GetAllSickOfficers());
         }
     }

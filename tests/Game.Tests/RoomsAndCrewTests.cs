@@ -187,6 +187,11 @@ public class RoomsAndCrewTests
         using (var game = new GameSession(saveDir))
         {
             Assert.Contains("Text_ActiveCrewReq [text: 0/2]", game.Do("wait 3", "show " + CrewCount));
+            // Each has its "room has been built" notification once, for its time left; the quarters built before, none.
+            var left = System.Text.RegularExpressions.Regex.Matches(game.Output, @"\(ROOM_CONSTRUCTION\) scheduled in (\d+) s");
+            Assert.Equal(2, left.Count);
+            Assert.InRange(int.Parse(left[0].Groups[1].Value), 75, 80);
+            Assert.InRange(int.Parse(left[1].Groups[1].Value), 15, 20);
             Tile lab = Tile.getTilePtr(28, 4), center = Tile.getTilePtr(28, 5);
             Assert.NotNull(lab.getAssignedAvatar());
             Assert.NotNull(center.getAssignedAvatar());

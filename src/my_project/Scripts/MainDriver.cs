@@ -407,6 +407,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 		int now = TimerController.SharedInstance().GetTimeStamp();
 		List<Tile> unfinished = new List<Tile>();
 		Dictionary<Tile, PlacedObjectsInfo> working = new Dictionary<Tile, PlacedObjectsInfo>();
+		List<Timer> left = new List<Timer>();
 		TimerController.SharedInstance().m_bHoldNotifications = true;
 		foreach (string key in keys)
 		{
@@ -433,7 +434,7 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 			else if (!built && tile.timeToconstruct != null)
 			{
 				tile.timeToconstruct.SetStartTime(info.timeStamp);
-				TimerController.SharedInstance().Reschedule(tile.timeToconstruct);
+				left.Add(tile.timeToconstruct);
 				if (info.code != "o1922")
 					unfinished.Add(tile);
 			}
@@ -441,6 +442,8 @@ public partial class MainDriver : MonoBehaviour, IEventListener
 				working[tile] = info;
 		}
 		TimerController.SharedInstance().m_bHoldNotifications = false;
+		foreach (Timer timer in left)
+			TimerController.SharedInstance().Reschedule(timer);
 		if (keys.Count > 0)
 			Debug.Log("MainDriver: " + keys.Count + " placed rooms restored");
 		if (unfinished.Count > 0 || working.Count > 0)

@@ -294,6 +294,12 @@ public class ExplorationMapMenuAction : MonoBehaviour, IEventListener
 			UIController.GetSharedInstance().SetState(UIController.EUIState.ExplorationSystemCompleted);
 			break;
 		case ESystemStatus.MISSION_READY:
+			// A won mission's Accept takes its task off after setting the system ready: with none left it is completed.
+			if (m_pszRemainingTasks.Count == 0)
+			{
+				SetSystemStatus(ESystemStatus.COLLECT_REWARDS);
+				goto case ESystemStatus.COLLECT_REWARDS;
+			}
 			UIController.GetSharedInstance().SetState(UIController.EUIState.ExplorationMissionReady);
 			StartCurrentTask();
 			break;
