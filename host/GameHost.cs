@@ -87,6 +87,7 @@ public class GameHost
                 break;
             case "hold":
                 int cut = rest.LastIndexOf(' ');
+                if (cut < 0) { m_output.WriteLine("hold takes an object path and seconds"); break; }
                 Touch(rest.Substring(0, cut), Vector2.zero, float.Parse(rest.Substring(cut + 1), CultureInfo.InvariantCulture));
                 break;
             case "back":
@@ -115,6 +116,7 @@ public class GameHost
                     break;
                 }
                 string[] parts = rest.Split(' ');
+                if (parts.Length < 3) { m_output.WriteLine("drag takes an object path and dx dy, or onto an object path"); break; }
                 float dx = float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture);
                 float dy = float.Parse(parts[parts.Length - 1], CultureInfo.InvariantCulture);
                 Touch(string.Join(" ", parts.Take(parts.Length - 2)), new Vector2(dx, dy));
