@@ -167,7 +167,7 @@ namespace Cards_Ability
             if (!PvPBattle.GetSharedInstance().m_pszPlayerShipsInfo.Contains(info))
             {
                 int turns = info.CardAssignedIncombat.secondaryAbilitynoOfTurns;
-                RepeatableCallsbacks call = new RepeatableCallsbacks(()=>DiscardCard(info), turns, false, info.CardAssignedIncombat.code, info.code);
+                RepeatableCallsbacks call = new RepeatableCallsbacks(()=>DiscardOfficerCard(info), turns, false, info.CardAssignedIncombat.code, info.code);
 
                 for (int i = 0; i < Repeatable_callbacks.Count; i++)
                 {
@@ -197,7 +197,7 @@ namespace Cards_Ability
             for (int i = 0; i < Repeatable_callbacks.Count; i++)
             {
                 if (Repeatable_callbacks[i].enemy != Turn)
-                    break;
+                    continue;
                 if (Repeatable_callbacks[i].numberofturns > 0)
                 {
                     Repeatable_callbacks[i].numberofturns--;

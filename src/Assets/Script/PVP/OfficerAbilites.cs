@@ -733,7 +733,7 @@ public class OfficerAbilites
 		{
 			if(Repeatable_callbacks[i].enemy!=Turn)
 			{
-				break;
+				continue;
 			}
 			if(Repeatable_callbacks[i].numberofturns>0)
 			{
