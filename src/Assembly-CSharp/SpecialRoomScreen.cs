@@ -214,6 +214,10 @@ public class SpecialRoomScreen : MonoBehaviour {
 		{
 			ParseStorageCapacity(cost[upgradeLevel],cost[3],61);
 		}
+		else
+		{
+			ParseStorageCapacity(cost[upgradeLevel-1],cost[3],61);
+		}
 		for(int i = 0;i<storage;i++)
 		{
 			m_ptrRoomInfoProgressBartwo.transform.GetChild(i).gameObject.SetActive(true);
