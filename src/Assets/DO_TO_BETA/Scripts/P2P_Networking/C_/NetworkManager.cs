@@ -95,7 +95,7 @@ public class NetworkManager : MonoBehaviour
         hostListPending = true;
         MasterServer.ClearHostList();
         MasterServer.RequestHostList(gameName);
-        StartCoroutine(WaitForHost(UnityEngine.Random.Range(0.1f, 2f)));
+        StartCoroutine("WaitForHost", UnityEngine.Random.Range(0.1f, 2f));
     }
 
     void ResetHostList()
@@ -103,7 +103,7 @@ public class NetworkManager : MonoBehaviour
         hostListPending = true;
         MasterServer.ClearHostList();
         MasterServer.RequestHostList(gameName);
-        StartCoroutine(WaitForHost(UnityEngine.Random.Range(0.1f, 5)));
+        StartCoroutine("WaitForHost", UnityEngine.Random.Range(0.1f, 5f));
     }
 
     public IEnumerator WaitForHost(float waitime=0)
@@ -747,7 +747,7 @@ public class NetworkManager : MonoBehaviour
 
         if (PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning())
         {
-            StartCoroutine(WaitForBot(1f));
+            StartCoroutine("WaitForBot", 1f);
             PVP_UIController.GetSharedInstance().Searching.transform.FindChild("Cancel").gameObject.SetActive(false);
         }
         else
