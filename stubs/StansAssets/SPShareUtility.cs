@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class SPShareUtility
 {
-    public static void FacebookShare(string message)
+    public static void FacebookShare(string message, Texture2D image = null)
     {
         Debug.Log("[Facebook share] " + message);
     }
