@@ -559,6 +559,13 @@ public class Map : IEventListener
 		SetSortingLayer(false);
 		SessionManager.SharedInstance().AddPlacedObject(from);
 		SessionManager.SharedInstance().AddPlacedObject(to);
+		foreach (Hashtable info in m_hashAvatarTrainingInfo.Values)
+		{
+			if (info["tile"] as Tile == from)
+			{
+				info["tile"] = to;
+			}
+		}
 		RecountRooms();
 		return true;
 	}
@@ -851,6 +858,7 @@ public class Map : IEventListener
 					tile.setTileType((Tile.ETileType)grid.TypeofRoom);
 				}
 			}
+			LinkPathNodes();
 			break;
 		case EventId.EVENT_INITIATE_ROOMDESTRUCTION:
 			// The deconstruction screen's yes: the room goes, its tile is free, and the counts and the session follow.
