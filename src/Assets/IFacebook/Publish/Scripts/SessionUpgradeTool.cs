@@ -574,7 +574,7 @@ public class SessionUpgradeTool : MonoBehaviour {
 				userSessionLog.Append ("------------ ::: "+ userName +"   ::: ------------");
 				userIndex ++;
 				setUserName(userDirectoriesList[userIndex].ToString().Trim());
-				StartCoroutine(uploadSession(userName , DOWNLOAD_PATH  + userName + "/" + userName +"_modified.zip")); 
+				UploadSession(); 
 			}
 
 		}
@@ -594,7 +594,7 @@ public class SessionUpgradeTool : MonoBehaviour {
 					userSessionLog.Append ("------------ ::: "+ userName +"   ::: ------------");
 					userIndex ++;
 					setUserName(userDirectoriesList[userIndex].ToString().Trim());
-					StartCoroutine(uploadSession(userName , DOWNLOAD_PATH  + userName + "/" + userName +"_modified.zip"));
+					UploadSession();
 
 				}
 
@@ -608,6 +608,17 @@ public class SessionUpgradeTool : MonoBehaviour {
 				userSessionLog.Append ("Error Description : " + www.text + ": Error uploading session file : Status No Success --> " + userName);
 				
 				Debug.Log("USER: session not uploaded error 2" + www.text );
+
+				if(userIndex < userDirectoriesList.Count - 1){
+					userSessionLog.Append ("------------ ::: "+ userName +"   ::: ------------");
+					userIndex ++;
+					setUserName(userDirectoriesList[userIndex].ToString().Trim());
+					UploadSession();
+				}
+
+				if(userSessionLog != null){
+					userSessionLog.writeFile(USERSESSION_PATH + userName + ".txt");
+				}
 			}
 		}
 		
