@@ -66,7 +66,7 @@ public partial class UIController : IEventListener
 			List<ShipCostHolder> fleetList=fleetBadgeList.FindAll(delegate(ShipCostHolder x) { return x.guildLevel==guild;});
 			List<ShipCostHolder> badgeList=bagdeList.FindAll(delegate(ShipCostHolder x) { return x.guildLevel==guild;});
 			
-			if(guild!=0 && fleetList.Count==0 && badgeList.Count==0)
+			if(!fleetBadgeList.Exists(delegate(ShipCostHolder x) { return x.guildLevel>=guild;}) && !bagdeList.Exists(delegate(ShipCostHolder x) { return x.guildLevel>=guild;}))
 				break;
 			for(int i=0; i<fleetList.Count; i++)
 			   mData.Add(fleetList[i].data);

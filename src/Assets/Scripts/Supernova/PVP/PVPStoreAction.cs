@@ -1135,7 +1135,7 @@ public class PVPStoreAction : MonoBehaviour, IEventListener
         {
             List<ShipCostHolder> tempListFleetBadges = shipCostListFleetBadgesPerGuild.FindAll(x => x.guildLevel == guild);
             List<ShipCostHolder> tempListDiliPerGuild = shipCostListDilithiumPerGuild.FindAll(x => x.guildLevel == guild);
-            if (tempListFleetBadges.Count == 0 && tempListDiliPerGuild.Count == 0)
+            if (!shipCostListFleetBadgesPerGuild.Exists(x => x.guildLevel >= guild) && !shipCostListDilithiumPerGuild.Exists(x => x.guildLevel >= guild))
             {
                 break;
             }
