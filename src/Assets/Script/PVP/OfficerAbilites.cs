@@ -387,7 +387,10 @@ public class OfficerAbilites
 							PvPBattle.GetSharedInstance().UpdateSheildhud(_ally[j]);
 							
 						}
-						Discardofficers.Add(_officer);
+						if(!_IsEnemy)
+						{
+							Discardofficers.Add(_officer);
+						}
 						break;
 					case "30":
 						List<ShipsInfo> _allyShiphit = (!_IsEnemy)?PvPBattle.GetSharedInstance().m_pszPlayerShipsInfo:PvPBattle.GetSharedInstance().m_pszEnemyShipsInfo;
@@ -402,7 +405,10 @@ public class OfficerAbilites
 								for(int l=0; l<_allyShiphit[j].selectedcards.Count;l++)
 								{
 					
-									PvPBattle.GetSharedInstance().Abilitycards.Add(_allyShiphit[j].selectedcards[l]);
+									if(!_IsEnemy)
+									{
+										PvPBattle.GetSharedInstance().Abilitycards.Add(_allyShiphit[j].selectedcards[l]);
+									}
 
 								}
 								break;
@@ -410,7 +416,10 @@ public class OfficerAbilites
 							
 						}
 					
-						Discardofficers.Add(_officer);
+						if(!_IsEnemy)
+						{
+							Discardofficers.Add(_officer);
+						}
 						break;
 					case "32":		GameObject temp=null;					
 							if(!_IsEnemy)
