@@ -393,7 +393,8 @@ public partial class Avatar : IEventListener
 			if (leg != null && m_bIsVIP == false) {
 				m_OTLeg = leg.GetComponentsInChildren<OTAnimatingSprite> (true);
 				foreach (OTAnimatingSprite x in m_OTLeg) {
-					x.tintColor = ((AvatarHumanInfo)m_OfficerInfo.avatarInfo).skinColor.color;
+					if (m_OfficerInfo.avatarInfo.GetType () == typeof(AvatarHumanInfo))
+						x.tintColor = ((AvatarHumanInfo)m_OfficerInfo.avatarInfo).skinColor.color;
 				}
 			}
 		} else {
