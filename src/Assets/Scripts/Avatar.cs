@@ -430,7 +430,7 @@ public partial class Avatar : IEventListener
 
                             if (headObj.GetComponent<MeshRenderer>() == null)
                             {
-                                m_ptrGameObject.AddComponent<MeshRenderer>();
+                                headObj.gameObject.AddComponent<MeshRenderer>();
                             }
 
                             headObj.GetComponent<MeshRenderer>().material = OT.GetMaterial("transparent");
@@ -466,10 +466,10 @@ public partial class Avatar : IEventListener
                         }
                         else
                         {
+                            containerName = m_OfficerInfo.code;
                             m_OTContainer = OT.ContainerByName(m_OfficerInfo.code) as OTSpriteAtlasCocos2D;
                             if (m_OTContainer == null)
                             {
-                                containerName = m_OfficerInfo.code;
 
                                 if (BundleDownloader.GetSharedInstance().getBundle(BundleDownloader.BUNDLEID.AVATARS_NEW)
                                         .Contains(m_OfficerInfo.code + "_prefab"))
@@ -486,11 +486,14 @@ public partial class Avatar : IEventListener
                             }
                         }
 
-                        bodyContainer.transform.parent = GameObject.Find("OT/Containers").transform;
-                        m_OTContainer.name = containerName;
+                        if (bodyContainer != null)
+                        {
+                            bodyContainer.transform.parent = GameObject.Find("OT/Containers").transform;
+                            m_OTContainer.name = containerName;
+                        }
                     }
 
-                    if (m_OTContainer.isReady)
+                    if (m_OTContainer != null && m_OTContainer.isReady)
                     {
                         m_OTAnimation = OT.AnimationByName(info.code);
 
@@ -565,11 +568,14 @@ public partial class Avatar : IEventListener
                                             OTSpriteAtlasCocos2D>();
                             }
 
-                            bodyContainer.transform.parent = GameObject.Find("OT/Containers").transform;
-                            m_OTContainerBody.name = info.uniformCode.code;
+                            if (bodyContainer != null)
+                            {
+                                bodyContainer.transform.parent = GameObject.Find("OT/Containers").transform;
+                                m_OTContainerBody.name = info.uniformCode.code;
+                            }
                         }
 
-                        if (m_OTContainerBody.isReady)
+                        if (m_OTContainerBody != null && m_OTContainerBody.isReady)
                         {
                             m_OTAnimationBody = OT.AnimationByName(info.uniformCode.code);
                             if (m_OTAnimationBody == null)
@@ -630,11 +636,14 @@ public partial class Avatar : IEventListener
                                             OTSpriteAtlasCocos2D>();
                             }
 
-                            headContainer.transform.parent = GameObject.Find("OT/Containers").transform;
-                            m_OTContainer.name = headcode;
+                            if (headContainer != null)
+                            {
+                                headContainer.transform.parent = GameObject.Find("OT/Containers").transform;
+                                m_OTContainer.name = headcode;
+                            }
                         }
 
-                        if (m_OTContainer.isReady)
+                        if (m_OTContainer != null && m_OTContainer.isReady)
                         {
                             m_OTAnimation = OT.AnimationByName(headcode);
 
