@@ -255,12 +255,12 @@ public partial class Avatar : IEventListener
 	                       {
 								foreach(Tile tile in Map.m_pszTileArray)
 								{
-									if (tile == null) ht.Add("Start", GetCurrentOccupiedTile().getTileGameObject());
+									if (tile == null) continue;
 									
 									if(tile.IsTouched(hit.collider))
 									{
 										
-										ht.Add ("Start", tile.getTileGameObject());
+										ht["Start"] = tile.getTileGameObject();
 									}
 								}
 
@@ -726,7 +726,7 @@ public partial class Avatar : IEventListener
 							rnd = UnityEngine.Random.Range(0, OfficerRoomHotSpots.GetAllOfficersHotSpots()[m_OfficerInfo.officerClass].roomHotSpots.Count);
 							
 							currentHotspotCode = m_CurrentTargetHotspot.code;
-						} while (currentHotspotCode == 
+						} while (OfficerRoomHotSpots.GetAllOfficersHotSpots()[m_OfficerInfo.officerClass].roomHotSpots.Count > 1 && currentHotspotCode == 
 							OfficerRoomHotSpots.GetAllOfficersHotSpots()[m_OfficerInfo.officerClass].roomHotSpots[rnd].code);
 
 						m_CurrentTargetHotspot = OfficerRoomHotSpots.GetAllOfficersHotSpots()[m_OfficerInfo.officerClass].roomHotSpots[rnd];
@@ -740,7 +740,7 @@ public partial class Avatar : IEventListener
 							rnd = UnityEngine.Random.Range(0, m_ptrCurrentOccupiedTile.m_HotSpots.Count);
 
 							currentHotspotCode = m_CurrentTargetHotspot.code;
-						} while (currentHotspotCode ==
+						} while (m_ptrCurrentOccupiedTile.m_HotSpots.Count > 1 && currentHotspotCode ==
 							m_ptrCurrentOccupiedTile.m_HotSpots[rnd].code);
 						
 						m_CurrentTargetHotspot = m_ptrCurrentOccupiedTile.m_HotSpots[rnd];
