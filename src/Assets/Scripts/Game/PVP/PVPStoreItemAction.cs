@@ -34,9 +34,12 @@ public class PVPStoreItemAction : MonoBehaviour
 		
 		if(splitArray[0] != Const.PVP_SHIPS_CATEGORY_CODE)
 		{	isVisable = false;
-			if(image.mainTexture != null) 
-			Resources.UnloadAsset(image.mainTexture );
-			image.mainTexture = null;
+			if(image != null)
+			{
+				if(image.mainTexture != null) 
+				Resources.UnloadAsset(image.mainTexture );
+				image.mainTexture = null;
+			}
 			
 		}
 	}
@@ -56,6 +59,8 @@ public class PVPStoreItemAction : MonoBehaviour
 			}
 		}
 		string[] splitArray = code.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+		if(splitArray.Length == 0)
+			yield break;
 		
 		if(splitArray[0] == Const.PVP_SHIP_TICKET_CATEGORY_CODE && image.mainTexture == null)
 		{	
@@ -123,7 +128,7 @@ public class PVPStoreItemAction : MonoBehaviour
 				yield return null;
 			}
 			texture=Utility.getTextureFromBundle(BundleDownloader.BUNDLEID.PVP_CARDSINFO, splitArray[1] + "_1");
-			_spriterenderer.sprite =  Utility.instantiateGameObjectFormBundle(BundleDownloader.BUNDLEID.PVP_SHIPSINFO, splitArray[1] + "_1", 0, 1);
+			_spriterenderer.sprite =  Utility.instantiateGameObjectFormBundle(BundleDownloader.BUNDLEID.PVP_CARDSINFO, splitArray[1] + "_1", 0, 1);
 			
 			image.transform.localScale = Vector3.one;
 			yield return null;
