@@ -358,7 +358,7 @@ public class HUDdisplay : IEventListener
 			g_iFleetBadges -= _fleetBadges;
 			if(discount > 0)
 			{
-				_dilithium = (_dilithium*discount)/100;
+				_dilithium = Mathf.RoundToInt(_dilithium*(1-(discount/100f)));
 				g_iDilithium -= _dilithium;
 			}
 			else
@@ -1234,14 +1234,14 @@ public class HUDdisplay : IEventListener
 		if(g_iCommand<result_cost)
 		{
 			TextBlink.getSharedInstance().setParentObject(go);
-			TextBlink.getSharedInstance().playBlinkAnimation(_cost.command.ToString(),pLblgoText);
+			TextBlink.getSharedInstance().playBlinkAnimation(result_cost.ToString(),pLblgoText);
 
 		}
 		else
 		{
 			if(result_cost!=0)
 			{
-				pLblgoText.text=_cost.command.ToString();
+				pLblgoText.text=result_cost.ToString();
 			}
 			else
 			{
@@ -1263,13 +1263,13 @@ public class HUDdisplay : IEventListener
 		if(g_iResearch<result_cost)
 		{
 			TextBlink.getSharedInstance().setParentObject(go2);
-			TextBlink.getSharedInstance().playBlinkAnimation(_cost.research.ToString(),pLblgoText2);
+			TextBlink.getSharedInstance().playBlinkAnimation(result_cost.ToString(),pLblgoText2);
 		}
 		else
 		{
 			if(result_cost!=0)
 			{
-				pLblgoText2.text=_cost.research.ToString();
+				pLblgoText2.text=result_cost.ToString();
 			}
 			else
 			{
@@ -1290,13 +1290,13 @@ public class HUDdisplay : IEventListener
 		if(g_iPower<result_cost)
 		{
 			TextBlink.getSharedInstance().setParentObject(go3);
-			TextBlink.getSharedInstance().playBlinkAnimation(_cost.power.ToString(),pLblgoText3);
+			TextBlink.getSharedInstance().playBlinkAnimation(result_cost.ToString(),pLblgoText3);
 		}
 		else
 		{
 			if(result_cost!=0)
 			{
-				pLblgoText3.text=_cost.power.ToString();
+				pLblgoText3.text=result_cost.ToString();
 			}
 			else
 			{
@@ -1319,13 +1319,13 @@ public class HUDdisplay : IEventListener
 			if(g_iDilithium<result_cost)
 			{
 				TextBlink.getSharedInstance().setParentObject(go4);
-				TextBlink.getSharedInstance().playBlinkAnimation(_cost.badges.ToString(),pLblgoText4);
+				TextBlink.getSharedInstance().playBlinkAnimation(result_cost.ToString(),pLblgoText4);
 			}
 			else
 			{
 				if(result_cost!=0)
 				{
-					pLblgoText4.text=_cost.badges.ToString();
+					pLblgoText4.text=result_cost.ToString();
 				}
 				else
 				{

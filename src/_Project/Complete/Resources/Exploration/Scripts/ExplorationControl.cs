@@ -1611,11 +1611,11 @@ public class ExplorationControl : IEventListener
                 dilithiumLabel.transform.localPosition = new Vector3(170, 1, 0);
                 dilithiumLabel.fontSize = 40;
                 TextBlink.getSharedInstance().setParentObject(dilithiumLabel.transform.parent);
-                TextBlink.getSharedInstance().playBlinkAnimation(_cost.badges.ToString(), dilithiumLabel);
+                TextBlink.getSharedInstance().playBlinkAnimation(discountedCost.ToString(), dilithiumLabel);
             }
             else
             {
-                dilithiumLabel.text = _cost.badges.ToString();
+                dilithiumLabel.text = discountedCost.ToString();
                 dilithiumLabel.transform.localPosition = new Vector3(190, 1, 0);
             }
         }
