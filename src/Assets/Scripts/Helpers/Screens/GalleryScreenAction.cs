@@ -126,6 +126,9 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
 
     public void OnClickDelete() {
         m_strTempScreenShotName = GetImageName();
+        if (m_strTempScreenShotName == null) {
+            return;
+        }
         UIController.GetSharedInstance().GetPopupSharedInstance().LaunchScreenShotDeletionConfirmation();
     }
 
@@ -279,7 +282,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
 
     public void OnClickFBshare() {
 
-        int index = m_iDeletingImageId;
+        int index = currentImageName != null ? int.Parse(currentImageName.Substring("SavedScreen".Length)) : m_iDeletingImageId;
         Hashtable data = new Hashtable();
         data.Add("imageId", index);
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_FB_POST_IMAGE, data);
@@ -291,7 +294,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
 
     public void OnClickTWshare() {
         SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_HUD_Button_Confirm, 1f, false, 1, -1);
-        int index = m_iDeletingImageId;
+        int index = currentImageName != null ? int.Parse(currentImageName.Substring("SavedScreen".Length)) : m_iDeletingImageId;
         Hashtable data = new Hashtable();
         data.Add("imageId", index);
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TWITTER_POST_IMAGE, data);
