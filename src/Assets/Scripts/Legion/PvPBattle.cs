@@ -396,20 +396,18 @@ public partial class PvPBattle : IEventListener
 			if(ChoosedOtherCardsList.Count >= 1)
 			{
 				int index = cards.IndexOf(ChoosedOtherCardsList[0]);
-				cards.RemoveAt(index);
 				Transform temp = cards[0];
-				cards.Insert(index,temp);
-				cards.Insert(0,ChoosedOtherCardsList[0]);
+				cards[index] = temp;
+				cards[0] = ChoosedOtherCardsList[0];
 			}
 			if(ChoosedOfficerCardsList.Count >= 1)
 			{
-				for(int i=1;i<3;i++)
+				for(int i=1;i<3 && i<ChoosedOfficerCardsList.Count;i++)
 				{
 					int index = cards.IndexOf(ChoosedOfficerCardsList[i]);
-					cards.RemoveAt(index);
 					Transform temp = cards[i];
-					cards.Insert(index,temp);
-					cards.Insert(i,ChoosedOfficerCardsList[i]);
+					cards[index] = temp;
+					cards[i] = ChoosedOfficerCardsList[i];
 				}
 			}			
 			
@@ -433,7 +431,7 @@ public partial class PvPBattle : IEventListener
 					selectedcardcount = ChoosedOfficerCardsList.Count;
 				}
 				
-				for(int i=startindex;i<selectedcardcount;i++)
+				for(int i=startindex;i<selectedcardcount && i-startindex<ChoosedOfficerCardsList.Count;i++)
 				{
 					int index = cards.IndexOf(ChoosedOfficerCardsList[i-startindex]);
 					cards.RemoveAt(index);
@@ -442,7 +440,7 @@ public partial class PvPBattle : IEventListener
 			}
 			else
 			{
-				if(ChoosedOfficerCardsList.Count < 2)
+				if(ChoosedOfficerCardsList.Count < selectedcardcount)
 				{
 					selectedcardcount = ChoosedOfficerCardsList.Count;
 				}
