@@ -310,8 +310,8 @@ public class LevelManager : IEventListener
         Congratulation eNewCongratulation;
         eNewCongratulation = new Congratulation();
         eNewCongratulation.congratulationType = ECongratulationType.VIP_Unlocked;
-        eNewCongratulation.vipImagePath = string.Empty;
-        eNewCongratulation.vipName = LevelManager.str_VIP;
+        eNewCongratulation.vipImagePath = vip;
+        eNewCongratulation.vipName = vipName;
         eNewCongratulation.addResources = true;
         g_pszCongratulationList.Add(eNewCongratulation);
     }
@@ -1084,11 +1084,11 @@ public class LevelManager : IEventListener
                     iPos += 1.0f;
                 }
             }
-            else if (m_ptrRewardList.Count / 2 == 2)
+            else
             {
                 int iterPos = 1;
                 int boost = 1;
-                float iPos = -0.5f;
+                float iPos = -(m_ptrRewardList.Count / 2 - 1) / 2f;
                 foreach (GameObject icon in m_ptrRewardList)
                 {
 
@@ -1096,9 +1096,9 @@ public class LevelManager : IEventListener
                     icon.transform.localPosition = oPosition + new Vector3(iPos * offset, (vOffset * boost - 50), 0);
                     iPos += 1.0f;
                     iterPos++;
-                    if (iterPos > 2 && boost == 1)
+                    if (iterPos > m_ptrRewardList.Count / 2 && boost == 1)
                     {
-                        iPos = -0.5f;
+                        iPos = -(m_ptrRewardList.Count / 2 - 1) / 2f;
                         boost = -1;
                     }
                 }
