@@ -398,7 +398,8 @@ public partial class UIController : IEventListener {
                     }
                 }
             }
-            missionInfo.refreshMissionCostDetails(panelMissionInfo.transform.FindChild("BottomAnchor/Menu/CostPanel"));
+            if(missionInfo != null)
+                missionInfo.refreshMissionCostDetails(panelMissionInfo.transform.FindChild("BottomAnchor/Menu/CostPanel"));
             SetMainMenuColliders(true);
             m_ptrbtnAssignment.collider.enabled = false;
             m_ptrShipviewbtn.collider.enabled = false;
