@@ -30,6 +30,13 @@ public class CameraManager {
 			GameObject.Destroy(m_gameCamera);
 		}
 		m_gameCamera = Utility.instantiateGameObjectFormBundle (null, "Prefabs/CameraPrefabs/GameCamera");
+		m_gameCamera.transform.position = pos;
+		m_gameCamera.transform.eulerAngles = rot;
+		Camera cam = m_gameCamera.GetComponent<Camera>();
+		cam.fieldOfView = fovAngle;
+		cam.nearClipPlane = nearPlane;
+		cam.farClipPlane = farPlane;
+		cam.clearFlags = flags;
 		return m_gameCamera;
 	}
 	public GameObject GetGameCamera()			//Method To return the game camera
