@@ -38,7 +38,7 @@ public struct OfficerTraits
     {
         if (System.Object.ReferenceEquals(lhs, rhs) == true)
             return true;
-        if (lhs.code.Contains(rhs.code))
+        if (string.Equals(lhs.code, rhs.code))
                 return true;
         return false;
     }
