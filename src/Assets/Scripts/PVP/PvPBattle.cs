@@ -39,7 +39,7 @@ public partial class PvPBattle : IEventListener
         {
             if ((m_IsPlayersFleetShield && m_pszEnemyShipsArray.Contains(attackShip)) || (!m_IsPlayersFleetShield && m_pszShipsArray.Contains(attackShip)))
             {
-                if (m_FleetShield.GetComponent<CircleCollider2D>().OverlapPoint(m_Fire[0].LaserTargetPosition()) == true)
+                if (m_FleetShield.GetComponent<CircleCollider2D>().OverlapPoint(m_Fire[fireIndex].LaserTargetPosition()) == true)
                 {
                     m_Fire[fireIndex].DisableLaser();
                     m_Fire[fireIndex].m_TargetReachedAnimPlayed = true;
