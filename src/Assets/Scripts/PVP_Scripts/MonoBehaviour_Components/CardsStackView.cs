@@ -23,6 +23,7 @@ public class CardsStackView : MonoBehaviour,IEventListener {
         if (CardsStackView_Instance != null)
         {
             Destroy(CardsStackView_Instance.gameObject);
+            CardsStackView_Instance = this;
         }
         else
         {
@@ -217,11 +218,11 @@ public class CardsStackView : MonoBehaviour,IEventListener {
     {
         if (toggle)
         {
-            SwipeLeft(currentobject - Cards.Count);
+            SwipeLeft(Cards.Count - currentobject);
         }
         else
         {
-            SwipeRight(Cards.Count - currentobject);
+            SwipeRight(currentobject);
         }
         toggle = !toggle;
        
