@@ -42,7 +42,7 @@ public partial class PvPBattle : IEventListener
 		{	
 			GameObject objShipCloak = new GameObject(); //empty game object. create final object using this
 			
-			if(shipCounter < shipsMaxCount)//see if the ships are there
+			if(shipCounter < shipsSelected.Count)//see if the ships are there
 			{
 				GameObject objShipImage = new GameObject(); //empty object. ship image render is here
 				objShipImage.AddComponent<SpriteRenderer>();
