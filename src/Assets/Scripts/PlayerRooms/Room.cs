@@ -139,7 +139,7 @@ public class Room
     protected int GetRequiredCostDataIndex()
     {
         int currentLevel = HUDdisplay.GetCurrentLevel();
-        int dataDifference = 0;
+        int dataDifference = int.MaxValue;
         int index = 0;
 
         for (int i = 0; i < m_ptrIRoomInfo.roomcost.Count; i++)
