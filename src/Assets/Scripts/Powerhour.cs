@@ -271,7 +271,8 @@ public class PowerhourPVP : MonoBehaviour {
 	
 	public void Timecomplted()
 	{
-		ServerTimerStamp+=Time.time;
+		ServerTimerStamp+=Time.time - Powerhourstattime;
+		Powerhourstattime = (int) Time.time;
 		CalculateTime();
 	}
 	public void MovePowerhourtopvp()
