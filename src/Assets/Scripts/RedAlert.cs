@@ -308,6 +308,7 @@ public class RedAlert : IEventListener
 					if(CharacterControl.SharedInstance().m_pszBusyCrewAvatarList.Count > 0)
 					{
 						crewCount -= infectedCrewSick;
+						crewCount = Mathf.Min(crewCount, maxCrewSick - SickCrewManager.GetSharedInstance().listSickCrews.Count - infectedCrewSick);
 						int busyCount = CharacterControl.SharedInstance().m_pszBusyCrewAvatarList.Count;
 						if(busyCount >= crewCount)
 						{
