@@ -149,7 +149,7 @@ public partial class Avatar : IEventListener
 							headSprite.animation = m_OTAnimation;
 							if(headSprite.GetComponent<MeshRenderer>() == null)
 							{
-								m_ptrGameObject.AddComponent<MeshRenderer>();
+								headSprite.gameObject.AddComponent<MeshRenderer>();
 							}
 							headSprite.GetComponent<MeshRenderer>().material = OT.GetMaterial("transparent");
 							headSprite.GetComponent<MeshRenderer>().material.mainTexture = m_OTContainer.texture;
@@ -200,11 +200,11 @@ public partial class Avatar : IEventListener
 							}
 							else
 							{
+								vipcode = m_OfficerInfo.code;
 								m_OTContainer = OT.ContainerByName((m_OfficerInfo.code)) as OTSpriteAtlasCocos2D;
 								if(m_OTContainer == null)
 								{
 									containerHolder = Resources.Load<GameObject>("Avatars/VIPContainers/" + m_OfficerInfo.code + "_prefab");
-									vipcode = m_OfficerInfo.code;
 									
 									if(containerHolder != null)
 									{
@@ -217,11 +217,14 @@ public partial class Avatar : IEventListener
 									}
 								}
 							}
-							otContainer.transform.parent = GameObject.Find("OT/Containers").transform;
-							m_OTContainer.name = vipcode;
+							if(otContainer != null)
+							{
+								otContainer.transform.parent = GameObject.Find("OT/Containers").transform;
+								m_OTContainer.name = vipcode;
+							}
 						}
 						
-						if(m_OTContainer.isReady)
+						if(m_OTContainer != null && m_OTContainer.isReady)
 						{
 							m_OTAnimation = OT.AnimationByName(checknil.code);
 							
