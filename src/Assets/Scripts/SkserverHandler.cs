@@ -100,6 +100,7 @@ public class SkserverHandler : MonoBehaviour
 		{
 			PVP_UIController.GetSharedInstance().m_DownloadingAssetsPanel.transform.GetChild(0).GetComponent<UILabel>().text =
 				"ERROR DOWNLOADING IMAGE VERSIONS. CHECK YOUR INTERNET CONNECTION.";
+			yield break;
 		}
 		else
 		{
@@ -114,6 +115,10 @@ public class SkserverHandler : MonoBehaviour
 			catch(Exception e)
 			{
 				Debug.Log(e.ToString());
+				File.Delete(gameAssetsPath+"assets.zip");
+				PVP_UIController.GetSharedInstance().m_DownloadingAssetsPanel.transform.GetChild(0).GetComponent<UILabel>().text =
+					"ERROR INSTALLING IMAGE VERSIONS.";
+				yield break;
 			}
 			File.Delete(gameAssetsPath+"assets.zip");
 		}
@@ -145,6 +150,7 @@ public class SkserverHandler : MonoBehaviour
 		{
 			PVP_UIController.GetSharedInstance().m_DownloadingAssetsPanel.transform.GetChild(0).GetComponent<UILabel>().text =
 				"ERROR DOWNLOADING GAME INFO. CHECK YOUR INTERNET CONNECTION.";
+			yield break;
 		}
 		else
 		{
