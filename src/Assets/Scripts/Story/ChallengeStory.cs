@@ -101,7 +101,7 @@ public class ChallengeStory : IEventListener
 
 	public void LoadBackgroundAndCharacters(StoryData story)
 	{
-		for (int iAvatar = 0; iAvatar < m_Avatar.transform.childCount; iAvatar++) {
+		for (int iAvatar = m_Avatar.transform.childCount - 1; iAvatar >= 0; iAvatar--) {
 			m_Avatar.transform.GetChild(iAvatar).parent = Map.g_sMapRootObject.transform.FindChild("Avatars").transform;
 		}
 
