@@ -52,7 +52,7 @@ public class ExplorationInfo {
 	{
 		string[] codeSplit =code.Split('-');
 		for (int i = 0; i < ExplorationInfoCollection.Count; i++) {
-			if(ExplorationInfoCollection[i].categoryCode.Contains(codeSplit[0].Trim()) && ExplorationInfoCollection[i].code.Contains(codeSplit[1].Trim())){
+			if(ExplorationInfoCollection[i].categoryCode.Trim() == codeSplit[0].Trim() && ExplorationInfoCollection[i].code.Trim() == codeSplit[1].Trim()){
 				return ExplorationInfoCollection[i];
 			}
 		}
@@ -62,7 +62,7 @@ public class ExplorationInfo {
 		{
 			string[] codeSplit =code.Split('-');
 			for (int i = 0; i < quadrantSystems.Count; i++) {
-				if(quadrantSystems[i].categoryCode.Contains(codeSplit[0].Trim()) && quadrantSystems[i].code.Contains(codeSplit[1].Trim())){
+				if(quadrantSystems[i].categoryCode.Trim() == codeSplit[0].Trim() && quadrantSystems[i].code.Trim() == codeSplit[1].Trim()){
 					return quadrantSystems[i];
 				}
 			}
