@@ -486,7 +486,7 @@ public class ChallengeManger :IEventListener {
 			using(WWW www = new WWW(url))
 			{		
 				yield return www;
-				if(www.texture!=null){
+				if(string.IsNullOrEmpty(www.error) && www.texture!=null){
 					if(Obj==null)
 					{
 						yield break;	

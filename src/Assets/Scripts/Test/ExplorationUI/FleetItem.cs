@@ -63,7 +63,7 @@ public class FleetItem
 			using(WWW www = new WWW(url))
 			{	
 				yield return www;	
-				if(www.texture != null)
+				if(string.IsNullOrEmpty(www.error) && www.texture != null)
 				{	
 					
 					if(m_ptrProfileImage == null){yield break;}
