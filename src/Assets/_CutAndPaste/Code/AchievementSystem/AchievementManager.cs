@@ -780,7 +780,7 @@ public class AchievementManager : IEventListener
 				}
 				break;
 			case Achievements.ACHIEVEMENT_SUB_TYPE.DESTROY:
-				if(CheckCurrencyScore(AsteroidManager.m_iDestroyedPirateCount, i, m_MiniGameType[i]))
+				if(m_MiniGameType[i].acheivementsubtype == Achievements.ACHIEVEMENT_SUB_TYPE.DESTROY && CheckCurrencyScore(AsteroidManager.m_iDestroyedPirateCount, i, m_MiniGameType[i]))
 				{
 					m_MiniGameType.RemoveAt(i);
 					i--;
