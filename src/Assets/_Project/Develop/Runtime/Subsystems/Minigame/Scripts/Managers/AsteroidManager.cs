@@ -139,7 +139,7 @@ public class AsteroidManager : IEventListener {
         for (int i = maxSpawnningRate; i > 0; i--) {
             int iNoOfItems = 0;
 
-            m_pszNoOfItemsOfSpawningRate.Add(iIndexOfGroup);
+            m_pszNoOfItemsOfSpawningRate.Add(0);
 
             for (int j = 0; j < m_structMinigame.Count; j++) {
                 if (m_structMinigame[j].spawningRate == iIndex) {
