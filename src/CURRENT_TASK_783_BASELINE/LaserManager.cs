@@ -12,6 +12,7 @@ public class LaserManager : IEventListener
 	
 	private List<Laser> m_pszLaser;
 	private Laser m_ptrILaserToRemove;
+	private List<Laser> m_pszLaserToRemove = new List<Laser>();
 	
 	#region Constructors
 
@@ -77,11 +78,13 @@ public class LaserManager : IEventListener
 			laser.Update();
 		}
 		
-		if (m_ptrILaserToRemove != null)
+		foreach(Laser laserToRemove in m_pszLaserToRemove)
 		{
-			m_ptrILaserToRemove.Destroy();
-			m_pszLaser.Remove(m_ptrILaserToRemove);
+			laserToRemove.Destroy();
+			m_pszLaser.Remove(laserToRemove);
 		}
+		m_pszLaserToRemove.Clear();
+		m_ptrILaserToRemove = null;
 	}
 	
 	private void GenerateLaser(Transform asteroid)
@@ -129,6 +132,7 @@ public class LaserManager : IEventListener
 			break;
 		case EventId.EVENT_DESTROY_LASER:
 			m_ptrILaserToRemove = (Laser)data;
+			m_pszLaserToRemove.Add(m_ptrILaserToRemove);
 			break;
 		}
 	}
