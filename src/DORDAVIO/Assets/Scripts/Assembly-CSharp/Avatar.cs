@@ -458,7 +458,7 @@ public partial class Avatar : IEventListener
 				if (m_OTAnimationBody.GetFrameset(bodyAnimationName) == null)
 				{
 					bodyAnimationName = m_OTContainerBody.name + "_" + AvatarBodyAnimation.SharedInstance().animationCodes[GetStringCodeFromState(E_AVATAR_STATES.NONE)] + "_0_0";
-					headAnimationName = m_OTContainerBody.name + "_" + AvatarHeadAnimation.SharedInstance().animationCodes[GetStringCodeFromState(E_AVATAR_STATES.NONE)] + "_0_0";
+					headAnimationName = m_OTContainer.name + "_" + AvatarHeadAnimation.SharedInstance().animationCodes[GetStringCodeFromState(E_AVATAR_STATES.NONE)] + "_0_0";
 				}
 			}
 			else if (m_eCurrentAvatarState.ToString().Contains("STAND") || m_OTAnimationBody.GetFrameset(bodyAnimationName) == null)
