@@ -30,7 +30,7 @@ public class CurvedProjectile : Weapon
 	{
 		Vector3 pos = m_ProjectileObject.transform.position;
 		pos.y =  Mathf.Cos(Time.time * floatspeed) * start_y_postition - centerpoint;
-		pos.x += forwardspeed * Time.deltaTime;
+		pos.x += Mathf.Sign(targetPos.x - originPos.x) * forwardspeed * Time.deltaTime;
 		start_y_postition = Mathf.Lerp(start_y_postition,0,Mathf.Lerp(0,1,1 * Time.deltaTime));
 		decreaseheight = Mathf.Lerp(decreaseheight,1,0.3f * Time.deltaTime);
 		centerpoint = Mathf.Lerp(centerpoint,-targetyposition,decreaseheight * Time.deltaTime);
