@@ -19,7 +19,7 @@ public class CardAbilities
 		code = loadData["code"].ToString();
 		label = loadData["label"].ToString();
 		functionName = loadData["functionName"].ToString();
-		functionName.Trim(new char[]{'\n','\r'});
+		functionName = functionName.Trim(new char[]{'\n','\r'});
 	}
 	
 	/// <summary>
