@@ -178,6 +178,12 @@ public class CardsInfo {
 		secondaryAbilitynoOfTurns = _struct.secondaryAbilitynoOfTurns;
 		secondaryAbilityTargetAttribute = _struct.secondaryAbilityTargetAttribute;
 		CardColor = _struct.CardColor;
+		CardProperty = _struct.CardProperty;
+		isRare = _struct.isRare;
+		numberofturns = _struct.numberofturns;
+		currentlife = _struct.currentlife;
+		temp_life = _struct.temp_life;
+		UnlimitedCard = _struct.UnlimitedCard;
 	}
 	
 	
