@@ -515,7 +515,7 @@ public class OfficerTrainingMenuAction : MonoBehaviour,IEventListener
 		else
 		{
 			Tile m_ptrTile = QuickTask.GetRoom("oc114-o1921");
-			if(m_ptrTile != null)
+			if(m_ptrTile != null && m_ptrTile.getTileState() != Tile.ETileState.UnderTraining && m_ptrTile.getTileState() != Tile.ETileState.Constructing)
 			{
 				data.Add ("tile",m_ptrTile);
 			}
