@@ -1379,6 +1379,8 @@ public class OfficerStory : IEventListener
                             }
                             else
                             {
+                                m_IsStoryComplete = true;
+                                SessionManager.SharedInstance().SaveStorySession(this, "CollectReward");
                                 Hashtable lData = new Hashtable();
                                 if (Avatar.GetAssignedOfficerAtRank(m_officerAvatar.GetOfficerRank()) == m_officerAvatar)
                                 {
