@@ -231,6 +231,7 @@ public class DeckCreationMenuAction : MonoBehaviour, IEventListener
 			m_currentSelectedSlot = Slots.GetChild(i).GetComponent<DeckCreationMenuAction>();
 			if (m_Fleet.ContainsKey (m_currentSelectedSlot))
 			{
+				CurrentSelectedShip = m_Fleet [m_currentSelectedSlot];
 				RemoveSelectedShip (true, true);	
 			}
 		}
