@@ -77,7 +77,13 @@ public partial class PvPBattle : IEventListener
                             {
                                 for (int i = 0; i < ships.Count; i++)
                                 {
-                                    sheildValue = _ship.CardAssignedIncombat.Percentange;
+                                    if (ships[i].hitPoints > 0 && !ships[i].isEmptyShip)
+                                    {
+                                        sheildValue = _ship.CardAssignedIncombat.Percentange;
+                                        ships[i].IncreaseRatePerTurn_Shield += _ship.CardAssignedIncombat.Percentange * ships[i].shieldValue / 100;
+                                        AddGlowEffectToShip(ships[i], new Color32(0, 202, 255, 231), true);
+                                        UpdateSheildhud(ships[i]);
+                                    }
                                 }
                             }
                             else
@@ -392,7 +398,8 @@ public partial class PvPBattle : IEventListener
                             {
                                 for (int i = 0; i < ships.Count; i++)
                                 {
-                                    _ship.IncreaseHpValue(_ship.CardAssignedIncombat.BaseRepair);
+                                    ships[i].IncreaseHpValueBypercentage(_ship.CardAssignedIncombat.Percentange);
+                                    UpdateHitPoints(ships[i]);
                                     Hitpointsrestrore = _ship.CardAssignedIncombat.Percentange;
                                 }
 
