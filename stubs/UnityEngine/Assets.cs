@@ -273,6 +273,9 @@ namespace UnityEngine
 
     public class Font : Object { }
 
+    /// <summary>A data asset of the game's own class, read from its serialized form.</summary>
+    public class ScriptableObject : Object { }
+
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }

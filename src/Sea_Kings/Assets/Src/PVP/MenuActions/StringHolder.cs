@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // An asset holding a list of strings (the bot names bundle's "BotNames").
-public class StringHolder : Object
+public class StringHolder : ScriptableObject
 {
 	public string[] content = new string[0];
 }
