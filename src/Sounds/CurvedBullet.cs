@@ -25,7 +25,7 @@ public class CurvedBullet : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		float angle = Mathf.Atan2(yaxis,timer)-Mathf.Atan2(transform.position.x,transform.position.y);
+		float angle = (Mathf.Atan2(yaxis,timer)-Mathf.Atan2(transform.position.x,transform.position.y)) * Mathf.Rad2Deg;
 		
 		transform.eulerAngles = new Vector3 (0, 0, angle-90f);
 
