@@ -34,6 +34,9 @@ public class PermissionChecker : MonoBehaviour {
 			else if (flagForReadPhoneState && !flagForStorage) {
 				MNAndroidMessage.Create ("readwriteExternalStorage","readwriteExternalStorage", "Ok");
 			}
+			else {
+				Application.LoadLevel ("Loader");
+			}
 		}
 
 	}
