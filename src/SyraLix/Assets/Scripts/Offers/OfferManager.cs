@@ -20,7 +20,7 @@ public class OfferManager : MonoBehaviour, IEventListener
     {
         if (m_ptrOfferManager == null)
         {
-            m_ptrOfferManager = new OfferManager();
+            m_ptrOfferManager = new GameObject("OfferManager").AddComponent<OfferManager>();
         }
         return m_ptrOfferManager;
     }
@@ -538,7 +538,7 @@ public class OfferManager : MonoBehaviour, IEventListener
                     string description = m_offerToDisplay.m_offerDescription;
                     string title = m_offerToDisplay.m_offerTitle;
                     int dilithium = 0;
-                    if (m_offerToDisplay.m_incomeDetail.ContainsKey("badges"))
+                    if (m_offerToDisplay.m_incomeDetail != null && m_offerToDisplay.m_incomeDetail.ContainsKey("badges") && m_offerToDisplay.m_incomeDetail["badges"].ToString() != string.Empty)
                     {
                         dilithium = System.Int32.Parse(m_offerToDisplay.m_incomeDetail["badges"].ToString());
                     }
