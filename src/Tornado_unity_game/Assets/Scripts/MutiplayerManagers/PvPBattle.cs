@@ -283,15 +283,14 @@ public partial class PvPBattle : IEventListener
 								{
 									OfficerAbilites.GetSharedInstance().Weaponcards.numberofturns--;
 								}
-								if(OfficerAbilites.GetSharedInstance().Weaponcards.numberofturns<=0)
-								{
-									m_Cards.Remove(m_CurrentSelectedCard);
-									UnityEngine.Object.DestroyImmediate(m_CurrentSelectedCard.transform.parent.gameObject);
-								}
-								
 								else if(OfficerAbilites.GetSharedInstance().Allcards_Resuable.numberofturns>0)
 								{
 									OfficerAbilites.GetSharedInstance().Allcards_Resuable.numberofturns--;
+								}
+								if(OfficerAbilites.GetSharedInstance().Weaponcards.numberofturns<=0 && OfficerAbilites.GetSharedInstance().Allcards_Resuable.numberofturns<=0)
+								{
+									m_Cards.Remove(m_CurrentSelectedCard);
+									UnityEngine.Object.DestroyImmediate(m_CurrentSelectedCard.transform.parent.gameObject);
 								}
 
 								ResetCard();
@@ -322,7 +321,7 @@ public partial class PvPBattle : IEventListener
 							}
 						}
 					}
-				else if(m_pszShipsArray.Contains(FingerHit1.collider.gameObject))
+				else if(m_pszShipsArray.Contains(FingerHit1.collider.gameObject)&&m_Cards.ContainsKey(m_CurrentSelectedCard))
 					{
 						int ShipIndex = m_pszShipsArray.IndexOf(FingerHit1.collider.gameObject);
 						
@@ -575,7 +574,8 @@ public partial class PvPBattle : IEventListener
 		
 		
 		
-		if(CardToChangeShip.cardAttacktype==CardsInfo.CardType.Repair)
+		if(CardToChangeShip.cardAttacktype==CardsInfo.CardType.Repair
+			||CardToChangeShip.cardAttacktype==CardsInfo.CardType.Defense)
 		{
 			if(!IsValidShipIndex(m_Instance.m_pszEnemyShipsInfo, ShipIndex))
 				return;
