@@ -103,9 +103,6 @@ public class ContactUsButtonAction:MonoBehaviour
 
                 StartCoroutine(processServerRequest(supportAddress));
 
-                m_ptrEmailText.GetComponent<UIInput>().value = String.Empty;
-                m_ptrContent.GetComponent<UIInput>().value = String.Empty;
-
                 
                 transform.FindChild("Menu_Center/BG_Email").GetComponent<UIInput>().enabled = false;
                 transform.FindChild("Menu_Center/BG_Message").GetComponent<UIInput>().enabled = false;
@@ -130,14 +127,16 @@ public class ContactUsButtonAction:MonoBehaviour
         {
             Debug.Log (" There is some problem in uploading data ");
         }
-        else
         {
-            if (isSuccess(www.text))
+            if (www.error == null && isSuccess(www.text))
             {
+                m_ptrEmailText.GetComponent<UIInput>().value = String.Empty;
+                m_ptrContent.GetComponent<UIInput>().value = String.Empty;
                 EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_MENU_CLICK);
                 UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
                 UIController.GetSharedInstance().GetPopupSharedInstance().Init();
                 UIController.GetSharedInstance().GetPopupSharedInstance().okNativePopup("Your Thoughts Received", "Your message has been sent successfully! One of our officers will get back to you soon.", "Ok");
+                Destroy(this.gameObject); 
             }
             else
             {
@@ -152,8 +151,6 @@ public class ContactUsButtonAction:MonoBehaviour
                 transform.FindChild("Menu_Right/Btn_Back").GetComponent<UIButton>().enabled = true;
                 transform.FindChild("Menu_Right/Btn_Send").GetComponent<UIButton>().enabled = true;
             }
-
-            Destroy(this.gameObject); 
         }
         www.Dispose();
     }
