@@ -863,6 +863,7 @@ public class Mission : IEventListener
 			else
 			{
 				SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_OfficerDeselectSound, 1f, false, 1, -1);
+				_missionOfficer.m_bSelected = false;
 				_missionOfficer.infoItem.transform.FindChild("Selection_Enable").GetComponent<UISprite>().enabled = false;
 				_missionOfficer.infoItem.transform.FindChild("Text_Selection").GetComponent<UILabel>().text = "UNASSIGNED";
 				_SuccessRate -= _missionOfficer._successChance;
