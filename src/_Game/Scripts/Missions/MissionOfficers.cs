@@ -30,17 +30,32 @@ public class MissionOfficers
 		infoItem.transform.localPosition = position;
 		infoItem.transform.localScale = Vector3.one;
 
-		infoItem.transform.FindChild("Text_Name").GetComponent<UILabel>().text = officer.label;
-		infoItem.transform.FindChild("Text_Rank").GetComponent<UILabel>().text = officer.GetOfficerRankString();
-		infoItem.transform.FindChild("Selection_Enable").GetComponent<UISprite>().enabled = false;
+		SetLabel(infoItem.transform, "Text_Name", officer.label);
+		SetLabel(infoItem.transform, "Text_Rank", officer.GetOfficerRankString());
+		Transform selection = infoItem.transform.FindChild("Selection_Enable");
+		if (selection != null)
+		{
+			selection.GetComponent<UISprite>().enabled = false;
+		}
 		string state = isBusy ? "ON MISSION" : (isSick ? "SICK" : (isInTraining ? "IN TRAINING" : "UNASSIGNED"));
-		infoItem.transform.FindChild("Text_Selection").GetComponent<UILabel>().text = state;
-		m_InfoButtonCollider = infoItem.transform.FindChild("Button_Info").GetComponent<Collider>();
+		SetLabel(infoItem.transform, "Text_Selection", state);
+		Transform infoButton = infoItem.transform.FindChild("Button_Info");
+		m_InfoButtonCollider = infoButton != null ? infoButton.GetComponent<Collider>() : null;
 
 		_successChance = SkillFor(officer, missionInfo.skillType) * 100 / Mathf.Max(1, missionInfo.successSkillThreshold)
 		               + TraitBonus(officer, missionInfo.successChanceModifierTrait);
 		_dangerChance = -TraitBonus(officer, missionInfo.dangerChanceModifierTrait);
-		infoItem.transform.FindChild("Text_Success").GetComponent<UILabel>().text = "+" + _successChance + "%";
+		SetLabel(infoItem.transform, "Text_Success", "+" + _successChance + "%");
+	}
+
+	// Sets the text of the named child label, if the item has that child.
+	private static void SetLabel(Transform root, string childName, string text)
+	{
+		Transform child = root.FindChild(childName);
+		if (child != null)
+		{
+			child.GetComponent<UILabel>().text = text;
+		}
 	}
 
 	public OfficerInfo GetAvatar()
