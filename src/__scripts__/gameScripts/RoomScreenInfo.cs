@@ -177,6 +177,7 @@ public class RoomScreenInfo  {
 		m_UIcommand.transform.parent.gameObject.SetActive(true);
 		m_UIresearch.transform.parent.gameObject.SetActive(true);
 		m_UIpower.transform.parent.gameObject.SetActive(true);
+		m_UIdilCost.transform.parent.gameObject.SetActive(true);
 		m_UIlabeltime.enabled = true;
 		m_UIlabelClassification.enabled = false;
 		m_ptrBg.SetActive(true);
@@ -187,7 +188,7 @@ public class RoomScreenInfo  {
 			image = null;
 		}
 		
-		if (UIController.GetSharedInstance().m_ptrRoomScreenInfo.transform.FindChild("Pannel/LabCenter/Room").GetComponent<UITexture> () == null) {
+		if (UIController.GetSharedInstance().m_ptrRoomScreenInfo.transform.FindChild("Pannel/LabCenter/Room").GetComponent<UITexture> () != null) {
 			Object.Destroy (UIController.GetSharedInstance().m_ptrRoomScreenInfo.transform.FindChild("Pannel/LabCenter/Room").GetComponent<UITexture> ());
 		}
 	}
