@@ -198,7 +198,14 @@ public class Challenge
 		else if (EndDate == 0 || currentTimestamp < EndDate)
 		{
 			Currentstatus = Challenstatus.Started;
-			Settimer(EndDate, currentTimestamp);
+			if (EndDate > 0)
+			{
+				Settimer(EndDate, currentTimestamp);
+			}
+			else
+			{
+				StopTimer();
+			}
 		}
 		else
 		{

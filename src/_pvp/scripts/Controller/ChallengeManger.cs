@@ -372,7 +372,8 @@ public class ChallengeManger :IEventListener {
 		case  Challenstatus.Started:
 			challengecell.transform.FindChild("Time_left_Text").GetComponent<UILabel>().text ="Time left";
 			challengecell.transform.FindChild("Status").GetComponent<UILabel>().text ="";		
-			_challenge.Settimer(_challenge.EndDate);
+			if (_challenge.EndDate > 0)
+				_challenge.Settimer(_challenge.EndDate);
 			challengecell.transform.FindChild("Enter").gameObject.SetActive(true);
 			challengecell.transform.FindChild ("qualification").gameObject.SetActive (true);
 			challengecell.transform.FindChild("Time_left_Text").gameObject.SetActive (true);
@@ -919,7 +920,7 @@ public class ChallengeManger :IEventListener {
 	public void Updateallchallenges()
 	{
 		for (int i=0; i<m_Challenges.Count; i++) {
-			int timeelapsed=m_Challenges[i].Duratiom.timespend;
+			int timeelapsed=m_Challenges[i].Duratiom!=null ? m_Challenges[i].Duratiom.timespend : 0;
 			m_Challenges[i].Updatestate(ServerTimerStamp+timeelapsed);
 			Updatechallengestatus(m_Challenges[i]);
 		}
