@@ -50,12 +50,15 @@ public class ChallengeManger :IEventListener {
 	}
 	public void Update(){
 		if (PVP_UIController.GetSharedInstance().GetState()==PVP_UIController.EUIState.ChallengeSelection) {
-			for (int i = 0; i < TimerLables.Count; i++) {
+			for (int i = 0, k = 0; i < m_Challenges.Count && k < TimerLables.Count; i++) {
+				if (m_Challenges [i].cell == null)
+					continue;
 				if (m_Challenges [i].Duratiom!=null) {
-					TimerLables [i].text = m_Challenges [i].Duratiom.GetFormatTime ();
+					TimerLables [k].text = m_Challenges [i].Duratiom.GetFormatTime ();
 				}else{
 					Debug.LogError("null timer ="+m_Challenges[i].ID);
 				}
+				k++;
 			}
 		}
 	}
