@@ -870,6 +870,8 @@ public class AwayMissionCharacterSelect : MonoBehaviour, IEventListener
                         }//End If
 
                         Avatar officer = Avatar.GetAssignedOfficerAtRank(eRank);
+                        if (officer == null)
+                            break;
                         if (officer != null)
                         {
                             //Play the sound
@@ -1217,7 +1219,8 @@ public class AwayMissionCharacterSelect : MonoBehaviour, IEventListener
         if (m_SelectedGuestAvatar != null && m_OfficersSelected.ContainsKey (m_SelectedGuestAvatar))
             OnClickActive (m_ButtonGuestStar);
 
-        m_SelectedGuestAvatar.Destroy ();
+        if (m_SelectedGuestAvatar != null)
+            m_SelectedGuestAvatar.Destroy ();
         m_SelectedGuestAvatar = null;
 
         OnClickGuestStar ();
