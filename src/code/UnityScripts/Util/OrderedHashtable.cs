@@ -44,8 +44,9 @@ public class OrderedHashtable : Hashtable
 
 	public override void Add(object key, object value)
 	{
+		ArrayList keys = OrderedKeys;
 		base.Add(key, value);
-		OrderedKeys.Add(key);
+		keys.Add(key);
 	}
 
 	public override void Remove(object key)
