@@ -193,9 +193,13 @@ public class OfficerPanelInfo : IEventListener
 					}
 		
 				}
-				m_ireservedOfficersIndex = 0;
-				officerInfo = lst_ReservedOfficers1 [m_ireservedOfficersIndex];
-				SetReserveOfficersInfo (true);
+				if (lst_ReservedOfficers1.Count > 0) {
+					m_ireservedOfficersIndex = 0;
+					officerInfo = lst_ReservedOfficers1 [m_ireservedOfficersIndex];
+					SetReserveOfficersInfo (true);
+				} else {
+					EventHandler.SharedInstance ().TriggerEvent (EventId.EVENT_NOOFFICERS_PANEL);
+				}
 				m_ptrBottomPanel.transform.FindChild ("CIBAssign_Pannel/Text_Assign").GetComponent<UILabel> ().text = "ASSIGN";
 				lbl_Empty_Reward.GetComponent<UILabel> ().text = string.Empty;
 			} else {
@@ -325,9 +329,13 @@ public class OfficerPanelInfo : IEventListener
 				OfficerInfo info = new OfficerInfo((Hashtable)hashOfficers [reserveOfficersByRank [index].ToString ()]);
 				lst_ReservedOfficers1.Add (info);
 			}
-			m_ireservedOfficersIndex = 0;
-			officerInfo = lst_ReservedOfficers1 [m_ireservedOfficersIndex];
-			SetReserveOfficersInfo (true);
+			if (lst_ReservedOfficers1.Count > 0) {
+				m_ireservedOfficersIndex = 0;
+				officerInfo = lst_ReservedOfficers1 [m_ireservedOfficersIndex];
+				SetReserveOfficersInfo (true);
+			} else {
+				EventHandler.SharedInstance ().TriggerEvent (EventId.EVENT_NOOFFICERS_PANEL);
+			}
 		}
 		
 	}
