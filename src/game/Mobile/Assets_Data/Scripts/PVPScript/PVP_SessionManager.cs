@@ -194,6 +194,8 @@ public class PVP_SessionManager
 		userdata.Add("TimeStamp",_ship.Timestamp.ToString());
 		userdata.Add("inRepair",_ship.inRepair.ToString());
 		
+		if(((Hashtable)m_hashSession["Ships"]).ContainsKey(_ship.uniqueID))
+			return;
 		((Hashtable)m_hashSession["Ships"]).Add(_ship.uniqueID,userdata);
 		PListManager.SavePlistToFile(Application.persistentDataPath + "/Session/Session.plist",m_hashSession);
 		
