@@ -140,6 +140,24 @@ public class HudAndMenusTests
         }
     }
 
+    // A message to Contact Us that the server can't take: an error popup says so, and the form, opened again, keeps the message.
+    [Fact]
+    public void AContactUsMessageTheServerCannotTakeShowsAnErrorAndKeepsTheMessage()
+    {
+        using (var game = GameSession.PastTheTutorial())
+        {
+            const string Contact = "GameUI/ContactUsPanel(Clone)";
+            GameServer.Backend.Offline = true;
+            game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_Menu", "wait 1", "tap " + Menu + "/Menu_Center/Btn_ContactUs", "wait 1");
+            game.Do("tap " + Contact + "/Menu_Center/BG_Email", "type kirk@example.com", "tap " + Contact + "/Menu_Center/BG_Message", "type Warp drive is down");
+            string popup = game.Do("tap " + Contact + "/Menu_Right/Btn_Send", "wait 1", "show " + Popups);
+            Assert.Contains("lbl_Expansion [text: Error Connecting to Server]", popup);
+            Assert.Contains("lbl_OK [text: Try Again]", popup);
+            game.Do("tap " + Popup + "/Btn_Ok", "wait 1", "tap " + Menu + "/Menu_Center/Btn_ContactUs", "wait 1");
+            Assert.Equal("Warp drive is down", GameHost.FindActive(Contact + "/Menu_Center/BG_Message").GetComponent<UIInput>().value);
+        }
+    }
+
     // The HUD's free dilithium asks to connect to Facebook and invite friends (not the paid store); Later closes it, and
     // the next Facebook popup, the social screen's, asks in its own words.
     [Fact]
