@@ -344,6 +344,38 @@ public class ChallengesTests
         }
     }
 
+    // An event the game has no data for comes first in the server's schedule: it gets no cell, and the next
+    // event's cell counts down its own two hours.
+    [Fact]
+    public void AnEventAfterOneWithoutDataShowsItsOwnCountdown()
+    {
+        var shipped = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File));
+        var e1 = shipped["tournaments"][0];
+        var unknown = e1.DeepClone();
+        unknown["fields"]["code"] = "e0";
+        unknown["fields"]["associatedChallenge"] = "oc139-o9999";
+        e1["fields"]["endDate"] = (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 7200).ToString();
+        shipped["tournaments"] = new System.Text.Json.Nodes.JsonArray(unknown, e1.DeepClone());
+        shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
+        string schedule = Path.GetTempFileName();
+        File.WriteAllText(schedule, shipped.ToJsonString());
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
+        {
+            using (var game = EnterTheEvents())
+            {
+                string cell = game.Do("show " + PvPUI + "/ChallengeTab/Scrollview/Grid/ChallengeCell(Clone)");
+                Assert.Contains("Name [text: Klingon Border Patrol]", cell);
+                Assert.Contains("Numbers_Text [text: 01:5", cell);
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            File.Delete(schedule);
+        }
+    }
+
     // Kessik's battle won with the deck's two weapons: the system is done, and no life is spent.
     [Fact]
     public void AnEventsBattleWonWithTheDecksWeaponsCountsItsSystemDone()
