@@ -173,6 +173,7 @@ public class OfficersTests
             int command = HUDdisplay.g_iCommand;
             game.Do("tap " + Anchor + "/OfficerStory/BottomAnchor/BottomPanel02", "wait 120");
             Assert.Equal(command - 20, HUDdisplay.g_iCommand);
+            Assert.Equal("CollectReward", SessionManager.SharedInstance().GetStorySession("902")["Status"]);
             game.Do("tap " + Anchor + "/MainMenu/Anchor - Bottom/btn_ShipView", "wait 2");
             string reward = game.Do("tap MapRootObject/Avatars/Ambassador Velan", "wait 2", "show " + Anchor + "/OfficerStory");
             Assert.Contains("Text_Item_Description [text: STORY REWARD]", reward);
