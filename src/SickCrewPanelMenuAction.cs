@@ -126,8 +126,8 @@ public class SickCrewPanelMenuAction : MonoBehaviour {
 			string fath = "CenterPannel/BoxBottomPanel/AvatarTopShape_0"+i+"/Text";
 			transform.FindChild(fath).GetComponent<UILabel>().text= string.Empty; 
 
-			string fathf = "CenterPannel/BoxTopPanel/FrameTopShape_0"+i+"/Text";
-			transform.FindChild(fathf).GetComponent<UILabel>().text= string.Empty; 
+			string labelPath = "CenterPannel/BoxTopPanel/FrameTopShape_0"+i+"/Text";
+			transform.FindChild(labelPath).GetComponent<UILabel>().text= string.Empty; 
 			
 			string fathCode = "CenterPannel/Avatars/Officer"+i+"/Code";
 			transform.FindChild(fathCode).GetComponent<UILabel>().text= string.Empty;

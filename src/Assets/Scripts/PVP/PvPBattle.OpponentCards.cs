@@ -86,13 +86,13 @@ public partial class PvPBattle : IEventListener
     }
     public void ShowCardDetails(CardsInfo Card)
     {
-	    GameObject NorFrightGroup = (GameObject)PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
+	    GameObject opponentCardDetails = (GameObject)PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
 	    GameObject DeafultCard = (GameObject)PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("CardsInfo").gameObject;
 	    DeafultCard.SetActive(true);
 	    GameObject card = Instantiate(DeafultCard) as GameObject;
 	    DeafultCard.SetActive(false);
-	    NorFrightGroup.transform.parent = PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.parent;
-	    card.transform.parent = NorFrightGroup.transform;
+	    opponentCardDetails.transform.parent = PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.parent;
+	    card.transform.parent = opponentCardDetails.transform;
 	    card.transform.FindChild ("Name").GetComponent<UILabel> ().text = Card.label;
         CardsSelection.SetLargeCardColor(card, Card);
 	    PVP_MainDriver.GetSharedInstance().m_cardSelection.SetCardanimation(card.transform.FindChild("attack").gameObject,Card);
@@ -102,16 +102,16 @@ public partial class PvPBattle : IEventListener
 	    card.transform.FindChild ("officers").gameObject.SetActive (false);
 	    card.transform.FindChild ("Info").GetComponent<UILabel> ().text = Card.Description;
 	    card.transform.localScale = Vector3.one;
-	    NorFrightGroup.GetComponent<UITable> ().repositionNow = true;
+	    opponentCardDetails.GetComponent<UITable> ().repositionNow = true;
     }
     public void ShowOfficerDetails(OfficerInfo Card)
     {
-	    GameObject NorFrightGroup = (GameObject)PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
+	    GameObject opponentCardDetails = (GameObject)PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
 	    GameObject DeafultCard = (GameObject)PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("CardsInfo").gameObject;
 	    DeafultCard.SetActive(true);
 	    GameObject card = Instantiate(DeafultCard) as GameObject;
 	    DeafultCard.SetActive(false);
-	    card.transform.parent = NorFrightGroup.transform;
+	    card.transform.parent = opponentCardDetails.transform;
 	    card.transform.FindChild ("Name").GetComponent<UILabel> ().text = Card.label;
 	    card.GetComponent<UITexture>().mainTexture = Resources.Load<Texture>(MainDriver.GetSharedInstance().PVPResourcePath + "images/temp/purple_off");
 	    card.transform.FindChild ("attack").gameObject.SetActive (false);
@@ -127,16 +127,16 @@ public partial class PvPBattle : IEventListener
 	    card.transform.FindChild ("Name").GetComponent<UILabel> ().text = Card.label;
 	    card.transform.FindChild ("Info").GetComponent<UILabel> ().text = Card.AbiltyDescription;
 	    card.transform.localScale = Vector3.one;
-	    NorFrightGroup.GetComponent<UITable> ().repositionNow = true;
+	    opponentCardDetails.GetComponent<UITable> ().repositionNow = true;
     }
     public void RemoveAllOpponentCards()
     {
-		GameObject NorFrightGroup = ( GameObject )PVP_UIController.GetSharedInstance( ).m_ptrGameUI.transform.FindChild( "OpponnetCardDetails" ).gameObject;
-        if (NorFrightGroup.transform.childCount > 0)
+		GameObject opponentCardDetails = ( GameObject )PVP_UIController.GetSharedInstance( ).m_ptrGameUI.transform.FindChild( "OpponnetCardDetails" ).gameObject;
+        if (opponentCardDetails.transform.childCount > 0)
         {
             GameObject BG = GameObject.Find("BG_1");
             Destroy(BG);
-		    foreach (Transform T in NorFrightGroup .transform )
+		    foreach (Transform T in opponentCardDetails .transform )
 		    {
 			    Destroy(T.gameObject);
 		    }

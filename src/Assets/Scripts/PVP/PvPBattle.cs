@@ -493,7 +493,7 @@ public partial class PvPBattle : IEventListener
     }
     public int GetShipwithlowshield(List<ShipsInfo> _ships)
     {
-        float shiensth = 1f;
+        float lowestLevel = 1f;
         int index = 0;
         for (int i = 0; i < _ships.Count; i++)
         {
@@ -502,10 +502,10 @@ public partial class PvPBattle : IEventListener
                 float curshieldvalue = _ships[i].shieldValue;
                 float curmaxshield = _ships[i].maxShieldValue;
                 float shipshieldlevel = curshieldvalue / curmaxshield;
-                if (shipshieldlevel < shiensth)
+                if (shipshieldlevel < lowestLevel)
                 {
                     index = i;
-                    shiensth = shipshieldlevel;
+                    lowestLevel = shipshieldlevel;
                 }
             }
         }
@@ -513,7 +513,7 @@ public partial class PvPBattle : IEventListener
     }
     public int GetShipwithlowHitpoints(List<ShipsInfo> _ships)
     {
-        float shiensth = 1f;
+        float lowestLevel = 1f;
         int index = 0;
         for (int i = 0; i < _ships.Count; i++)
         {
@@ -522,10 +522,10 @@ public partial class PvPBattle : IEventListener
                 float curhitpoint = _ships[i].hitPoints;
                 float curmaxhitpoint = _ships[i].maxHitPoints;
                 float shiphitpointlevel = curhitpoint / curmaxhitpoint;
-                if (shiphitpointlevel < shiensth)
+                if (shiphitpointlevel < lowestLevel)
                 {
                     index = i;
-                    shiensth = shiphitpointlevel;
+                    lowestLevel = shiphitpointlevel;
                 }
             }
         }

@@ -77,11 +77,11 @@ public class StoryData
 		}
 		SceneCounter		= int.Parse(loadData["SceneCounter"].ToString());
 		Scenes				= new List<StoryScene>();
-		ArrayList InnList;
-		InnList				=(ArrayList) loadData["Scenes"];
-		foreach(Hashtable InnValue in InnList)
+		ArrayList sceneList;
+		sceneList				=(ArrayList) loadData["Scenes"];
+		foreach(Hashtable sceneTable in sceneList)
 		{
-			Scenes.Add(new StoryScene(InnValue));
+			Scenes.Add(new StoryScene(sceneTable));
 		}
 		// Sort the scenes
         Scenes.Sort(delegate(StoryScene x, StoryScene y)
@@ -180,11 +180,11 @@ public struct StoryScene
 		Index			=	int.Parse(loadData["Index"].ToString());
 		if(loadhash != null)
 		{
-			for(IEnumerator  eummirator =  loadhash.Keys.GetEnumerator();eummirator.MoveNext();)
+			for(IEnumerator  enumerator =  loadhash.Keys.GetEnumerator();enumerator.MoveNext();)
 			{
-				string key  =   (string)eummirator.Current;
-				Hashtable htindeual  =   loadhash[key] as Hashtable;
-			   Characters.Add(new StorySceneCharacter(htindeual,key));
+				string key  =   (string)enumerator.Current;
+				Hashtable characterTable  =   loadhash[key] as Hashtable;
+			   Characters.Add(new StorySceneCharacter(characterTable,key));
 			}
 		}
 		// Sort the characters

@@ -496,9 +496,9 @@ public partial class Avatar : IEventListener
 								
 								if(m_OTAnimationBody == null)
 								{
-									GameObject ainm = new GameObject();
-									m_OTAnimationBody = ainm.AddComponent<OTAnimation>();
-									ainm.transform.parent = GameObject.Find("OT/Animations").transform;
+									GameObject animationObject = new GameObject();
+									m_OTAnimationBody = animationObject.AddComponent<OTAnimation>();
+									animationObject.transform.parent = GameObject.Find("OT/Animations").transform;
 									
 									m_OTAnimationBody.name = playerInfo.uniformCode.code;
 									
