@@ -620,7 +620,7 @@ public class BundleDownloader : MonoBehaviour
             {
                 if (bundlesToDownload>0)
                 {
-                    float perc = ((float)currentLoadingBundleCount / (float)(bundlesToDownload)) * (float)0.7;
+                    float perc = ((float)currentLoadingBundleCount / (float)(bundlesToDownload)) * 0.7f;
                     ProcessLoader1(perc);
                     currentLoadingBundleCount++;
                     m_fLoaderPerc = perc;

@@ -54,7 +54,7 @@ public partial class PvPBattle : IEventListener
     }
     public void ReadOpponnetcardDetails(string[] Cards)
     {
-        GameObject DefaultCardPnale = (GameObject)PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("UIGrid2").gameObject;
+        GameObject DefaultCardPnale = PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("UIGrid2").gameObject;
         
         GameObject BG = new GameObject();
         BG.name = "BG_1";
@@ -86,8 +86,8 @@ public partial class PvPBattle : IEventListener
     }
     public void ShowCardDetails(CardsInfo Card)
     {
-	    GameObject opponentCardDetails = (GameObject)PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
-	    GameObject DeafultCard = (GameObject)PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("CardsInfo").gameObject;
+	    GameObject opponentCardDetails = PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
+	    GameObject DeafultCard = PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("CardsInfo").gameObject;
 	    DeafultCard.SetActive(true);
 	    GameObject card = Instantiate(DeafultCard) as GameObject;
 	    DeafultCard.SetActive(false);
@@ -106,8 +106,8 @@ public partial class PvPBattle : IEventListener
     }
     public void ShowOfficerDetails(OfficerInfo Card)
     {
-	    GameObject opponentCardDetails = (GameObject)PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
-	    GameObject DeafultCard = (GameObject)PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("CardsInfo").gameObject;
+	    GameObject opponentCardDetails = PVP_UIController.GetSharedInstance().m_ptrGameUI.transform.FindChild("OpponnetCardDetails").gameObject;
+	    GameObject DeafultCard = PVP_UIController.GetSharedInstance().m_BattleScreenPanel.transform.FindChild("CardsInfo").gameObject;
 	    DeafultCard.SetActive(true);
 	    GameObject card = Instantiate(DeafultCard) as GameObject;
 	    DeafultCard.SetActive(false);
@@ -131,7 +131,7 @@ public partial class PvPBattle : IEventListener
     }
     public void RemoveAllOpponentCards()
     {
-		GameObject opponentCardDetails = ( GameObject )PVP_UIController.GetSharedInstance( ).m_ptrGameUI.transform.FindChild( "OpponnetCardDetails" ).gameObject;
+		GameObject opponentCardDetails = PVP_UIController.GetSharedInstance( ).m_ptrGameUI.transform.FindChild( "OpponnetCardDetails" ).gameObject;
         if (opponentCardDetails.transform.childCount > 0)
         {
             GameObject BG = GameObject.Find("BG_1");

@@ -108,7 +108,7 @@ public partial class PvPBattle : IEventListener
 				if(!isEnemy) //player side
 				{
 					objShipCloak.transform.localPosition = new Vector3(PlayerShipsPositions[shipCount].x - 1200.0f, PlayerShipsPositions[shipCount].y - 1200.0f, 0);
-					movetowards moveObj = (movetowards)objShipCloak.AddComponent<movetowards>();
+					movetowards moveObj = objShipCloak.AddComponent<movetowards>();
 					moveObj.target = PlayerShipsPositions[shipCount]; //movetowards script to take it to positionPlayerShipsPositions
 					moveObj.speed = 2500;
 					GameObject ethrust = new GameObject();
@@ -116,7 +116,7 @@ public partial class PvPBattle : IEventListener
 					ethrust.transform.parent = objShipImage.transform;
 					ethrust.transform.localPosition = new Vector3(-187,-90,0);
 					ethrust.transform.localScale = new Vector3(1.5f, 1.31f, 0);
-					FadeInFadeout fadestuff = (FadeInFadeout)(ethrust.AddComponent<FadeInFadeout>());
+					FadeInFadeout fadestuff = ethrust.AddComponent<FadeInFadeout>();
 					fadestuff.fadespeed = 0.8f;
 					fadestuff.fadeamount = 0.6f;
 					Object.Destroy(ethrust, 0.8f);
@@ -127,7 +127,7 @@ public partial class PvPBattle : IEventListener
 				else
 				{
 					objShipCloak.transform.localPosition = new Vector3(EnemyShipsPositions[shipCount].x + 1200.0f, EnemyShipsPositions[shipCount].y + 1200.0f, 0);
-					movetowards moveObj = (movetowards)objShipCloak.AddComponent<movetowards>();
+					movetowards moveObj = objShipCloak.AddComponent<movetowards>();
 					moveObj.target = EnemyShipsPositions[shipCount];
 					moveObj.speed = 1500;
 					GameObject ethrust  = new GameObject();
@@ -135,7 +135,7 @@ public partial class PvPBattle : IEventListener
 					ethrust.transform.parent = objShipImage.transform;
 					ethrust.transform.localPosition = new Vector3(127,56,0);
 					ethrust.transform.localScale = new Vector3(1.5f,1.31f,0);
-					FadeInFadeout fadestuff = (FadeInFadeout)(ethrust.AddComponent<FadeInFadeout>());
+					FadeInFadeout fadestuff = ethrust.AddComponent<FadeInFadeout>();
 					fadestuff.fadespeed = 0.8f;
 					fadestuff.fadeamount = 0.6f;
 					Object.Destroy(ethrust, 0.8f);
@@ -153,7 +153,7 @@ public partial class PvPBattle : IEventListener
 				if(!isEnemy) //player
 				{
 					objShipCloak.transform.localPosition = new Vector3(-7200,(-950*shipCountMiniShips + 1750),0);
-					movetowards moveObj = (movetowards)objShipCloak.AddComponent<movetowards>();
+					movetowards moveObj = objShipCloak.AddComponent<movetowards>();
 					moveObj.target = new Vector3(xShipsPosition, -950 * shipCountMiniShips + 1750, 0);
 					moveObj.speed = 2000;
 					GameObject ethrust = new GameObject();

@@ -58,10 +58,10 @@ public class HandleRoomMove : MonoBehaviour
 		if (strRoomCode != "o1875" && strRoomCode != "o1921")
 								{
 				bool bSafeState = true;
-				if (((ICurrentRoom)Map.GetTiletoMove().m_ptrICurrentRoom).GetType() == typeof(CrewRoom))
+				if (Map.GetTiletoMove().m_ptrICurrentRoom.GetType() == typeof(CrewRoom))
 				{
 					CrewRoom ptrCrewRoom;
-					ptrCrewRoom = (CrewRoom)((ICurrentRoom)Map.GetTiletoMove().m_ptrICurrentRoom);
+					ptrCrewRoom = (CrewRoom)Map.GetTiletoMove().m_ptrICurrentRoom;
 					if ((ptrCrewRoom.m_ptrAvatar != null) && (ptrCrewRoom.m_ptrAvatar.GetState() == E_AVATAR_STATES.STATE_WALK))
 					{
 						bSafeState = false;
