@@ -60,7 +60,7 @@ public class ShipSelection : IEventListener
 	public ShipSelection()
 	{
 		m_AllShips = new List<ShipsInfo>();
-		Hashtable hashtable = (Hashtable)((Hashtable)MainDriver.g_hashEntityGroups["oc130"])["entities"];
+		Hashtable hashtable = (Hashtable)((Hashtable)MainDriver.g_hashEntityGroups[Const.PVP_SHIPS_CATEGORY_CODE])["entities"];
 		int num = 0;
 		LoadShipsFromSession();
 		m_AllShipsGrid = PVP_UIController.GetSharedInstance().m_ShipSelectionScreen.transform.FindChild("UIGrid").gameObject;

@@ -84,7 +84,7 @@ public class OfficerTrainingMenuAction : MonoBehaviour,IEventListener
 			{
 				UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
 			   	UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-				UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(27,0);
+				UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups((int)GlobalConstants.ESHOWOKPOPUP.INSUFFICIENT_DILITHIUM_POPUP, (int)GlobalConstants.EENSUREOKPOPUP.NONE);
 			}
 			else
 			{

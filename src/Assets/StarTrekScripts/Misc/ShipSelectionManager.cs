@@ -277,7 +277,7 @@ public class ShipSelectionManager : IEventListener
 					{
 						UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
 						UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-						UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(27, 0);
+						UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups((int)GlobalConstants.ESHOWOKPOPUP.INSUFFICIENT_DILITHIUM_POPUP, (int)GlobalConstants.EENSUREOKPOPUP.NONE);
 						return;
 					}	
 					

@@ -100,7 +100,7 @@ public class PopUpAction : MonoBehaviour
 		{
 			UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
 			UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(27,0);
+			UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups((int)GlobalConstants.ESHOWOKPOPUP.INSUFFICIENT_DILITHIUM_POPUP, (int)GlobalConstants.EENSUREOKPOPUP.NONE);
 		}
 		Hashtable paramTable = new Hashtable();
 		bool isdirect = false;

@@ -118,7 +118,7 @@ public class RoomScreenInfoMenuAction : MonoBehaviour
 				if(Map.GetSharedInstance().CanUpgradetoNextlevel(roomCodeId,roomTile))
 				{
 					Hashtable param = new Hashtable();
-					param.Add("id",18);
+					param.Add("id",(int)GlobalConstants.ESOSPOPUPSTATES.EXCHANGE_POPUP_UPGRADE);
 					EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_PURCHASEPOPUPS_ENABLE, param);
 				}
 			}

@@ -44,7 +44,7 @@ public class NextGenerationInfoMenuAction : MonoBehaviour {
 
                 UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
                 UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-                UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(27, 0);
+                UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups((int)GlobalConstants.ESHOWOKPOPUP.INSUFFICIENT_DILITHIUM_POPUP, (int)GlobalConstants.EENSUREOKPOPUP.NONE);
                 return;
             }
             // for Series Packs : save the current ship infor

@@ -381,7 +381,7 @@ public class PVPStoreAction : MonoBehaviour, IEventListener
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_DEFAULT_POPUP_OK);
         switch (_categoryCode)
         {
-            case "oc130":
+            case Const.PVP_SHIPS_CATEGORY_CODE:
                 Hashtable eBundleDetailsHash0 = (Hashtable)((Hashtable)MainDriver.g_hashEntityGroups[Const.PVP_SHIPS_CATEGORY_CODE])["entities"];
                 Cost yetToPurchaseCost = Cost.zero;
                 if (eBundleDetailsHash0.Contains(_itemCode))
@@ -438,7 +438,7 @@ public class PVPStoreAction : MonoBehaviour, IEventListener
                 }
                 break;
 
-            case "oc133":
+            case Const.PVP_CARDSPACK_CATEGORY_CODE:
                 Hashtable eBundleDetailsHash = (Hashtable)((Hashtable)MainDriver.g_hashEntityGroups[Const.PVP_CARDSPACK_CATEGORY_CODE])["entities"];
                 Cost yetToPurchaseCost1 = Cost.zero;
                 if (eBundleDetailsHash.Contains(_itemCode))

@@ -806,7 +806,7 @@ public class RecruitPanelInfo : IEventListener
 			{
 				UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
 				UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-				UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(27,0);
+				UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups((int)GlobalConstants.ESHOWOKPOPUP.INSUFFICIENT_DILITHIUM_POPUP, (int)GlobalConstants.EENSUREOKPOPUP.NONE);
 				return;
 			}
 		
@@ -845,7 +845,7 @@ public class RecruitPanelInfo : IEventListener
 			{
 				UIController.GetSharedInstance().GetPopupSharedInstance().m_ptrGameObject = UIController.GetSharedInstance().ptrUIGameObject;
 				UIController.GetSharedInstance().GetPopupSharedInstance().Init();
-				UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups(27,0);
+				UIController.GetSharedInstance().GetPopupSharedInstance().CreateOKpopups((int)GlobalConstants.ESHOWOKPOPUP.INSUFFICIENT_DILITHIUM_POPUP, (int)GlobalConstants.EENSUREOKPOPUP.NONE);
 				return;
 			}
 			

@@ -121,7 +121,7 @@ public class ShipsInfo {
 		categoryCode = Utility.GetString(loadData, "categoryCode");
 		if (categoryCode.Length == 0)
 		{
-			categoryCode = "oc130";
+			categoryCode = Const.PVP_SHIPS_CATEGORY_CODE;
 		}
 		classification = Utility.GetString(loadData, "classification");
 		imageLinkCode = Utility.GetString(loadData, "imageLink");
