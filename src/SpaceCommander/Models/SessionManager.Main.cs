@@ -7,7 +7,7 @@ using UnityEngine;
 /*
  * The save game. The session's tables live in Session/SessionDetails.plist in the save folder
  * (exploration, officers, achievements, HUD, settings, the PvP flags), the assignment and story
- * lists in PlayerPrefs (as the first-commit part writes them), and the PvP ships, cards and battle
+ * lists in PlayerPrefs (as SessionManager.cs writes them), and the PvP ships, cards and battle
  * counts in PVP_SessionManager's Session/Session.plist, to which the PvP members hand on.
  */
 public partial class SessionManager
@@ -151,7 +151,7 @@ public partial class SessionManager
 		m_hashHUDDetails["shipCode"] = Const.SHIP_TOS_CODE;
 	}
 
-	// Writes the whole session file (the first-commit parts call it after every change).
+	// Writes the whole session file (the other parts call it after every change).
 	public void SaveAchievementDetailsDic()
 	{
 		if (!Directory.Exists(Application.persistentDataPath + SESSION_FOLDER))
@@ -441,7 +441,7 @@ public partial class SessionManager
 	 *   officer codes); OwnedVIPCodes (VIP code -> its string code); UnlockedVIPsOfficers (the VIP entity's
 	 *   officerClass -> list of VIP codes); InIntroMissionVIPsOfficers (VIP code -> its introductory story).
 	 * - ExplorationSession: systemExplorationStatus (quadrant system code -> status, tasks done), written
-	 *   by the first-commit part; sectorExplorationStatus (sector code -> status and times);
+	 *   by SessionManager.cs; sectorExplorationStatus (sector code -> status and times);
 	 *   missionExplorationStatus (mission code -> status, times, officers, failures).
 	 * - PlacedObjects: "row,col" of a room's tile -> the room's record in PlacedObjectsInfo's keys.
 	 * - Settings: ShipTutorialStatus (the ship tutorial's step, -1 once done).
