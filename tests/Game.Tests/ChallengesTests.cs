@@ -376,6 +376,31 @@ public class ChallengesTests
         }
     }
 
+    // An event whose schedule gives no end date is open-ended: its story accepted, the player stays in the event.
+    [Fact]
+    public void AnEventWithoutAnEndDateKeepsThePlayerInIt()
+    {
+        var shipped = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File));
+        shipped["tournaments"][0]["fields"].AsObject().Remove("endDate");
+        shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
+        string schedule = Path.GetTempFileName();
+        File.WriteAllText(schedule, shipped.ToJsonString());
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
+        {
+            using (var game = EnterTheEvents())
+            {
+                game.Do("tap " + PvPUI + "/ChallengeTab/Scrollview/Grid/ChallengeCell(Clone)", "wait 1", "tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 2");
+                Assert.Equal(PVP_UIController.EUIState.ChallengeTaskSelection, PVP_UIController.GetSharedInstance().GetState());
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            File.Delete(schedule);
+        }
+    }
+
     // Kessik's battle won with the deck's two weapons: the system is done, and no life is spent.
     [Fact]
     public void AnEventsBattleWonWithTheDecksWeaponsCountsItsSystemDone()
