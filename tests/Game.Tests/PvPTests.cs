@@ -626,6 +626,35 @@ public class PvPTests
         }
     }
 
+    [Fact]
+    public void APowerHoursCountdownsFollowTheServersScheduleAfterTheFirstHourEndsAndTheNextBegins()
+    {
+        // A schedule whose power hour (every two minutes, for one) began 26 seconds ago.
+        string schedule = System.IO.Path.GetTempFileName();
+        long start = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 26;
+        System.IO.File.WriteAllText(schedule, "{\"announcements\": [], \"tournaments\": [{\"fields\": {\"code\": \"ph\", \"eventType\": \"2\", \"startDate\": \""
+            + start + "\", \"endDate\": \"" + (start + 86400) + "\", \"interval\": \"120\", \"duration\": \"60\", \"rewards\": \"50\"}}]}");
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
+        try
+        {
+            using (var game = PlayerWithAShipAndTwoCards())
+            {
+                EnterArena(game);
+                PVPTutorialController.GetSharedInstance().StopPVPTutorial();
+                // That hour ends, the next one starts, and it is seconds old.
+                string shown = game.Do("wait 90", "show " + PvPUI + "/DeckCreationScreen/Powerhour(Clone)");
+                Assert.Contains("Status [text: ENDS IN]", shown);
+                Assert.Matches(@"Time \[text: 00:[45]\d", shown);
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            System.IO.File.Delete(schedule);
+        }
+    }
+
     const string RewardScreen = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/CongratulationScreen(Clone)";
 
     // The badges that a panel of the reward screen shows ("" the battle's, "PowerHour" the power hour's bonus).
