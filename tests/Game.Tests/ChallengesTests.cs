@@ -357,10 +357,7 @@ public class ChallengesTests
         e1["fields"]["endDate"] = (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 7200).ToString();
         shipped["tournaments"] = new System.Text.Json.Nodes.JsonArray(unknown, e1.DeepClone());
         shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
-        string schedule = Path.GetTempFileName();
-        File.WriteAllText(schedule, shipped.ToJsonString());
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
-        try
+        GameSession.WithSchedule(shipped.ToJsonString(), () =>
         {
             using (var game = EnterTheEvents())
             {
@@ -368,12 +365,7 @@ public class ChallengesTests
                 Assert.Contains("Name [text: Klingon Border Patrol]", cell);
                 Assert.Contains("Numbers_Text [text: 01:5", cell);
             }
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
-            File.Delete(schedule);
-        }
+        });
     }
 
     // An event whose schedule gives no end date is open-ended: its story accepted, the player stays in the event.
@@ -383,22 +375,14 @@ public class ChallengesTests
         var shipped = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File));
         shipped["tournaments"][0]["fields"].AsObject().Remove("endDate");
         shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
-        string schedule = Path.GetTempFileName();
-        File.WriteAllText(schedule, shipped.ToJsonString());
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
-        try
+        GameSession.WithSchedule(shipped.ToJsonString(), () =>
         {
             using (var game = EnterTheEvents())
             {
                 game.Do("tap " + PvPUI + "/ChallengeTab/Scrollview/Grid/ChallengeCell(Clone)", "wait 1", "tap " + SystemStory + "/Anchor - Right/btn_Accept", "wait 2");
                 Assert.Equal(PVP_UIController.EUIState.ChallengeTaskSelection, PVP_UIController.GetSharedInstance().GetState());
             }
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
-            File.Delete(schedule);
-        }
+        });
     }
 
     // Kessik's battle won with the deck's two weapons: the system is done, and no life is spent.
@@ -474,10 +458,7 @@ public class ChallengesTests
         // The shipped schedule, its power hour too (less its launch announcement, which would greet the player first).
         var shipped = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(GameServer.Schedule.File));
         shipped["announcements"] = new System.Text.Json.Nodes.JsonArray();
-        string schedule = Path.GetTempFileName();
-        File.WriteAllText(schedule, shipped.ToJsonString());
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
-        try
+        GameSession.WithSchedule(shipped.ToJsonString(), () =>
         {
             using (var game = EnterThePvP("btn_Arena"))
             {
@@ -507,11 +488,6 @@ public class ChallengesTests
                 Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
                 Assert.DoesNotContain("Exception", game.Output);
             }
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
-            File.Delete(schedule);
-        }
+        });
     }
 }

@@ -112,6 +112,23 @@ public sealed class GameSession : IDisposable
         return m_output.ToString().Substring(from);
     }
 
+    /// <summary>Runs the body with the server's schedule (GAME_SERVER_SCHEDULE) set to this one, for the sessions it starts.</summary>
+    public static void WithSchedule(string schedule, Action body)
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, schedule);
+        Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", file);
+        try
+        {
+            body();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
+            File.Delete(file);
+        }
+    }
+
     public void Dispose()
     {
         Host.Stop();

@@ -581,12 +581,7 @@ public class PvPTests
     public void ThePowerHourOfTheServersScheduleRunsFromTheTutorialsEndAndCountsTheBattlesWonInIt()
     {
         // A schedule whose power hour (every two hours, for one) began ten and a half minutes ago.
-        string schedule = System.IO.Path.GetTempFileName();
-        long start = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 630;
-        System.IO.File.WriteAllText(schedule, "{\"announcements\": [], \"tournaments\": [{\"fields\": {\"code\": \"ph\", \"eventType\": \"2\", \"startDate\": \""
-            + start + "\", \"endDate\": \"" + (start + 86400) + "\", \"interval\": \"7200\", \"duration\": \"3600\", \"rewards\": \"50\"}}]}");
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
-        try
+        GameSession.WithSchedule(PowerHourSchedule(630, 7200, 3600), () =>
         {
             using (var game = PlayerWithAShipAndTwoCards())
             {
@@ -618,24 +613,14 @@ public class PvPTests
                 Assert.Equal(1, SessionManager.SharedInstance().GettotalBattlewinForpowerhour());
                 Assert.DoesNotContain("Exception", game.Output);
             }
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
-            System.IO.File.Delete(schedule);
-        }
+        });
     }
 
     [Fact]
     public void APowerHoursCountdownsFollowTheServersScheduleAfterTheFirstHourEndsAndTheNextBegins()
     {
         // A schedule whose power hour (every two minutes, for one) began 26 seconds ago.
-        string schedule = System.IO.Path.GetTempFileName();
-        long start = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 26;
-        System.IO.File.WriteAllText(schedule, "{\"announcements\": [], \"tournaments\": [{\"fields\": {\"code\": \"ph\", \"eventType\": \"2\", \"startDate\": \""
-            + start + "\", \"endDate\": \"" + (start + 86400) + "\", \"interval\": \"120\", \"duration\": \"60\", \"rewards\": \"50\"}}]}");
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", schedule);
-        try
+        GameSession.WithSchedule(PowerHourSchedule(26, 120, 60), () =>
         {
             using (var game = PlayerWithAShipAndTwoCards())
             {
@@ -647,12 +632,15 @@ public class PvPTests
                 Assert.Matches(@"Time \[text: 00:[45]\d", shown);
                 Assert.DoesNotContain("Exception", game.Output);
             }
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER_SCHEDULE", null);
-            System.IO.File.Delete(schedule);
-        }
+        });
+    }
+
+    // A server schedule of one power hour, begun that many seconds ago, every interval seconds for duration seconds.
+    static string PowerHourSchedule(int secondsAgo, int interval, int duration)
+    {
+        long start = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsAgo;
+        return "{\"announcements\": [], \"tournaments\": [{\"fields\": {\"code\": \"ph\", \"eventType\": \"2\", \"startDate\": \"" + start
+            + "\", \"endDate\": \"" + (start + 86400) + "\", \"interval\": \"" + interval + "\", \"duration\": \"" + duration + "\", \"rewards\": \"50\"}}]}";
     }
 
     const string RewardScreen = "GameUI/Camera/Anchor/PopUpPanel/Anchor - Center/CongratulationScreen(Clone)";
