@@ -748,15 +748,12 @@ public class ResourceRoom : Room, IEventListener
 		case EventId.EVENT_ROOMCONSTRUCTION_SPEEDUP:
 			Hashtable dataObj = (Hashtable)data;
 			Tile tptr = dataObj["tile"] as Tile;
-			if(MainDriver.g_bIsShipTutorialRunning && m_ptrITile == (Tile)tptr)
-			{
-				int m_idil = int.Parse(dataObj["dil"].ToString());
-				HUDdisplay.ChangeCostValues(false,0,0,0,m_idil,0,0);
-			}
 			if ( m_ptrITile == (Tile)tptr)
 			{
                 if(MainDriver.g_bIsShipTutorialRunning)
                 {
+                	int m_idil = int.Parse(dataObj["dil"].ToString());
+                	HUDdisplay.ChangeCostValues(false,0,0,0,m_idil,0,0);
                 	base.SpeedUp(tptr);
                 }
                 else
