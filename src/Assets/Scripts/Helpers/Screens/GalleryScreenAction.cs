@@ -282,7 +282,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
 
     public void OnClickFBshare() {
 
-        int index = currentImageName != null ? int.Parse(currentImageName.Substring("SavedScreen".Length)) : m_iDeletingImageId;
+        int index = currentImageName != null ? ImageIdOf(currentImageName) : m_iDeletingImageId;
         Hashtable data = new Hashtable();
         data.Add("imageId", index);
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_FB_POST_IMAGE, data);
@@ -294,10 +294,15 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
 
     public void OnClickTWshare() {
         SoundManager.SharedInstance.playSound(SoundManager.ALLSOUNDS.ID_HUD_Button_Confirm, 1f, false, 1, -1);
-        int index = currentImageName != null ? int.Parse(currentImageName.Substring("SavedScreen".Length)) : m_iDeletingImageId;
+        int index = currentImageName != null ? ImageIdOf(currentImageName) : m_iDeletingImageId;
         Hashtable data = new Hashtable();
         data.Add("imageId", index);
         EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_TWITTER_POST_IMAGE, data);
+    }
+
+    // A picture's id, from its name ("SavedScreen" and the id).
+    static int ImageIdOf(string imageName) {
+        return int.Parse(imageName.Substring("SavedScreen".Length));
     }
 
     private int m_iDeletingImageId = 0;
@@ -366,7 +371,7 @@ public class GalleryScreenAction : MonoBehaviour, IEventListener {
                 RaycastHit hit;
                 if (smallImages.activeInHierarchy && Physics.Raycast(UIController.camera_nui.ScreenPointToRay((Vector2)data), out hit, Mathf.Infinity)
                     && hit.collider.transform.parent == smallImages.transform) {
-                    SocialConnect.m_currentImageId = int.Parse(hit.collider.name.Substring("SavedScreen".Length));
+                    SocialConnect.m_currentImageId = ImageIdOf(hit.collider.name);
                     smallImages.SetActive(false);
                     largeImages.transform.parent.gameObject.SetActive(true);
                     largeImages.GetComponent<UIGrid>().Reposition();
