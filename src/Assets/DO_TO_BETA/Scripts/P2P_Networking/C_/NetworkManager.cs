@@ -5,6 +5,7 @@ using SimpleJSON;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public class NetworkManager : MonoBehaviour
@@ -377,11 +378,28 @@ public class NetworkManager : MonoBehaviour
 
         MemoryStream memStream = new MemoryStream();
         BinaryFormatter binForm = new BinaryFormatter();
+        binForm.Binder = new PeerDataBinder();
         memStream.Write(arrBytes, 0, arrBytes.Length);
         memStream.Seek(0, SeekOrigin.Begin);
         System.Object obj = (System.Object)binForm.Deserialize(memStream);
 
         return obj;
+    }
+
+    // A peer's bytes may hold only what an external call sends: its delegate and plain values.
+    private class PeerDataBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            Type element = (type != null && type.IsArray) ? type.GetElementType() : type;
+            if (typeName.StartsWith("System.DelegateSerializationHolder") || typeName == "System.Reflection.MemberInfoSerializationHolder" ||
+                (element != null && (element.IsPrimitive || element == typeof(string) || element == typeof(object))))
+            {
+                return type;
+            }
+            throw new SerializationException("A peer may not send " + typeName);
+        }
     }
 
     [ContextMenu("Cancle")]
@@ -421,7 +439,13 @@ public class NetworkManager : MonoBehaviour
     [RPC]
     public void CallExternalFunction(byte[] function, byte[] args)
     {
-        ExternalFunction func = new ExternalFunction(((ExternalFunction)ByteArrayToObject(function)).Invoke);
+        ExternalFunction remote = (ExternalFunction)ByteArrayToObject(function);
+        // a peer may call only the game's own functions
+        if (remote.GetInvocationList().Any(call => call.Method.DeclaringType.Assembly != typeof(NetworkManager).Assembly))
+        {
+            return;
+        }
+        ExternalFunction func = new ExternalFunction(remote.Invoke);
         func(ByteArrayToObject(args));
     }
 
