@@ -42,7 +42,7 @@ namespace GameServer
 
         internal static ServerResponse BundleList(ServerRequest r)
         {
-            string root = "http://" + r.Host + "/api/v1/" + r.GameCode + "/unityAssets/bundles/";
+            string root = "https://" + r.Host + "/api/v1/" + r.GameCode + "/unityAssets/bundles/";
             var list = new JsonArray();
             foreach (string name in BundleNames())
                 list.Add(new JsonObject { ["type"] = name, ["file_path"] = root + Uri.EscapeDataString(name) + ".unity3d", ["ts"] = BundleVersion.ToString() });

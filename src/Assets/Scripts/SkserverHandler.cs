@@ -142,7 +142,7 @@ public class SkserverHandler : MonoBehaviour
 
 	IEnumerator downloadGameInfo()
 	{
-		string url = "http://st.gameserver.example/api/v1/trexels-pvp-combat/game-info/download.plist";
+		string url = "https://st.gameserver.example/api/v1/trexels-pvp-combat/game-info/download.plist";
 		WWW www = new WWW(url);
 		yield return www;
 

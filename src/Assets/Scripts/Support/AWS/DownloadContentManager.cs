@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class DownloadContentManager
 {
-	public const string SOCIAL_EVNERIX_URL                   = "http://st.backend.example/api";
+	public const string SOCIAL_EVNERIX_URL                   = "https://st.backend.example/api";
 	public const string SOCIAL_EVNERIX_URL_BUNDLE            = "http://st.backend.example/api";
 	public const string SOCIAL_EVNERIX_URL_ALPHA             = "http://alpha.backend.example/api";
 
