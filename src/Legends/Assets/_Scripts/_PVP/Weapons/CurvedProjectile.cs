@@ -26,7 +26,7 @@ public class CurvedProjectile : Weapon
 		m_ProjectileObject.transform.parent= laserParent;
 	}
 	
-	void Update()
+	public override void Update()
 	{
 		Vector3 pos = m_ProjectileObject.transform.position;
 		pos.y =  Mathf.Cos(Time.time * floatspeed) * start_y_postition - centerpoint;

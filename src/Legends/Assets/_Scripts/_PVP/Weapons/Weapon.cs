@@ -15,7 +15,7 @@ public class Weapon
 	
 	protected Transform m_TargetShip;	
 	
-	public void Update()
+	public virtual void Update()
 	{	
 	}
 	
