@@ -35,6 +35,7 @@ public class CurvedProjectile : Weapon
 		decreaseheight = Mathf.Lerp(decreaseheight,1,0.3f * Time.deltaTime);
 		centerpoint = Mathf.Lerp(centerpoint,-targetyposition,decreaseheight * Time.deltaTime);
 		m_ProjectileObject.transform.position = pos;
+		m_bIsTargetReached = Mathf.Sign(targetPos.x - pos.x) != Mathf.Sign(targetPos.x - originPos.x);
 		float angle = Mathf.Atan2(pos.x,targetyposition);
 		m_ProjectileObject.transform.rotation = Quaternion.Euler(0,0,-angle * Mathf.Rad2Deg);
 	}
