@@ -237,7 +237,7 @@ public class InputManager
 				htDoubleTouchData.Add ("touchDelta", TouchDelta);
 
 
-				EventHandler.SharedInstance ().TriggerEvent (EventId.EVENT_TOUCH_DOUBLE_TAP, htDoubleTouchData);
+				EventHandler.SharedInstance ().TriggerEvent (EventId.EVENT_TOUCH_PINCH, htDoubleTouchData);
 			}
 			break;
 		case TouchPhaseEnum.ENDED:
