@@ -92,7 +92,7 @@ public class PvPTests
             Assert.DoesNotContain("Exception", game.Output);
         }
         // Back in the arena on the next start: the game info comes again, the art of the same image versions does not;
-        // the tutorial, left in its battle, goes on from the deck.
+        // the tutorial, left in its battle, goes on from the deck's Find Match.
         using (var game = new GameSession(saveDir))
         {
             game.Do("wait 5");
@@ -101,6 +101,7 @@ public class PvPTests
             Assert.DoesNotContain("Image Versions Completly Downloaded", game.Output);
             Assert.True(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning());
             Assert.Equal(PVP_UIController.EUIState.DeckSelectionScreen, PVP_UIController.GetSharedInstance().GetState());
+            Assert.Contains("Tap FIND MATCH to meet an opponent.", game.Do("show " + Tutorial));
         }
         System.IO.Directory.Delete(saveDir, true);
     }

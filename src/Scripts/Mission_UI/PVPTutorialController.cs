@@ -95,7 +95,7 @@ public class PVPTutorialController : IEventListener
 		}
 		else if (tutorialStepCount >= 11 && tutorialStepCount <= 22)
 		{
-			tutorialStepCount = 9;
+			tutorialStepCount = 8;
 			if(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning())
 			{
 				EventHandler.SharedInstance().TriggerEvent(EventId.EVENT_PVP_TUTORIAL_NEXT_STEP);
