@@ -385,7 +385,7 @@ public partial class PvPBattle : IEventListener
                     {
                         if (_ship.CardAssignedIncombat.IncreaseOrDecreasevalue)
                         {
-                            if (_ship.CardAssignedIncombat.IsRepeatable)
+                            if (!_ship.CardAssignedIncombat.IsRepeatable)
                             {
                                 for (int i = 0; i < ships.Count; i++)
                                 {
