@@ -95,6 +95,7 @@ public class PVPTutorialController : IEventListener
 		}
 		else if (tutorialStepCount >= 11 && tutorialStepCount <= 22)
 		{
+			// the next step below and the caller's bring it to Find Match (10)
 			tutorialStepCount = 8;
 			if(PVPTutorialController.GetSharedInstance().IsPVPTutorialRunning())
 			{
